@@ -1,0 +1,21 @@
+using System.Data.Entity;
+using System.Web;
+using System.Web.Mvc;
+using BL.Contratos.Interface.Gestion;
+using PPE.Utils;
+using BL.Gestion;
+using PPE.Argument;
+using SelraVia.Controllers;
+
+namespace SelraVia.Areas.Gestion.Controllers
+{
+    [System.Web.Mvc.Authorize]
+    [AuthorizeP]
+    public class BancoProductoController : Controller
+    {
+        public ActionResult Listar(long id)
+        {
+            return View();
+        }
+    }
+}

@@ -1,0 +1,109 @@
+using BL.Parametrizacion;
+using PPE.Utils;
+using SelraVia.Areas.Parametrizacion.Models;
+using System.Web;
+using System.Web.Mvc;
+
+namespace SelraVia.Areas.Parametrizacion.Controllers
+{
+    [AuthorizeP]
+    [Authorize]
+    public class TipoDocumentoLegalEmpleadoController : Controller
+    {
+        TipoDocumentoLegalEmpleadoBl _tipoDocumentoLegalEmpBl;
+
+        public TipoDocumentoLegalEmpleadoController()
+        {
+            _tipoDocumentoLegalEmpBl = new TipoDocumentoLegalEmpleadoBl(Sesion.GetSesionModel());
+        }
+
+        #region LISTAR
+
+        [HasPermission("PAR-TIPO_DOCUMENTO_LEGAL_EMP_LISTAR")]
+        public ActionResult Listar()
+        {
+            return View();
+        }
+
+        [HttpPost]
+        [HasPermission("PAR-TIPO_DOCUMENTO_LEGAL_EMP_LISTAR")]
+        public ActionResult Listar(RequestDT request)
+        {
+            var transaction = _tipoDocumentoLegalEmpBl.Listar<TipoDocumentoLegalEmpEmpleadoViewModel>(request);
+            var response = new ResponseDT { error = transaction.Message };
+            if (transaction.State == TransactionState.Error) return Json(response, JsonRequestBehavior.AllowGet);
+
+            response.recordsTotal = transaction.RecordsTotal;
+            response.data = transaction.Result;
+            return Json(response, JsonRequestBehavior.AllowGet);
+        }
+        #endregion
+
+        #region CREAR
+
+        #region VISTA
+        [HasPermission("PAR-TIPO_DOCUMENTO_LEGAL_EMP_CREAR")]
+        public ActionResult Crear()
+        {
+            return PartialView(new CrearTipoDocumentoLegalEmpViewModel());
+        }
+        #endregion
+
+        #region PROCESO
+        [HttpPost]
+        [ValidateAntiForgeryToken]
+        [HasPermission("PAR-TIPO_DOCUMENTO_LEGAL_EMP_CREAR")]
+        public ActionResult Crear(CrearTipoDocumentoLegalEmpViewModel model)
+        {
+            var response = new ResponseP();
+            if (!ModelState.IsValid) response.message = "Debes diligenciar el formulario correctamente.";
+            else
+            {
+                var transaction = _tipoDocumentoLegalEmpBl.Crear(model);
+                response.state = transaction.State == TransactionState.Ok;
+                response.message = transaction.Message;
+            }
+
+            return Json(response, JsonRequestBehavior.AllowGet);
+        }
+        #endregion
+
+        #endregion CREAR
+
+        #region Editar
+
+        #region VISTA
+
+        [HasPermission("PAR-TIPO_DOCUMENTO_LEGAL_EMP_EDITAR")]
+        public ActionResult Editar(long id)
+        {
+            var transaction = _tipoDocumentoLegalEmpBl.Consultar<EditarTipoDocumentoLegalEmpViewModel>(id);
+            if (transaction.State == TransactionState.Error) return new HttpStatusCodeResult(500, transaction.Message);
+            var result = transaction.Result as EditarTipoDocumentoLegalEmpViewModel;
+            return PartialView(result);
+        }
+        #endregion
+
+        #region PROCESO
+
+        [HttpPost]
+        [ValidateAntiForgeryToken]
+        [HasPermission("PAR-TIPO_DOCUMENTO_LEGAL_EMP_EDITAR")]
+        public ActionResult Editar(EditarTipoDocumentoLegalEmpViewModel model)
+        {
+            var response = new ResponseP();
+            if (!ModelState.IsValid) response.message = "Debes diligenciar el formulario correctamente.";
+            else
+            {
+                var transaction = _tipoDocumentoLegalEmpBl.Editar(model);
+                response.state = transaction.State == TransactionState.Ok;
+                response.message = transaction.Message;
+            }
+
+            return Json(response, JsonRequestBehavior.AllowGet);
+        }
+        #endregion
+
+        #endregion Editar
+    }
+}

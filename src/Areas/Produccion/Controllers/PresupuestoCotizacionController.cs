@@ -1,0 +1,41 @@
+using BL.Gestion;
+using BL.Parametrizacion;
+using BL.Produccion;
+using BL.Trafico;
+using SelraVia.Areas.Produccion.Models;
+using SelraVia.Helpers;
+using System.Web;
+using System.Web.Mvc;
+using PPE = PPE.Utils;
+using PPEP = PPE.Utils.Paging;
+
+namespace SelraVia.Areas.Produccion.Controllers
+{
+    [AuthorizeP]
+    [Authorize]
+    public class PresupuestoCotizacionController : Controller
+    {
+        private PresupuestoCotizacionBl _presupuestoCotizacionBl;
+
+        public PresupuestoCotizacionController()
+        {
+            _presupuestoCotizacionBl = new PresupuestoCotizacionBl(Sesion.GetSesionModel());
+        }
+
+        [HttpPost]
+        public ActionResult ConvertirEnPresupuesto(PresupuestoCotizacionConvertirEnPresupuestoViewModel model)
+        {
+            PPE.ResponseP response = new PPE.ResponseP();
+            if (!ModelState.IsValid)
+                response.message = "Debes diligenciar el formulario correctamente.";
+            else
+            {
+                PPE.Transaction transaction = _presupuestoCotizacionBl.ConvertirEnPresupuesto(model);
+                response.message = transaction.Message;
+                response.state = transaction.State == PPE.TransactionState.Ok;
+            }
+
+            return Json(response, JsonRequestBehavior.AllowGet);
+        }
+    }
+}

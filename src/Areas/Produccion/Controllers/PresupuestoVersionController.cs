@@ -1,0 +1,53 @@
+using BL.Produccion;
+using SelraVia.Areas.Produccion.Models;
+using SelraVia.Helpers;
+using System.Web;
+using System.Web.Mvc;
+using PPE = PPE.Utils;
+using PPEP = PPE.Utils.Paging;
+using PPET = PPE.Utils.TransactionCode;
+
+namespace SelraVia.Areas.Produccion.Controllers
+{
+    [AuthorizeP]
+    [Authorize]
+    public class PresupuestoVersionController : Controller
+    {
+        private PresupuestoVersionBl _presupuestoVersionBl;
+
+        public PresupuestoVersionController()
+        {
+            _presupuestoVersionBl = new PresupuestoVersionBl(Sesion.GetSesionModel());
+        }
+
+        [HttpPost]
+        [HasPermission("PRO-PRESUPUESTO_VERSION_INTERNA_CREAR")]
+        public ActionResult CrearInterna(long presupuestoId)
+        {
+            PPE.Transaction transaction = _presupuestoVersionBl.CrearInterna(presupuestoId);
+
+            PPE.ResponseP response = new PPE.ResponseP()
+            {
+                message = transaction.Message,
+                state = transaction.State == PPE.TransactionState.Ok,
+            };
+
+            return Json(response, JsonRequestBehavior.AllowGet);
+        }
+
+        [HttpPost]
+        [HasPermission("PRO-PRESUPUESTO_VERSION_EXTERNA_CREAR")]
+        public ActionResult CrearExterna(long presupuestoId)
+        {
+            PPE.Transaction transaction = _presupuestoVersionBl.CrearExterna(presupuestoId);
+
+            PPE.ResponseP response = new PPE.ResponseP()
+            {
+                message = transaction.Message,
+                state = transaction.State == PPE.TransactionState.Ok,
+            };
+
+            return Json(response, JsonRequestBehavior.AllowGet);
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace SelraVia.Areas.Produccion.Models
+{
+    public class AprobacionCotizacionListarJerarquiaViewModel
+    {
+        public long PresupuestoId { get; set; }
+    }
+}

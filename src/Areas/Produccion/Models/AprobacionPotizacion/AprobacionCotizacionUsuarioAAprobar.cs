@@ -1,0 +1,9 @@
+namespace SelraVia.Areas.Produccion.Models
+{
+    public class AprobacionCotizacionUsuarioAAprobar
+    {
+        public string NombreCompleto { get; set; }
+        public string CorreoEmpresarial { get; set; }
+        public string CorreoPersonal { get; set; }
+    }
+}

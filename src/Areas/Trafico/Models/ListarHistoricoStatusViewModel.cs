@@ -1,0 +1,14 @@
+using BL.Gestion.Logic.Comun;
+using BL.Gestion.Logic.Estado;
+using BL.Gestion.Logic.TipoStatusLogic;
+using System.ComponentModel.DataAnnotations;
+using System.Web;
+using System.Web.Mvc;
+
+namespace SelraVia.Areas.Trafico.Models
+{
+    public class ListarHistoricoStatusViewModel
+    {
+        public long SolicitudId { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+using System.Web;
+
+namespace SelraVia.Areas.Trafico.Models
+{
+    public class TimeTableViewModel
+    {
+    
+        public string FechaHoy { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace SelraVia.Areas.Trafico.Models
+{
+    public class OrdenTrabajoListarHistorialCambiosViewModel
+    {
+        public long OrdenTrabajoId { get; set; }
+
+        public string Codigo { get; set; }
+    }
+}

@@ -1,0 +1,132 @@
+using BL.Gestion;
+using BL.General;
+using PPE.Utils;
+using SelraVia.Areas.Gestion.Models;
+using System;
+using System.Web.Mvc;
+using utils = PPE.Utils;
+
+namespace SelraVia.Areas.Gestion.Controllers
+{
+    [AuthorizeP]
+    [Authorize]
+    public class EmpresaPresupuestoTipoController : Controller
+    {
+
+        private EmpresaPresupuestoTipoBl _empresaPresupuestoTipoBl;
+        
+        public EmpresaPresupuestoTipoController()
+        {
+            _empresaPresupuestoTipoBl = new EmpresaPresupuestoTipoBl();
+        }
+
+        #region Metodos Action
+
+        /// <summary>
+        /// Metodo que permite listar los presupuestos tipo
+        /// </summary>
+        /// <param name="id">Empresa actual</param>
+        /// <returns>Vista con el listado de presupuestos tipo</returns>
+        [HasPermission("GES-EMPRESA_PRESUPUESTO_TIPO_LISTAR")]
+        public ActionResult Listar(long id)
+        {
+            var empresaBl = new EmpresaBl(null);
+            var transaction = empresaBl.ConsultarNombreLogo<EmpresaPresupuestoTipoListarViewModel>(id);
+            if (transaction.State == utils.TransactionState.Error)
+                return new HttpStatusCodeResult(System.Net.HttpStatusCode.InternalServerError, transaction.Message);
+            var result = transaction.Result as EmpresaPresupuestoTipoListarViewModel;
+            result.EmpresaId = id;
+
+            return View(result);
+        }
+
+        /// <summary>
+        /// Metodo que permite el listado de los presupuestos tipo desde ajax
+        /// </summary>
+        /// <param name="empresaId">Empresa actual</param>
+        /// <param name="request">Datos de la tabla (paginación, campos llegados)</param>
+        /// <returns>Json para la tabla</returns>
+        [HttpPost]
+        [HasPermission("GES-EMPRESA_PRESUPUESTO_TIPO_LISTAR")]
+        public ActionResult Listar(long empresaId, utils.RequestDT request)
+        {
+            var transaction = _empresaPresupuestoTipoBl.Listar<EmpresaPresupuestoTipoViewModel>(empresaId, request);
+            var response = new utils.ResponseDT
+            {
+                error = transaction.Message
+            };
+
+            if (transaction.State == utils.TransactionState.Error) return Json(response, JsonRequestBehavior.AllowGet);
+            response.recordsTotal = transaction.RecordsTotal;
+            response.data = transaction.Result;
+
+            return Json(response, JsonRequestBehavior.AllowGet);
+        }
+
+        /// <summary>
+        /// Metodo que te permite formulario para crear una relación de presupuesto tipo
+        /// </summary>
+        /// <param name="id">Empresa actual</param>
+        /// <returns>Partial view con el formulario de crear</returns>
+        [HasPermission("GES-EMPRESA_PRESUPUESTO_TIPO_CREAR")]
+        public ActionResult Crear(long id)
+        {
+            var model = new EmpresaPresupuestoTipoCrearViewModel
+            {
+                EmpresaId = id
+            };
+            var tipoBl = new TipoPresupuestoBl();
+            var transaction = tipoBl.ListarOpciones<SelectListItem>();
+            if (transaction.State == utils.TransactionState.Error)
+                return new HttpStatusCodeResult(System.Net.HttpStatusCode.InternalServerError, transaction.Message);
+            model.ListaPresupuestosTipos = transaction.Result;
+            return PartialView(model);
+        }
+
+        [HttpPost]
+        [HasPermission("GES-EMPRESA_PRESUPUESTO_TIPO_CREAR")]
+        public ActionResult Crear(EmpresaPresupuestoTipoCrearViewModel model)
+        {
+            var transaction = _empresaPresupuestoTipoBl.Crear(model);
+            var response = new utils.ResponseP
+            {
+                message = transaction.Message,
+                state = transaction.State == utils.TransactionState.Ok
+            };
+
+            return Json(response);
+        }
+
+        /// <summary>
+        /// Metodo que permite eliminar una relación presupuesto tipo
+        /// </summary>
+        /// <param name="id">Objeto a eliminar</param>
+        /// <returns>Results</returns>
+        [HttpPost]
+        [HasPermission("GES-EMPRESA_PRESUPUESTO_TIPO_ELIMINAR")]
+        public ActionResult Eliminar(long id)
+        {
+            var transaction = _empresaPresupuestoTipoBl.Eliminar(id);
+
+            var response = new utils.ResponseP { message = transaction.Message, state = transaction.State == utils.TransactionState.Ok };
+
+            return Json(response);
+        }
+
+        #endregion Metodos Action
+
+        [HttpPost]
+        public ActionResult ListarOpcionesPorEmpresa(long id)
+        {
+            Transaction transaction = _empresaPresupuestoTipoBl.ListarOpcionesPorEmpresa<SelectListItem>(id);
+
+            ResponseP response = new ResponseP
+            {
+                data = transaction.Result,
+                state = transaction.State == TransactionState.Ok,
+                message = transaction.Message
+            };
+            return Json(response);
+        }
+    }
+}

@@ -1,0 +1,109 @@
+using BL.Parametrizacion;
+using PPE.Utils;
+using SelraVia.Areas.Parametrizacion.Models;
+using System.Web.Mvc;
+
+namespace SelraVia.Areas.Parametrizacion.Controllers
+{
+    [AuthorizeP]
+    [Authorize]
+    public class EntidadCesantiaController : Controller
+    {
+        private EntidadCesantiaBl _entidadCesantiaBl;
+
+        public EntidadCesantiaController()
+        {
+            _entidadCesantiaBl = new EntidadCesantiaBl(Sesion.GetSesionModel());
+        }
+
+        [HasPermission("PAR-ENTIDAD_CESANTIA_LISTAR")]  
+        public ActionResult Listar()
+        {
+            return View();
+        }
+
+        [HttpPost]
+        [HasPermission("PAR-ENTIDAD_CESANTIA_LISTAR")]  
+        public ActionResult Listar(RequestDT request)
+        {
+            var transaction = _entidadCesantiaBl.Listar<EntidadCesantiaViewModel>(request);
+            var response = new ResponseDT { error = transaction.Message };
+
+            if (transaction.State == TransactionState.Error) return Json(response, JsonRequestBehavior.AllowGet);
+
+            response.recordsTotal = transaction.RecordsTotal;
+            response.data = transaction.Result;
+            return Json(response, JsonRequestBehavior.AllowGet);
+        }
+         
+        [HasPermission("PAR-ENTIDAD_CESANTIA_CREAR")]
+        public ActionResult Crear()
+        {
+            var paisBl = new PaisBl();
+            var transaction = paisBl.ListarOpciones<SelectListItem>();
+
+            if (transaction.State == TransactionState.Error)
+                return new HttpStatusCodeResult(500, transaction.Message);
+
+            var model = new CrearEntidadCesantiaViewModel
+            {
+                ListaPaises = transaction.Result
+            };
+            return PartialView(model);
+        }
+
+        [HttpPost]
+        [ValidateAntiForgeryToken]
+        [HasPermission("PAR-ENTIDAD_CESANTIA_CREAR")]  
+        public ActionResult Crear(CrearEntidadCesantiaViewModel model)
+        {
+            var response = new ResponseP();
+            if (!ModelState.IsValid)
+                response.message = "Debes diligenciar el formulario correctamente.";
+            else
+            {
+                var transaction = _entidadCesantiaBl.Crear(model);
+                response.state = transaction.State == TransactionState.Ok;
+                response.message = transaction.Message;
+            }
+            return Json(response, JsonRequestBehavior.AllowGet);
+        }
+         
+        [HasPermission("PAR-ENTIDAD_CESANTIA_EDITAR")]
+        public ActionResult Editar(long id)
+        {
+            var transaction = _entidadCesantiaBl.Consultar<EditarEntidadCesantiaViewModel>(id);
+
+            if (transaction.State == TransactionState.Error)
+                return new HttpStatusCodeResult(500, transaction.Message);
+
+            var model = transaction.Result as EditarEntidadCesantiaViewModel;
+            var paisBl = new PaisBl();
+            transaction = paisBl.ListarOpciones<SelectListItem>();
+
+            if (transaction.State == TransactionState.Error)
+                return new HttpStatusCodeResult(500, transaction.Message);
+
+            if (model != null) model.ListaPaises = transaction.Result;
+            return PartialView(model);
+        }
+         
+        [HttpPost]
+        [ValidateAntiForgeryToken]
+        [HasPermission("PAR-ENTIDAD_CESANTIA_EDITAR")]  
+        public ActionResult Editar(EditarEntidadCesantiaViewModel model)
+        {
+            var response = new ResponseP();
+
+            if (!ModelState.IsValid)
+                response.message = "Debes diligenciar el formulario correctamente.";
+            else
+            {
+                var transaction = _entidadCesantiaBl.Editar(model);
+                response.state = transaction.State == TransactionState.Ok;
+                response.message = transaction.Message;
+            }
+            return Json(response, JsonRequestBehavior.AllowGet);
+        }
+    }
+}

@@ -1,0 +1,12 @@
+using System.ComponentModel.DataAnnotations;
+
+namespace SelraVia.Areas.Parametrizacion.Models
+{
+    public class CrearTipoAnticipoViewModel
+    {
+        [Required]
+        [Display(Name = "Nombre (*)")]
+        [StringLength(100, MinimumLength = 5)]
+        public string Nombre { get; set; }
+    }
+}

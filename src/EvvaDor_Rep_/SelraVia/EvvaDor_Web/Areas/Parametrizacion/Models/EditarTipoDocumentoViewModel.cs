@@ -1,0 +1,18 @@
+using System.ComponentModel.DataAnnotations;
+using System.Web.Mvc;
+
+namespace SelraVia.Areas.Parametrizacion.Models
+{
+    public class EditarTipoDocumentoViewModel
+    {
+        public long Id { get; set; }
+        [Required]
+        [Display(Name = "Documento (*)")]
+        [StringLength(100, MinimumLength = 5)]
+        public string Nombre { get; set; }
+
+        [Required]
+        [Display(Name = "Estado (*)")]
+        public bool Estado { get; set; }
+    }
+}

@@ -1,0 +1,12 @@
+using System.Web;
+
+namespace SelraVia.Areas.Parametrizacion.Models
+{
+    public class TipoDocumentoLegalViewModel
+    {
+        public long Id { get; set; }
+        public string Nombre { get; set; }
+        public string Pais { get; set; }
+        public string Estado { get; set; }
+    }
+}

@@ -1,0 +1,11 @@
+using System.Web;
+
+namespace SelraVia.Areas.Parametrizacion.Models
+{
+    public class TipoPreguntaBriefViewModel
+    {
+        public long Id { get; set; }
+        public string Nombre { get; set; }
+        public string Estado { get; set; }
+    }
+}

@@ -1,0 +1,55 @@
+namespace SelraVia.Areas.Gestion.Controllers
+{
+    using PPE.Utils;
+    using System.Net;
+    using System.Web.Mvc;
+    using BL.General;
+    using BL.Gestion;
+    using Areas.Gestion.Models;
+
+    [AuthorizeP]
+    [Authorize]
+    public class EmpresaBancoLibroController : Controller
+    {
+        private EmpresaBancoLibroBl _empresaBancoLiborBl;
+        private TipoBancoProductoBl _tipoBancoProductoBl;
+
+        public EmpresaBancoLibroController()
+        {
+            _empresaBancoLiborBl = new EmpresaBancoLibroBl();
+            _tipoBancoProductoBl = new TipoBancoProductoBl();
+        }
+
+        [HasPermission("GES-EMPRESA_BANCO_LIBRO_LISTAR")]
+        public ActionResult ListarProducto(long id)
+        {
+            var model = new ListarEmpresaBancoLibroViewModel();
+            var tipoBancoProducto = _tipoBancoProductoBl.ConsultarLista<SelectListItem>();
+            if (tipoBancoProducto.State == TransactionState.Error)
+                return new HttpStatusCodeResult(HttpStatusCode.InternalServerError, tipoBancoProducto.Message);
+            model.ListaTiposProductos = tipoBancoProducto.Result;
+            model.BancoId = id;
+            return View(model);
+        }
+
+        [HasPermission("GES-EMPRESA_BANCO_LIBRO_LISTAR")]
+        public ActionResult ListarCuentasAhorros(long Id, long BancoId)
+        {
+            ViewBag.TipoProducto = Id;
+            ViewBag.BancoId = BancoId;
+            return View();
+        }
+
+        [HttpPost]
+        [HasPermission("PRO-LEGALIZACION_LISTAR")]
+        public ActionResult ListarCuentasAhorros(long? Id, long BancoId, RequestDT request)
+        {
+            var transaction = _empresaBancoLiborBl.ListarCuentasAhorros<ListarCuentaAhorroEmpresaBancoLibroViewModel>(Id, BancoId, request);
+            var responseDT = new ResponseDT { error = transaction.Message };
+            if (transaction.State == TransactionState.Error) return Json(responseDT, JsonRequestBehavior.AllowGet);
+            responseDT.recordsTotal = transaction.RecordsTotal;
+            responseDT.data = transaction.Result;
+            return Json(responseDT, JsonRequestBehavior.AllowGet);
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace SelraVia.Areas.Gestion.Models
+{
+    public class EliminarNominaViewModel
+    {
+        public long Id { get; set; }
+    }
+}

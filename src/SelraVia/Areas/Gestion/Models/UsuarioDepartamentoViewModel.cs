@@ -1,0 +1,46 @@
+using System.Collections.Generic;
+using System.Web;
+using System.Web.Mvc;
+using System.ComponentModel.DataAnnotations;
+
+namespace SelraVia.Areas.Gestion.Models
+{
+    public class UsuarioDepartamentoViewModel
+    {
+        public long Id { get; set; }
+
+        public string UserName { get; set; }
+        public string PrimerNombre { get; set; }
+        public string SegundoNombre { get; set; }
+        public string PrimerApellido { get; set; }
+        public string SegundoApellido { get; set; }
+
+        public string Nombre
+        {
+            get => string.Format("{0} {1} {2} {3}", PrimerNombre, SegundoNombre, PrimerApellido, SegundoApellido);
+        }
+
+        public string Documento { get; set; }
+
+        public string DepartamentoTrafico { get; set; }
+
+        public string Estado { get; set; }
+    }
+
+    public class CrearUsuarioDepartamentoViewModel
+    {        
+        [Required]
+        [Display(Name = "Usuario (*)")]
+        public long UsuarioId { get; set; }
+
+        [Required]
+        [Display(Name = "Departamentos de Tráfico (*)")]
+        public List<long> DepartamentosTrafico { get; set; }
+    }
+    public class EditarUsuarioDepartamentoViewModel
+    {
+        public long Id { get; set; }
+
+        public bool Estado { get; set; }
+    }
+}

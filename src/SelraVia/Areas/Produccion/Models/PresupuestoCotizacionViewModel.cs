@@ -1,0 +1,12 @@
+namespace SelraVia.Areas.Produccion.Models
+{
+    public class PresupuestoCotizacionViewModel
+    {
+        public PresupuestoCotizacionViewModel() { }
+    }
+
+    public class PresupuestoCotizacionConvertirEnPresupuestoViewModel
+    {
+        public long PresupuestoId { get; set; }
+    }
+}

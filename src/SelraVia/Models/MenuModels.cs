@@ -1,0 +1,11 @@
+using Microsoft.AspNet.Identity.EntityFramework;
+using PPE.Utils;
+using System.Web;
+
+namespace SelraVia.Models.Menu
+{
+    public class GeneralViewModel
+    {
+        public long Cantidad { get; set; }
+    }
+}

@@ -1,0 +1,57 @@
+using DataAnnotationsExtensions;
+using System.Collections.Generic;
+using System.ComponentModel.DataAnnotations;
+using System.Web.Mvc;
+
+namespace SelraVia.Areas.Parametrizacion.Models
+{
+    public class DepartamentoViewModel
+    {
+        public long Id { get; set; }
+        public string Nombre { get; set; }
+        public string Pais { get; set; }
+        public bool Estado { get; set; }
+    }
+
+    public class CrearDepartamentoViewModel
+    {
+        public CrearDepartamentoViewModel()
+        {
+            ListaPaises = new List<SelectListItem>();
+        }
+
+        [Required]
+        [Display(Name = "Nombre (*)")]
+        [StringLength(45)]
+        public string Nombre { get; set; }
+
+        [Required]
+        [Display(Name = "País (*)")]
+        public long PaisId { get; set; }
+        public List<SelectListItem> ListaPaises { get; set; }
+    }
+
+    public class EditarDepartamentoViewModel
+    {
+        public EditarDepartamentoViewModel()
+        {
+            ListaPaises = new List<SelectListItem>();
+        }
+
+        public long Id { get; set; }
+
+        [Required]
+        [Display(Name = "Nombre (*)")]
+        [StringLength(45)]
+        public string Nombre { get; set; }
+
+        [Required]
+        [Display(Name = "País (*)")]
+        public long PaisId { get; set; }
+        public List<SelectListItem> ListaPaises { get; set; }
+
+        [Required]
+        [Display(Name = "Estado (*)")]
+        public bool Estado { get; set; }
+    }
+}
