@@ -1,4 +1,3 @@
-using BL.General;
 using BL.Parametrizacion;
 using PPE.Utils;
 using System.Web;

@@ -1,4 +1,3 @@
-using BL.General;
 using BL.Parametrizacion;
 using Newtonsoft.Json;
 using SelraVia.Areas.Parametrizacion.Models;

@@ -4,7 +4,6 @@ using System;
 using System.Web;
 using System.Web.Mvc;
 
-using BL.General;
 using PPE.Utils;
 
 namespace SelraVia.Areas.Parametrizacion.Controllers

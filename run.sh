@@ -1,0 +1,53 @@
+#!/usr/bin/env bash
+# Starts SelraVia at http://127.0.0.1:8080/ (fastcgi-mono-server4 + nginx, PostgreSQL).
+# ./run.sh           installs what is missing, prepares the database, builds and serves in the foreground (Ctrl-C stops).
+# ./run.sh --detach  the same, but returns once the site answers; ./run.sh --stop stops it.
+set -euo pipefail
+cd "$(dirname "$0")"
+top=$(pwd)
+run="$top/.run"
+
+stop() {
+  for p in nginx fastcgi; do
+    [ -f "$run/$p.pid" ] && kill "$(cat "$run/$p.pid")" 2>/dev/null || true
+    rm -f "$run/$p.pid"
+  done
+}
+if [ "${1:-}" = "--stop" ]; then stop; exit 0; fi
+
+# Debian packages
+need=()
+command -v mono >/dev/null || need+=(mono-complete)
+command -v fastcgi-mono-server4 >/dev/null || need+=(mono-fastcgi-server4)
+command -v nginx >/dev/null || need+=(nginx-light)
+ls /usr/lib/postgresql/*/bin/pg_ctl >/dev/null 2>&1 || need+=(postgresql)
+command -v curl >/dev/null || need+=(curl)
+if [ ${#need[@]} -gt 0 ]; then
+  apt-get update -qq && DEBIAN_FRONTEND=noninteractive apt-get install -y -qq "${need[@]}" >/dev/null
+fi
+
+# PostgreSQL and the database
+pg_ctlcluster "$(ls /etc/postgresql | head -n 1)" main start 2>/dev/null || true
+until pg_isready -q -h 127.0.0.1; do sleep 1; done
+if [ -z "$(su postgres -c "psql -tAc \"SELECT 1 FROM pg_database WHERE datname = 'selravia'\"")" ]; then
+  su postgres -c "psql -qc \"CREATE ROLE selravia LOGIN PASSWORD 'selravia'\"" 2>/dev/null || true
+  su postgres -c "psql -qc 'CREATE DATABASE selravia OWNER selravia'"
+  for f in db/*.sql; do PGPASSWORD=selravia psql -q -v ON_ERROR_STOP=1 -h 127.0.0.1 -U selravia -d selravia -f "$f" >/dev/null; done
+fi
+
+# Build and serve
+dotnet build -nologo -v q src/SelraVia.csproj
+stop
+mkdir -p "$run/tmp" src/App_Data/Mail src/App_Data/Uploads
+fastcgi-mono-server4 /applications=/:"$top/src" /socket=tcp:127.0.0.1:9001 > "$run/fastcgi.log" 2>&1 &
+echo $! > "$run/fastcgi.pid"
+nginx -p "$run" -c "$top/nginx.conf" &
+echo $! > "$run/nginx.pid"
+for i in $(seq 1 120); do
+  curl -s -o /dev/null -m 60 http://127.0.0.1:8080/Cuenta/IniciarSesion && break
+  sleep 1
+done
+echo "SelraVia: http://127.0.0.1:8080/ (admin / Admin123*)"
+if [ "${1:-}" = "--detach" ]; then exit 0; fi
+trap stop EXIT INT TERM
+wait

@@ -1,0 +1,53 @@
+using System.Collections.Generic;
+
+namespace PPE.Utils
+{
+    /// <summary>
+    /// Petición del protocolo server-side de DataTables.
+    /// </summary>
+    public class RequestDT
+    {
+        public int draw { get; set; }
+        public int start { get; set; }
+        public int length { get; set; } = 10;
+        public SearchDT search { get; set; } = new SearchDT();
+    }
+
+    public class SearchDT
+    {
+        public string value { get; set; }
+    }
+
+    /// <summary>
+    /// Respuesta del protocolo server-side de DataTables.
+    /// </summary>
+    public class ResponseDT
+    {
+        public int draw { get; set; }
+        public long recordsTotal { get; set; }
+        public long recordsFiltered => recordsTotal;
+        public dynamic data { get; set; } = new object[0];
+        public string error { get; set; }
+    }
+
+    /// <summary>
+    /// Respuesta JSON de los formularios.
+    /// </summary>
+    public class ResponseP
+    {
+        public bool state { get; set; }
+        public string message { get; set; }
+        public dynamic data { get; set; }
+    }
+
+    /// <summary>
+    /// Nodo del árbol de Gijgo (permisos).
+    /// </summary>
+    public class RequestGijgo
+    {
+        public long id { get; set; }
+        public string text { get; set; }
+        public bool @checked { get; set; }
+        public List<RequestGijgo> children { get; set; } = new List<RequestGijgo>();
+    }
+}

@@ -1,0 +1,35 @@
+using System.Linq;
+using System.Web.Mvc;
+
+namespace PPE.Utils
+{
+    /// <summary>
+    /// Envía al inicio de sesión cuando la sesión del usuario expiró.
+    /// </summary>
+    public class AuthorizeP : AuthorizeAttribute
+    {
+        protected override bool AuthorizeCore(System.Web.HttpContextBase httpContext)
+        {
+            return base.AuthorizeCore(httpContext) && Sesion.GetSesionModel() != null;
+        }
+    }
+
+    /// <summary>
+    /// Responde 403 si los permisos de la sesión no tienen alguno de los códigos.
+    /// </summary>
+    public class HasPermission : ActionFilterAttribute
+    {
+        private readonly string[] _codigos;
+
+        public HasPermission(params string[] codigos)
+        {
+            _codigos = codigos;
+        }
+
+        public override void OnActionExecuting(ActionExecutingContext filterContext)
+        {
+            if (!_codigos.Any(Sesion.HasPermission))
+                filterContext.Result = new HttpStatusCodeResult(403, "No tiene permiso para esta acción.");
+        }
+    }
+}

@@ -1,0 +1,36 @@
+using System.Collections.Generic;
+using System.Web;
+
+namespace PPE.Utils
+{
+    /// <summary>
+    /// Datos del usuario que inició sesión.
+    /// </summary>
+    public class SesionModel
+    {
+        public long Id { get; set; }
+        public string UserName { get; set; }
+        public string PrimerNombre { get; set; }
+        public string PrimerApellido { get; set; }
+        public long? UnidadNegocioId { get; set; }
+        public List<string> Permisos { get; set; } = new List<string>();
+    }
+
+    /// <summary>
+    /// Acceso a la sesión del usuario (HttpContext.Current.Session).
+    /// </summary>
+    public static class Sesion
+    {
+        private const string Clave = "SesionModel";
+
+        public static void SetSesionModel(SesionModel model) => HttpContext.Current.Session[Clave] = model;
+
+        public static SesionModel GetSesionModel() => HttpContext.Current?.Session?[Clave] as SesionModel;
+
+        public static long GetId() => GetSesionModel()?.Id ?? 0;
+
+        public static List<string> GetPermisos() => GetSesionModel()?.Permisos ?? new List<string>();
+
+        public static bool HasPermission(string codigo) => GetPermisos().Contains(codigo);
+    }
+}

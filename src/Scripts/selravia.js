@@ -1,0 +1,99 @@
+// SelraVia: envía los formularios por AJAX (ResponseP), llena las tablas (DataTables server-side),
+// los selects dependientes y los árboles de permisos.
+(function () {
+    function post(url, datos) {
+        return fetch(url, { method: 'POST', body: datos, credentials: 'same-origin' })
+            .then(function (r) { if (!r.ok) throw new Error(r.status + ' ' + r.statusText); return r.json(); });
+    }
+
+    function cargarTabla(tabla) {
+        var datos = new FormData();
+        datos.append('draw', 1);
+        datos.append('start', tabla.inicio || 0);
+        datos.append('length', 10);
+        datos.append('search.value', tabla.buscar || '');
+        post(tabla.dataset.url, datos).then(function (r) {
+            var filas = r.data || [], info = document.querySelector('.dt-info');
+            if (filas.length && !tabla.tHead.rows.length) {
+                tabla.tHead.innerHTML = '<tr>' + Object.keys(filas[0]).map(function (k) { return '<th>' + k + '</th>'; }).join('') + '<th></th></tr>';
+            }
+            tabla.tBodies[0].innerHTML = filas.map(function (f) {
+                var celdas = Object.keys(f).map(function (k) { var td = document.createElement('td'); td.textContent = f[k] === null ? '' : f[k]; return td.outerHTML; });
+                var editar = tabla.dataset.editar ? '<td><a class="abrir" href="' + tabla.dataset.editar + '/' + f.Id + '">Editar</a></td>' : '<td></td>';
+                var estado = tabla.dataset.estado ? '<td><button type="button" class="cambiar-estado" data-id="' + f.Id + '" data-estado="' + !f.Estado + '">Cambiar estado</button></td>' : '';
+                return '<tr>' + celdas.join('') + editar + estado + '</tr>';
+            }).join('');
+            if (info) info.textContent = r.error ? r.error : (tabla.inicio || 0) + 1 + '-' + ((tabla.inicio || 0) + filas.length) + ' de ' + r.recordsTotal;
+            tabla.total = r.recordsTotal;
+        });
+    }
+
+    function cargarArbol(div) {
+        fetch(div.dataset.arbol, { credentials: 'same-origin' }).then(function (r) { return r.json(); }).then(function (nodos) {
+            function lista(ns) {
+                return '<ul>' + ns.map(function (n) {
+                    return '<li><label><input type="checkbox" name="' + div.dataset.nombre + '" value="' + n.id + '"' + (n.checked ? ' checked' : '') + '> ' + n.text + '</label>' +
+                        (n.children && n.children.length ? lista(n.children) : '') + '</li>';
+                }).join('') + '</ul>';
+            }
+            div.innerHTML = lista(nodos);
+        });
+    }
+
+    function iniciar(raiz) {
+        raiz.querySelectorAll('table.dt').forEach(cargarTabla);
+        raiz.querySelectorAll('[data-arbol]').forEach(cargarArbol);
+    }
+
+    document.addEventListener('DOMContentLoaded', function () { iniciar(document); });
+
+    document.addEventListener('click', function (e) {
+        var a = e.target.closest('a.abrir'), tabla = document.querySelector('table.dt');
+        if (a) {
+            e.preventDefault();
+            fetch(a.href, { credentials: 'same-origin' }).then(function (r) { return r.text(); }).then(function (html) {
+                var modal = document.getElementById('modal');
+                modal.innerHTML = html;
+                iniciar(modal);
+            });
+        } else if (tabla && e.target.matches('.cambiar-estado')) {
+            var datos = new FormData();
+            datos.append('__RequestVerificationToken', document.querySelector('[name=__RequestVerificationToken]').value);
+            datos.append('Id', e.target.dataset.id);
+            datos.append('Estado', e.target.dataset.estado);
+            post(tabla.dataset.estado, datos).then(function (r) { alert(r.message); cargarTabla(tabla); });
+        } else if (tabla && e.target.matches('.dt-anterior, .dt-siguiente')) {
+            var inicio = (tabla.inicio || 0) + (e.target.matches('.dt-siguiente') ? 10 : -10);
+            if (inicio >= 0 && inicio < (tabla.total || 0)) { tabla.inicio = inicio; cargarTabla(tabla); }
+        }
+    });
+
+    document.addEventListener('input', function (e) {
+        if (e.target.matches('.dt-buscar')) {
+            document.querySelectorAll('table.dt').forEach(function (t) { t.buscar = e.target.value; t.inicio = 0; cargarTabla(t); });
+        }
+    });
+
+    document.addEventListener('change', function (e) {
+        var form = e.target.form;
+        if (!form || e.target.tagName !== 'SELECT') return;
+        form.querySelectorAll('select[data-padre="' + e.target.name + '"]').forEach(function (hijo) {
+            post(hijo.dataset.url + '/' + e.target.value, new FormData()).then(function (opciones) {
+                hijo.innerHTML = '<option value="">Seleccione...</option>' + opciones.map(function (o) {
+                    return '<option value="' + o.Value + '">' + o.Text + '</option>';
+                }).join('');
+            });
+        });
+    });
+
+    document.addEventListener('submit', function (e) {
+        var form = e.target;
+        if (!form.classList.contains('formulario')) return;
+        e.preventDefault();
+        var mensaje = form.querySelector('.mensaje');
+        post(form.action, new FormData(form)).then(function (r) {
+            mensaje.textContent = r.message;
+            if (r.state) document.querySelectorAll('table.dt').forEach(cargarTabla);
+        }).catch(function (err) { mensaje.textContent = err.message; });
+    });
+})();
