@@ -39,9 +39,9 @@ fi
 dotnet build -nologo -v q src/SelraVia.csproj
 stop
 mkdir -p "$run/tmp" src/App_Data/Mail src/App_Data/Uploads
-fastcgi-mono-server4 /applications=/:"$top/src" /socket=tcp:127.0.0.1:9001 > "$run/fastcgi.log" 2>&1 &
+fastcgi-mono-server4 /applications=/:"$top/src" /socket=tcp:127.0.0.1:9001 > "$run/fastcgi.log" 2>&1 < /dev/null &
 echo $! > "$run/fastcgi.pid"
-nginx -p "$run" -c "$top/nginx.conf" &
+nginx -p "$run" -c "$top/nginx.conf" > "$run/nginx.out" 2>&1 < /dev/null &
 echo $! > "$run/nginx.pid"
 for i in $(seq 1 120); do
   curl -s -o /dev/null -m 60 http://127.0.0.1:8080/Cuenta/IniciarSesion && break

@@ -10,11 +10,11 @@ namespace SelraVia.Areas.Parametrizacion.Controllers
 	[Authorize]
 	public class TipoDocumentoController : Controller
 	{
-		TipoDocumentosBl _tipoDocumentoBl;
+		TipoDocumentoBl _tipoDocumentoBl;
 
 		public TipoDocumentoController()
 		{
-			_tipoDocumentoBl = new TipoDocumentosBl(Sesion.GetSesionModel());
+			_tipoDocumentoBl = new TipoDocumentoBl(Sesion.GetSesionModel());
 		}
 
 		#region LISTAR

@@ -1,7 +1,6 @@
 using BL.Parametrizacion;
 using SelraVia.Areas.Parametrizacion.Models;
 using PPE.Utils;
-using PPE.Utils.Exceptions;
 using System.Web;
 using System.Web.Mvc;
 

@@ -1,3 +1,4 @@
+using BL.General;
 using BL.Parametrizacion;
 using PPE.Utils;
 using System.Web;

@@ -1,3 +1,4 @@
+using BL.General;
 using BL.Parametrizacion;
 using Newtonsoft.Json;
 using SelraVia.Areas.Parametrizacion.Models;

@@ -4,6 +4,7 @@ using System;
 using System.Web;
 using System.Web.Mvc;
 
+using BL.General;
 using PPE.Utils;
 
 namespace SelraVia.Areas.Parametrizacion.Controllers

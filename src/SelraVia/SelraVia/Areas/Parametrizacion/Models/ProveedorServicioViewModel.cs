@@ -1,4 +1,3 @@
-using DataAnnotationsExtensions;
 using System.ComponentModel.DataAnnotations;
 
 namespace SelraVia.Areas.Parametrizacion.Models

@@ -1,0 +1,9 @@
+using PPE.Utils;
+
+namespace BL.General
+{
+    public class CategoriaActividadBl : CatalogoBl
+    {
+        public CategoriaActividadBl(SesionModel sesion = null) : base(sesion, "CategoriaActividad", "una categoría de actividad") { }
+    }
+}

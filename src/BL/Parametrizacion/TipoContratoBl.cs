@@ -1,0 +1,9 @@
+using PPE.Utils;
+
+namespace BL.Parametrizacion
+{
+    public class TipoContratoBl : CatalogoBl
+    {
+        public TipoContratoBl(SesionModel sesion = null) : base(sesion, "TipoContrato", "un tipo de contrato en el país", "Pais", "PaisId", "Pais") { }
+    }
+}
