@@ -26,18 +26,20 @@ if [ ${#need[@]} -gt 0 ]; then
   apt-get update -qq && DEBIAN_FRONTEND=noninteractive apt-get install -y -qq "${need[@]}" >/dev/null
 fi
 
-# PostgreSQL and the database
-pg_ctlcluster "$(ls /etc/postgresql | head -n 1)" main start 2>/dev/null || true
+# PostgreSQL and the database (the program is stopped first: it holds connections)
+stop
+pg_ctlcluster "$(ls /etc/postgresql | head -n 1)" main start >/dev/null 2>&1 || true
 until pg_isready -q -h 127.0.0.1; do sleep 1; done
-if [ -z "$(su postgres -c "psql -tAc \"SELECT 1 FROM pg_database WHERE datname = 'selravia'\"")" ]; then
+# The database is made anew when it is missing or db/*.sql changed since it was loaded (its comment holds their checksum).
+sum=$(cat db/*.sql | md5sum | cut -d' ' -f1)
+if [ "$(su postgres -c "psql -tAc \"SELECT shobj_description(oid, 'pg_database') FROM pg_database WHERE datname = 'selravia'\"")" != "$sum" ]; then
   su postgres -c "psql -qc \"CREATE ROLE selravia LOGIN PASSWORD 'selravia'\"" 2>/dev/null || true
-  su postgres -c "psql -qc 'CREATE DATABASE selravia OWNER selravia'"
+  su postgres -c "psql -qc 'DROP DATABASE IF EXISTS selravia' -c 'CREATE DATABASE selravia OWNER selravia' -c \"COMMENT ON DATABASE selravia IS '$sum'\""
   for f in db/*.sql; do PGPASSWORD=selravia psql -q -v ON_ERROR_STOP=1 -h 127.0.0.1 -U selravia -d selravia -f "$f" >/dev/null; done
 fi
 
 # Build and serve
 dotnet build -nologo -v q src/SelraVia.csproj
-stop
 mkdir -p "$run/tmp" src/App_Data/Mail src/App_Data/Uploads
 fastcgi-mono-server4 /applications=/:"$top/src" /socket=tcp:127.0.0.1:9001 > "$run/fastcgi.log" 2>&1 < /dev/null &
 echo $! > "$run/fastcgi.pid"
