@@ -77,7 +77,7 @@ namespace SelraVia.Tests
         /// <summary>Ejecuta SQL en la base del programa (para preparar datos que ninguna página de este módulo crea).</summary>
         public static string Sql(string sql)
         {
-            var psi = new ProcessStartInfo("psql", "-h 127.0.0.1 -U selravia -d selravia -tAc \"" + sql.Replace("\"", "\\\"") + "\"")
+            var psi = new ProcessStartInfo("psql", "-h 127.0.0.1 -U selravia -d " + (Environment.GetEnvironmentVariable("SELRAVIA_DB") ?? "selravia") + " -tAc \"" + sql.Replace("\"", "\\\"") + "\"")
             { RedirectStandardOutput = true, UseShellExecute = false };
             psi.EnvironmentVariables["PGPASSWORD"] = "selravia";
             using (var p = Process.Start(psi))
