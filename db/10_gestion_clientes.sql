@@ -1,0 +1,34 @@
+-- Gestión: clientes y su asociación con las empresas del grupo.
+-- Empresa es de las empresas (issue 6); aquí solo lo que los clientes leen, por si aún no está.
+CREATE TABLE IF NOT EXISTS Empresa (
+    Id bigserial PRIMARY KEY,
+    NombreComercial varchar(100) NOT NULL,
+    LogoPath varchar(300),
+    Estado boolean NOT NULL DEFAULT true
+);
+
+CREATE TABLE Cliente (
+    Id bigserial PRIMARY KEY,
+    NombreLegal varchar(100) NOT NULL,
+    NombreComercial varchar(100) NOT NULL,
+    Nit varchar(20) NOT NULL,
+    PaisId bigint NOT NULL REFERENCES Pais (Id),
+    DepartamentoId bigint NOT NULL REFERENCES Departamento (Id),
+    CiudadId bigint NOT NULL REFERENCES Ciudad (Id),
+    Telefonos varchar(100) NOT NULL,
+    Direccion varchar(100) NOT NULL,
+    FechaAniversario date,
+    CorreoContacto varchar(100),
+    CorreoGerente varchar(100),
+    Estado boolean NOT NULL DEFAULT true
+);
+CREATE UNIQUE INDEX Cliente_Nit ON Cliente (Nit);
+
+CREATE TABLE EmpresaCliente (
+    Id bigserial PRIMARY KEY,
+    EmpresaId bigint NOT NULL REFERENCES Empresa (Id),
+    ClienteId bigint NOT NULL REFERENCES Cliente (Id),
+    Identificador varchar(45) NOT NULL,
+    Estado boolean NOT NULL DEFAULT true
+);
+CREATE UNIQUE INDEX EmpresaCliente_EmpresaCliente ON EmpresaCliente (EmpresaId, ClienteId);

@@ -1,0 +1,15 @@
+using PPE.Utils;
+
+namespace BL.Gestion
+{
+    public class EmpresaBl : BaseBl
+    {
+        public EmpresaBl(SesionModel sesion = null) : base(sesion) { }
+
+        public Transaction ListarOpcionesPorEstadoActivo<T>() =>
+            ConsultarLista<T>("SELECT CAST(Id AS text) AS Value, NombreComercial AS Text FROM Empresa WHERE Estado ORDER BY NombreComercial");
+
+        public Transaction ConsultarNombreLogo<T>(long id) =>
+            ConsultarUno<T>("SELECT Id, NombreComercial, LogoPath FROM Empresa WHERE Id = @id", new { id });
+    }
+}

@@ -1,0 +1,106 @@
+using Newtonsoft.Json.Linq;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Xunit;
+
+namespace SelraVia.Tests
+{
+    /// <summary>Gestión de clientes: el cliente, sus empresas, contactos, contratos, documentos legales y planes de negocio.</summary>
+    public class ClientesTests
+    {
+        private readonly Sitio _sitio = new Sitio();
+        private static readonly Random Azar = new Random();
+
+        internal static Dictionary<string, string> Campos(params object[] pares)
+        {
+            var campos = new Dictionary<string, string>();
+            for (var i = 0; i < pares.Length; i += 2) campos[(string)pares[i]] = Convert.ToString(pares[i + 1]);
+            return campos;
+        }
+
+        internal static void Exito(JObject respuesta) => Assert.True((bool)respuesta["state"], (string)respuesta["message"]);
+
+        /// <summary>País, departamento y ciudad (de Parametrización) para ubicar al cliente.</summary>
+        internal static string[] Ubicacion()
+        {
+            var pais = Sitio.Sql("INSERT INTO Pais (Nombre, Moneda, SimboloMonetario) VALUES ('" + Sitio.Unico("Pais") + "', 'Peso', 'COP') RETURNING Id").Split('\n')[0];
+            var depto = Sitio.Sql("INSERT INTO Departamento (Nombre, PaisId) VALUES ('Depto', " + pais + ") RETURNING Id").Split('\n')[0];
+            var ciudad = Sitio.Sql("INSERT INTO Ciudad (Nombre, DepartamentoId) VALUES ('Ciudad', " + depto + ") RETURNING Id").Split('\n')[0];
+            return new[] { pais, depto, ciudad };
+        }
+
+        /// <summary>Empresa del grupo (la crean las páginas de empresas).</summary>
+        internal static string Empresa() =>
+            Sitio.Sql("INSERT INTO Empresa (NombreComercial) VALUES ('" + Sitio.Unico("Empresa") + "') RETURNING Id").Split('\n')[0];
+
+        internal static string Nit() => Azar.Next(100000000, 999999999) + "-" + Azar.Next(10);
+
+        internal static Dictionary<string, string> DatosCliente(string nombre, string nit, string[] ubicacion) => Campos(
+            "NombreLegal", nombre + " SAS", "NombreComercial", nombre, "Nit", nit, "PaisId", ubicacion[0], "DepartamentoId", ubicacion[1],
+            "CiudadId", ubicacion[2], "Telefonos", "5551234", "Direccion", "Calle 1", "FechaAniversario", "15/03/2010",
+            "CorreoContacto", "contacto@cliente.co", "CorreoGerente", "gerente@cliente.co");
+
+        /// <summary>Crea un cliente por su página y devuelve su Id.</summary>
+        internal static string Cliente(Sitio sitio, string[] ubicacion = null)
+        {
+            var nombre = Sitio.Unico("Cliente");
+            Exito(sitio.Enviar("Gestion/Cliente/Crear", DatosCliente(nombre, Nit(), ubicacion ?? Ubicacion())));
+            return (string)sitio.Listar("Gestion/Cliente/Listar", nombre).Single()["Id"];
+        }
+
+        [Fact]
+        public void ClienteSeCreaListaVeYEdita()
+        {
+            var ubicacion = Ubicacion();
+            var (nombre, nit) = (Sitio.Unico("Cliente"), Nit());
+            Assert.Contains("value=\"" + ubicacion[0] + "\"", _sitio.Pagina("Gestion/Cliente/Crear"));
+            Exito(_sitio.Enviar("Gestion/Cliente/Crear", DatosCliente(nombre, nit, ubicacion)));
+            var id = (string)_sitio.Listar("Gestion/Cliente/Listar", nit).Single()["Id"];
+            Assert.Contains("15/03/2010", _sitio.Pagina("Gestion/Cliente/Ver/" + id));
+            Assert.Contains("Cliente/Editar/" + id, _sitio.Pagina("Gestion/Cliente/Menu/" + id));
+
+            var editar = DatosCliente(nombre + " E", nit, ubicacion);
+            editar["Id"] = id;
+            editar["Telefonos"] = "999";
+            Exito(_sitio.Enviar("Gestion/Cliente/Editar/" + id, editar));
+            var fila = _sitio.Listar("Gestion/Cliente/Listar", nit).Single();
+            Assert.Equal(nombre + " E", (string)fila["NombreComercial"]);
+            Assert.Equal("999", (string)fila["Telefonos"]);
+            Assert.Equal("Ciudad", (string)fila["Ciudad"]);
+        }
+
+        [Fact]
+        public void ClienteRechazaNitRepetidoYCamposVacios()
+        {
+            var (ubicacion, nit) = (Ubicacion(), Nit());
+            Exito(_sitio.Enviar("Gestion/Cliente/Crear", DatosCliente(Sitio.Unico("Cliente"), nit, ubicacion)));
+            Assert.Equal("Ya existe un cliente con ese Nit.", (string)_sitio.Enviar("Gestion/Cliente/Crear", DatosCliente(Sitio.Unico("Cliente"), nit, ubicacion))["message"]);
+            var vacio = DatosCliente("", Nit(), ubicacion);
+            Assert.Equal("Debes diligenciar el formulario correctamente.", (string)_sitio.Enviar("Gestion/Cliente/Crear", vacio)["message"]);
+        }
+
+        [Fact]
+        public void ClienteSeAsociaAEmpresasYSusEstadosDecidenLasOpciones()
+        {
+            var (cliente, empresa) = (Cliente(_sitio), Empresa());
+            Assert.Contains("value=\"" + empresa + "\"", _sitio.Pagina("Gestion/Cliente/Asociar?clienteId=" + cliente));
+            var asociar = Campos("ClienteId", cliente, "EmpresaId", empresa, "Identificador", "CLI-1");
+            Exito(_sitio.Enviar("Gestion/Cliente/Asociar?clienteId=" + cliente, asociar));
+            Assert.Equal("El cliente ya está asociado a esa empresa.", (string)_sitio.Enviar("Gestion/Cliente/Asociar?clienteId=" + cliente, asociar)["message"]);
+            var token = Sitio.Token(_sitio.Pagina("Gestion/Cliente/Ver/" + cliente));
+            var asociacion = ((JArray)_sitio.Json(_sitio.Post("Gestion/Cliente/ListarAsociacionClienteEmpresas/" + cliente, null, Campos("start", 0, "length", 10)))["data"]).Single();
+            Assert.Equal("CLI-1", (string)asociacion["Identificador"]);
+
+            Func<string, JArray> opciones = ruta => (JArray)_sitio.Json(_sitio.Post(ruta, null, Campos("empresaId", empresa)))["data"];
+            Assert.Contains(opciones("Gestion/Cliente/ListarPorEmpresa"), o => (string)o["Value"] == cliente);
+            Exito((JObject)_sitio.Json(_sitio.Post("Gestion/Cliente/CambiarEstadoAsociaionClienteEmpresa", token, Campos("Id", asociacion["Id"], "Estado", "false"))));
+            Assert.DoesNotContain(opciones("Gestion/Cliente/ListarPorEmpresa"), o => (string)o["Value"] == cliente);
+
+            Assert.Contains(opciones("Gestion/Cliente/ListarOpciones"), o => (string)o["Value"] == cliente);
+            Exito((JObject)_sitio.Json(_sitio.Post("Gestion/Cliente/CambiarEstado", token, Campos("Id", cliente, "Estado", "false"))));
+            Assert.DoesNotContain(opciones("Gestion/Cliente/ListarOpciones"), o => (string)o["Value"] == cliente);
+            Assert.DoesNotContain((JArray)_sitio.Json(_sitio.Post("Gestion/Cliente/ListarActivos", null, Campos()))["data"], o => (string)o["Id"] == cliente);
+        }
+    }
+}
