@@ -1,3 +1,5 @@
+// Los controladores de las áreas usan [AuthorizeP] y [HasPermission] también sin importar PPE.Utils.
+global using PPE.Utils;
 using System.Linq;
 using System.Web.Mvc;
 
@@ -17,11 +19,11 @@ namespace PPE.Utils
     /// <summary>
     /// Responde 403 si los permisos de la sesión no tienen alguno de los códigos.
     /// </summary>
-    public class HasPermission : ActionFilterAttribute
+    public class HasPermissionAttribute : ActionFilterAttribute
     {
         private readonly string[] _codigos;
 
-        public HasPermission(params string[] codigos)
+        public HasPermissionAttribute(params string[] codigos)
         {
             _codigos = codigos;
         }
