@@ -27,7 +27,7 @@ namespace PPE.Utils
 
         public static SesionModel GetSesionModel() => HttpContext.Current?.Session?[Clave] as SesionModel;
 
-        public static long GetId() => GetSesionModel()?.Id ?? 0;
+        public static long? GetId() => GetSesionModel()?.Id;
 
         public static List<string> GetPermisos() => GetSesionModel()?.Permisos ?? new List<string>();
 
