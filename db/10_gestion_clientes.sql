@@ -6,6 +6,12 @@ CREATE TABLE IF NOT EXISTS Empresa (
     LogoPath varchar(300),
     Estado boolean NOT NULL DEFAULT true
 );
+-- Cargo es de las empresas (issue 6); los contactos de clientes toman su nombre.
+CREATE TABLE IF NOT EXISTS Cargo (
+    Id bigserial PRIMARY KEY,
+    Nombre varchar(45) NOT NULL,
+    Estado boolean NOT NULL DEFAULT true
+);
 
 CREATE TABLE Cliente (
     Id bigserial PRIMARY KEY,
@@ -32,3 +38,21 @@ CREATE TABLE EmpresaCliente (
     Estado boolean NOT NULL DEFAULT true
 );
 CREATE UNIQUE INDEX EmpresaCliente_EmpresaCliente ON EmpresaCliente (EmpresaId, ClienteId);
+
+-- Contactos del cliente, por empresa (EmpresaClienteContacto) o del cliente solo (ClienteContacto).
+CREATE TABLE ClienteContacto (
+    Id bigserial PRIMARY KEY,
+    ClienteId bigint NOT NULL REFERENCES Cliente (Id),
+    EmpresaId bigint REFERENCES Empresa (Id),
+    PrimerNombre varchar(100) NOT NULL,
+    SegundoNombre varchar(100),
+    PrimerApellido varchar(100) NOT NULL,
+    SegundoApellido varchar(100),
+    Cargo varchar(45) NOT NULL,
+    Correo varchar(100) NOT NULL,
+    Celular varchar(45) NOT NULL,
+    Telefono varchar(45),
+    Mes int NOT NULL,
+    Dia int NOT NULL,
+    Estado boolean NOT NULL DEFAULT true
+);

@@ -102,5 +102,71 @@ namespace SelraVia.Tests
             Assert.DoesNotContain(opciones("Gestion/Cliente/ListarOpciones"), o => (string)o["Value"] == cliente);
             Assert.DoesNotContain((JArray)_sitio.Json(_sitio.Post("Gestion/Cliente/ListarActivos", null, Campos()))["data"], o => (string)o["Id"] == cliente);
         }
+
+        /// <summary>Cliente asociado a una empresa nueva; devuelve { empresa, cliente, asociación }.</summary>
+        internal static string[] ClienteDeEmpresa(Sitio sitio)
+        {
+            var (cliente, empresa) = (Cliente(sitio), Empresa());
+            Exito(sitio.Enviar("Gestion/Cliente/Asociar?clienteId=" + cliente, Campos("ClienteId", cliente, "EmpresaId", empresa, "Identificador", "CLI-" + cliente)));
+            return new[] { empresa, cliente, Sitio.Sql("SELECT Id FROM EmpresaCliente WHERE ClienteId = " + cliente) };
+        }
+
+        private JArray Filas(string ruta, params object[] campos) =>
+            (JArray)_sitio.Json(_sitio.Post(ruta, null, Campos(new object[] { "start", 0, "length", 50 }.Concat(campos).ToArray())))["data"];
+
+        [Fact]
+        public void ContactosDelClienteSeCreanListanYEditan()
+        {
+            var cliente = Cliente(_sitio);
+            var cargo = Sitio.Sql("INSERT INTO Cargo (Nombre) VALUES ('" + Sitio.Unico("Cargo") + "') RETURNING Id").Split('\n')[0];
+            Assert.Contains("ClienteContacto/Listar", _sitio.Pagina("Gestion/ClienteContacto/ListarClientes"));
+            Assert.Contains("value=\"" + cargo + "\"", _sitio.Pagina("Gestion/ClienteContacto/Crear/" + cliente));
+            var contacto = Campos("ClientesId", cliente, "PrimerNombre", "Ana", "PrimerApellido", "Gómez", "Cargo", cargo, "Correo", "ana@cliente.co",
+                "Telefono", "5551234", "Celular", "3001234567", "FechaNacimiento", "20/07/1990", "Estado", "true");
+            Exito(_sitio.Enviar("Gestion/ClienteContacto/Crear/" + cliente, contacto));
+            contacto["PrimerNombre"] = "";
+            Assert.Equal("Debe diligenciar el formulario correctamente.", (string)_sitio.Enviar("Gestion/ClienteContacto/Crear/" + cliente, contacto)["message"]);
+
+            _sitio.Pagina("Gestion/ClienteContacto/Listar/" + cliente);
+            var fila = Filas("Gestion/ClienteContacto/Listar/" + cliente).Single();
+            Assert.Equal("Ana Gómez", (string)fila["NombreCompleto"]);
+            Assert.Equal("Julio", (string)fila["Mes"]);
+            Exito(_sitio.Enviar("Gestion/ClienteContacto/Editar/" + fila["Id"], Campos("Id", fila["Id"], "PrimerNombre", "Ana", "PrimerApellido", "Pérez",
+                "Cargo", "Directora", "Correo", "ana@cliente.co", "Celular", "3001234567", "Mes", 8, "Dia", 21)));
+            fila = Filas("Gestion/ClienteContacto/Listar/" + cliente).Single();
+            Assert.Equal("Ana Pérez Directora Agosto 21", fila["NombreCompleto"] + " " + fila["Cargo"] + " " + fila["Mes"] + " " + fila["Dia"]);
+            Assert.Equal((string)fila["Id"], (string)((JArray)_sitio.Json(_sitio.Post("Gestion/ClienteContacto/ListarOpciones", null, Campos("clienteId", cliente)))["data"]).Single()["Value"]);
+        }
+
+        [Fact]
+        public void EmpresaClienteYSusContactos()
+        {
+            var d = ClienteDeEmpresa(_sitio);
+            var (empresa, cliente, asociacion) = (d[0], d[1], d[2]);
+            Assert.Contains("EmpresaClienteContacto/Listar/" + empresa, _sitio.Pagina("Gestion/EmpresaCliente/Menu/" + empresa));
+            _sitio.Pagina("Gestion/EmpresaCliente/Listar/" + empresa);
+            Assert.Equal(asociacion, (string)Filas("Gestion/EmpresaCliente/Listar/" + empresa).Single()["Id"]);
+            Assert.Contains("Calle 1", _sitio.Pagina("Gestion/EmpresaCliente/Ver/" + asociacion));
+            Assert.Equal(cliente, (string)Filas("Gestion/EmpresaCliente/ListarOpcionesPorEmpresa/" + empresa).Single()["Value"]);
+
+            var ruta = "Gestion/EmpresaClienteContacto/";
+            _sitio.Pagina(ruta + "Listar/" + empresa);
+            Assert.Contains("value=\"" + cliente + "\"", _sitio.Pagina(ruta + "Crear/" + empresa));
+            var contacto = Campos("EmpresaId", empresa, "ClienteId", cliente, "PrimerNombre", "Luis", "PrimerApellido", "Díaz", "Cargo", "Compras",
+                "Correo", "luis@cliente.co", "Celular", "3001234567", "Mes", 13, "Dia", 5);
+            Assert.Equal("Debes diligenciar el formulario correctamente.", (string)_sitio.Enviar(ruta + "Crear/" + empresa, contacto)["message"]);
+            contacto["Mes"] = "3";
+            Exito(_sitio.Enviar(ruta + "Crear/" + empresa, contacto));
+            var fila = Filas(ruta + "Listar/" + empresa, "clienteId", cliente).Single();
+            Assert.Equal("Luis Díaz", (string)fila["NombreCompleto"]);
+            Exito(_sitio.Enviar(ruta + "Editar/" + fila["Id"], Campos("Id", fila["Id"], "PrimerNombre", "Luisa", "PrimerApellido", "Díaz", "Cargo", "Compras",
+                "Correo", "luis@cliente.co", "Celular", "3001234567", "Mes", 3, "Dia", 6)));
+            Assert.Equal("Luisa Díaz", (string)Filas("Gestion/ClienteContacto/Listar/" + cliente, "empresaId", empresa).Single()["NombreCompleto"]);
+
+            Func<JArray> opciones = () => (JArray)_sitio.Json(_sitio.Post(ruta + "ListarOpciones", null, Campos("empresaId", empresa, "clienteId", cliente)))["data"];
+            Assert.Single(opciones());
+            Exito((JObject)_sitio.Json(_sitio.Post(ruta + "CambiarEstado", null, Campos("Id", fila["Id"], "Estado", "false"))));
+            Assert.Empty(opciones());
+        }
     }
 }
