@@ -101,5 +101,26 @@ namespace BL
                 ? new Transaction { Message = "El registro no existe." }
                 : new Transaction { State = TransactionState.Ok, Message = mensaje }, mensajeDuplicado);
         }
+
+        /// <summary>
+        /// Ejecuta un DELETE ... RETURNING y devuelve la fila borrada; un registro que otros usan (llave foránea) responde mensajeEnUso.
+        /// </summary>
+        protected static Transaction Borrar<T>(string sql, object parametros, string mensaje, string mensajeEnUso)
+        {
+            return Ejecutar(c =>
+            {
+                try
+                {
+                    var borrado = c.QueryFirstOrDefault<T>(sql, parametros);
+                    return borrado == null
+                        ? new Transaction { Message = "El registro no existe." }
+                        : new Transaction { State = TransactionState.Ok, Message = mensaje, Result = borrado };
+                }
+                catch (PostgresException ex) when (ex.SqlState == "23503")
+                {
+                    return new Transaction { Message = mensajeEnUso };
+                }
+            });
+        }
     }
 }

@@ -3,7 +3,11 @@
 (function () {
     function post(url, datos) {
         return fetch(url, { method: 'POST', body: datos, credentials: 'same-origin' })
-            .then(function (r) { if (!r.ok) throw new Error(r.status + ' ' + r.statusText); return r.json(); });
+            .then(function (r) {
+                if (!r.ok) throw new Error(r.status + ' ' + r.statusText);
+                // Un formulario que responde con su vista parcial (mensajes en ModelState) devuelve HTML.
+                return (r.headers.get('Content-Type') || '').indexOf('json') >= 0 ? r.json() : r.text();
+            });
     }
 
     function cargarTabla(tabla) {
@@ -21,7 +25,8 @@
                 var celdas = Object.keys(f).map(function (k) { var td = document.createElement('td'); td.textContent = f[k] === null ? '' : f[k]; return td.outerHTML; });
                 var editar = tabla.dataset.editar ? '<td><a class="abrir" href="' + tabla.dataset.editar + '/' + f.Id + '">Editar</a></td>' : '<td></td>';
                 var estado = tabla.dataset.estado ? '<td><button type="button" class="cambiar-estado" data-id="' + f.Id + '" data-estado="' + !f.Estado + '">Cambiar estado</button></td>' : '';
-                return '<tr>' + celdas.join('') + editar + estado + '</tr>';
+                var eliminar = tabla.dataset.eliminar ? '<td><button type="button" class="eliminar" data-id="' + f.Id + '">Eliminar</button></td>' : '';
+                return '<tr>' + celdas.join('') + editar + estado + eliminar + '</tr>';
             }).join('');
             if (info) info.textContent = r.error ? r.error : (tabla.inicio || 0) + 1 + '-' + ((tabla.inicio || 0) + filas.length) + ' de ' + r.recordsTotal;
             tabla.total = r.recordsTotal;
@@ -62,6 +67,11 @@
             datos.append('Id', e.target.dataset.id);
             datos.append('Estado', e.target.dataset.estado);
             post(tabla.dataset.estado, datos).then(function (r) { alert(r.message); cargarTabla(tabla); });
+        } else if (e.target.matches('table.dt .eliminar') && confirm('¿Eliminar el registro?')) {
+            var suya = e.target.closest('table.dt');
+            post(suya.dataset.eliminar + '/' + e.target.dataset.id, new FormData())
+                .then(function (r) { if (r && r.message) alert(r.message); cargarTabla(suya); })
+                .catch(function (err) { alert(err.message); });
         } else if (tabla && e.target.matches('.dt-anterior, .dt-siguiente')) {
             var inicio = (tabla.inicio || 0) + (e.target.matches('.dt-siguiente') ? 10 : -10);
             if (inicio >= 0 && inicio < (tabla.total || 0)) { tabla.inicio = inicio; cargarTabla(tabla); }
@@ -92,6 +102,13 @@
         e.preventDefault();
         var mensaje = form.querySelector('.mensaje');
         post(form.action, new FormData(form)).then(function (r) {
+            if (typeof r === 'string') {
+                var caja = form.parentNode;
+                caja.innerHTML = r;
+                iniciar(caja);
+                document.querySelectorAll('table.dt').forEach(cargarTabla);
+                return;
+            }
             mensaje.textContent = r.message;
             if (r.state) document.querySelectorAll('table.dt').forEach(cargarTabla);
         }).catch(function (err) { mensaje.textContent = err.message; });

@@ -105,6 +105,7 @@ namespace SelraVia.Areas.Gestion.Controllers
             ResponseP response = new ResponseP {
                 message = trans.Message,
                 state = (trans.State == TransactionState.Ok),
+                data = trans.Result,
             };
             return Json(response, JsonRequestBehavior.AllowGet);
         }

@@ -1,0 +1,82 @@
+-- Gestión: tarifario de cada empresa (grupos, subgrupos e ítems con su impuesto), grupos tarifarios y tarifas
+-- de clientes, y el presupuesto general con sus grupos e ítems.
+
+-- Empresa es de las empresas (issue 6, db/06_*): aquí solo lo que estas páginas leen, por si aún no está.
+CREATE TABLE IF NOT EXISTS Empresa (
+    Id bigserial PRIMARY KEY,
+    NombreComercial varchar(125) NOT NULL,
+    Estado boolean NOT NULL DEFAULT true
+);
+ALTER TABLE Empresa ADD COLUMN IF NOT EXISTS PaisId bigint REFERENCES Pais (Id);
+-- Proveedor (issue 11) y Cliente (issue 10): lo mismo.
+CREATE TABLE IF NOT EXISTS Proveedor (
+    Id bigserial PRIMARY KEY,
+    NombreComercial varchar(200) NOT NULL,
+    Estado boolean NOT NULL DEFAULT true
+);
+CREATE TABLE IF NOT EXISTS Cliente (
+    Id bigserial PRIMARY KEY,
+    NombreComercial varchar(100) NOT NULL,
+    Estado boolean NOT NULL DEFAULT true
+);
+
+CREATE TABLE TarifarioGrupo (
+    Id bigserial PRIMARY KEY,
+    EmpresaId bigint NOT NULL REFERENCES Empresa (Id),
+    Nombre varchar(100) NOT NULL
+);
+CREATE UNIQUE INDEX TarifarioGrupo_Nombre ON TarifarioGrupo (EmpresaId, lower(Nombre));
+
+CREATE TABLE TarifarioSubGrupo (
+    Id bigserial PRIMARY KEY,
+    GrupoId bigint NOT NULL REFERENCES TarifarioGrupo (Id),
+    Nombre varchar(100) NOT NULL
+);
+CREATE UNIQUE INDEX TarifarioSubGrupo_Nombre ON TarifarioSubGrupo (GrupoId, lower(Nombre));
+
+CREATE TABLE TarifarioItem (
+    Id bigserial PRIMARY KEY,
+    SubGrupoId bigint NOT NULL REFERENCES TarifarioSubGrupo (Id),
+    Nombre varchar(200) NOT NULL,
+    Tarifa varchar(100) NOT NULL,
+    ImpuestoId bigint NOT NULL REFERENCES Impuesto (Id),
+    Valor varchar(100),
+    Volumen varchar(100) NOT NULL,
+    DescuentosAdicionales varchar(200) NOT NULL
+);
+CREATE UNIQUE INDEX TarifarioItem_Nombre ON TarifarioItem (SubGrupoId, lower(Nombre));
+
+-- Tarifas de los proveedores de un ítem por rango de cantidad; con cliente, la tarifa externa pactada para él.
+CREATE TABLE TarifarioItemProveedor (
+    Id bigserial PRIMARY KEY,
+    TarifarioItemId bigint NOT NULL REFERENCES TarifarioItem (Id),
+    ProveedorId bigint NOT NULL REFERENCES Proveedor (Id),
+    ClienteId bigint REFERENCES Cliente (Id),
+    Minimo bigint NOT NULL,
+    Maximo bigint NOT NULL,
+    Valor double precision NOT NULL,
+    Volumen real NOT NULL DEFAULT 0
+);
+
+-- Grupos tarifarios de los clientes.
+CREATE TABLE ClienteGrupoTarifario (
+    Id bigserial PRIMARY KEY,
+    Nombre varchar(100) NOT NULL,
+    Estado boolean NOT NULL DEFAULT true
+);
+CREATE UNIQUE INDEX ClienteGrupoTarifario_Nombre ON ClienteGrupoTarifario (lower(Nombre));
+
+-- Grupos e ítems del presupuesto general.
+CREATE TABLE PresupuestoGeneralGrupo (
+    Id bigserial PRIMARY KEY,
+    Nombre varchar(45) NOT NULL,
+    Tipo varchar(45) NOT NULL
+);
+CREATE UNIQUE INDEX PresupuestoGeneralGrupo_Nombre ON PresupuestoGeneralGrupo (lower(Nombre));
+
+CREATE TABLE PresupuestoGeneralItem (
+    Id bigserial PRIMARY KEY,
+    GrupoId bigint NOT NULL REFERENCES PresupuestoGeneralGrupo (Id),
+    Nombre varchar(45) NOT NULL
+);
+CREATE UNIQUE INDEX PresupuestoGeneralItem_Nombre ON PresupuestoGeneralItem (GrupoId, lower(Nombre));

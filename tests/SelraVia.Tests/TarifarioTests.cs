@@ -1,0 +1,156 @@
+using Newtonsoft.Json.Linq;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net;
+using Xunit;
+
+namespace SelraVia.Tests
+{
+    /// <summary>Gestión: tarifario de la empresa, grupos tarifarios de clientes y grupos/ítems del presupuesto general.</summary>
+    public class TarifarioTests
+    {
+        private readonly Sitio _sitio = new Sitio();
+
+        private static Dictionary<string, string> Campos(params string[] pares)
+        {
+            var campos = new Dictionary<string, string>();
+            for (var i = 0; i < pares.Length; i += 2) campos[pares[i]] = pares[i + 1];
+            return campos;
+        }
+
+        private static void Exito(JObject respuesta) => Assert.True((bool)respuesta["state"], (string)respuesta["message"]);
+
+        /// <summary>Envía un formulario que responde con su vista parcial; devuelve el HTML con sus mensajes.</summary>
+        private string EnviarHtml(string ruta, Dictionary<string, string> campos)
+        {
+            var respuesta = _sitio.Post(ruta, Sitio.Token(_sitio.Pagina(ruta)), campos);
+            Assert.Equal(HttpStatusCode.OK, respuesta.StatusCode);
+            return WebUtility.HtmlDecode(respuesta.Content.ReadAsStringAsync().Result);
+        }
+
+        private JToken PostJson(string ruta, Dictionary<string, string> campos = null) => _sitio.Json(_sitio.Post(ruta, null, campos ?? Campos()));
+
+        /// <summary>Una empresa con su país y un impuesto de ese país: (empresa, impuesto).</summary>
+        private static (string, string) EmpresaConImpuesto()
+        {
+            var pais = Sitio.Sql("INSERT INTO Pais (Nombre, Moneda, SimboloMonetario) VALUES ('" + Sitio.Unico("Pais") + "', 'Peso', 'COP') RETURNING Id").Split('\n')[0];
+            var impuesto = Sitio.Sql("INSERT INTO Impuesto (Nombre, PaisId, TipoImpuestoId, Porcentaje) VALUES ('IVA', " + pais + ", 1, 19) RETURNING Id").Split('\n')[0];
+            var empresa = Sitio.Sql("INSERT INTO Empresa (NombreComercial, PaisId) VALUES ('" + Sitio.Unico("Empresa") + "', " + pais + ") RETURNING Id").Split('\n')[0];
+            return (empresa, impuesto);
+        }
+
+        /// <summary>Grupo, subgrupo e ítem de la empresa creados por sus formularios: (grupo, subgrupo, ítem).</summary>
+        private (string, string, string) GrupoSubGrupoItem(string empresa, string impuesto)
+        {
+            var r = "Gestion/Tarifario/";
+            Assert.Contains("Grupo creado correctamente.", EnviarHtml(r + "CrearGrupo/" + empresa, Campos("Nombre", "Impresos")));
+            var grupo = (string)_sitio.Listar(r + "ListarGrupo/" + empresa, "Impresos").Single()["Id"];
+            Assert.Contains("value=\"" + grupo + "\"", _sitio.Pagina(r + "CrearSubGrupo/" + empresa));
+            Assert.Contains("Subgrupo creado correctamente.", EnviarHtml(r + "CrearSubGrupo/" + empresa, Campos("NombreGrupo", grupo, "SubNombre", "Volantes")));
+            var subgrupo = (string)_sitio.Listar(r + "ListarSubGrupo/" + empresa, "Volantes").Single()["Id"];
+            Assert.Contains("value=\"" + impuesto + "\"", _sitio.Pagina(r + "CrearItem/" + empresa));
+            Assert.Contains("Ítem creado correctamente.", EnviarHtml(r + "CrearItem/" + empresa, Campos("GesEmpresaId", empresa, "NombreGrupo", grupo,
+                "SubNombre", subgrupo, "Item", "Volante carta", "Tarifas", "Millar", "Impuesto", impuesto, "Valor", "150000", "Volumen", "10", "DescuentosAdicionales", "5%")));
+            var item = (string)_sitio.Listar(r + "ListarItem/" + empresa, "Volante carta").Single()["Id"];
+            return (grupo, subgrupo, item);
+        }
+
+        [Fact]
+        public void TarifarioGrupoRechazaRepetidoYVacioYSeEdita()
+        {
+            var (empresa, _) = EmpresaConImpuesto();
+            var r = "Gestion/Tarifario/";
+            Assert.Contains("ListarGrupo/" + empresa, _sitio.Pagina(r + "Menu/" + empresa));
+            Assert.Contains("Grupo creado correctamente.", EnviarHtml(r + "CrearGrupo/" + empresa, Campos("Nombre", "Digital")));
+            Assert.Contains("Ya existe un grupo con ese nombre en el tarifario.", EnviarHtml(r + "CrearGrupo/" + empresa, Campos("Nombre", "DIGITAL")));
+            Assert.Contains("Debes diligenciar el formulario correctamente.", EnviarHtml(r + "CrearGrupo/" + empresa, Campos("Nombre", "")));
+            var id = (string)_sitio.Listar(r + "ListarGrupo/" + empresa, "Digital").Single()["Id"];
+            Assert.Contains("Grupo editado correctamente.", EnviarHtml(r + "EditarGrupo/" + id, Campos("Id", id, "EmpresaId", empresa, "Nombre", "Digital y redes")));
+            var opciones = PostJson(r + "ListarGrupoPorEmpresa/" + empresa, Campos("term", "redes"))["data"];
+            Assert.Equal("Digital y redes", (string)opciones.Single()["Label"]);
+        }
+
+        [Fact]
+        public void TarifarioSubGrupoEItemSeCreanEditanYConsultan()
+        {
+            var (empresa, impuesto) = EmpresaConImpuesto();
+            var (grupo, subgrupo, item) = GrupoSubGrupoItem(empresa, impuesto);
+            var r = "Gestion/Tarifario/";
+            Assert.Equal("Volantes", (string)((JArray)PostJson(r + "ListaSubgruposPorGrupos/" + grupo)).Single()["Text"]);
+            Assert.Contains("Subgrupo editado correctamente.", EnviarHtml(r + "EditarSubGrupo/" + subgrupo, Campos("Id", subgrupo, "EmpresaId", empresa, "NombreGrupo", grupo, "SubNombre", "Volantes color")));
+            Assert.Contains("selected=\"selected\" value=\"" + subgrupo + "\"", _sitio.Pagina(r + "EditarItem/" + item));
+            Assert.Contains("Ítem editado correctamente.", EnviarHtml(r + "EditarItem/" + item, Campos("Id", item, "GesEmpresaId", empresa, "GrupoId", grupo, "SubGrupoId", subgrupo,
+                "Item", "Volante carta", "Tarifa", "Unidad", "Impuesto", impuesto, "Valor", "200", "Volumen", "20", "DescuentosAdicionales", "0")));
+            var fila = _sitio.Listar(r + "ListarItem/" + empresa, "Volante carta").Single();
+            Assert.Equal("Volantes color", (string)fila["SubNombre"]);
+            Assert.Equal("IVA", (string)fila["Impuesto"]);
+            var consulta = PostJson(r + "ConsultarItemPorId/" + item)["data"];
+            Assert.Equal(("Unidad", "200"), ((string)consulta["Tarifa"], (string)consulta["Valor"]));
+            Assert.Equal(item, (string)PostJson(r + "ListarItemPorGrupo/" + grupo, Campos("term", "carta"))["data"].Single()["Id"]);
+        }
+
+        [Fact]
+        public void TarifarioEliminaSoloLoQueNadieUsaYCargaLaTarifaDelProveedorPorCantidad()
+        {
+            var (empresa, impuesto) = EmpresaConImpuesto();
+            var (grupo, subgrupo, item) = GrupoSubGrupoItem(empresa, impuesto);
+            var r = "Gestion/Tarifario/";
+            var proveedor = Sitio.Sql("INSERT INTO Proveedor (NombreComercial) VALUES ('" + Sitio.Unico("Proveedor") + "') RETURNING Id").Split('\n')[0];
+            var cliente = Sitio.Sql("INSERT INTO Cliente (NombreComercial) VALUES ('" + Sitio.Unico("Cliente") + "') RETURNING Id").Split('\n')[0];
+            Sitio.Sql("INSERT INTO TarifarioItemProveedor (TarifarioItemId, ProveedorId, ClienteId, Minimo, Maximo, Valor, Volumen) VALUES (" +
+                item + ", " + proveedor + ", NULL, 1, 100, 1200, 2), (" + item + ", " + proveedor + ", NULL, 101, 1000, 1000, 3), (" + item + ", " + proveedor + ", " + cliente + ", 1, 1000, 900, 1)");
+
+            Assert.Equal(proveedor, (string)PostJson(r + "ListarProveedoresPorTarifario/" + item)["data"].Single()["Value"]);
+            var tarifa = Campos("proveedorId", proveedor, "tarifarioId", item, "cantidad", "150", "clienteId", cliente);
+            Assert.Equal(1000d, (double)PostJson(r + "CargarTarifa", tarifa)["data"]["Valor"]);
+            Assert.Equal(900d, (double)PostJson(r + "CargarTarifaExterna", tarifa)["data"]["Valor"]);
+            tarifa["cantidad"] = "5000";
+            Assert.Equal("El proveedor no tiene tarifa para esa cantidad.", (string)PostJson(r + "CargarTarifa", tarifa)["message"]);
+
+            var rechazo = _sitio.Post(r + "EliminarGrupo/" + grupo, null, Campos());
+            Assert.Equal(HttpStatusCode.InternalServerError, rechazo.StatusCode);
+            Assert.Equal("No se puede eliminar el grupo porque tiene subgrupos.", rechazo.ReasonPhrase);
+            Assert.Equal(HttpStatusCode.InternalServerError, _sitio.Post(r + "EliminarItem/" + item, null, Campos()).StatusCode);
+            Sitio.Sql("DELETE FROM TarifarioItemProveedor WHERE TarifarioItemId = " + item);
+            foreach (var (accion, id) in new[] { ("EliminarItem/", item), ("EliminarSubGrupo/", subgrupo), ("EliminarGrupo/", grupo) })
+                Assert.Equal(id, (string)PostJson(r + accion + id)["Id"]);
+            Assert.Empty(_sitio.Listar(r + "ListarGrupo/" + empresa, ""));
+        }
+
+        [Fact]
+        public void ClienteGrupoTarifario()
+        {
+            var r = "Gestion/ClienteGrupoTarifario/";
+            var nombre = Sitio.Unico("Grupo");
+            Exito(_sitio.Enviar(r + "Crear", Campos("Nombre", nombre)));
+            Assert.Equal("Ya existe un grupo tarifario con ese nombre.", (string)_sitio.Enviar(r + "Crear", Campos("Nombre", nombre.ToUpper()))["message"]);
+            Assert.Equal("Debe diligenciar el formulario correctamente.", (string)_sitio.Enviar(r + "Crear", Campos("Nombre", "abc"))["message"]);
+            var id = (string)_sitio.Listar(r + "Listar", nombre).Single()["Id"];
+            Exito(_sitio.Enviar(r + "Editar/" + id, Campos("Id", id, "Nombre", nombre + " E", "Estado", "false")));
+            Assert.Equal("Inactivo", (string)_sitio.Listar(r + "Listar", nombre + " E").Single()["Estado"]);
+        }
+
+        [Fact]
+        public void PresupuestoGeneralGruposEItems()
+        {
+            var r = "Gestion/PresupuestoGeneralTarifario/";
+            Assert.Contains("ListarGrupo", _sitio.Pagina(r + "Menu"));
+            var grupo = Sitio.Unico("Ingresos");
+            Exito(_sitio.Enviar(r + "CrearGrupo", Campos("Nombre", grupo, "Tipo", "Ingreso")));
+            Assert.Equal("Ya existe un grupo con ese nombre.", (string)_sitio.Enviar(r + "CrearGrupo", Campos("Nombre", grupo.ToUpper(), "Tipo", "Ingreso"))["message"]);
+            Assert.Equal("Debes diligenciar el formulario correctamente.", (string)_sitio.Enviar(r + "CrearGrupo", Campos("Nombre", grupo + "x", "Tipo", ""))["message"]);
+            var id = (string)_sitio.Json(_sitio.Post(r + "ListarGrupo", null, Campos("search.value", grupo)))["data"].Single()["Id"];
+            Exito(_sitio.Enviar(r + "EditarGrupo/" + id, Campos("Id", id, "Nombre", grupo + " E")));
+            Assert.Contains(PostJson(r + "ListarOpcionesGrupo")["data"], o => (string)o["Text"] == grupo + " E");
+
+            Assert.Contains("value=\"" + id + "\"", _sitio.Pagina(r + "CrearItem"));
+            Exito(_sitio.Enviar(r + "CrearItem", Campos("GrupoId", id, "Nombre", "Fee")));
+            var item = PostJson(r + "ListarItem", Campos("search.value", grupo)).SelectToken("data").Single();
+            Assert.Equal(("Fee", "Ingreso"), ((string)item["Nombre"], (string)item["Tipo"]));
+            Exito(_sitio.Enviar(r + "EditarItem/" + item["Id"], Campos("Id", (string)item["Id"], "GrupoId", id, "Nombre", "Fee mensual")));
+            Assert.Equal("No se puede eliminar el grupo porque tiene ítems.", (string)PostJson(r + "EliminarGrupo/" + id)["message"]);
+            Exito((JObject)PostJson(r + "EliminarItem/" + item["Id"]));
+            Exito((JObject)PostJson(r + "EliminarGrupo/" + id));
+        }
+    }
+}
