@@ -11,5 +11,11 @@ namespace BL.Gestion
 
         public Transaction ConsultarNombreLogo<T>(long id) =>
             ConsultarUno<T>("SELECT Id, NombreComercial, LogoPath FROM Empresa WHERE Id = @id", new { id });
+
+        /// <summary>
+        /// País de la empresa (su Id).
+        /// </summary>
+        public Transaction ConsultarPaisPorId(long id) =>
+            ConsultarUno<long?>("SELECT PaisId FROM Empresa WHERE Id = @id", new { id });
     }
 }
