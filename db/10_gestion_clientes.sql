@@ -56,3 +56,22 @@ CREATE TABLE ClienteContacto (
     Dia int NOT NULL,
     Estado boolean NOT NULL DEFAULT true
 );
+
+-- Briefs de Gestión: cuestionarios de cada unidad de negocio, con sus preguntas (Tráfico los diligencia).
+CREATE TABLE GesBrief (
+    Id bigserial PRIMARY KEY,
+    UnidadNegocioId bigint NOT NULL,
+    Nombre varchar(45) NOT NULL,
+    Estado boolean NOT NULL DEFAULT true
+);
+CREATE UNIQUE INDEX GesBrief_Nombre ON GesBrief (UnidadNegocioId, lower(Nombre));
+
+CREATE TABLE GesBriefPregunta (
+    Id bigserial PRIMARY KEY,
+    GesBriefId bigint NOT NULL REFERENCES GesBrief (Id),
+    Pregunta varchar(1000) NOT NULL,
+    Descripcion varchar(1000),
+    TipoPreguntaBriefId bigint NOT NULL REFERENCES TipoPreguntaBrief (Id),
+    Obligatorio boolean NOT NULL DEFAULT false,
+    Opciones text
+);

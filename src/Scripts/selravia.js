@@ -70,7 +70,9 @@
             post(tabla.dataset.estado, datos).then(function (r) { alert(r.message); cargarTabla(tabla); });
         } else if (e.target.matches('table.dt .eliminar') && confirm('¿Eliminar el registro?')) {
             var suya = e.target.closest('table.dt');
-            post(suya.dataset.eliminar + '/' + e.target.dataset.id, new FormData())
+            var token = document.querySelector('[name=__RequestVerificationToken]'), datosEliminar = new FormData();
+            if (token) datosEliminar.append('__RequestVerificationToken', token.value);
+            post(suya.dataset.eliminar + '/' + e.target.dataset.id, datosEliminar)
                 .then(function (r) { if (r && r.message) alert(r.message); cargarTabla(suya); })
                 .catch(function (err) { alert(err.message); });
         } else if (tabla && e.target.matches('.dt-anterior, .dt-siguiente')) {

@@ -2,14 +2,10 @@ using BL.Gestion;
 using BL.General;
 using SelraVia.Areas.Gestion.Models;
 using SelraVia.Controllers;
-using PPE.Argument;
 using PPE.Utils;
-using System.Data.Entity.Validation;
 using System.Web;
 using System.Web.Mvc;
 using System.Web.Util;
-using BL.Contratos.Interface;
-using PPE.Utils.Session;
 
 namespace SelraVia.Areas.Gestion.Controllers
 {
@@ -97,7 +93,7 @@ namespace SelraVia.Areas.Gestion.Controllers
         [HasPermission("GES-BRIEF_CREAR")]
         public ActionResult CrearPregunta()
         {
-            var briefPreguntaTipoBl = new BriefPreguntaTipoBl();
+            var briefPreguntaTipoBl = new BL.Parametrizacion.TipoPreguntaBriefBl();
             var transaction = briefPreguntaTipoBl.ListarOpciones<SelectListItem>();
             if (transaction.State == TransactionState.Error) return new HttpStatusCodeResult(500, transaction.Message);
 
@@ -178,7 +174,7 @@ namespace SelraVia.Areas.Gestion.Controllers
         [HasPermission("GES-BRIEF_EDITAR")]
         public ActionResult CrearPreguntaEditar(long id)
         {
-            var briefPreguntaTipoBl = new BriefPreguntaTipoBl();
+            var briefPreguntaTipoBl = new BL.Parametrizacion.TipoPreguntaBriefBl();
             var transaction = briefPreguntaTipoBl.ListarOpciones<SelectListItem>();
             if (transaction.State == TransactionState.Error) return new HttpStatusCodeResult(500, transaction.Message);
 
@@ -223,7 +219,7 @@ namespace SelraVia.Areas.Gestion.Controllers
 
             var model = transaction.Result as EditarPreguntaBriefViewModel;
 
-            var briefPreguntaTipoBl = new BriefPreguntaTipoBl();
+            var briefPreguntaTipoBl = new BL.Parametrizacion.TipoPreguntaBriefBl();
             transaction = briefPreguntaTipoBl.ListarOpciones<SelectListItem>();
 
             if (transaction.State == TransactionState.Error)

@@ -47,7 +47,7 @@ namespace SelraVia.Areas.Gestion.Models
                     {
                         return null;
                     }
-                    return String.Join(",", this.ListaOpciones.ToArray());
+                    return Utils.SerializeJsonFromList<String>(this.ListaOpciones);
                 }
             }
         }
