@@ -80,3 +80,24 @@ CREATE TABLE PresupuestoGeneralItem (
     Nombre varchar(45) NOT NULL
 );
 CREATE UNIQUE INDEX PresupuestoGeneralItem_Nombre ON PresupuestoGeneralItem (GrupoId, lower(Nombre));
+
+-- Tarifas de cada cliente, en un grupo tarifario.
+CREATE TABLE ClienteTarifario (
+    Id bigserial PRIMARY KEY,
+    ClienteId bigint NOT NULL REFERENCES Cliente (Id),
+    Nombre varchar(100) NOT NULL,
+    Tarifa numeric(18,3) NOT NULL,
+    GrupoTarifarioId bigint NOT NULL REFERENCES ClienteGrupoTarifario (Id),
+    Estado boolean NOT NULL DEFAULT true
+);
+CREATE UNIQUE INDEX ClienteTarifario_Nombre ON ClienteTarifario (ClienteId, lower(Nombre));
+
+-- Tarifas de los clientes de una empresa.
+CREATE TABLE EmpresaClienteTarifario (
+    Id bigserial PRIMARY KEY,
+    EmpresaId bigint NOT NULL REFERENCES Empresa (Id),
+    ClienteId bigint NOT NULL REFERENCES Cliente (Id),
+    Nombre varchar(100) NOT NULL,
+    Tarifa integer NOT NULL
+);
+CREATE UNIQUE INDEX EmpresaClienteTarifario_Nombre ON EmpresaClienteTarifario (EmpresaId, ClienteId, lower(Nombre));

@@ -25,8 +25,9 @@
                 var celdas = Object.keys(f).map(function (k) { var td = document.createElement('td'); td.textContent = f[k] === null ? '' : f[k]; return td.outerHTML; });
                 var editar = tabla.dataset.editar ? '<td><a class="abrir" href="' + tabla.dataset.editar + '/' + f.Id + '">Editar</a></td>' : '<td></td>';
                 var estado = tabla.dataset.estado ? '<td><button type="button" class="cambiar-estado" data-id="' + f.Id + '" data-estado="' + !f.Estado + '">Cambiar estado</button></td>' : '';
+                var ver = tabla.dataset.ver ? '<td><a href="' + tabla.dataset.ver + '/' + f.Id + '">' + (tabla.dataset.verTexto || 'Ver') + '</a></td>' : '';
                 var eliminar = tabla.dataset.eliminar ? '<td><button type="button" class="eliminar" data-id="' + f.Id + '">Eliminar</button></td>' : '';
-                return '<tr>' + celdas.join('') + editar + estado + eliminar + '</tr>';
+                return '<tr>' + celdas.join('') + editar + estado + eliminar + ver + '</tr>';
             }).join('');
             if (info) info.textContent = r.error ? r.error : (tabla.inicio || 0) + 1 + '-' + ((tabla.inicio || 0) + filas.length) + ' de ' + r.recordsTotal;
             tabla.total = r.recordsTotal;

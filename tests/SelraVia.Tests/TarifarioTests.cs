@@ -1,5 +1,6 @@
 using Newtonsoft.Json.Linq;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Net;
 using Xunit;
@@ -128,6 +129,45 @@ namespace SelraVia.Tests
             var id = (string)_sitio.Listar(r + "Listar", nombre).Single()["Id"];
             Exito(_sitio.Enviar(r + "Editar/" + id, Campos("Id", id, "Nombre", nombre + " E", "Estado", "false")));
             Assert.Equal("Inactivo", (string)_sitio.Listar(r + "Listar", nombre + " E").Single()["Estado"]);
+        }
+
+        [Fact]
+        public void ClienteTarifarioSeCreaEditaYCambiaDeEstado()
+        {
+            var cliente = ClientesTests.Cliente(_sitio);
+            var grupo = Sitio.Unico("Grupo");
+            Exito(_sitio.Enviar("Gestion/ClienteGrupoTarifario/Crear", Campos("Nombre", grupo)));
+            var grupoId = (string)_sitio.Listar("Gestion/ClienteGrupoTarifario/Listar", grupo).Single()["Id"];
+            var r = "Gestion/ClienteTarifario/";
+            Assert.Contains("data-ver=\"/Gestion/ClienteTarifario/Listar\"", _sitio.Pagina(r + "ListarClientes"));
+            Assert.Contains("value=\"" + grupoId + "\"", _sitio.Pagina(r + "Crear/" + cliente));
+            Exito(_sitio.Enviar(r + "Crear/" + cliente, Campos("ClienteId", cliente, "Nombre", "Hora creativa", "Tarifa", "85000.5", "GrupoTarifarioId", grupoId)));
+            Assert.Equal("Ya existe una tarifa con ese nombre para el cliente.",
+                (string)_sitio.Enviar(r + "Crear/" + cliente, Campos("ClienteId", cliente, "Nombre", "HORA CREATIVA", "Tarifa", "1", "GrupoTarifarioId", grupoId))["message"]);
+            Assert.Equal("Debe diligenciar el formulario correctamente.",
+                (string)_sitio.Enviar(r + "Crear/" + cliente, Campos("ClienteId", cliente, "Nombre", "", "Tarifa", "1", "GrupoTarifarioId", grupoId))["message"]);
+            var id = (string)_sitio.Listar(r + "Listar/" + cliente, "Hora creativa").Single()["Id"];
+            Exito(_sitio.Enviar(r + "Editar/" + id, Campos("Id", id, "ClienteId", cliente, "Nombre", "Hora senior", "Tarifa", "95000", "GrupoTarifarioId", grupoId)));
+            Assert.Equal(id, (string)_sitio.Json(_sitio.Get(r + "CambiarEstado/" + id + "?estado=false"))["Id"]);
+            var fila = _sitio.Listar(r + "Listar/" + cliente, "Hora senior").Single();
+            Assert.Equal((95000m, false, grupo), ((decimal)fila["Tarifa"], (bool)fila["Estado"], (string)fila["GrupoTarifario"]));
+            Assert.Equal(95000m, decimal.Parse((string)PostJson(r + "ConsultarItemPorId/" + id)["data"]["Tarifa"], CultureInfo.InvariantCulture));
+        }
+
+        [Fact]
+        public void EmpresaClienteTarifarioOfreceLosClientesDeLaEmpresa()
+        {
+            var (empresa, _) = EmpresaConImpuesto();
+            var cliente = ClientesTests.Cliente(_sitio);
+            var r = "Gestion/EmpresaClienteTarifario/";
+            Assert.DoesNotContain("value=\"" + cliente + "\"", _sitio.Pagina(r + "Crear/" + empresa));
+            Sitio.Sql("INSERT INTO EmpresaCliente (EmpresaId, ClienteId, Identificador) VALUES (" + empresa + ", " + cliente + ", 'A1')");
+            Assert.Contains("value=\"" + cliente + "\"", _sitio.Pagina(r + "Crear/" + empresa));
+            Assert.Contains("Tarifa creada correctamente.", EnviarHtml(r + "Crear/" + empresa, Campos("ClienteId", cliente, "Nombre", "Fee mensual", "Tarifa", "1500000")));
+            Assert.Contains("Ya existe una tarifa con ese nombre para el cliente en la empresa.",
+                EnviarHtml(r + "Crear/" + empresa, Campos("ClienteId", cliente, "Nombre", "FEE MENSUAL", "Tarifa", "1")));
+            Assert.Contains("Debes diligenciar el formulario correctamente.", EnviarHtml(r + "Crear/" + empresa, Campos("ClienteId", cliente, "Nombre", "Otra", "Tarifa", "abc")));
+            Assert.Equal(1500000, (int)_sitio.Listar(r + "Listar/" + empresa, "Fee mensual").Single()["Tarifa"]);
         }
 
         [Fact]
