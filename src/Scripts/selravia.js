@@ -21,7 +21,9 @@
                 var celdas = Object.keys(f).map(function (k) { var td = document.createElement('td'); td.textContent = f[k] === null ? '' : f[k]; return td.outerHTML; });
                 var editar = tabla.dataset.editar ? '<td><a class="abrir" href="' + tabla.dataset.editar + '/' + f.Id + '">Editar</a></td>' : '<td></td>';
                 var estado = tabla.dataset.estado ? '<td><button type="button" class="cambiar-estado" data-id="' + f.Id + '" data-estado="' + !f.Estado + '">Cambiar estado</button></td>' : '';
-                return '<tr>' + celdas.join('') + editar + estado + '</tr>';
+                var ver = tabla.dataset.ver ? '<td><a href="' + tabla.dataset.ver + '/' + f.Id + '">' + (tabla.dataset.verTexto || 'Ver') + '</a></td>' : '';
+                var eliminar = tabla.dataset.eliminar ? '<td><button type="button" class="eliminar" data-id="' + f.Id + '">Eliminar</button></td>' : '';
+                return '<tr>' + celdas.join('') + editar + estado + ver + eliminar + '</tr>';
             }).join('');
             if (info) info.textContent = r.error ? r.error : (tabla.inicio || 0) + 1 + '-' + ((tabla.inicio || 0) + filas.length) + ' de ' + r.recordsTotal;
             tabla.total = r.recordsTotal;
@@ -48,7 +50,7 @@
     document.addEventListener('DOMContentLoaded', function () { iniciar(document); });
 
     document.addEventListener('click', function (e) {
-        var a = e.target.closest('a.abrir'), tabla = document.querySelector('table.dt');
+        var a = e.target.closest('a.abrir'), tabla = e.target.closest('table.dt') || document.querySelector('table.dt');
         if (a) {
             e.preventDefault();
             fetch(a.href, { credentials: 'same-origin' }).then(function (r) { return r.text(); }).then(function (html) {
@@ -62,6 +64,8 @@
             datos.append('Id', e.target.dataset.id);
             datos.append('Estado', e.target.dataset.estado);
             post(tabla.dataset.estado, datos).then(function (r) { alert(r.message); cargarTabla(tabla); });
+        } else if (tabla && e.target.matches('.eliminar')) {
+            post(tabla.dataset.eliminar + '/' + e.target.dataset.id, new FormData()).then(function (r) { alert(r.message); cargarTabla(tabla); });
         } else if (tabla && e.target.matches('.dt-anterior, .dt-siguiente')) {
             var inicio = (tabla.inicio || 0) + (e.target.matches('.dt-siguiente') ? 10 : -10);
             if (inicio >= 0 && inicio < (tabla.total || 0)) { tabla.inicio = inicio; cargarTabla(tabla); }

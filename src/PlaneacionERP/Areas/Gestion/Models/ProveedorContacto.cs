@@ -67,4 +67,18 @@ namespace SelraVia.Areas.Gestion.Models.ProveedorContacto
         public bool Estado { get; set; }
         
     }
+    /// <summary>
+    ///  Fila de la lista de contactos de un proveedor
+    /// </summary>
+    public class ProveedorContactoViewModel
+    {
+        public long Id { get; set; }
+        public string Nombre { get; set; }
+        public string Cargo { get; set; }
+        public string Correo { get; set; }
+        public string Telefono { get; set; }
+        public string Celular { get; set; }
+        public string FechaNacimiento { get; set; }
+        public bool Estado { get; set; }
+    }
 }

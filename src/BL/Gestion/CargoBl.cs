@@ -1,0 +1,15 @@
+using PPE.Utils;
+
+namespace BL.Gestion
+{
+    /// <summary>
+    /// Cargos (issue 6); aquí solo las opciones que pide la edición de contactos de proveedor.
+    /// </summary>
+    public class CargoBl : BaseBl
+    {
+        public CargoBl(SesionModel sesion = null) : base(sesion) { }
+
+        public Transaction ListarOpciones<T>() =>
+            ConsultarLista<T>("SELECT CAST(Id AS text) AS Value, Nombre AS Text FROM Cargo WHERE Estado ORDER BY Nombre");
+    }
+}

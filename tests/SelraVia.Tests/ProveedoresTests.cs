@@ -1,0 +1,157 @@
+using Newtonsoft.Json.Linq;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Xunit;
+
+namespace SelraVia.Tests
+{
+    /// <summary>Gestión: proveedores, sus empresas, servicios, contactos y tarifas.</summary>
+    public class ProveedoresTests
+    {
+        private readonly Sitio _sitio = new Sitio();
+
+        private static Dictionary<string, string> Campos(params string[] pares)
+        {
+            var campos = new Dictionary<string, string>();
+            for (var i = 0; i < pares.Length; i += 2) campos[pares[i]] = pares[i + 1];
+            return campos;
+        }
+
+        private static void Exito(JObject respuesta) => Assert.True((bool)respuesta["state"], (string)respuesta["message"]);
+
+        private static string Mensaje(JToken respuesta) => (string)respuesta["message"];
+
+        private JArray Filas(string ruta) =>
+            (JArray)_sitio.Json(_sitio.Post(ruta, null, Campos("start", "0", "length", "50")))["data"];
+
+        /// <summary>Empresa, país, departamento y ciudad que ninguna página de este módulo crea.</summary>
+        public static string Empresa() =>
+            Sitio.Sql("WITH p AS (INSERT INTO Pais (Nombre, Moneda, SimboloMonetario) VALUES ('" + Sitio.Unico("Pais") + "', 'Peso', 'COP') RETURNING Id), " +
+                "d AS (INSERT INTO Departamento (Nombre, PaisId) SELECT 'Antioquia', Id FROM p RETURNING Id, PaisId), " +
+                "c AS (INSERT INTO Ciudad (Nombre, DepartamentoId) SELECT 'Medellín', Id FROM d RETURNING Id, DepartamentoId), " +
+                "e AS (INSERT INTO Empresa (NombreComercial, PaisId) SELECT '" + Sitio.Unico("Empresa") + "', Id FROM p RETURNING Id) " +
+                "SELECT e.Id || ',' || d.PaisId || ',' || d.Id || ',' || c.Id FROM e, d, c");
+
+        private static Dictionary<string, string> DatosProveedor(string nombre, string nit, string[] ubicacion) => Campos("NombreComercial", nombre,
+            "NombreLegal", nombre + " SAS", "Nit", nit, "ParPaisId", ubicacion[1], "ParDepartamentoId", ubicacion[2], "ParCiudadId", ubicacion[3],
+            "Direccion", "Calle 1", "Telefono", "6041234", "Correo", "ventas@proveedor.co", "FechaConstitucion", "01/02/2010", "CorreoGerente", "gerente@proveedor.co");
+
+        /// <summary>Crea un proveedor asociado a la empresa (día de pago 15) y devuelve su fila de la lista.</summary>
+        public static JToken Proveedor(Sitio sitio, string[] ubicacion, string nombre = null)
+        {
+            nombre = nombre ?? Sitio.Unico("Proveedor");
+            var nit = new Random().Next(10000000, 99999999) + "-" + new Random().Next(10);
+            var datos = DatosProveedor(nombre, nit, ubicacion);
+            datos["Empresas[0].EmpresaId"] = ubicacion[0];
+            datos["Empresas[0].DiaPago"] = "15";
+            Exito(sitio.Enviar("Gestion/Proveedor/Crear", datos));
+            return sitio.Listar("Gestion/Proveedor/Listar", nit).Single();
+        }
+
+        [Fact]
+        public void ProveedorSeCreaConSuEmpresaSeEditaYCambiaDeEstado()
+        {
+            var ubicacion = Empresa().Split(',');
+            Assert.Contains("value=\"" + ubicacion[1] + "\"", _sitio.Pagina("Gestion/Proveedor/Crear"));
+            Assert.Contains("value=\"" + ubicacion[0] + "\"", _sitio.Pagina("Gestion/Proveedor/Asociar"));
+            var nombre = Sitio.Unico("Proveedor");
+            var fila = Proveedor(_sitio, ubicacion, nombre);
+            var (id, nit) = ((string)fila["Id"], (string)fila["Nit"]);
+            Assert.Equal("Ya existe un proveedor con ese documento.", Mensaje(_sitio.Enviar("Gestion/Proveedor/Crear", DatosProveedor(nombre + "x", nit, ubicacion))));
+            var vacio = DatosProveedor("", "123-4", ubicacion);
+            Assert.Equal("Debes diligenciar el formulario correctamente.", Mensaje(_sitio.Enviar("Gestion/Proveedor/Crear", vacio)));
+
+            var ver = _sitio.Pagina("Gestion/Proveedor/Ver/" + id);
+            Assert.Contains("<td>15</td>", ver);
+            Assert.Contains("Medell&#237;n", ver);
+            var editar = DatosProveedor(nombre + " E", nit, ubicacion);
+            editar["Id"] = id;
+            Assert.Contains("selected=\"selected\" value=\"" + ubicacion[3] + "\"", _sitio.Pagina("Gestion/Proveedor/Editar/" + id));
+            Exito(_sitio.Enviar("Gestion/Proveedor/Editar/" + id, editar));
+            Assert.Equal(nombre + " E", (string)_sitio.Listar("Gestion/Proveedor/Listar", nit).Single()["NombreComercial"]);
+
+            _sitio.Json(_sitio.Post("Gestion/Proveedor/CambiarEstado", null, Campos("Id", id, "Estado", "false")));
+            Assert.False((bool)_sitio.Listar("Gestion/Proveedor/Listar", nit).Single()["Estado"]);
+        }
+
+        [Fact]
+        public void ProveedorSeAsociaAEmpresasYServicios()
+        {
+            var ubicacion = Empresa().Split(',');
+            var id = (string)Proveedor(_sitio, ubicacion)["Id"];
+            var otra = Empresa().Split(',')[0];
+            Assert.Contains("value=\"" + otra + "\"", _sitio.Pagina("Gestion/Proveedor/CrearAsociacion/" + id));
+            var asociar = Campos("Id", id, "EmpresaId", otra, "DiaPago", "20");
+            Exito((JObject)_sitio.Json(_sitio.Post("Gestion/Proveedor/CrearAsociacionEmpresaProveedor", null, asociar)));
+            Assert.Equal("El proveedor ya está asociado a esa empresa.", Mensaje(_sitio.Json(_sitio.Post("Gestion/Proveedor/CrearAsociacionEmpresaProveedor", null, asociar))));
+            var asociacion = Filas("Gestion/Proveedor/ListarAsociacionEmpresasProveedor/" + id).Single(f => (string)f["EmpresaId"] == otra);
+            _sitio.Pagina("Gestion/Proveedor/EditarAsociacionEmpresasProveedor/" + asociacion["Id"]);
+            Exito((JObject)_sitio.Json(_sitio.Post("Gestion/Proveedor/EditarAsociacionEmpresaProveedor", null, Campos("AsociacionId", (string)asociacion["Id"], "Dias", "5"))));
+            Exito((JObject)_sitio.Json(_sitio.Post("Gestion/Proveedor/CambiarEstadoAsociacion", null, Campos("Id", (string)asociacion["Id"], "Estado", "false"))));
+            asociacion = Filas("Gestion/Proveedor/ListarAsociacionEmpresasProveedor/" + id).Single(f => (string)f["EmpresaId"] == otra);
+            Assert.Equal((5, "Inactivo"), ((int)asociacion["DiaPago"], (string)asociacion["DescripcionEstado"]));
+
+            var servicio = Sitio.Unico("Servicio");
+            var servicioId = Sitio.Sql("WITH s AS (INSERT INTO ProveedorServicio (Nombre) VALUES ('" + servicio + "') RETURNING Id) SELECT Id FROM s");
+            Assert.Contains(servicio, _sitio.Pagina("Gestion/Proveedor/Servicios/" + id + "?nombre=Prov"));
+            var crear = "Gestion/Proveedor/CrearAsociacionServicio?servicioId=" + servicioId + "&proveedorId=" + id;
+            Exito((JObject)_sitio.Json(_sitio.Get(crear)));
+            Assert.Equal("El servicio ya está asociado al proveedor.", Mensaje(_sitio.Json(_sitio.Get(crear))));
+            Assert.Equal(servicio, (string)Filas("Gestion/Proveedor/Listar").Single(f => (string)f["Id"] == id)["TipoProveedor"]);
+            var asignado = Filas("Gestion/Proveedor/ListarServicios/" + id).Single();
+            Exito((JObject)_sitio.Json(_sitio.Post("Gestion/Proveedor/EliminarAsociacionServicio/" + asignado["Id"], null, Campos())));
+            Assert.Empty(Filas("Gestion/Proveedor/ListarServicios/" + id));
+        }
+
+        [Fact]
+        public void GruposEItemsTarifariosDelProveedor()
+        {
+            var id = (string)Proveedor(_sitio, Empresa().Split(','))["Id"];
+            var grupo = Sitio.Unico("Grupo");
+            Exito(_sitio.Enviar("Gestion/ProveedorGrupoTarifario/Crear", Campos("Nombre", grupo, "Estado", "true")));
+            Assert.Equal("Ya existe un grupo tarifario con ese nombre.", Mensaje(_sitio.Enviar("Gestion/ProveedorGrupoTarifario/Crear", Campos("Nombre", grupo.ToUpper(), "Estado", "true"))));
+            Assert.Equal("Debe diligenciar el formulario correctamente.", Mensaje(_sitio.Enviar("Gestion/ProveedorGrupoTarifario/Crear", Campos("Nombre", "abc"))));
+            var grupoId = (string)_sitio.Listar("Gestion/ProveedorGrupoTarifario/Listar", grupo).Single()["Id"];
+            Exito(_sitio.Enviar("Gestion/ProveedorGrupoTarifario/Editar/" + grupoId, Campos("Id", grupoId, "Nombre", grupo + " E", "Estado", "true")));
+            Assert.Equal("Activo", (string)_sitio.Listar("Gestion/ProveedorGrupoTarifario/Listar", grupo + " E").Single()["Estado"]);
+
+            _sitio.Pagina("Gestion/ProveedorItemTarifario/ListarProveedores");
+            _sitio.Pagina("Gestion/ProveedorItemTarifario/Listar/" + id);
+            Assert.Contains(grupo + " E", _sitio.Pagina("Gestion/ProveedorItemTarifario/Crear?idProveedor=" + id));
+            var item = Campos("ProveedorId", id, "Nombre", "Camión 5t", "GrupoTarifarioId", grupoId, "ValorUnitario", "150000", "Estado", "true");
+            Exito(_sitio.Enviar("Gestion/ProveedorItemTarifario/Crear?idProveedor=" + id, item));
+            Assert.Equal("El proveedor ya tiene un ítem tarifario con ese nombre.", Mensaje(_sitio.Enviar("Gestion/ProveedorItemTarifario/Crear?idProveedor=" + id, item)));
+            item["ValorUnitario"] = "15,5";
+            item["Nombre"] = "Camión 7t";
+            Assert.Equal("Debe diligenciar el formulario correctamente.", Mensaje(_sitio.Enviar("Gestion/ProveedorItemTarifario/Crear?idProveedor=" + id, item)));
+            var itemId = (string)_sitio.Listar("Gestion/ProveedorItemTarifario/Listar/" + id, "").Single()["Id"];
+            Exito(_sitio.Enviar("Gestion/ProveedorItemTarifario/Editar/" + itemId, Campos("Id", itemId, "ProveedorId", id, "Nombre", "Camión 5t",
+                "GrupoTarifarioId", grupoId, "ValorUnitario", "170000", "Estado", "true")));
+            Exito((JObject)_sitio.Json(_sitio.Post("Gestion/ProveedorItemTarifario/ModificarEstado", null, Campos("id", itemId, "estado", "false"))));
+            var fila = _sitio.Listar("Gestion/ProveedorItemTarifario/Listar/" + id, "").Single();
+            Assert.Equal(("170000", grupo + " E", false), ((string)fila["ValorUnitario"], (string)fila["GrupoTarifario"], (bool)fila["Estado"]));
+        }
+
+        [Fact]
+        public void ContactosDelProveedor()
+        {
+            var id = (string)Proveedor(_sitio, Empresa().Split(','))["Id"];
+            _sitio.Pagina("Gestion/ProveedorContacto/ListarProveedores");
+            var contacto = Campos("ProveedoresId", id, "PrimerNombre", "Ana", "PrimerApellido", "Ruiz", "Cargo", "Ventas", "Correo", "ana@sur.co",
+                "Telefono", "6041234", "Celular", "3001234567", "FechaNacimiento", "15/03/1990", "Estado", "true");
+            Exito(_sitio.Enviar("Gestion/ProveedorContacto/Crear/" + id, contacto));
+            Assert.Equal("El proveedor ya tiene un contacto con ese correo.", Mensaje(_sitio.Enviar("Gestion/ProveedorContacto/Crear/" + id, contacto)));
+            contacto["FechaNacimiento"] = "1990-03-15";
+            contacto["Correo"] = "otra@sur.co";
+            Assert.Equal("Debe diligenciar el formulario correctamente.", Mensaje(_sitio.Enviar("Gestion/ProveedorContacto/Crear/" + id, contacto)));
+            var contactoId = (string)_sitio.Listar("Gestion/ProveedorContacto/Listar/" + id, "").Single()["Id"];
+            Assert.Contains("value=\"15/03/1990\"", _sitio.Pagina("Gestion/ProveedorContacto/Editar/" + contactoId));
+            Exito(_sitio.Enviar("Gestion/ProveedorContacto/Editar/" + contactoId, Campos("Id", contactoId, "ProveedoresId", id, "PrimerNombre", "Ana",
+                "SegundoNombre", "María", "PrimerApellido", "Ruiz", "Cargo", "Gerente", "Correo", "ana@sur.co", "Telefono", "6041234",
+                "Celular", "3001234567", "FechaNacimiento", "16/03/1990", "Estado", "false")));
+            var fila = _sitio.Listar("Gestion/ProveedorContacto/Listar/" + id, "").Single();
+            Assert.Equal(("Ana María Ruiz", "Gerente", "16/03/1990", false), ((string)fila["Nombre"], (string)fila["Cargo"], (string)fila["FechaNacimiento"], (bool)fila["Estado"]));
+        }
+    }
+}
