@@ -12,8 +12,10 @@ namespace BL.Gestion
         public Transaction ConsultarNombreLogo<T>(long id) =>
             ConsultarUno<T>("SELECT Id, NombreComercial, LogoPath FROM Empresa WHERE Id = @id", new { id });
 
-        /// <summary>El Id del país de la empresa.</summary>
+        /// <summary>
+        /// País de la empresa (su Id).
+        /// </summary>
         public Transaction ConsultarPaisPorId(long id) =>
-            ConsultarUno<long>("SELECT PaisId FROM Empresa WHERE Id = @id AND PaisId IS NOT NULL", new { id });
+            ConsultarUno<long?>("SELECT PaisId FROM Empresa WHERE Id = @id", new { id });
     }
 }
