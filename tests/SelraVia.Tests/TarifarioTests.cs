@@ -95,7 +95,7 @@ namespace SelraVia.Tests
             var (empresa, impuesto) = EmpresaConImpuesto();
             var (grupo, subgrupo, item) = GrupoSubGrupoItem(empresa, impuesto);
             var r = "Gestion/Tarifario/";
-            var proveedor = Sitio.Sql("INSERT INTO Proveedor (NombreComercial) VALUES ('" + Sitio.Unico("Proveedor") + "') RETURNING Id").Split('\n')[0];
+            var proveedor = (string)ProveedoresTests.Proveedor(_sitio, ProveedoresTests.Empresa().Split(','))["Id"];
             var cliente = ClientesTests.Cliente(_sitio);
             Sitio.Sql("INSERT INTO TarifarioItemProveedor (TarifarioItemId, ProveedorId, ClienteId, Minimo, Maximo, Valor, Volumen) VALUES (" +
                 item + ", " + proveedor + ", NULL, 1, 100, 1200, 2), (" + item + ", " + proveedor + ", NULL, 101, 1000, 1000, 3), (" + item + ", " + proveedor + ", " + cliente + ", 1, 1000, 900, 1)");
