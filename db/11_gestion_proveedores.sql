@@ -1,18 +1,7 @@
 -- Gestión: proveedores, sus empresas, servicios, contactos, documentos legales y tarifas.
 
--- Empresa y Cargo son de la issue 6 (db/06_*): aquí solo lo que estas páginas leen, por si aún no están.
-CREATE TABLE IF NOT EXISTS Empresa (
-    Id bigserial PRIMARY KEY,
-    NombreComercial varchar(100) NOT NULL,
-    Estado boolean NOT NULL DEFAULT true
-);
+-- Empresa es de la issue 6 (db/06_*) y ya la crea db/10_*: aquí solo la columna que estas páginas leen, por si aún no está.
 ALTER TABLE Empresa ADD COLUMN IF NOT EXISTS PaisId bigint REFERENCES Pais (Id);
-ALTER TABLE Empresa ADD COLUMN IF NOT EXISTS LogoPath varchar(500);
-CREATE TABLE IF NOT EXISTS Cargo (
-    Id bigserial PRIMARY KEY,
-    Nombre varchar(100) NOT NULL,
-    Estado boolean NOT NULL DEFAULT true
-);
 
 CREATE TABLE Proveedor (
     Id bigserial PRIMARY KEY,

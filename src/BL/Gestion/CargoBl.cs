@@ -2,9 +2,6 @@ using PPE.Utils;
 
 namespace BL.Gestion
 {
-    /// <summary>
-    /// Cargos (issue 6); aquí solo las opciones que pide la edición de contactos de proveedor.
-    /// </summary>
     public class CargoBl : BaseBl
     {
         public CargoBl(SesionModel sesion = null) : base(sesion) { }
