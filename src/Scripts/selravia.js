@@ -15,13 +15,16 @@
         post(tabla.dataset.url, datos).then(function (r) {
             var filas = r.data || [], info = document.querySelector('.dt-info');
             if (filas.length && !tabla.tHead.rows.length) {
-                tabla.tHead.innerHTML = '<tr>' + Object.keys(filas[0]).map(function (k) { return '<th>' + k + '</th>'; }).join('') + '<th></th></tr>';
+                tabla.tHead.innerHTML = '<tr>' + (tabla.dataset.seleccion ? '<th></th>' : '') + Object.keys(filas[0]).map(function (k) { return '<th>' + k + '</th>'; }).join('') + '<th></th></tr>';
             }
             tabla.tBodies[0].innerHTML = filas.map(function (f) {
                 var celdas = Object.keys(f).map(function (k) { var td = document.createElement('td'); td.textContent = f[k] === null ? '' : f[k]; return td.outerHTML; });
                 var editar = tabla.dataset.editar ? '<td><a class="abrir" href="' + tabla.dataset.editar + '/' + f.Id + '">Editar</a></td>' : '<td></td>';
-                var estado = tabla.dataset.estado ? '<td><button type="button" class="cambiar-estado" data-id="' + f.Id + '" data-estado="' + !f.Estado + '">Cambiar estado</button></td>' : '';
-                return '<tr>' + celdas.join('') + editar + estado + '</tr>';
+                var estado = tabla.dataset.estado ? '<td><button type="button" class="cambiar-estado" data-id="' + f.Id + '" data-estado="' + !(f.Estado === true || f.Estado === 'Activo') + '">Cambiar estado</button></td>' : '';
+                // data-enlace="url/{Campo}/...": un enlace por fila; data-seleccion="Nombre": una casilla por fila con su Id.
+                var enlace = tabla.dataset.enlace ? '<td><a href="' + tabla.dataset.enlace.replace(/\{(\w+)\}/g, function (m, k) { return encodeURIComponent(f[k]); }) + '">' + (tabla.dataset.enlaceTexto || 'Abrir') + '</a></td>' : '';
+                var seleccion = tabla.dataset.seleccion ? '<td><input type="checkbox" name="' + tabla.dataset.seleccion + '" value="' + f.Id + '"></td>' : '';
+                return '<tr>' + seleccion + celdas.join('') + editar + estado + enlace + '</tr>';
             }).join('');
             if (info) info.textContent = r.error ? r.error : (tabla.inicio || 0) + 1 + '-' + ((tabla.inicio || 0) + filas.length) + ' de ' + r.recordsTotal;
             tabla.total = r.recordsTotal;
@@ -95,5 +98,25 @@
             mensaje.textContent = r.message;
             if (r.state) document.querySelectorAll('table.dt').forEach(cargarTabla);
         }).catch(function (err) { mensaje.textContent = err.message; });
+    });
+
+    // Formularios cuya respuesta puede ser HTML (la vista con sus mensajes) o un ResponseP: el HTML reemplaza al formulario.
+    document.addEventListener('submit', function (e) {
+        var form = e.target;
+        if (!form.classList.contains('formulario-html')) return;
+        e.preventDefault();
+        fetch(form.action, { method: 'POST', body: new FormData(form), credentials: 'same-origin', headers: { 'X-Requested-With': 'XMLHttpRequest' } })
+            .then(function (r) {
+                return r.text().then(function (texto) {
+                    if ((r.headers.get('Content-Type') || '').indexOf('json') >= 0) {
+                        form.querySelector('.mensaje').textContent = JSON.parse(texto).message;
+                    } else {
+                        var caja = form.parentNode;
+                        caja.innerHTML = texto;
+                        iniciar(caja);
+                    }
+                    document.querySelectorAll('table.dt').forEach(cargarTabla);
+                });
+            });
     });
 })();

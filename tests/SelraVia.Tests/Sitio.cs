@@ -54,6 +54,29 @@ namespace SelraVia.Tests
             return _cliente.PostAsync(ruta, new FormUrlEncodedContent(datos)).Result;
         }
 
+        /// <summary>POST multipart (formularios con archivos); cada archivo: campo, nombre, tipo y contenido.</summary>
+        public HttpResponseMessage PostArchivos(string ruta, string token, IDictionary<string, string> campos, params (string campo, string nombre, string tipo, byte[] contenido)[] archivos)
+        {
+            var datos = new MultipartFormDataContent();
+            foreach (var campo in campos) datos.Add(new StringContent(campo.Value ?? ""), campo.Key);
+            if (token != null) datos.Add(new StringContent(token), "__RequestVerificationToken");
+            foreach (var a in archivos)
+            {
+                var archivo = new ByteArrayContent(a.contenido);
+                archivo.Headers.ContentType = new System.Net.Http.Headers.MediaTypeHeaderValue(a.tipo);
+                datos.Add(archivo, a.campo, a.nombre);
+            }
+            return _cliente.PostAsync(ruta, datos).Result;
+        }
+
+        /// <summary>El HTML de una respuesta que debe ser 200.</summary>
+        public static string Html(HttpResponseMessage respuesta)
+        {
+            var html = respuesta.Content.ReadAsStringAsync().Result;
+            Assert.True(respuesta.StatusCode == HttpStatusCode.OK, (int)respuesta.StatusCode + " " + html);
+            return html;
+        }
+
         public JToken Json(HttpResponseMessage respuesta)
         {
             var texto = respuesta.Content.ReadAsStringAsync().Result;

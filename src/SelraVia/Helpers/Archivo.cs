@@ -1,4 +1,3 @@
-using Excel;
 using PPE.Utils;
 using System;
 using System.Collections.Generic;

@@ -1,10 +1,7 @@
-using System.Data.Entity;
 using System.Web;
 using System.Web.Mvc;
-using BL.Contratos.Interface.Gestion;
 using PPE.Utils;
 using BL.Gestion;
-using PPE.Argument;
 using SelraVia.Controllers;
 
 namespace SelraVia.Areas.Gestion.Controllers

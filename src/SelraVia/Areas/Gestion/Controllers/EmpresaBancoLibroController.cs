@@ -5,6 +5,7 @@ namespace SelraVia.Areas.Gestion.Controllers
     using System.Web.Mvc;
     using BL.General;
     using BL.Gestion;
+    using BL.Parametrizacion;
     using Areas.Gestion.Models;
 
     [AuthorizeP]
@@ -12,12 +13,12 @@ namespace SelraVia.Areas.Gestion.Controllers
     public class EmpresaBancoLibroController : Controller
     {
         private EmpresaBancoLibroBl _empresaBancoLiborBl;
-        private TipoBancoProductoBl _tipoBancoProductoBl;
+        private TipoProductoBancoBl _tipoBancoProductoBl;
 
         public EmpresaBancoLibroController()
         {
             _empresaBancoLiborBl = new EmpresaBancoLibroBl();
-            _tipoBancoProductoBl = new TipoBancoProductoBl();
+            _tipoBancoProductoBl = new TipoProductoBancoBl();
         }
 
         [HasPermission("GES-EMPRESA_BANCO_LIBRO_LISTAR")]

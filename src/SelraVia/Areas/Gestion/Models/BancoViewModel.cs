@@ -1,11 +1,8 @@
-using BL.Gestion.Entities;
-using BL.Gestion.Managers;
 using SelraVia.Helpers;
 using PPE.Utils;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
-using System.Data.Entity;
 using System.Web;
 using System.Web.Mvc;
 

@@ -1,9 +1,7 @@
-using BL.Gestion.Managers;
 using SelraVia.Helpers;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
-using System.Data.Entity;
 using System.Web.Mvc;
 
 namespace SelraVia.Areas.Gestion.Models

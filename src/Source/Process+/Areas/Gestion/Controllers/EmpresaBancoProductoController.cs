@@ -2,6 +2,7 @@ using System.Web;
 using System.Web.Mvc;
 using BL.General;
 using BL.Gestion;
+using BL.Parametrizacion;
 using PPE.Utils;
 using SelraVia.Areas.Gestion.Models;
 using SelraVia.Helpers;
@@ -74,7 +75,7 @@ namespace SelraVia.Areas.Gestion.Controllers
         [HasPermission("GES-EMPRESA_BANCO_PRODUCTO_CREAR")]
         public ActionResult Crear(long id, long bancoId)
         {
-            var bl = new TipoBancoProductoBl();
+            var bl = new TipoProductoBancoBl();
             var transaction = bl.ConsultarLista<SelectListItem>();
             if (transaction.State == TransactionState.Failed)
                 return new HttpStatusCodeResult(500, transaction.Message);
@@ -100,7 +101,7 @@ namespace SelraVia.Areas.Gestion.Controllers
                 var state = dbTransaction.State == TransactionState.Failed ? "Error" : "Success";
                 ModelState.AddModelError(state, dbTransaction.Message);
             }
-            var bl = new TipoBancoProductoBl();
+            var bl = new TipoProductoBancoBl();
             var transaction = bl.ConsultarLista<SelectListItem>();
             if (transaction.State == TransactionState.Failed) ModelState.AddModelError("Error", transaction.Message);
             model.ListaTipos = transaction.Result;
@@ -114,7 +115,7 @@ namespace SelraVia.Areas.Gestion.Controllers
             if (transaction.State == TransactionState.Failed)
                 return new HttpStatusCodeResult(500, transaction.Message);
             var model = (transaction.Result as EditarEmpresaBancoProductoViewModel);
-            var bl = new TipoBancoProductoBl();
+            var bl = new TipoProductoBancoBl();
             transaction = bl.ConsultarLista<SelectListItem>();
             if (transaction.State == TransactionState.Failed)
                 return new HttpStatusCodeResult(500, transaction.Message);
@@ -135,7 +136,7 @@ namespace SelraVia.Areas.Gestion.Controllers
                 var state = transaction.State == TransactionState.Failed ? "Error" : "Success";
                 ModelState.AddModelError(state, transaction.Message);
             }
-            var bl = new TipoBancoProductoBl();
+            var bl = new TipoProductoBancoBl();
             transaction = bl.ConsultarLista<SelectListItem>();
             if (transaction.State == TransactionState.Failed) ModelState.AddModelError("Error", transaction.Message);
             model.ListaTipos = transaction.Result;
