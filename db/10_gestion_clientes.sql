@@ -75,3 +75,24 @@ CREATE TABLE GesBriefPregunta (
     Obligatorio boolean NOT NULL DEFAULT false,
     Opciones text
 );
+
+-- Centros de costo de la empresa (issue 6); aquí solo lo que el plan de negocio lee, por si aún no está.
+CREATE TABLE IF NOT EXISTS EmpresaCentroCosto (
+    Id bigserial PRIMARY KEY,
+    EmpresaId bigint NOT NULL REFERENCES Empresa (Id),
+    Nombre varchar(100) NOT NULL,
+    Estado boolean NOT NULL DEFAULT true
+);
+
+-- Plan de negocio de cada cliente de la empresa: valor de cada mes de un año por centro de costo.
+CREATE TABLE EmpresaClientePlanNegocio (
+    Id bigserial PRIMARY KEY,
+    EmpresaId bigint NOT NULL REFERENCES Empresa (Id),
+    ClienteId bigint NOT NULL REFERENCES Cliente (Id),
+    CentroCostoId bigint NOT NULL REFERENCES EmpresaCentroCosto (Id),
+    Anio int NOT NULL,
+    Enero numeric(18,2) NOT NULL, Febrero numeric(18,2) NOT NULL, Marzo numeric(18,2) NOT NULL, Abril numeric(18,2) NOT NULL,
+    Mayo numeric(18,2) NOT NULL, Junio numeric(18,2) NOT NULL, Julio numeric(18,2) NOT NULL, Agosto numeric(18,2) NOT NULL,
+    Septiembre numeric(18,2) NOT NULL, Octubre numeric(18,2) NOT NULL, Noviembre numeric(18,2) NOT NULL, Diciembre numeric(18,2) NOT NULL
+);
+CREATE UNIQUE INDEX EmpresaClientePlanNegocio_Plan ON EmpresaClientePlanNegocio (EmpresaId, ClienteId, CentroCostoId, Anio);

@@ -11,13 +11,14 @@
     }
 
     function cargarTabla(tabla) {
-        var datos = new FormData();
+        var filtro = tabla.dataset.filtro && document.getElementById(tabla.dataset.filtro);
+        var datos = filtro ? new FormData(filtro) : new FormData();
         datos.append('draw', 1);
         datos.append('start', tabla.inicio || 0);
         datos.append('length', 10);
         datos.append('search.value', tabla.buscar || '');
         post(tabla.dataset.url, datos).then(function (r) {
-            var filas = r.data || [], info = document.querySelector('.dt-info');
+            var filas = Array.isArray(r) ? r : r.data || [], info = document.querySelector('.dt-info');
             if (filas.length && !tabla.tHead.rows.length) {
                 tabla.tHead.innerHTML = '<tr>' + (tabla.dataset.seleccion ? '<th></th>' : '') + Object.keys(filas[0]).map(function (k) { return '<th>' + k + '</th>'; }).join('') + '<th></th></tr>';
             }
@@ -92,8 +93,10 @@
 
     document.addEventListener('change', function (e) {
         var form = e.target.form;
+        if (form && form.id) document.querySelectorAll('table.dt[data-filtro="' + form.id + '"]').forEach(function (t) { t.inicio = 0; cargarTabla(t); });
         if (!form || e.target.tagName !== 'SELECT') return;
         form.querySelectorAll('select[data-padre="' + e.target.name + '"]').forEach(function (hijo) {
+            if (!hijo.dataset.url) return;
             post(hijo.dataset.url + '/' + e.target.value, new FormData()).then(function (opciones) {
                 hijo.innerHTML = '<option value="">Seleccione...</option>' + opciones.map(function (o) {
                     return '<option value="' + o.Value + '">' + o.Text + '</option>';

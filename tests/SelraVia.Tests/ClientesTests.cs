@@ -168,5 +168,30 @@ namespace SelraVia.Tests
             Exito((JObject)_sitio.Json(_sitio.Post(ruta + "CambiarEstado", null, Campos("Id", fila["Id"], "Estado", "false"))));
             Assert.Empty(opciones());
         }
+
+        [Fact]
+        public void PlanDeNegocioDelClienteSeCreaFiltraYEdita()
+        {
+            var d = ClienteDeEmpresa(_sitio);
+            var (empresa, cliente) = (d[0], d[1]);
+            var centro = Sitio.Sql("INSERT INTO EmpresaCentroCosto (EmpresaId, Nombre) VALUES (" + empresa + ", 'Creativo') RETURNING Id").Split('\n')[0];
+            var ruta = "Gestion/EmpresaClientePlanNegocio/";
+            Assert.Contains("value=\"" + centro + "\"", _sitio.Pagina(ruta + "Listar/" + empresa));
+            Assert.Contains("value=\"" + cliente + "\"", _sitio.Pagina(ruta + "Crear/" + empresa));
+            var plan = Campos("EmpresaId", empresa, "ClienteId", cliente, "CentroCostoId", centro, "Anio", 2018);
+            var meses = new[] { "Enero", "Febrero", "Marzo", "Abril", "Mayo", "Junio", "Julio", "Agosto", "Septiembre", "Octubre", "Noviembre", "Diciembre" };
+            foreach (var mes in meses) plan[mes] = "1000";
+            Assert.Equal(System.Net.HttpStatusCode.Found, _sitio.Post(ruta + "Crear/" + empresa, null, plan).StatusCode);
+            Assert.Contains("Ya existe un plan de negocio para ese cliente, centro de costo y a&#241;o.", _sitio.Post(ruta + "Crear/" + empresa, null, plan).Content.ReadAsStringAsync().Result);
+            plan["Marzo"] = "2500.5";
+            Assert.Equal(System.Net.HttpStatusCode.Found, _sitio.Post(ruta + "Editar/" + empresa, null, plan).StatusCode);
+            plan["Anio"] = "2019";
+            plan["Enero"] = "mil";
+            Assert.Contains("El valor de cada mes debe ser un n&#250;mero.", _sitio.Post(ruta + "Crear/" + empresa, null, plan).Content.ReadAsStringAsync().Result);
+
+            var fila = ((JArray)_sitio.Json(_sitio.Post(ruta + "Listar/" + empresa, null, Campos("ClienteId", cliente, "Anio", 2018)))).Single();
+            Assert.Equal("2500.50", (string)fila["Marzo"]);
+            Assert.Empty((JArray)_sitio.Json(_sitio.Post(ruta + "Listar/" + empresa, null, Campos("Anio", 2019))));
+        }
     }
 }

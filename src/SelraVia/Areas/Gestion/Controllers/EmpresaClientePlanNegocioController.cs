@@ -93,7 +93,7 @@ namespace SelraVia.Areas.Gestion.Controllers
             var result = _empresaClientePlanNegocio.Crear(model);
 
             if (result.State == PPE.Utils.TransactionState.Ok)
-                return RedirectToAction("Listar", "EmpresaClienteContratos", new { area = "Gestion", id = model.EmpresaId });
+                return RedirectToAction("Listar", "EmpresaClientePlanNegocio", new { area = "Gestion", id = model.EmpresaId });
             else
             {
                 ModelState.AddModelError("Error", result.Message);
