@@ -8,7 +8,19 @@ CREATE TABLE IF NOT EXISTS Empresa (
     Estado boolean NOT NULL DEFAULT true
 );
 ALTER TABLE Empresa ADD COLUMN IF NOT EXISTS PaisId bigint REFERENCES Pais (Id);
--- Proveedor (issue 11) y Cliente (issue 10): lo mismo.
+-- UnidadNegocio (issue 6), UsuarioEmpresa (issue 7), Proveedor (issue 11) y Cliente (issue 10): lo mismo.
+CREATE TABLE IF NOT EXISTS UnidadNegocio (
+    Id bigserial PRIMARY KEY,
+    EmpresaId bigint NOT NULL REFERENCES Empresa (Id),
+    Nombre varchar(100) NOT NULL,
+    Estado boolean NOT NULL DEFAULT true
+);
+CREATE TABLE IF NOT EXISTS UsuarioEmpresa (
+    Id bigserial PRIMARY KEY,
+    UsuarioId bigint NOT NULL REFERENCES Usuario (Id),
+    EmpresaId bigint NOT NULL REFERENCES Empresa (Id),
+    Estado boolean NOT NULL DEFAULT true
+);
 CREATE TABLE IF NOT EXISTS Proveedor (
     Id bigserial PRIMARY KEY,
     NombreComercial varchar(200) NOT NULL,
@@ -101,3 +113,39 @@ CREATE TABLE EmpresaClienteTarifario (
     Tarifa integer NOT NULL
 );
 CREATE UNIQUE INDEX EmpresaClienteTarifario_Nombre ON EmpresaClienteTarifario (EmpresaId, ClienteId, lower(Nombre));
+
+-- Presupuesto general de una empresa por año: sus ítems con el valor mes, el porcentaje de cada ítem por empresa
+-- y unidad de negocio, y lo alimentado mes a mes (valores reales y metas).
+CREATE TABLE PresupuestoGeneral (
+    Id bigserial PRIMARY KEY,
+    EmpresaId bigint NOT NULL REFERENCES Empresa (Id),
+    Anio integer NOT NULL
+);
+CREATE UNIQUE INDEX PresupuestoGeneral_Anio ON PresupuestoGeneral (EmpresaId, Anio);
+
+CREATE TABLE PresupuestoGeneralDetalle (
+    PresupuestoGeneralId bigint NOT NULL REFERENCES PresupuestoGeneral (Id),
+    ItemId bigint NOT NULL REFERENCES PresupuestoGeneralItem (Id),
+    ValorMes numeric(18,2) NOT NULL DEFAULT 0,
+    PRIMARY KEY (PresupuestoGeneralId, ItemId)
+);
+
+CREATE TABLE PresupuestoGeneralPorcentaje (
+    Id bigserial PRIMARY KEY,
+    PresupuestoGeneralId bigint NOT NULL,
+    ItemId bigint NOT NULL,
+    EmpresaId bigint NOT NULL REFERENCES Empresa (Id),
+    UnidadNegocioId bigint REFERENCES UnidadNegocio (Id),
+    Porcentaje real NOT NULL,
+    FOREIGN KEY (PresupuestoGeneralId, ItemId) REFERENCES PresupuestoGeneralDetalle (PresupuestoGeneralId, ItemId) ON DELETE CASCADE
+);
+
+CREATE TABLE PresupuestoGeneralAlimentacion (
+    PresupuestoGeneralId bigint NOT NULL,
+    ItemId bigint NOT NULL,
+    Mes integer NOT NULL CHECK (Mes BETWEEN 1 AND 12),
+    Meta boolean NOT NULL,
+    Valor numeric(18,2) NOT NULL,
+    PRIMARY KEY (PresupuestoGeneralId, ItemId, Mes, Meta),
+    FOREIGN KEY (PresupuestoGeneralId, ItemId) REFERENCES PresupuestoGeneralDetalle (PresupuestoGeneralId, ItemId) ON DELETE CASCADE
+);

@@ -26,7 +26,10 @@
                 var editar = tabla.dataset.editar ? '<td><a class="abrir" href="' + tabla.dataset.editar + '/' + f.Id + '">Editar</a></td>' : '<td></td>';
                 var ver = tabla.dataset.ver ? '<td><a href="' + tabla.dataset.ver + '/' + f.Id + '">Ver</a></td>' : '';
                 var estado = tabla.dataset.estado ? '<td><button type="button" class="cambiar-estado" data-id="' + f.Id + '" data-estado="' + !f.Estado + '">Cambiar estado</button></td>' : '';
-                var ver = tabla.dataset.ver ? '<td><a href="' + tabla.dataset.ver + '/' + f.Id + '">' + (tabla.dataset.verTexto || 'Ver') + '</a></td>' : '';
+                // data-ver: una o más direcciones (separadas por espacio) con sus textos en data-ver-texto (separados por |).
+                var ver = (tabla.dataset.ver || '').split(' ').filter(Boolean).map(function (u, i) {
+                    return '<td><a href="' + u + '/' + f.Id + '">' + ((tabla.dataset.verTexto || '').split('|')[i] || 'Ver') + '</a></td>';
+                }).join('');
                 var eliminar = tabla.dataset.eliminar ? '<td><button type="button" class="eliminar" data-id="' + f.Id + '">Eliminar</button></td>' : '';
                 return '<tr>' + celdas.join('') + editar + estado + eliminar + ver + '</tr>';
             }).join('');

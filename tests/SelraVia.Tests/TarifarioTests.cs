@@ -1,4 +1,5 @@
 using Newtonsoft.Json.Linq;
+using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
@@ -191,6 +192,77 @@ namespace SelraVia.Tests
             Assert.Equal("No se puede eliminar el grupo porque tiene ítems.", (string)PostJson(r + "EliminarGrupo/" + id)["message"]);
             Exito((JObject)PostJson(r + "EliminarItem/" + item["Id"]));
             Exito((JObject)PostJson(r + "EliminarGrupo/" + id));
+        }
+        /// <summary>Un presupuesto general creado por su página para una empresa asignada al administrador, con dos ítems de un grupo nuevo: (presupuesto, ítem1, ítem2).</summary>
+        private (string, string, string) PresupuestoGeneral()
+        {
+            var (empresa, _) = EmpresaConImpuesto();
+            Sitio.Sql("INSERT INTO UsuarioEmpresa (UsuarioId, EmpresaId) SELECT Id, " + empresa + " FROM Usuario WHERE UserName = 'admin'");
+            var t = "Gestion/PresupuestoGeneralTarifario/";
+            var grupo = Sitio.Unico("Grupo");
+            Exito(_sitio.Enviar(t + "CrearGrupo", Campos("Nombre", grupo, "Tipo", "Ingreso")));
+            var grupoId = (string)PostJson(t + "ListarGrupo", Campos("search.value", grupo))["data"].Single()["Id"];
+            Exito(_sitio.Enviar(t + "CrearItem", Campos("GrupoId", grupoId, "Nombre", "Fee")));
+            Exito(_sitio.Enviar(t + "CrearItem", Campos("GrupoId", grupoId, "Nombre", "Comisiones")));
+            var items = PostJson(t + "ListarItem", Campos("search.value", grupo))["data"].OrderBy(i => (string)i["Nombre"]).Select(i => (string)i["Id"]).ToArray();
+
+            var r = "Gestion/PresupuestoGeneral/";
+            Assert.Contains("value=\"" + empresa + "\"", _sitio.Pagina(r + "Crear"));
+            var anio = Campos("anio", "2026", "EmpresaId", empresa);
+            Assert.False((bool)PostJson(r + "ExistePresupuestoPorAnio", anio)["data"]);
+            Exito(_sitio.Enviar(r + "Crear", Campos("Anio", "2026", "EmpresaId", empresa, "Items[0].Id", items[1], "Items[0].ValorMes", "1000")));
+            Assert.True((bool)PostJson(r + "ExistePresupuestoPorAnio", anio)["data"]);
+            Assert.Equal("Ya existe un presupuesto general de la empresa para ese año.", (string)_sitio.Enviar(r + "Crear", Campos("Anio", "2026", "EmpresaId", empresa))["message"]);
+            Assert.Equal("Debes diligenciar el formulario correctamente.", (string)_sitio.Enviar(r + "Crear", Campos("Anio", "2026", "EmpresaId", ""))["message"]);
+            var nombre = Sitio.Sql("SELECT NombreComercial FROM Empresa WHERE Id = " + empresa);
+            var id = (string)_sitio.Listar(r + "Listar", nombre).Single()["Id"];
+            return (id, items[1], items[0]);
+        }
+
+        [Fact]
+        public void PresupuestoGeneralSeParametrizaConPorcentajesPorEmpresa()
+        {
+            var (id, fee, comisiones) = PresupuestoGeneral();
+            var r = "Gestion/PresupuestoGeneral/";
+            var ((e1, _), (e2, _)) = (EmpresaConImpuesto(), EmpresaConImpuesto());
+            Assert.Contains(PostJson(r + "ListaEmpresas")["data"], e => (string)e["Id"] == e1);
+            Assert.Contains("Adicionar", _sitio.Pagina(r + "Parametrizar/" + id));
+            Exito(_sitio.Enviar(r + "AdicionarItem?PresupuestoGeneralId=" + id, Campos("PresupuestoGeneralId", id, "ItemId", comisiones, "ValorMes", "250.5")));
+            Assert.Equal("El ítem ya está en el presupuesto general.",
+                (string)_sitio.Enviar(r + "AdicionarItem?PresupuestoGeneralId=" + id, Campos("PresupuestoGeneralId", id, "ItemId", comisiones, "ValorMes", "1"))["message"]);
+            Func<string, Dictionary<string, string>> porcentajes = segundo => Campos("PresupuestoGeneralId", id, "Empresas[0].Id", e1, "Empresas[0].ItemId", fee,
+                "Empresas[0].Porcentaje", "60", "Empresas[1].Id", e2, "Empresas[1].ItemId", fee, "Empresas[1].Porcentaje", segundo);
+            Assert.Equal("La suma de los porcentajes de un ítem no puede superar el 100%.", (string)_sitio.Enviar(r + "Parametrizar/" + id, porcentajes("41"))["message"]);
+            Exito(_sitio.Enviar(r + "Parametrizar/" + id, porcentajes("40")));
+            Exito((JObject)PostJson(r + "ActualizarItem", Campos("PresupuestoGeneralId", id, "ItemsParametizar[0].ItemId", fee, "ItemsParametizar[0].ValorMes", "1200")));
+
+            var items = PostJson(r + "ListarItems/" + id)["data"].Single()["Items"];
+            var itemFee = items.Single(i => (string)i["Id"] == fee);
+            Assert.Equal((1200d, 100), ((double)itemFee["ValorMes"], (int)itemFee["PorcentajeAcumulado"]));
+            Assert.Equal(new[] { 60d, 40d }, itemFee["Porcentajes"].Select(p => (double)p["Porcentaje"]).OrderByDescending(p => p));
+            Assert.Equal(250.5d, (double)items.Single(i => (string)i["Id"] == comisiones)["ValorMes"]);
+
+            Exito((JObject)PostJson(r + "EliminarItem", Campos("id", id, "itemId", comisiones)));
+            Assert.Single(PostJson(r + "ListarItems/" + id)["data"].Single()["Items"]);
+        }
+
+        [Fact]
+        public void PresupuestoGeneralSeAlimentaConValoresYMetasPorMes()
+        {
+            var (id, fee, _) = PresupuestoGeneral();
+            var r = "Gestion/PresupuestoGeneral/";
+            Assert.Contains("pg-alimentar", _sitio.Pagina(r + "Alimentar/" + id));
+            Assert.Contains("ListarAlimentacionItemsMetas", _sitio.Pagina(r + "AlimentarMetas/" + id));
+            Func<string, string, Dictionary<string, string>> mes = (m, valor) => Campos("PresupuestoGeneralId", id,
+                "ItemsAlimentacion[0].ItemId", fee, "ItemsAlimentacion[0].Mes", m, "ItemsAlimentacion[0].Valor", valor);
+            Exito((JObject)PostJson(r + "Alimentar", mes("1", "1100")));
+            Exito((JObject)PostJson(r + "Alimentar", mes("1", "900")));
+            Exito((JObject)PostJson(r + "AlimentarMetas", mes("1", "1500")));
+            Assert.Equal("El mes debe estar entre 1 y 12.", (string)PostJson(r + "Alimentar", mes("13", "1"))["message"]);
+            Func<string, double> enero = accion => (double)PostJson(r + accion + "/" + id)["data"].Single()["Items"].Single()["Meses"].Single()["Valor"];
+            Assert.Equal((900d, 1500d), (enero("ListarAlimentacionItems"), enero("ListarAlimentacionItemsMetas")));
+            Assert.Equal("No se puede eliminar el ítem porque está en un presupuesto general.",
+                (string)PostJson("Gestion/PresupuestoGeneralTarifario/EliminarItem/" + fee)["message"]);
         }
     }
 }

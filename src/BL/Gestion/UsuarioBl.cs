@@ -24,5 +24,12 @@ namespace BL.Gestion
                     JOIN Permiso pe ON pe.Id = rp.PermisoId WHERE u.Id = @Id", new { sesion.Id }).ToList();
                 return new Transaction { State = TransactionState.Ok, Result = sesion };
             });
+
+        /// <summary>
+        /// Empresas activas asignadas (y activas) al usuario.
+        /// </summary>
+        public Transaction ListarOpcionesEmpresasPermitidas<T>(long usuarioId) =>
+            ConsultarLista<T>(@"SELECT CAST(e.Id AS text) AS Value, e.NombreComercial AS Text FROM UsuarioEmpresa ue JOIN Empresa e ON e.Id = ue.EmpresaId
+                WHERE ue.UsuarioId = @usuarioId AND ue.Estado AND e.Estado ORDER BY e.NombreComercial", new { usuarioId });
     }
 }

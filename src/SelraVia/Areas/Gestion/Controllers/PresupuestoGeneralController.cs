@@ -247,7 +247,7 @@ namespace SelraVia.Areas.Gestion.Controllers
         [HttpPost, HasPermission("GES-PRESUPUESTO_GENERAL_CREAR")]
         public ActionResult AlimentarMetas(ActualizarAlimentarPresupuestoGeneralViewModel model)
         {
-            Transaction trans = _presupuestoGeneralBl.Alimentar(model);
+            Transaction trans = _presupuestoGeneralBl.AlimentarMetas(model);
             ResponseP response = new ResponseP
             {
                 message = trans.Message,
