@@ -12,6 +12,8 @@
         datos.append('start', tabla.inicio || 0);
         datos.append('length', 10);
         datos.append('search.value', tabla.buscar || '');
+        // Filtros de la lista: los campos con nombre dentro de data-filtros (selector).
+        if (tabla.dataset.filtros) document.querySelectorAll(tabla.dataset.filtros + ' [name]').forEach(function (c) { datos.append(c.name, c.value); });
         post(tabla.dataset.url, datos).then(function (r) {
             var filas = r.data || [], info = document.querySelector('.dt-info');
             if (filas.length && !tabla.tHead.rows.length) {
@@ -20,6 +22,8 @@
             tabla.tBodies[0].innerHTML = filas.map(function (f) {
                 var celdas = Object.keys(f).map(function (k) { var td = document.createElement('td'); td.textContent = f[k] === null ? '' : f[k]; return td.outerHTML; });
                 var editar = tabla.dataset.editar ? '<td><a class="abrir" href="' + tabla.dataset.editar + '/' + f.Id + '">Editar</a></td>' : '<td></td>';
+                // Otras acciones por fila (data-acciones: acciones de data-base, con el Id en la ruta o tras un 'param=').
+                if (tabla.dataset.acciones) editar += '<td>' + tabla.dataset.acciones.split(' ').map(function (a) { return '<a class="abrir" href="' + tabla.dataset.base + a + (a.indexOf('=') < 0 ? '/' : '') + f.Id + '">' + a.split('?')[0] + '</a>'; }).join(' ') + '</td>';
                 var estado = tabla.dataset.estado ? '<td><button type="button" class="cambiar-estado" data-id="' + f.Id + '" data-estado="' + !f.Estado + '">Cambiar estado</button></td>' : '';
                 return '<tr>' + celdas.join('') + editar + estado + '</tr>';
             }).join('');
@@ -76,9 +80,14 @@
 
     document.addEventListener('change', function (e) {
         var form = e.target.form;
+        if (e.target.closest('.dt-filtros')) document.querySelectorAll('table.dt').forEach(function (t) { t.inicio = 0; cargarTabla(t); });
         if (!form || e.target.tagName !== 'SELECT') return;
-        form.querySelectorAll('select[data-padre="' + e.target.name + '"]').forEach(function (hijo) {
-            post(hijo.dataset.url + '/' + e.target.value, new FormData()).then(function (opciones) {
+        // data-padre: uno o varios campos (separados por espacio); data-parametros: sus nombres en el POST (si no, el valor va en la ruta).
+        form.querySelectorAll('select[data-padre~="' + e.target.name + '"]').forEach(function (hijo) {
+            var datos = new FormData(), padres = hijo.dataset.padre.split(' ');
+            (hijo.dataset.parametros || '').split(' ').forEach(function (p, i) { if (p) datos.append(p, form.elements[padres[i]].value); });
+            post(hijo.dataset.url + (hijo.dataset.parametros ? '' : '/' + e.target.value), datos).then(function (opciones) {
+                opciones = Array.isArray(opciones) ? opciones : opciones.data || [];
                 hijo.innerHTML = '<option value="">Seleccione...</option>' + opciones.map(function (o) {
                     return '<option value="' + o.Value + '">' + o.Text + '</option>';
                 }).join('');

@@ -329,7 +329,8 @@ namespace SelraVia.Areas.Trafico.Controllers
         [HasPermission("TRA-ORDEN_TRABAJO_LISTAR")]
         public void DescargarArchivos()
         {
-            using (FileStream zipFile = new FileStream("C:\\Users\\usuario\\Desktop\\paquete\\release.zip", FileMode.Open))
+            var ruta = Server.MapPath(System.Configuration.ConfigurationManager.AppSettings["UploadsPathBase"] + "release.zip");
+            using (FileStream zipFile = new FileStream(ruta, FileMode.OpenOrCreate))
             {
                 using (ZipArchive o = new ZipArchive(zipFile, ZipArchiveMode.Update))
                 {
@@ -342,7 +343,9 @@ namespace SelraVia.Areas.Trafico.Controllers
                     }
                 }
             }
-        
+            Response.ContentType = "application/zip";
+            Response.AddHeader("Content-Disposition", "attachment; filename=release.zip");
+            Response.TransmitFile(ruta);
     }
 
         [HasPermission("TRA-ORDEN_TRABAJO_BLOQUEO")]

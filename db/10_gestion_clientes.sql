@@ -1,0 +1,52 @@
+-- Gestión: clientes, su asociación con las empresas del grupo, sus contactos y productos.
+CREATE TABLE Cliente (
+    Id bigserial PRIMARY KEY,
+    NombreLegal varchar(100) NOT NULL,
+    NombreComercial varchar(100) NOT NULL,
+    Nit varchar(20) NOT NULL,
+    PaisId bigint NOT NULL REFERENCES Pais (Id),
+    DepartamentoId bigint NOT NULL REFERENCES Departamento (Id),
+    CiudadId bigint NOT NULL REFERENCES Ciudad (Id),
+    Telefonos varchar(100) NOT NULL,
+    Direccion varchar(100) NOT NULL,
+    FechaAniversario date,
+    CorreoContacto varchar(100),
+    CorreoGerente varchar(100),
+    Estado boolean NOT NULL DEFAULT true
+);
+CREATE UNIQUE INDEX Cliente_Nit ON Cliente (Nit);
+
+CREATE TABLE EmpresaCliente (
+    Id bigserial PRIMARY KEY,
+    EmpresaId bigint NOT NULL REFERENCES Empresa (Id),
+    ClienteId bigint NOT NULL REFERENCES Cliente (Id),
+    Identificador varchar(45) NOT NULL,
+    Estado boolean NOT NULL DEFAULT true
+);
+CREATE UNIQUE INDEX EmpresaCliente_EmpresaCliente ON EmpresaCliente (EmpresaId, ClienteId);
+
+-- Contactos (profesionales) del cliente en una empresa.
+CREATE TABLE EmpresaClienteContacto (
+    Id bigserial PRIMARY KEY,
+    EmpresaId bigint NOT NULL REFERENCES Empresa (Id),
+    ClienteId bigint NOT NULL REFERENCES Cliente (Id),
+    PrimerNombre varchar(45) NOT NULL,
+    SegundoNombre varchar(45),
+    PrimerApellido varchar(45) NOT NULL,
+    SegundoApellido varchar(45),
+    Cargo varchar(45) NOT NULL,
+    Correo varchar(100) NOT NULL,
+    Celular varchar(45) NOT NULL,
+    Telefono varchar(45),
+    Estado boolean NOT NULL DEFAULT true
+);
+
+-- Productos del cliente; un subproducto nombra su producto (ProductoId).
+CREATE TABLE ClienteProducto (
+    Id bigserial PRIMARY KEY,
+    ClienteId bigint NOT NULL REFERENCES Cliente (Id),
+    ProductoId bigint REFERENCES ClienteProducto (Id),
+    Nombre varchar(100) NOT NULL,
+    Fee double precision,
+    Estado boolean NOT NULL DEFAULT true
+);
