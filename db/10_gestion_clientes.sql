@@ -1,4 +1,12 @@
--- Gestión: clientes, su asociación con las empresas del grupo, sus contactos y productos.
+-- Gestión: clientes y su asociación con las empresas del grupo.
+-- Empresa es de las empresas (issue 6); aquí solo lo que los clientes leen, por si aún no está.
+CREATE TABLE IF NOT EXISTS Empresa (
+    Id bigserial PRIMARY KEY,
+    NombreComercial varchar(100) NOT NULL,
+    LogoPath varchar(300),
+    Estado boolean NOT NULL DEFAULT true
+);
+
 CREATE TABLE Cliente (
     Id bigserial PRIMARY KEY,
     NombreLegal varchar(100) NOT NULL,

@@ -14,9 +14,7 @@ namespace SelraVia.Tests
             "WITH p AS (INSERT INTO Pais (Nombre, Moneda, SimboloMonetario) VALUES ('P {0}', 'Peso', 'COP') RETURNING Id), " +
             "d AS (INSERT INTO Departamento (Nombre, PaisId) SELECT 'D {0}', Id FROM p RETURNING Id), " +
             "ci AS (INSERT INTO Ciudad (Nombre, DepartamentoId) SELECT 'C {0}', Id FROM d RETURNING Id), " +
-            "cc AS (INSERT INTO CajaCompensacion (Nombre, PaisId) SELECT 'Caja {0}', Id FROM p RETURNING Id), " +
-            "e AS (INSERT INTO Empresa (NombreComercial, RazonSocial, Nit, PaisId, DepartamentoId, CiudadId, Direccion, Telefono, Correo, FechaAniversario, CajaCompensacionId) " +
-            "  SELECT 'Empresa {0}', 'Empresa {0} SAS', 'E{0}', p.Id, d.Id, ci.Id, 'Calle 1', '555', 'e@x.co', '2000-01-01', cc.Id FROM p, d, ci, cc RETURNING Id), " +
+            "e AS (INSERT INTO Empresa (NombreComercial) VALUES ('Empresa {0}') RETURNING Id), " +
             "un AS (INSERT INTO UnidadNegocio (EmpresaId, Nombre) SELECT Id, 'Unidad {0}' FROM e RETURNING Id), " +
             "c AS (INSERT INTO Cliente (NombreLegal, NombreComercial, Nit, PaisId, DepartamentoId, CiudadId, Telefonos, Direccion) " +
             "  SELECT 'Cliente {0} SAS', 'Cliente {0}', 'C{0}', p.Id, d.Id, ci.Id, '555', 'Calle 2' FROM p, d, ci RETURNING Id), " +

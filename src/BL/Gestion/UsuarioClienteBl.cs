@@ -13,6 +13,6 @@ namespace BL.Gestion
         public Transaction ListarOpcionesPorEmpresa<T>(long empresaId) =>
             ConsultarLista<T>(@"SELECT DISTINCT CAST(c.Id AS text) AS Value, c.NombreComercial AS Text
                 FROM UsuarioCliente uc JOIN Cliente c ON c.Id = uc.ClienteId JOIN EmpresaCliente ec ON ec.ClienteId = c.Id AND ec.EmpresaId = @empresaId
-                WHERE uc.UsuarioId = @usuario AND uc.Estado AND c.Estado AND ec.Estado ORDER BY 2", new { empresaId, usuario = _sesion?.Id ?? Sesion.GetId() });
+                WHERE uc.UsuarioId = @usuario AND uc.Estado AND c.Estado AND ec.Estado ORDER BY 2", new { empresaId, usuario = _sesion?.Id ?? Sesion.GetId() ?? 0 });
     }
 }

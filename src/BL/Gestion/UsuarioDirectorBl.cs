@@ -13,6 +13,6 @@ namespace BL.Gestion
         public Transaction ListarOpcionesPorUsuario<T>() =>
             ConsultarLista<T>(@"SELECT CAST(u.Id AS text) AS Value, p.PrimerNombre || ' ' || p.PrimerApellido AS Text
                 FROM UsuarioDirector ud JOIN Usuario u ON u.Id = ud.UsuarioDirectorId JOIN Persona p ON p.Id = u.PersonaId
-                WHERE ud.UsuarioId = @usuario AND ud.Estado AND u.Estado ORDER BY 2", new { usuario = _sesion?.Id ?? Sesion.GetId() });
+                WHERE ud.UsuarioId = @usuario AND ud.Estado AND u.Estado ORDER BY 2", new { usuario = _sesion?.Id ?? Sesion.GetId() ?? 0 });
     }
 }

@@ -12,7 +12,7 @@ namespace BL.Gestion
         /// <summary>Empresas activas del usuario de la sesión.</summary>
         public Transaction ListarOpcionesPorUsuario<T>() =>
             ConsultarLista<T>(@"SELECT CAST(e.Id AS text) AS Value, e.NombreComercial AS Text FROM UsuarioEmpresa ue JOIN Empresa e ON e.Id = ue.EmpresaId
-                WHERE ue.UsuarioId = @usuario AND ue.Estado AND e.Estado ORDER BY 2", new { usuario = _sesion?.Id ?? Sesion.GetId() });
+                WHERE ue.UsuarioId = @usuario AND ue.Estado AND e.Estado ORDER BY 2", new { usuario = _sesion?.Id ?? Sesion.GetId() ?? 0 });
 
         /// <summary>Usuarios activos de la empresa.</summary>
         public Transaction ListarOpcionesUsuariosPorEmpresa<T>(long empresaId) =>

@@ -16,7 +16,7 @@ namespace BL.Trafico
 
         public OrdenTrabajoBl(SesionModel sesion = null) : base(sesion) { }
 
-        private long UsuarioId => _sesion?.Id ?? Sesion.GetId();
+        private long UsuarioId => _sesion?.Id ?? Sesion.GetId() ?? 0;
 
         private static string Nombre(string alias) => "NULLIF(concat_ws(' ', " + alias + ".PrimerNombre, " + alias + ".PrimerApellido), '')";
 
