@@ -20,8 +20,8 @@ namespace SelraVia.Tests
             "  SELECT 'Cliente {0} SAS', 'Cliente {0}', 'C{0}', p.Id, d.Id, ci.Id, '555', 'Calle 2' FROM p, d, ci RETURNING Id), " +
             "ec AS (INSERT INTO EmpresaCliente (EmpresaId, ClienteId, Identificador) SELECT e.Id, c.Id, 'CL{0}' FROM e, c RETURNING Id), " +
             "pr AS (INSERT INTO ClienteProducto (ClienteId, Nombre) SELECT Id, 'Producto {0}' FROM c RETURNING Id), " +
-            "ct AS (INSERT INTO EmpresaClienteContacto (EmpresaId, ClienteId, PrimerNombre, PrimerApellido, Cargo, Correo, Celular) " +
-            "  SELECT e.Id, c.Id, 'Contacto', '{0}', 'Gerente', 'c@x.co', '300' FROM e, c RETURNING Id), " +
+            "ct AS (INSERT INTO ClienteContacto (EmpresaId, ClienteId, PrimerNombre, PrimerApellido, Cargo, Correo, Celular, Mes, Dia) " +
+            "  SELECT e.Id, c.Id, 'Contacto', '{0}', 'Gerente', 'c@x.co', '300', 1, 1 FROM e, c RETURNING Id), " +
             "pe AS (INSERT INTO Persona (PrimerNombre, PrimerApellido) VALUES ('Director', '{0}') RETURNING Id), " +
             "u AS (INSERT INTO Usuario (UserName, PasswordHash, PersonaId, RolId, UnidadNegocioId) SELECT 'dir{0}', 'x', pe.Id, 1, un.Id FROM pe, un RETURNING Id), " +
             "ud AS (INSERT INTO UsuarioDirector (UsuarioId, UsuarioDirectorId) SELECT 1, Id FROM u RETURNING Id), " +

@@ -32,7 +32,7 @@ namespace BL.Trafico
             FROM OrdenTrabajo o
             LEFT JOIN Empresa e ON e.Id = o.EmpresaId LEFT JOIN UnidadNegocio un ON un.Id = o.UnidadNegocioId
             LEFT JOIN Cliente c ON c.Id = o.ClienteId LEFT JOIN ClienteProducto pr ON pr.Id = o.ProductoId
-            LEFT JOIN ClienteProducto sp ON sp.Id = o.SubProductoId LEFT JOIN EmpresaClienteContacto cc ON cc.Id = o.ProfesionalClienteId
+            LEFT JOIN ClienteProducto sp ON sp.Id = o.SubProductoId LEFT JOIN ClienteContacto cc ON cc.Id = o.ProfesionalClienteId
             JOIN Usuario ud ON ud.Id = o.DirectorId JOIN Persona pd ON pd.Id = ud.PersonaId
             JOIN Usuario ue ON ue.Id = o.EjecutivoId JOIN Persona pe ON pe.Id = ue.PersonaId
             LEFT JOIN Usuario up ON up.Id = o.ProductorEjecutivoId LEFT JOIN Persona pp ON pp.Id = up.PersonaId
