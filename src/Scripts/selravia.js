@@ -30,6 +30,7 @@
                 if (tabla.dataset.acciones) editar += '<td>' + tabla.dataset.acciones.split(' ').map(function (a) { return '<a class="abrir" href="' + tabla.dataset.base + a + (a.indexOf('=') < 0 ? '/' : '') + f.Id + '">' + a.split('?')[0] + '</a>'; }).join(' ') + '</td>';
                 var ver = tabla.dataset.ver ? '<td><a href="' + tabla.dataset.ver + '/' + f.Id + '">Ver</a></td>' : '';
                 var estado = tabla.dataset.estado ? '<td><button type="button" class="cambiar-estado" data-id="' + f.Id + '" data-estado="' + !f.Estado + '">Cambiar estado</button></td>' : '';
+                var ver = tabla.dataset.ver ? '<td><a href="' + tabla.dataset.ver + '/' + f.Id + '">' + (tabla.dataset.verTexto || 'Ver') + '</a></td>' : '';
                 var eliminar = tabla.dataset.eliminar ? '<td><button type="button" class="eliminar" data-id="' + f.Id + '">Eliminar</button></td>' : '';
                 return '<tr>' + celdas.join('') + editar + estado + eliminar + ver + '</tr>';
             }).join('');
