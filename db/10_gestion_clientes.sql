@@ -57,6 +57,16 @@ CREATE TABLE ClienteContacto (
     Estado boolean NOT NULL DEFAULT true
 );
 
+-- Productos del cliente; un subproducto nombra su producto (ProductoId).
+CREATE TABLE ClienteProducto (
+    Id bigserial PRIMARY KEY,
+    ClienteId bigint NOT NULL REFERENCES Cliente (Id),
+    ProductoId bigint REFERENCES ClienteProducto (Id),
+    Nombre varchar(100) NOT NULL,
+    Fee double precision,
+    Estado boolean NOT NULL DEFAULT true
+);
+
 -- Briefs de Gestión: cuestionarios de cada unidad de negocio, con sus preguntas (Tráfico los diligencia).
 CREATE TABLE GesBrief (
     Id bigserial PRIMARY KEY,
