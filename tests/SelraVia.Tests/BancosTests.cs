@@ -42,7 +42,7 @@ namespace SelraVia.Tests
         }
 
         /// <summary>Filas de una lista (DataTables) que solo se pide por POST.</summary>
-        private JArray Filas(string ruta) => (JArray)_sitio.Json(_sitio.Post(ruta, null, Campos("start", "0", "length", "50")))["data"];
+        private JArray Filas(string ruta) => (JArray)_sitio.Json(_sitio.Post(ruta, null, Campos("start", "0", "length", "1000")))["data"];
 
         private static string Nit() => Azar.Next(100000000, 999999999) + "-" + Azar.Next(10);
 
