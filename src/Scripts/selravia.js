@@ -24,7 +24,8 @@
             tabla.tBodies[0].innerHTML = filas.map(function (f) {
                 var celdas = Object.keys(f).map(function (k) { var td = document.createElement('td'); td.textContent = f[k] === null ? '' : f[k]; return td.outerHTML; });
                 var editar = tabla.dataset.editar ? '<td><a class="abrir" href="' + tabla.dataset.editar + '/' + f.Id + '">Editar</a></td>' : '<td></td>';
-                var ver = tabla.dataset.ver ? '<td><a href="' + tabla.dataset.ver + '/' + f.Id + '">Ver</a></td>' : '';
+                var ver = tabla.dataset.ver ? '<td><a href="' + (tabla.dataset.ver.indexOf('{') < 0 ? tabla.dataset.ver + '/' + f.Id
+                    : tabla.dataset.ver.replace(/\{(\w+)\}/g, function (m, k) { return f[k]; })) + '">Ver</a></td>' : '';
                 var estado = tabla.dataset.estado ? '<td><button type="button" class="cambiar-estado" data-id="' + f.Id + '" data-estado="' + !f.Estado + '">Cambiar estado</button></td>' : '';
                 var eliminar = tabla.dataset.eliminar ? '<td><button type="button" class="eliminar" data-id="' + f.Id + '">Eliminar</button></td>' : '';
                 return '<tr>' + celdas.join('') + editar + estado + eliminar + ver + '</tr>';

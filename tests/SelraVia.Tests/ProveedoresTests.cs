@@ -153,5 +153,40 @@ namespace SelraVia.Tests
             var fila = _sitio.Listar("Gestion/ProveedorContacto/Listar/" + id, "").Single();
             Assert.Equal(("Ana María Ruiz", "Gerente", "16/03/1990", false), ((string)fila["Nombre"], (string)fila["Cargo"], (string)fila["FechaNacimiento"], (bool)fila["Estado"]));
         }
+
+        [Fact]
+        public void ProveedoresDeLaEmpresaConSusContactos()
+        {
+            var ubicacion = Empresa().Split(',');
+            var empresa = ubicacion[0];
+            var proveedor = Proveedor(_sitio, ubicacion);
+            Assert.Contains("EmpresaProveedorContacto/Listar/" + empresa, _sitio.Pagina("Gestion/EmpresaProveedor/Menu/" + empresa));
+            var fila = _sitio.Listar("Gestion/EmpresaProveedor/Listar/" + empresa, "").Single();
+            Assert.Equal(((string)proveedor["NombreComercial"], (string)proveedor["Id"]), ((string)fila["Nombre"], (string)fila["ProveedorId"]));
+            Assert.Contains("<td>15</td>", _sitio.Pagina("Gestion/EmpresaProveedor/Ver/" + empresa + "?proveedorId=" + proveedor["Id"]));
+            var opciones = "Gestion/EmpresaProveedor/ListarOpcionesPorEmpresa/" + empresa;
+            Assert.Equal((string)proveedor["Id"], (string)_sitio.Json(_sitio.Post(opciones, null, Campos()))["data"].Single()["Value"]);
+
+            var crear = "Gestion/EmpresaProveedorContacto/Crear/" + empresa;
+            Assert.Contains(">" + proveedor["NombreComercial"] + "</option>", _sitio.Pagina(crear));
+            var contacto = Campos("EmpresaId", empresa, "ProveedorId", (string)proveedor["Id"], "PrimerNombre", "Luis", "PrimerApellido", "Gómez", "Cargo", "Ventas",
+                "Areas", "Comercial", "Email", "luis@p.co", "MesId", "4", "Dia", "12", "ListaTelefonos", "6041,6042", "ListaCelulares", "300");
+            Assert.Equal(System.Net.HttpStatusCode.Found, _sitio.Post(crear, Sitio.Token(_sitio.Pagina(crear)), contacto).StatusCode);
+            contacto["Dia"] = "40";
+            Assert.Contains("Debes diligenciar el formulario correctamente.", _sitio.Post(crear, Sitio.Token(_sitio.Pagina(crear)), contacto).Content.ReadAsStringAsync().Result);
+            var id = (string)_sitio.Listar("Gestion/EmpresaProveedorContacto/Listar/" + empresa, "").Single()["Id"];
+            var editar = "Gestion/EmpresaProveedorContacto/Editar/" + id;
+            Assert.Contains("value=\"6041,6042\"", _sitio.Pagina(editar));
+            contacto["Id"] = id;
+            contacto["Dia"] = "13";
+            contacto["Cargo"] = "Gerente";
+            Assert.Equal(System.Net.HttpStatusCode.Found, _sitio.Post(editar, Sitio.Token(_sitio.Pagina(editar)), contacto).StatusCode);
+            var leido = _sitio.Listar("Gestion/EmpresaProveedorContacto/Listar/" + empresa, "").Single();
+            Assert.Equal(("Luis  Gómez", "Gerente", "6041,6042"), ((string)leido["Nombre"], (string)leido["Cargos"], (string)leido["Telefonos"]));
+
+            _sitio.Json(_sitio.Post("Gestion/EmpresaProveedor/CambiarEstado", null, Campos("Id", (string)fila["Id"], "Estado", "false")));
+            Assert.False((bool)_sitio.Listar("Gestion/EmpresaProveedor/Listar/" + empresa, "").Single()["Estado"]);
+            Assert.Empty(_sitio.Json(_sitio.Post(opciones, null, Campos()))["data"]);
+        }
     }
 }
