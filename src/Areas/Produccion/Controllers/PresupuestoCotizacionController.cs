@@ -6,11 +6,10 @@ using SelraVia.Areas.Produccion.Models;
 using SelraVia.Helpers;
 using System.Web;
 using System.Web.Mvc;
-using PPE = PPE.Utils;
-using PPEP = PPE.Utils.Paging;
 
 namespace SelraVia.Areas.Produccion.Controllers
 {
+    using PPE = PPE.Utils;
     [AuthorizeP]
     [Authorize]
     public class PresupuestoCotizacionController : Controller

@@ -3,12 +3,10 @@ using SelraVia.Areas.Produccion.Models;
 using SelraVia.Helpers;
 using System.Web;
 using System.Web.Mvc;
-using PPE = PPE.Utils;
-using PPEP = PPE.Utils.Paging;
-using PPET = PPE.Utils.TransactionCode;
 
 namespace SelraVia.Areas.Produccion.Controllers
 {
+    using PPE = PPE.Utils;
     [AuthorizeP]
     [Authorize]
     public class PresupuestoVersionController : Controller

@@ -1,5 +1,4 @@
 using SelraVia.Helpers;
-using Utilities;
 using System.ComponentModel.DataAnnotations;
 
 namespace SelraVia.Areas.Produccion.Models
