@@ -28,6 +28,7 @@ namespace PPE.Utils
         public long recordsFiltered => recordsTotal;
         public dynamic data { get; set; } = new object[0];
         public string error { get; set; }
+        public bool state { get; set; }
     }
 
     /// <summary>

@@ -19,7 +19,8 @@
             }
             tabla.tBodies[0].innerHTML = filas.map(function (f) {
                 var celdas = Object.keys(f).map(function (k) { var td = document.createElement('td'); td.textContent = f[k] === null ? '' : f[k]; return td.outerHTML; });
-                var editar = tabla.dataset.editar ? '<td><a class="abrir" href="' + tabla.dataset.editar + '/' + f.Id + '">Editar</a></td>' : '<td></td>';
+                var editar = tabla.dataset.editar ? '<td><a class="abrir" href="' + tabla.dataset.editar + '/' + f.Id + '">Editar</a>' : '<td>';
+                editar += (tabla.dataset.menu ? ' <a href="' + tabla.dataset.menu + '/' + f.Id + '">Menú</a>' : '') + '</td>';
                 var estado = tabla.dataset.estado ? '<td><button type="button" class="cambiar-estado" data-id="' + f.Id + '" data-estado="' + !f.Estado + '">Cambiar estado</button></td>' : '';
                 return '<tr>' + celdas.join('') + editar + estado + '</tr>';
             }).join('');

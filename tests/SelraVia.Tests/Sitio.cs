@@ -54,6 +54,16 @@ namespace SelraVia.Tests
             return _cliente.PostAsync(ruta, new FormUrlEncodedContent(datos)).Result;
         }
 
+        /// <summary>Sube un archivo (multipart, campo "file") y devuelve el JSON de la respuesta.</summary>
+        public JToken Subir(string ruta, string nombre, byte[] contenido, string tipo)
+        {
+            var datos = new MultipartFormDataContent();
+            var archivo = new ByteArrayContent(contenido);
+            archivo.Headers.ContentType = new System.Net.Http.Headers.MediaTypeHeaderValue(tipo);
+            datos.Add(archivo, "file", nombre);
+            return Json(_cliente.PostAsync(ruta, datos).Result);
+        }
+
         public JToken Json(HttpResponseMessage respuesta)
         {
             var texto = respuesta.Content.ReadAsStringAsync().Result;

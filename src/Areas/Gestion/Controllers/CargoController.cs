@@ -1,9 +1,8 @@
-using BL.Contratos.Interface;
 using BL.Gestion;
+using BL.Parametrizacion;
 using PPE.Utils;
 using SelraVia.Areas.Gestion.Models;
 using SelraVia.Controllers;
-using PPE.Argument;
 using System.Web.Mvc;
 
 namespace SelraVia.Areas.Gestion.Controllers

@@ -1,0 +1,145 @@
+using Newtonsoft.Json.Linq;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Xunit;
+using static SelraVia.Tests.Campos;
+
+namespace SelraVia.Tests
+{
+    /// <summary>Gestión: empresas y su estructura (unidades de negocio, áreas, cargos).</summary>
+    public class GestionEmpresasTests
+    {
+        private readonly Sitio _sitio = new Sitio();
+
+        // PNG de 2x2 píxeles.
+        public static readonly byte[] Png = Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAIAAAACCAIAAAD91JpzAAAAEElEQVR4nGPgOiEHRAwQCgAZ/gPBqzAfUgAAAABJRU5ErkJggg==");
+
+        private static Dictionary<string, string> C(params string[] pares)
+        {
+            var campos = new Dictionary<string, string>();
+            for (var i = 0; i < pares.Length; i += 2) campos[pares[i]] = pares[i + 1];
+            return campos;
+        }
+
+        private static void Exito(JObject respuesta) => Assert.True((bool)respuesta["state"], (string)respuesta["message"]);
+
+        private static string Insertar(string sql) => Sitio.Sql("WITH n AS (" + sql + " RETURNING Id) SELECT Id FROM n");
+
+        /// <summary>País, departamento, ciudad y caja de compensación nuevos (los crea Parametrización).</summary>
+        public static Dictionary<string, string> Ubicacion()
+        {
+            var pais = Insertar("INSERT INTO Pais (Nombre, Moneda, SimboloMonetario) VALUES ('" + Sitio.Unico("Pais") + "', 'Peso', 'COP')");
+            var departamento = Insertar("INSERT INTO Departamento (Nombre, PaisId) VALUES ('Antioquia', " + pais + ")");
+            return C("PaisId", pais, "DepartamentoId", departamento,
+                "CiudadId", Insertar("INSERT INTO Ciudad (Nombre, DepartamentoId) VALUES ('Medellín', " + departamento + ")"),
+                "CajaCompensacionId", Insertar("INSERT INTO CajaCompensacion (Nombre, PaisId) VALUES ('Comfama', " + pais + ")"));
+        }
+
+        /// <summary>Crea una empresa por su formulario y devuelve su Id.</summary>
+        public static string CrearEmpresa(Sitio sitio, string nombre, params KeyValuePair<string, string>[] mas)
+        {
+            var campos = Ubicacion();
+            foreach (var (k, v) in new[] { ("NombreComercial", nombre), ("RazonSocial", nombre + " SAS"), ("Nit", nombre), ("Direccion", "Calle 1"),
+                ("Telefono", "6041234"), ("Correo", "info@agencia.co"), ("FechaAniversario", "15/03/2010"), ("RepresentanteLegalId", "1"),
+                ("SuplenteRepresentanteLegalId", "1"), ("Volumen", "true"), ("NotaLegalGeneral", "Nota general") })
+                campos[k] = v;
+            var respuesta = sitio.Enviar("Gestion/Empresa/Crear", campos, mas);
+            Assert.True((bool)respuesta["state"], (string)respuesta["message"]);
+            return (string)respuesta["data"];
+        }
+
+        [Fact]
+        public void EmpresaConLogoDirectoresYRedesSeCreaVeEditaYListaEnSuMenu()
+        {
+            Assert.Contains("Gestion/Empresa/Listar", _sitio.Pagina("Gestion/Menu"));
+            var logo = _sitio.Subir("Gestion/Empresa/CrearUpload", "logo.png", Png, "image/png")["data"];
+            var icono = _sitio.Subir("Gestion/Empresa/CrearUpload", "red.png", Png, "image/png")["data"];
+            var nombre = Sitio.Unico("Agencia");
+            var id = CrearEmpresa(_sitio, nombre, Par("Directores", 1), Par("Logo.Image.Name", logo["Name"]), Par("Logo.Image.Path", logo["Path"]),
+                Par("Logo.Image.Url", logo["Url"]), Par("Logo.DataCrop.x", 0), Par("Logo.DataCrop.y", 0), Par("Logo.DataCrop.width", 2), Par("Logo.DataCrop.height", 2),
+                Par("RedesSociales[0].NombreRedSocial", "Instagram"), Par("RedesSociales[0].UrlRedSocial", "https://instagram.com/agencia"),
+                Par("RedesSociales[0].LogoRedSocial.Name", icono["Name"]), Par("RedesSociales[0].LogoRedSocial.Path", icono["Path"]));
+            Assert.Contains(nombre, _sitio.Pagina("Gestion/Empresa/Listar"));
+            var menu = _sitio.Pagina("Gestion/Empresa/Menu/" + id);
+            Assert.Contains("data:image/png;base64,", menu);
+            Assert.Contains("Gestion/UnidadDeNegocio/Listar/" + id, menu);
+            var ver = _sitio.Pagina("Gestion/Empresa/Ver/" + id);
+            Assert.Contains("Admin SelraVia", ver);
+            Assert.Contains("https://instagram.com/agencia", ver);
+            Assert.Contains("15/03/2010", ver);
+
+            var redes = (JArray)_sitio.Json(_sitio.Post("Gestion/Empresa/ListarRedesSocialesPorEmpresa", null, C("empresaId", id)))["data"];
+            Assert.Contains("Gestion/Empresa/RedSocial/", (string)redes.Single()["LogoRedSocialPath"]);
+            var campos = Ubicacion();
+            foreach (var (k, v) in new[] { ("Id", id), ("NombreComercial", nombre + " E"), ("RazonSocial", "Otra SAS"), ("Nit", nombre), ("Direccion", "Calle 2"),
+                ("Telefono", "6041234"), ("Correo", "info@agencia.co"), ("FechaAniversario", "16/03/2010"), ("RepresentanteLegalId", "1"),
+                ("SuplenteRepresentanteLegalId", "1"), ("Estado", "true"), ("NotaLegalOC", "Nota OC"),
+                ("RedesSociales[0].Id", (string)redes.Single()["Id"]), ("RedesSociales[0].NombreRedSocial", "Instagram 2"), ("RedesSociales[0].UrlRedSocial", "https://instagram.com/otra") })
+                campos[k] = v;
+            Assert.Contains("selected=\"selected\" value=\"1\">Admin SelraVia", _sitio.Pagina("Gestion/Empresa/Editar/" + id));
+            Exito(_sitio.Enviar("Gestion/Empresa/Editar/" + id, campos));
+
+            var red = ((JArray)_sitio.Json(_sitio.Post("Gestion/Empresa/ListarRedesSocialesPorEmpresa", null, C("empresaId", id)))["data"]).Single();
+            Assert.Equal("Instagram 2", (string)red["NombreRedSocial"]);
+            Assert.Equal((string)redes.Single()["LogoRedSocialPath"], (string)red["LogoRedSocialPath"]);
+            Assert.Empty((JArray)_sitio.Json(_sitio.Post("Gestion/Empresa/ListarDirectoresPorEmpresa", null, C("empresaId", id)))["data"]);
+            Assert.Equal("Nota OC", (string)_sitio.Json(_sitio.Post("Gestion/Empresa/ConsultarNotaLegalPorId/" + id, null, C()))["data"]["NotaLegalOC"]);
+            Assert.Contains("Otra SAS", _sitio.Pagina("Gestion/Empresa/Ver/" + id));
+        }
+
+        [Fact]
+        public void EmpresaRechazaNitRepetidoYCamposVacios()
+        {
+            var nombre = Sitio.Unico("Agencia");
+            CrearEmpresa(_sitio, nombre);
+            var campos = Ubicacion();
+            foreach (var (k, v) in new[] { ("NombreComercial", "Otra"), ("RazonSocial", "Otra SAS"), ("Nit", nombre.ToUpper()), ("Direccion", "Calle 1"),
+                ("Telefono", "6041234"), ("Correo", "info@agencia.co"), ("FechaAniversario", "15/03/2010"), ("RepresentanteLegalId", "1"), ("SuplenteRepresentanteLegalId", "1") })
+                campos[k] = v;
+            Assert.Equal("Ya existe una empresa con ese Nit.", (string)_sitio.Enviar("Gestion/Empresa/Crear", campos)["message"]);
+            campos["Nit"] = "";
+            Assert.Equal("Debes diligenciar el formulario correctamente.", (string)_sitio.Enviar("Gestion/Empresa/Crear", campos)["message"]);
+        }
+
+        [Fact]
+        public void UnidadDeNegocioYSusAreas()
+        {
+            var empresa = CrearEmpresa(_sitio, Sitio.Unico("Agencia"));
+            var ruta = "Gestion/UnidadDeNegocio/";
+            Exito(_sitio.Enviar(ruta + "Crear/" + empresa, C("EmpresaId", empresa, "Nombre", "Digital", "Estado", "true")));
+            Assert.Equal("Ya existe una unidad de negocio con ese nombre en la empresa.",
+                (string)_sitio.Enviar(ruta + "Crear/" + empresa, C("EmpresaId", empresa, "Nombre", "DIGITAL", "Estado", "true"))["message"]);
+            Assert.Equal("Debes diligenciar el formulario correctamente.", (string)_sitio.Enviar(ruta + "Crear/" + empresa, C("EmpresaId", empresa, "Nombre", ""))["message"]);
+            var unidad = (string)_sitio.Listar(ruta + "Listar/" + empresa, "").Single()["Id"];
+            Assert.Contains("Gestion/Area/Listar/" + unidad, _sitio.Pagina(ruta + "Menu/" + unidad));
+            Assert.Single((JArray)_sitio.Json(_sitio.Post(ruta + "ListarOpcionesPorEmpresa/" + empresa, null, C()))["data"]);
+
+            Exito(_sitio.Enviar("Gestion/Area/Crear/" + unidad, C("UnidadNegocioId", unidad, "Nombre", "Creativa")));
+            var area = _sitio.Listar("Gestion/Area/Listar/" + unidad, "").Single();
+            Exito(_sitio.Enviar("Gestion/Area/Editar/" + area["Id"], C("Id", (string)area["Id"], "UnidadNegocioId", unidad, "Nombre", "Creativa Digital", "Estado", "true")));
+            Assert.Equal("Creativa Digital", (string)((JArray)_sitio.Json(_sitio.Post("Gestion/Area/ListarOpciones/" + unidad, null, C()))).Single()["Text"]);
+
+            // Una unidad inactiva deja de ofrecerse y de listarse entre las activas de la empresa.
+            Exito(_sitio.Enviar(ruta + "Editar/" + unidad, C("Id", unidad, "EmpresaId", empresa, "Nombre", "Digital 2", "Estado", "false")));
+            Assert.Equal("Inactivo", (string)_sitio.Listar(ruta + "Listar/" + empresa, "").Single()["Estado"]);
+            Assert.Empty((JArray)_sitio.Json(_sitio.Post(ruta + "ListarOpcionesPorEmpresa/" + empresa, null, C()))["data"]);
+            Assert.Empty((JArray)_sitio.Json(_sitio.Post(ruta + "ListarActivosPorEmpresas", null, C("listaEmpresas[0]", empresa)))["data"]);
+        }
+
+        [Fact]
+        public void CargoConSuRol()
+        {
+            var nombre = Sitio.Unico("Cargo");
+            Assert.Contains(">Administrador</option>", _sitio.Pagina("Gestion/Cargo/Crear"));
+            Exito(_sitio.Enviar("Gestion/Cargo/Crear", C("Nombre", nombre, "Descripcion", "Dirige la agencia", "RolId", "1")));
+            Assert.Equal("Ya existe un cargo con ese nombre.", (string)_sitio.Enviar("Gestion/Cargo/Crear", C("Nombre", nombre, "Descripcion", "x", "RolId", "1"))["message"]);
+            var fila = _sitio.Listar("Gestion/Cargo/Listar", nombre).Single();
+            Assert.Equal("Administrador", (string)fila["Rol"]);
+            Exito(_sitio.Enviar("Gestion/Cargo/Editar/" + fila["Id"], C("Id", (string)fila["Id"], "Nombre", nombre, "Descripcion", "Otra", "RolId", "1", "Estado", "false")));
+            fila = _sitio.Listar("Gestion/Cargo/Listar", nombre).Single();
+            Assert.Equal("Otra", (string)fila["Descripcion"]);
+            Assert.Equal("Inactivo", (string)fila["Estado"]);
+        }
+    }
+}
