@@ -29,8 +29,11 @@ namespace BL.Gestion
         public Transaction ConsultarNombreLogo<T>(long id) =>
             ConsultarUno<T>("SELECT Id, NombreComercial, LogoPath FROM Empresa WHERE Id = @id", new { id });
 
+        /// <summary>
+        /// País de la empresa (su Id).
+        /// </summary>
         public Transaction ConsultarPaisPorId(long id) =>
-            Ejecutar(c => new Transaction { State = TransactionState.Ok, Result = c.ExecuteScalar<long>("SELECT PaisId FROM Empresa WHERE Id = @id", new { id }) });
+            ConsultarUno<long?>("SELECT PaisId FROM Empresa WHERE Id = @id", new { id });
 
         public Transaction ConsultarNotaLegalPorId(long id) =>
             ConsultarUno<dynamic>("SELECT NotaLegalGeneral AS \"NotaLegalGeneral\", NotaLegalOC AS \"NotaLegalOC\", NotaLegalOP AS \"NotaLegalOP\" FROM Empresa WHERE Id = @id", new { id });
