@@ -49,12 +49,15 @@ namespace SelraVia.Tests
             return (string)respuesta["data"];
         }
 
+        private JToken Subir(string nombre) =>
+            _sitio.Json(_sitio.PostArchivos("Gestion/Empresa/CrearUpload", null, new Dictionary<string, string>(), ("file", nombre, "image/png", Png)));
+
         [Fact]
         public void EmpresaConLogoDirectoresYRedesSeCreaVeEditaYListaEnSuMenu()
         {
             Assert.Contains("Gestion/Empresa/Listar", _sitio.Pagina("Gestion/Menu"));
-            var logo = _sitio.Subir("Gestion/Empresa/CrearUpload", "logo.png", Png, "image/png")["data"];
-            var icono = _sitio.Subir("Gestion/Empresa/CrearUpload", "red.png", Png, "image/png")["data"];
+            var logo = Subir("logo.png")["data"];
+            var icono = Subir("red.png")["data"];
             var nombre = Sitio.Unico("Agencia");
             var id = CrearEmpresa(_sitio, nombre, Par("Directores", 1), Par("Logo.Image.Name", logo["Name"]), Par("Logo.Image.Path", logo["Path"]),
                 Par("Logo.Image.Url", logo["Url"]), Par("Logo.DataCrop.x", 0), Par("Logo.DataCrop.y", 0), Par("Logo.DataCrop.width", 2), Par("Logo.DataCrop.height", 2),

@@ -95,8 +95,8 @@ namespace BL.Gestion
                       "ci.Nombre AS Ciudad, e.NotaLegalGeneral, e.NotaLegalOP, e.NotaLegalOC, cc.Nombre AS CajaCompensacion, e.Volumen, e.LogoPath, " +
                       "to_char(e.FechaAniversario, 'DD/MM/YYYY') AS FechaAniversario, CASE WHEN e.Estado THEN 'Activo' ELSE 'Inactivo' END AS EstadoTexto, " +
                       "r.PrimerNombre || ' ' || r.PrimerApellido AS RepresentanteLegal, s.PrimerNombre || ' ' || s.PrimerApellido AS SuplenteRepresentanteLegal " +
-                      "FROM Empresa e JOIN Pais p ON p.Id = e.PaisId JOIN Departamento d ON d.Id = e.DepartamentoId JOIN Ciudad ci ON ci.Id = e.CiudadId " +
-                      "JOIN CajaCompensacion cc ON cc.Id = e.CajaCompensacionId LEFT JOIN Persona r ON r.Id = e.RepresentanteLegalId " +
+                      "FROM Empresa e LEFT JOIN Pais p ON p.Id = e.PaisId LEFT JOIN Departamento d ON d.Id = e.DepartamentoId LEFT JOIN Ciudad ci ON ci.Id = e.CiudadId " +
+                      "LEFT JOIN CajaCompensacion cc ON cc.Id = e.CajaCompensacionId LEFT JOIN Persona r ON r.Id = e.RepresentanteLegalId " +
                       "LEFT JOIN Persona s ON s.Id = e.SuplenteRepresentanteLegalId WHERE e.Id = @id";
                 var empresa = c.QueryFirstOrDefault<T>(sql, new { id });
                 if (empresa == null) return new Transaction { Message = "El registro no existe." };
