@@ -25,8 +25,11 @@
                 var celdas = Object.keys(f).map(function (k) { var td = document.createElement('td'); td.textContent = f[k] === null ? '' : f[k]; return td.outerHTML; });
                 var editar = tabla.dataset.editar ? '<td><a class="abrir" href="' + tabla.dataset.editar + '/' + f.Id + '">Editar</a>' : '<td>';
                 editar += (tabla.dataset.menu ? ' <a href="' + tabla.dataset.menu + '/' + f.Id + '">Menú</a>' : '') + '</td>';
-                var ver = tabla.dataset.ver ? '<td><a href="' + tabla.dataset.ver + '/' + f.Id + '">Ver</a></td>' : '';
                 var estado = tabla.dataset.estado ? '<td><button type="button" class="cambiar-estado" data-id="' + f.Id + '" data-estado="' + !(f.Estado === true || f.Estado === 'Activo') + '">Cambiar estado</button></td>' : '';
+                // data-ver: una o más direcciones (separadas por espacio) con sus textos en data-ver-texto (separados por |).
+                var ver = (tabla.dataset.ver || '').split(' ').filter(Boolean).map(function (u, i) {
+                    return '<td><a href="' + u + '/' + f.Id + '">' + ((tabla.dataset.verTexto || '').split('|')[i] || 'Ver') + '</a></td>';
+                }).join('');
                 var eliminar = tabla.dataset.eliminar ? '<td><button type="button" class="eliminar" data-id="' + f.Id + '">Eliminar</button></td>' : '';
                 // data-enlace="url/{Campo}/...": un enlace por fila; data-seleccion="Nombre": una casilla por fila con su Id.
                 var enlace = tabla.dataset.enlace ? '<td><a href="' + tabla.dataset.enlace.replace(/\{(\w+)\}/g, function (m, k) { return encodeURIComponent(f[k]); }) + '">' + (tabla.dataset.enlaceTexto || 'Abrir') + '</a></td>' : '';
