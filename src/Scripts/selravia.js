@@ -19,7 +19,7 @@
         // Filtros de la lista: los campos con nombre dentro de data-filtros (selector).
         if (tabla.dataset.filtros) document.querySelectorAll(tabla.dataset.filtros + ' [name]').forEach(function (c) { datos.append(c.name, c.value); });
         post(tabla.dataset.url, datos).then(function (r) {
-            var filas = r.data || [], info = document.querySelector('.dt-info');
+            var filas = Array.isArray(r) ? r : r.data || [], info = document.querySelector('.dt-info');
             if (filas.length && !tabla.tHead.rows.length) {
                 tabla.tHead.innerHTML = '<tr>' + (tabla.dataset.seleccion ? '<th></th>' : '') + Object.keys(filas[0]).map(function (k) { return '<th>' + k + '</th>'; }).join('') + '<th></th></tr>';
             }
@@ -104,6 +104,7 @@
         if (!form || e.target.tagName !== 'SELECT') return;
         // data-padre: uno o varios campos (separados por espacio); data-parametros: sus nombres en el POST (si no, el valor va en la ruta).
         form.querySelectorAll('select[data-padre~="' + e.target.name + '"]').forEach(function (hijo) {
+            if (!hijo.dataset.url) return;
             var datos = new FormData(), padres = hijo.dataset.padre.split(' ');
             (hijo.dataset.parametros || '').split(' ').forEach(function (p, i) { if (p) datos.append(p, form.elements[padres[i]].value); });
             post(hijo.dataset.url + (hijo.dataset.parametros ? '' : '/' + e.target.value), datos).then(function (opciones) {
