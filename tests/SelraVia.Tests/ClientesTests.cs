@@ -32,7 +32,7 @@ namespace SelraVia.Tests
 
         /// <summary>Empresa del grupo (la crean las páginas de empresas).</summary>
         internal static string Empresa() =>
-            Sitio.Sql("INSERT INTO Empresa (NombreComercial) VALUES ('" + Sitio.Unico("Empresa") + "') RETURNING Id").Split('\n')[0];
+            GestionEmpresasTests.CrearEmpresa(new Sitio(), Sitio.Unico("Empresa"));
 
         internal static string Nit() => Azar.Next(100000000, 999999999) + "-" + Azar.Next(10);
 
@@ -118,7 +118,7 @@ namespace SelraVia.Tests
         public void ContactosDelClienteSeCreanListanYEditan()
         {
             var cliente = Cliente(_sitio);
-            var cargo = Sitio.Sql("INSERT INTO Cargo (Nombre) VALUES ('" + Sitio.Unico("Cargo") + "') RETURNING Id").Split('\n')[0];
+            var cargo = Sitio.Sql("INSERT INTO Cargo (Nombre, Descripcion, RolId) VALUES ('" + Sitio.Unico("Cargo") + "', 'Contacto', 1) RETURNING Id").Split('\n')[0];
             Assert.Contains("ClienteContacto/Listar", _sitio.Pagina("Gestion/ClienteContacto/ListarClientes"));
             Assert.Contains("value=\"" + cargo + "\"", _sitio.Pagina("Gestion/ClienteContacto/Crear/" + cliente));
             var contacto = Campos("ClientesId", cliente, "PrimerNombre", "Ana", "PrimerApellido", "Gómez", "Cargo", cargo, "Correo", "ana@cliente.co",
