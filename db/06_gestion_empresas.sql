@@ -14,3 +14,11 @@ CREATE TABLE UnidadNegocio (
     Estado boolean NOT NULL DEFAULT true
 );
 CREATE UNIQUE INDEX UnidadNegocio_Nombre ON UnidadNegocio (EmpresaId, lower(Nombre));
+
+-- Departamentos de tráfico (las solicitudes de Tráfico los eligen).
+CREATE TABLE DepartamentoTrafico (
+    Id bigserial PRIMARY KEY,
+    Nombre varchar(100) NOT NULL,
+    Estado boolean NOT NULL DEFAULT true
+);
+CREATE UNIQUE INDEX DepartamentoTrafico_Nombre ON DepartamentoTrafico (lower(Nombre));

@@ -1,4 +1,3 @@
-using BL.Produccion;
 using BL.Trafico;
 using PPE.Utils;
 using SelraVia.Areas.Trafico.Models;
@@ -248,7 +247,6 @@ namespace SelraVia.Areas.Trafico.Controllers
             else
             {
                 long? usuarioId = Sesion.GetId();
-                model.UsuarioId = usuarioId.Value;
                 Transaction rta = _TraficoPendienteBl.CrearResponsable(model);
                 response.state = (rta.State == TransactionState.Ok);
                 response.message = rta.Message;

@@ -1,5 +1,3 @@
-using Microsoft.AspNet.Identity.Owin;
-using Microsoft.Owin.Security;
 using System;
 using System.Collections.Generic;
 using System.Web;
@@ -9,8 +7,6 @@ using BL.Trafico;
 using PPE.Utils;
 using SelraVia.Areas.Trafico.Models;
 using SelraVia.Models;
-using PEP.Utils;
-using PEP.Models;
 
 namespace SelraVia.Areas.Trafico.Controllers
 {
@@ -307,7 +303,6 @@ namespace SelraVia.Areas.Trafico.Controllers
             else
             {
                 Nullable<long> userId = Sesion.GetId();
-                model.UsuarioId = userId.Value;
 
                 Transaction t = _TraficoClienteBl.CrearResponsable(model);
 

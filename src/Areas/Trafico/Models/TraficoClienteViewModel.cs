@@ -1,4 +1,3 @@
-using BL.Reportes;
 using PPE.Utils;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;

@@ -1,6 +1,5 @@
 using System.Web;
 using System.ComponentModel.DataAnnotations;
-using System.Data.Entity;
 using System.ComponentModel.DataAnnotations.Schema;
 
 namespace SelraVia.Areas.Trafico.Models
