@@ -35,9 +35,9 @@ namespace SelraVia.Tests
         /// <summary>Una empresa con su país y un impuesto de ese país: (empresa, impuesto).</summary>
         private static (string, string) EmpresaConImpuesto()
         {
-            var pais = Sitio.Sql("INSERT INTO Pais (Nombre, Moneda, SimboloMonetario) VALUES ('" + Sitio.Unico("Pais") + "', 'Peso', 'COP') RETURNING Id").Split('\n')[0];
+            var empresa = GestionEmpresasTests.CrearEmpresa(new Sitio(), Sitio.Unico("Empresa"));
+            var pais = Sitio.Sql("SELECT PaisId FROM Empresa WHERE Id = " + empresa);
             var impuesto = Sitio.Sql("INSERT INTO Impuesto (Nombre, PaisId, TipoImpuestoId, Porcentaje) VALUES ('IVA', " + pais + ", 1, 19) RETURNING Id").Split('\n')[0];
-            var empresa = Sitio.Sql("INSERT INTO Empresa (NombreComercial, PaisId) VALUES ('" + Sitio.Unico("Empresa") + "', " + pais + ") RETURNING Id").Split('\n')[0];
             return (empresa, impuesto);
         }
 
