@@ -12,7 +12,11 @@ namespace PPE.Utils
         public string UserName { get; set; }
         public string PrimerNombre { get; set; }
         public string PrimerApellido { get; set; }
+        public string SegundoNombre { get; set; }
+        public string SegundoApellido { get; set; }
+        public long? EmpresaId { get; set; }
         public long? UnidadNegocioId { get; set; }
+        public bool HorasHombre { get; set; }
         public List<string> Permisos { get; set; } = new List<string>();
     }
 
@@ -28,6 +32,10 @@ namespace PPE.Utils
         public static SesionModel GetSesionModel() => HttpContext.Current?.Session?[Clave] as SesionModel;
 
         public static long GetId() => GetSesionModel()?.Id ?? 0;
+
+        public static long? GetEmpresaId() => GetSesionModel()?.EmpresaId;
+
+        public static long? GetUnidadNegocioId() => GetSesionModel()?.UnidadNegocioId;
 
         public static List<string> GetPermisos() => GetSesionModel()?.Permisos ?? new List<string>();
 

@@ -20,8 +20,9 @@
             tabla.tBodies[0].innerHTML = filas.map(function (f) {
                 var celdas = Object.keys(f).map(function (k) { var td = document.createElement('td'); td.textContent = f[k] === null ? '' : f[k]; return td.outerHTML; });
                 var editar = tabla.dataset.editar ? '<td><a class="abrir" href="' + tabla.dataset.editar + '/' + f.Id + '">Editar</a></td>' : '<td></td>';
-                var estado = tabla.dataset.estado ? '<td><button type="button" class="cambiar-estado" data-id="' + f.Id + '" data-estado="' + !f.Estado + '">Cambiar estado</button></td>' : '';
-                return '<tr>' + celdas.join('') + editar + estado + '</tr>';
+                var estado = tabla.dataset.estado ? '<td><button type="button" class="cambiar-estado" data-id="' + f.Id + '" data-estado="' + !(f.Estado === true || f.Estado === 'Activo') + '">Cambiar estado</button></td>' : '';
+                var defecto = tabla.dataset.defecto ? '<td><button type="button" class="por-defecto" data-id="' + f.Id + '">Por defecto</button></td>' : '';
+                return '<tr>' + celdas.join('') + editar + estado + defecto + '</tr>';
             }).join('');
             if (info) info.textContent = r.error ? r.error : (tabla.inicio || 0) + 1 + '-' + ((tabla.inicio || 0) + filas.length) + ' de ' + r.recordsTotal;
             tabla.total = r.recordsTotal;
@@ -40,9 +41,26 @@
         });
     }
 
+    // Opciones de un select: SelectListItem (Value, Text) o filas de una lista DataTables (Id y las demás columnas).
+    function opciones(select, r) {
+        var filas = Array.isArray(r) ? r : (r.data || []);
+        select.innerHTML = (select.multiple ? '' : '<option value="">Seleccione...</option>') + filas.map(function (f) {
+            if ('Value' in f) return '<option value="' + f.Value + '">' + f.Text + '</option>';
+            return '<option value="' + f.Id + '">' + Object.keys(f).filter(function (k) { return k !== 'Id'; }).map(function (k) { return f[k]; }).join(' - ') + '</option>';
+        }).join('');
+    }
+
+    function todas() {
+        var datos = new FormData();
+        datos.append('start', 0);
+        datos.append('length', 1000);
+        return datos;
+    }
+
     function iniciar(raiz) {
         raiz.querySelectorAll('table.dt').forEach(cargarTabla);
         raiz.querySelectorAll('[data-arbol]').forEach(cargarArbol);
+        raiz.querySelectorAll('select[data-dt]').forEach(function (s) { post(s.dataset.dt, todas()).then(function (r) { opciones(s, r); }); });
     }
 
     document.addEventListener('DOMContentLoaded', function () { iniciar(document); });
@@ -62,6 +80,11 @@
             datos.append('Id', e.target.dataset.id);
             datos.append('Estado', e.target.dataset.estado);
             post(tabla.dataset.estado, datos).then(function (r) { alert(r.message); cargarTabla(tabla); });
+        } else if (tabla && e.target.matches('.por-defecto')) {
+            var defecto = new FormData();
+            defecto.append('Id', e.target.dataset.id);
+            defecto.append('Defecto', 'true');
+            post(tabla.dataset.defecto, defecto).then(function (r) { alert(r.message); cargarTabla(tabla); });
         } else if (tabla && e.target.matches('.dt-anterior, .dt-siguiente')) {
             var inicio = (tabla.inicio || 0) + (e.target.matches('.dt-siguiente') ? 10 : -10);
             if (inicio >= 0 && inicio < (tabla.total || 0)) { tabla.inicio = inicio; cargarTabla(tabla); }
@@ -78,11 +101,7 @@
         var form = e.target.form;
         if (!form || e.target.tagName !== 'SELECT') return;
         form.querySelectorAll('select[data-padre="' + e.target.name + '"]').forEach(function (hijo) {
-            post(hijo.dataset.url + '/' + e.target.value, new FormData()).then(function (opciones) {
-                hijo.innerHTML = '<option value="">Seleccione...</option>' + opciones.map(function (o) {
-                    return '<option value="' + o.Value + '">' + o.Text + '</option>';
-                }).join('');
-            });
+            post(hijo.dataset.url + '/' + e.target.value, todas()).then(function (r) { opciones(hijo, r); });
         });
     });
 
@@ -91,7 +110,12 @@
         if (!form.classList.contains('formulario')) return;
         e.preventDefault();
         var mensaje = form.querySelector('.mensaje');
-        post(form.action, new FormData(form)).then(function (r) {
+        fetch(form.action, { method: 'POST', body: new FormData(form), credentials: 'same-origin' }).then(function (r) {
+            if (!r.ok) throw new Error(r.status + ' ' + r.statusText);
+            return r.text();
+        }).then(function (texto) {
+            // Una respuesta HTML es el formulario devuelto con sus errores: reemplaza al enviado.
+            try { var r = JSON.parse(texto); } catch (x) { var div = document.createElement('div'); div.innerHTML = texto; form.replaceWith(div); iniciar(div); return; }
             mensaje.textContent = r.message;
             if (r.state) document.querySelectorAll('table.dt').forEach(cargarTabla);
         }).catch(function (err) { mensaje.textContent = err.message; });

@@ -47,6 +47,9 @@ namespace BL.Parametrizacion
                 }
             }, Duplicado);
 
+        public Transaction ListarOpciones<T>() =>
+            ConsultarLista<T>("SELECT CAST(Id AS text) AS Value, Nombre AS Text FROM Rol WHERE Estado ORDER BY Nombre");
+
         public Transaction CambiarEstado(CambiarEstadoRolViewModel model) =>
             Guardar("UPDATE Rol SET Estado = @Estado WHERE Id = @Id", new { model.Id, model.Estado }, "Estado del rol actualizado correctamente.");
 

@@ -34,7 +34,7 @@ namespace SelraVia.Areas.Gestion.Models
         [Required]
         [StringLength(30, MinimumLength = 8)]
         [DataType(DataType.Password)]
-        [Compare("Password")]
+        [System.ComponentModel.DataAnnotations.Compare("Password")]
         [Display(Name = "Confirmar Contraseña (*)")]
         public string ConfirmarPassword { get; set; }
 
@@ -87,5 +87,31 @@ namespace SelraVia.Areas.Gestion.Models
 
         [Display(Name = "Registro horas hombre (*)")]
         public bool HorasHombre { get; set; }
+    }
+
+    /// <summary>
+    /// Fila de la lista de usuarios.
+    /// </summary>
+    public class UsuarioViewModel
+    {
+        public long Id { get; set; }
+        public string UserName { get; set; }
+        public string Persona { get; set; }
+        public string Documento { get; set; }
+        public string Rol { get; set; }
+        public string EsDirector { get; set; }
+        public string HorasHombre { get; set; }
+        public string Estado { get; set; }
+    }
+
+    /// <summary>
+    /// Usuario activo que se puede escoger (asignaciones, directores).
+    /// </summary>
+    public class UsuarioActivoViewModel
+    {
+        public long Id { get; set; }
+        public string UserName { get; set; }
+        public string Nombre { get; set; }
+        public string Documento { get; set; }
     }
 }

@@ -1,4 +1,5 @@
 using BL.Gestion;
+using BL.Parametrizacion;
 using SelraVia.Areas.Gestion.Models;
 using PPE.Utils;
 using System.Web.Mvc;

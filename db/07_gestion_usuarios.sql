@@ -1,0 +1,70 @@
+-- Gestión: personas, usuarios, sus asignaciones, permisos propios y jerarquías de aprobación.
+
+-- Catálogos fijos de la persona (sin página propia).
+CREATE TABLE Sexo (
+    Id bigserial PRIMARY KEY,
+    Nombre varchar(45) NOT NULL,
+    Estado boolean NOT NULL DEFAULT true
+);
+CREATE TABLE EstadoCivil (
+    Id bigserial PRIMARY KEY,
+    Nombre varchar(45) NOT NULL,
+    Estado boolean NOT NULL DEFAULT true
+);
+CREATE TABLE RH (
+    Id bigserial PRIMARY KEY,
+    Nombre varchar(45) NOT NULL,
+    Estado boolean NOT NULL DEFAULT true
+);
+INSERT INTO Sexo (Nombre) VALUES ('Femenino'), ('Masculino');
+INSERT INTO EstadoCivil (Nombre) VALUES ('Soltero(a)'), ('Casado(a)'), ('Unión libre'), ('Separado(a)'), ('Viudo(a)');
+INSERT INTO RH (Nombre) VALUES ('O+'), ('O-'), ('A+'), ('A-'), ('B+'), ('B-'), ('AB+'), ('AB-');
+
+ALTER TABLE Persona
+    ADD COLUMN IF NOT EXISTS SegundoNombre varchar(45),
+    ADD COLUMN IF NOT EXISTS SegundoApellido varchar(45),
+    ADD COLUMN IF NOT EXISTS TipoDocumentoId bigint REFERENCES TipoDocumento (Id),
+    ADD COLUMN IF NOT EXISTS Documento varchar(25),
+    ADD COLUMN IF NOT EXISTS SexoId bigint REFERENCES Sexo (Id),
+    ADD COLUMN IF NOT EXISTS Correo varchar(100),
+    ADD COLUMN IF NOT EXISTS FechaNacimiento date,
+    ADD COLUMN IF NOT EXISTS EstadoCivilId bigint REFERENCES EstadoCivil (Id),
+    ADD COLUMN IF NOT EXISTS RHId bigint REFERENCES RH (Id),
+    ADD COLUMN IF NOT EXISTS Direcciones varchar(200),
+    ADD COLUMN IF NOT EXISTS Telefonos varchar(200),
+    ADD COLUMN IF NOT EXISTS Celulares varchar(200),
+    ADD COLUMN IF NOT EXISTS Foto text,
+    ADD COLUMN IF NOT EXISTS Estado boolean NOT NULL DEFAULT true;
+CREATE UNIQUE INDEX Persona_Documento ON Persona (Documento);
+
+ALTER TABLE Usuario
+    ADD COLUMN IF NOT EXISTS EsDirector boolean NOT NULL DEFAULT false,
+    ADD COLUMN IF NOT EXISTS HorasHombre boolean NOT NULL DEFAULT false;
+
+-- Permisos propios de un usuario (se suman a los de su rol al iniciar sesión).
+CREATE TABLE UsuarioPermiso (
+    Id bigserial PRIMARY KEY,
+    UsuarioId bigint NOT NULL REFERENCES Usuario (Id),
+    PermisoId bigint NOT NULL REFERENCES Permiso (Id),
+    Estado boolean NOT NULL DEFAULT true
+);
+CREATE UNIQUE INDEX UsuarioPermiso_Usuario_Permiso ON UsuarioPermiso (UsuarioId, PermisoId);
+
+-- Director de un usuario.
+CREATE TABLE UsuarioDirector (
+    Id bigserial PRIMARY KEY,
+    UsuarioId bigint NOT NULL REFERENCES Usuario (Id),
+    UsuarioDirectorId bigint NOT NULL REFERENCES Usuario (Id),
+    Estado boolean NOT NULL DEFAULT true
+);
+CREATE UNIQUE INDEX UsuarioDirector_Usuario_Director ON UsuarioDirector (UsuarioId, UsuarioDirectorId);
+
+-- Usuarios asignados a un usuario en un departamento de tráfico.
+CREATE TABLE UsuarioAsignado (
+    Id bigserial PRIMARY KEY,
+    UsuarioId bigint NOT NULL REFERENCES Usuario (Id),
+    DepartamentoTraficoId bigint NOT NULL,
+    UsuarioAsignadoId bigint NOT NULL REFERENCES Usuario (Id),
+    Estado boolean NOT NULL DEFAULT true
+);
+CREATE UNIQUE INDEX UsuarioAsignado_Unico ON UsuarioAsignado (UsuarioId, DepartamentoTraficoId, UsuarioAsignadoId);

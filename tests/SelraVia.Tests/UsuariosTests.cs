@@ -1,0 +1,111 @@
+using Newtonsoft.Json.Linq;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net;
+using Xunit;
+
+namespace SelraVia.Tests
+{
+    /// <summary>Gestión: usuarios, sus permisos propios, directores y asignaciones.</summary>
+    public class UsuariosTests
+    {
+        private readonly Sitio _admin = new Sitio();
+
+        private static Dictionary<string, string> Campos(params string[] pares)
+        {
+            var campos = new Dictionary<string, string>();
+            for (var i = 0; i < pares.Length; i += 2) campos[pares[i]] = pares[i + 1];
+            return campos;
+        }
+
+        private static void Exito(JObject respuesta) => Assert.True((bool)respuesta["state"], (string)respuesta["message"]);
+
+        /// <summary>Una persona sin usuario (la página de personas la crea en PersonasTests).</summary>
+        internal static string Persona(string nombre) =>
+            Sitio.Sql("WITH p AS (INSERT INTO Persona (PrimerNombre, PrimerApellido, Documento) VALUES ('" + nombre + "', 'Prueba', '" + nombre + "') RETURNING Id) SELECT Id FROM p");
+
+        /// <summary>Crea el usuario desde la página (rol sin permisos salvo que se indique) y devuelve su Id.</summary>
+        internal static string Usuario(Sitio admin, string userName, string rolId = null)
+        {
+            var persona = Persona(userName);
+            rolId = rolId ?? Sitio.Sql("WITH r AS (INSERT INTO Rol (Nombre) VALUES ('" + userName + "') RETURNING Id) SELECT Id FROM r");
+            Assert.Contains(userName + " Prueba - " + userName, admin.Pagina("Gestion/Usuario/Crear"));
+            Exito(admin.Enviar("Gestion/Usuario/Crear", Campos("PersonaId", persona, "UserName", userName, "Password", "Clave1234*",
+                "ConfirmarPassword", "Clave1234*", "RolId", rolId, "EsDirector", "false", "HorasHombre", "false")));
+            return (string)admin.Listar("Gestion/Usuario/Listar", userName).Single()["Id"];
+        }
+
+        [Fact]
+        public void UsuarioSeCreaIniciaSesionYSeEdita()
+        {
+            var nombre = Sitio.Unico("u").Replace(" ", "");
+            var id = Usuario(_admin, nombre);
+            new Sitio(nombre, "Clave1234*");
+            Assert.DoesNotContain(nombre + " Prueba", _admin.Pagina("Gestion/Usuario/Crear"));
+
+            Assert.Contains("value=\"" + nombre + "\"", _admin.Pagina("Gestion/Usuario/Editar/" + id));
+            Exito(_admin.Enviar("Gestion/Usuario/Editar/" + id, Campos("Id", id, "Persona", "x", "UserName", nombre + "e",
+                "RolId", "1", "EsDirector", "true", "Estado", "false", "HorasHombre", "true")));
+            var fila = _admin.Listar("Gestion/Usuario/Listar", nombre + "e").Single();
+            Assert.Equal(new[] { "Administrador", "Sí", "Inactivo" }, new[] { (string)fila["Rol"], (string)fila["EsDirector"], (string)fila["Estado"] });
+            Assert.Equal(HttpStatusCode.OK, new Sitio(null).IniciarSesion(nombre + "e", "Clave1234*").StatusCode);
+        }
+
+        [Fact]
+        public void UsuarioRechazaPersonaONombreRepetidosYCampoVacio()
+        {
+            var nombre = Sitio.Unico("u").Replace(" ", "");
+            Usuario(_admin, nombre, "1");
+            var persona = Sitio.Sql("SELECT PersonaId FROM Usuario WHERE UserName = '" + nombre + "'");
+            Assert.Equal("La persona ya tiene un usuario.", (string)_admin.Enviar("Gestion/Usuario/Crear", Campos("PersonaId", persona, "UserName", nombre + "x",
+                "Password", "Clave1234*", "ConfirmarPassword", "Clave1234*", "RolId", "1", "EsDirector", "false"))["message"]);
+            Assert.Equal("Ya existe un usuario con ese nombre de usuario.", (string)_admin.Enviar("Gestion/Usuario/Crear", Campos("PersonaId", Persona(nombre + "x"),
+                "UserName", nombre.ToUpper(), "Password", "Clave1234*", "ConfirmarPassword", "Clave1234*", "RolId", "1", "EsDirector", "false"))["message"]);
+            Assert.Equal("Debes diligenciar el formulario correctamente.", (string)_admin.Enviar("Gestion/Usuario/Crear", Campos("PersonaId", Persona(nombre + "y"),
+                "UserName", "", "Password", "Clave1234*", "ConfirmarPassword", "Clave1234*", "RolId", "1", "EsDirector", "false"))["message"]);
+        }
+
+        [Fact]
+        public void PermisoPropioSeSumaAlRolEnElSiguienteInicioDeSesion()
+        {
+            var nombre = Sitio.Unico("u").Replace(" ", "");
+            var id = Usuario(_admin, nombre);
+            Assert.Equal(HttpStatusCode.Forbidden, new Sitio(nombre, "Clave1234*").Get("Parametrizacion/Pais/Listar").StatusCode);
+
+            var ruta = "Gestion/UsuarioPermiso/";
+            var permiso = Sitio.Sql("SELECT Id FROM Permiso WHERE Codigo = 'PAR-PAIS_LISTAR'");
+            Exito(_admin.Enviar(ruta + "Crear/" + id, Campos("UsuarioId", id, "PermisoId", permiso)));
+            Assert.Equal("El usuario ya tiene ese permiso.", (string)_admin.Enviar(ruta + "Crear/" + id, Campos("UsuarioId", id, "PermisoId", permiso))["message"]);
+            new Sitio(nombre, "Clave1234*").Pagina("Parametrizacion/Pais/Listar");
+
+            var fila = _admin.Listar(ruta + "Listar/" + id, "").Single();
+            Assert.Equal("PAR-PAIS_LISTAR", (string)fila["Nombre"]);
+            Exito((JObject)_admin.Json(_admin.Post(ruta + "Editar", null, Campos("Id", (string)fila["Id"], "Estado", "false"))));
+            Assert.Equal("Inactivo", (string)_admin.Listar(ruta + "Listar/" + id, "").Single()["Estado"]);
+            Assert.Equal(HttpStatusCode.Forbidden, new Sitio(nombre, "Clave1234*").Get("Parametrizacion/Pais/Listar").StatusCode);
+        }
+
+        [Fact]
+        public void DirectorSeAsignaSoloUnaVezYCambiaDeEstado()
+        {
+            var usuario = Usuario(_admin, Sitio.Unico("u").Replace(" ", ""), "1");
+            var nombreDirector = Sitio.Unico("d").Replace(" ", "");
+            var director = Usuario(_admin, nombreDirector, "1");
+            Sitio.Sql("UPDATE Usuario SET EsDirector = true WHERE Id = " + director);
+            var ofrecidos = (JArray)_admin.Json(_admin.Post("Gestion/Usuario/ListarNoAsignadosComoDirector/" + usuario, null, Campos("length", "1000")))["data"];
+            Assert.Contains(ofrecidos, f => (string)f["Id"] == director);
+            Assert.DoesNotContain((JArray)_admin.Json(_admin.Post("Gestion/Usuario/ListarNoDirectores", null, Campos("length", "1000")))["data"], f => (string)f["Id"] == director);
+
+            var ruta = "Gestion/UsuarioDirector/";
+            var token = Sitio.Token(_admin.Pagina(ruta + "Crear"));
+            Assert.Equal(HttpStatusCode.Found, _admin.Post(ruta + "Crear", token, Campos("UsuarioId", usuario, "UsuarioDirectorId", director)).StatusCode);
+            var repetido = _admin.Post(ruta + "Crear", token, Campos("UsuarioId", usuario, "UsuarioDirectorId", director)).Content.ReadAsStringAsync().Result;
+            Assert.Contains("El usuario ya tiene asignado ese director.", WebUtility.HtmlDecode(repetido));
+            Assert.DoesNotContain((JArray)_admin.Json(_admin.Post("Gestion/Usuario/ListarNoAsignadosComoDirector/" + usuario, null, Campos("length", "1000")))["data"], f => (string)f["Id"] == director);
+
+            var fila = _admin.Listar(ruta + "Listar", nombreDirector).Single();
+            Exito((JObject)_admin.Json(_admin.Post(ruta + "Editar", null, Campos("Id", (string)fila["Id"], "Estado", "false"))));
+            Assert.Equal("Inactivo", (string)_admin.Listar(ruta + "Listar", nombreDirector).Single()["Estado"]);
+        }
+    }
+}
