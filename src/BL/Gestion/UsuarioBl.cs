@@ -80,5 +80,12 @@ namespace BL.Gestion
         public Transaction ListarNoAsignados<T>(long id, long usuarioId, RequestDT request) =>
             Paginar<T>(request, Activos + @" AND u.Id <> @usuarioId AND NOT EXISTS (SELECT 1 FROM UsuarioAsignado ua
                 WHERE ua.UsuarioId = @usuarioId AND ua.DepartamentoTraficoId = @id AND ua.UsuarioAsignadoId = u.Id)", new { id, usuarioId });
+
+        /// <summary>
+        /// Empresas activas asignadas (y activas) al usuario.
+        /// </summary>
+        public Transaction ListarOpcionesEmpresasPermitidas<T>(long usuarioId) =>
+            ConsultarLista<T>(@"SELECT CAST(e.Id AS text) AS Value, e.NombreComercial AS Text FROM UsuarioEmpresa ue JOIN Empresa e ON e.Id = ue.EmpresaId
+                WHERE ue.UsuarioId = @usuarioId AND ue.Estado AND e.Estado ORDER BY e.NombreComercial", new { usuarioId });
     }
 }
