@@ -1,4 +1,4 @@
--- Gestión: personas, usuarios, sus asignaciones, permisos propios y jerarquías de aprobación.
+-- Gestión: personas, usuarios, sus asignaciones (directores, empresas, clientes), permisos propios y jerarquías de aprobación.
 
 -- Catálogos fijos de la persona (sin página propia).
 CREATE TABLE Sexo (
@@ -68,3 +68,23 @@ CREATE TABLE UsuarioAsignado (
     Estado boolean NOT NULL DEFAULT true
 );
 CREATE UNIQUE INDEX UsuarioAsignado_Unico ON UsuarioAsignado (UsuarioId, DepartamentoTraficoId, UsuarioAsignadoId);
+
+-- Empresas de un usuario (la de por defecto es con la que inicia sesión).
+CREATE TABLE UsuarioEmpresa (
+    Id bigserial PRIMARY KEY,
+    UsuarioId bigint NOT NULL REFERENCES Usuario (Id),
+    EmpresaId bigint NOT NULL REFERENCES Empresa (Id),
+    Defecto boolean NOT NULL DEFAULT false,
+    Estado boolean NOT NULL DEFAULT true
+);
+CREATE UNIQUE INDEX UsuarioEmpresa_Usuario_Empresa ON UsuarioEmpresa (UsuarioId, EmpresaId);
+
+-- Clientes (y sus productos) de un usuario.
+CREATE TABLE UsuarioCliente (
+    Id bigserial PRIMARY KEY,
+    UsuarioId bigint NOT NULL REFERENCES Usuario (Id),
+    ClienteId bigint NOT NULL,
+    ProductoId bigint NOT NULL,
+    Estado boolean NOT NULL DEFAULT true
+);
+CREATE UNIQUE INDEX UsuarioCliente_Usuario_Producto ON UsuarioCliente (UsuarioId, ProductoId);

@@ -4,7 +4,7 @@ using SelraVia.Areas.Gestion.Models;
 namespace BL.Gestion
 {
     /// <summary>
-    /// Directores de cada usuario.
+    /// Directores de los usuarios.
     /// </summary>
     public class UsuarioDirectorBl : BaseBl
     {
@@ -24,5 +24,11 @@ namespace BL.Gestion
 
         public Transaction Editar(EditarUsuarioDirectorViewModel model) =>
             Guardar("UPDATE UsuarioDirector SET Estado = @Estado WHERE Id = @Id", model, "Estado del director actualizado correctamente.");
+
+        /// <summary>Directores activos del usuario de la sesión.</summary>
+        public Transaction ListarOpcionesPorUsuario<T>() =>
+            ConsultarLista<T>(@"SELECT CAST(u.Id AS text) AS Value, p.PrimerNombre || ' ' || p.PrimerApellido AS Text
+                FROM UsuarioDirector ud JOIN Usuario u ON u.Id = ud.UsuarioDirectorId JOIN Persona p ON p.Id = u.PersonaId
+                WHERE ud.UsuarioId = @usuario AND ud.Estado AND u.Estado ORDER BY 2", new { usuario = _sesion?.Id ?? Sesion.GetId() ?? 0 });
     }
 }
