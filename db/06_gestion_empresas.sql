@@ -1,10 +1,41 @@
--- Gestión: empresas del grupo y sus unidades de negocio.
--- Aquí solo lo que Tráfico lee, por si las empresas (issue 6) aún no están.
-CREATE TABLE IF NOT EXISTS Empresa (
+-- Gestión: empresas del grupo y su estructura (unidades de negocio, áreas, cargos).
+-- El formulario de la empresa exige sus datos; la tabla solo el nombre, para que otras pruebas preparen empresas con SQL.
+CREATE TABLE Empresa (
     Id bigserial PRIMARY KEY,
-    NombreComercial varchar(100) NOT NULL,
-    LogoPath varchar(300),
+    NombreComercial varchar(125) NOT NULL,
+    RazonSocial varchar(125),
+    Nit varchar(25),
+    PaisId bigint REFERENCES Pais (Id),
+    DepartamentoId bigint REFERENCES Departamento (Id),
+    CiudadId bigint REFERENCES Ciudad (Id),
+    Direccion varchar(125),
+    Telefono varchar(100),
+    Correo varchar(100),
+    NotaLegalGeneral varchar(2024),
+    NotaLegalOC varchar(2024),
+    NotaLegalOP varchar(2024),
+    Volumen boolean NOT NULL DEFAULT false,
+    FechaAniversario date,
+    CajaCompensacionId bigint REFERENCES CajaCompensacion (Id),
+    LogoPath varchar(500),
+    RepresentanteLegalId bigint REFERENCES Persona (Id),
+    SuplenteRepresentanteLegalId bigint REFERENCES Persona (Id),
     Estado boolean NOT NULL DEFAULT true
+);
+CREATE UNIQUE INDEX Empresa_Nit ON Empresa (lower(Nit));
+
+CREATE TABLE EmpresaDirector (
+    EmpresaId bigint NOT NULL REFERENCES Empresa (Id),
+    PersonaId bigint NOT NULL REFERENCES Persona (Id),
+    PRIMARY KEY (EmpresaId, PersonaId)
+);
+
+CREATE TABLE EmpresaRedSocial (
+    Id bigserial PRIMARY KEY,
+    EmpresaId bigint NOT NULL REFERENCES Empresa (Id),
+    Nombre varchar(150) NOT NULL,
+    Url varchar(150) NOT NULL,
+    LogoPath varchar(500)
 );
 
 CREATE TABLE UnidadNegocio (
@@ -14,3 +45,20 @@ CREATE TABLE UnidadNegocio (
     Estado boolean NOT NULL DEFAULT true
 );
 CREATE UNIQUE INDEX UnidadNegocio_Nombre ON UnidadNegocio (EmpresaId, lower(Nombre));
+
+CREATE TABLE Area (
+    Id bigserial PRIMARY KEY,
+    UnidadNegocioId bigint NOT NULL REFERENCES UnidadNegocio (Id),
+    Nombre varchar(100) NOT NULL,
+    Estado boolean NOT NULL DEFAULT true
+);
+CREATE UNIQUE INDEX Area_Nombre ON Area (UnidadNegocioId, lower(Nombre));
+
+CREATE TABLE Cargo (
+    Id bigserial PRIMARY KEY,
+    Nombre varchar(45) NOT NULL,
+    Descripcion varchar(255) NOT NULL,
+    RolId bigint NOT NULL REFERENCES Rol (Id),
+    Estado boolean NOT NULL DEFAULT true
+);
+CREATE UNIQUE INDEX Cargo_Nombre ON Cargo (lower(Nombre));
