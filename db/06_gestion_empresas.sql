@@ -63,6 +63,14 @@ CREATE TABLE Cargo (
 );
 CREATE UNIQUE INDEX Cargo_Nombre ON Cargo (lower(Nombre));
 
+-- Departamentos de tráfico (las solicitudes de Tráfico los eligen).
+CREATE TABLE DepartamentoTrafico (
+    Id bigserial PRIMARY KEY,
+    Nombre varchar(100) NOT NULL,
+    Estado boolean NOT NULL DEFAULT true
+);
+CREATE UNIQUE INDEX DepartamentoTrafico_Nombre ON DepartamentoTrafico (lower(Nombre));
+
 -- Tipos y clasificaciones de presupuesto que usa cada empresa, y sus centros de costo.
 -- Los Id de TipoPresupuesto son los de ProduccionCustom.TipoPresupuesto.
 CREATE TABLE TipoPresupuesto (

@@ -25,11 +25,13 @@
             }
             tabla.tBodies[0].innerHTML = filas.map(function (f) {
                 var celdas = Object.keys(f).map(function (k) { var td = document.createElement('td'); td.textContent = f[k] === null ? '' : f[k]; return td.outerHTML; });
+                if (tabla.dataset.clave) f.Id = f[tabla.dataset.clave]; // data-clave: la columna que hace de Id de la fila
                 var editar = tabla.dataset.editar ? '<td><a class="abrir" href="' + tabla.dataset.editar + '/' + f.Id + '">Editar</a>' : '<td>';
                 editar += (tabla.dataset.menu ? ' <a href="' + tabla.dataset.menu + '/' + f.Id + '">Menú</a>' : '') + '</td>';
                 // Otras acciones por fila (data-acciones: acciones de data-base, con el Id en la ruta o tras un 'param=').
                 if (tabla.dataset.acciones) editar += '<td>' + tabla.dataset.acciones.split(' ').map(function (a) { return '<a class="abrir" href="' + tabla.dataset.base + a + (a.indexOf('=') < 0 ? '/' : '') + f.Id + '">' + a.split('?')[0] + '</a>'; }).join(' ') + '</td>';
                 var estado = tabla.dataset.estado ? '<td><button type="button" class="cambiar-estado" data-id="' + f.Id + '" data-estado="' + !(f.Estado === true || f.Estado === 'Activo') + '">Cambiar estado</button></td>' : '';
+                var defecto = tabla.dataset.defecto ? '<td><button type="button" class="por-defecto" data-id="' + f.Id + '">Por defecto</button></td>' : '';
                 // data-ver: una o más direcciones (separadas por espacio) con sus textos en data-ver-texto (separados por |).
                 var ver = (tabla.dataset.ver || '').split(' ').filter(Boolean).map(function (u, i) {
                     return '<td><a href="' + u + '/' + f.Id + '">' + ((tabla.dataset.verTexto || '').split('|')[i] || 'Ver') + '</a></td>';
@@ -38,7 +40,7 @@
                 // data-enlace="url/{Campo}/...": un enlace por fila; data-seleccion="Nombre": una casilla por fila con su Id.
                 var enlace = tabla.dataset.enlace ? '<td><a href="' + tabla.dataset.enlace.replace(/\{(\w+)\}/g, function (m, k) { return encodeURIComponent(f[k]); }) + '">' + (tabla.dataset.enlaceTexto || 'Abrir') + '</a></td>' : '';
                 var seleccion = tabla.dataset.seleccion ? '<td><input type="checkbox" name="' + tabla.dataset.seleccion + '" value="' + f.Id + '"></td>' : '';
-                return '<tr>' + seleccion + celdas.join('') + editar + estado + eliminar + ver + enlace + '</tr>';
+                return '<tr>' + seleccion + celdas.join('') + editar + estado + defecto + eliminar + ver + enlace + '</tr>';
             }).join('');
             if (info) info.textContent = r.error ? r.error : (tabla.inicio || 0) + 1 + '-' + ((tabla.inicio || 0) + filas.length) + ' de ' + r.recordsTotal;
             tabla.total = r.recordsTotal;
@@ -57,9 +59,26 @@
         });
     }
 
+    // Opciones de un select: SelectListItem (Value, Text) o filas de una lista DataTables (Id y las demás columnas).
+    function opciones(select, r) {
+        var filas = Array.isArray(r) ? r : (r.data || []);
+        select.innerHTML = (select.multiple ? '' : '<option value="">Seleccione...</option>') + filas.map(function (f) {
+            if ('Value' in f) return '<option value="' + f.Value + '">' + f.Text + '</option>';
+            return '<option value="' + f.Id + '">' + Object.keys(f).filter(function (k) { return k !== 'Id'; }).map(function (k) { return f[k]; }).join(' - ') + '</option>';
+        }).join('');
+    }
+
+    function todas() {
+        var datos = new FormData();
+        datos.append('start', 0);
+        datos.append('length', 1000);
+        return datos;
+    }
+
     function iniciar(raiz) {
         raiz.querySelectorAll('table.dt').forEach(cargarTabla);
         raiz.querySelectorAll('[data-arbol]').forEach(cargarArbol);
+        raiz.querySelectorAll('select[data-dt]').forEach(function (s) { post(s.dataset.dt, todas()).then(function (r) { opciones(s, r); }); });
     }
 
     document.addEventListener('DOMContentLoaded', function () { iniciar(document); });
@@ -79,6 +98,11 @@
             datos.append('Id', e.target.dataset.id);
             datos.append('Estado', e.target.dataset.estado);
             post(tabla.dataset.estado, datos).then(function (r) { alert(r.message); cargarTabla(tabla); });
+        } else if (tabla && e.target.matches('.por-defecto')) {
+            var defecto = new FormData();
+            defecto.append('Id', e.target.dataset.id);
+            defecto.append('Defecto', 'true');
+            post(tabla.dataset.defecto, defecto).then(function (r) { alert(r.message); cargarTabla(tabla); });
         } else if (e.target.matches('table.dt .eliminar') && confirm('¿Eliminar el registro?')) {
             var suya = e.target.closest('table.dt');
             var token = document.querySelector('[name=__RequestVerificationToken]'), datosEliminar = new FormData();
@@ -105,14 +129,9 @@
         // data-padre: uno o varios campos (separados por espacio); data-parametros: sus nombres en el POST (si no, el valor va en la ruta).
         form.querySelectorAll('select[data-padre~="' + e.target.name + '"]').forEach(function (hijo) {
             if (!hijo.dataset.url) return;
-            var datos = new FormData(), padres = hijo.dataset.padre.split(' ');
+            var datos = todas(), padres = hijo.dataset.padre.split(' ');
             (hijo.dataset.parametros || '').split(' ').forEach(function (p, i) { if (p) datos.append(p, form.elements[padres[i]].value); });
-            post(hijo.dataset.url + (hijo.dataset.parametros ? '' : '/' + e.target.value), datos).then(function (opciones) {
-                opciones = Array.isArray(opciones) ? opciones : opciones.data || [];
-                hijo.innerHTML = '<option value="">Seleccione...</option>' + opciones.map(function (o) {
-                    return '<option value="' + o.Value + '">' + o.Text + '</option>';
-                }).join('');
-            });
+            post(hijo.dataset.url + (hijo.dataset.parametros ? '' : '/' + e.target.value), datos).then(function (r) { opciones(hijo, r); });
         });
     });
 
