@@ -61,6 +61,7 @@ namespace SelraVia.Tests
             var nombre = Sitio.Unico("Banco").Substring(0, 14);
             var datos = DatosBanco(nombre, Nit());
             var id = CrearBanco(datos);
+            Assert.Contains("/Gestion/Banco/Listar", _sitio.Pagina("Gestion/Menu"));
             Assert.Contains(nombre, _sitio.Pagina("Gestion/Banco/Listar"));
             Assert.Contains("data:image/png;base64,iVBORwECAw==", _sitio.Pagina("Gestion/Banco/Menu/" + id));
             Assert.Contains("Medellin", _sitio.Pagina("Gestion/Banco/Ver/" + id));
