@@ -89,3 +89,27 @@ CREATE TABLE EmpresaProveedorContacto (
     Telefonos varchar(500),
     Celulares varchar(500)
 );
+
+-- Documentos legales del proveedor (por tipo de documento legal de su país) y de él en una empresa;
+-- el archivo queda bajo UploadsPathBase, en la Ruta relativa a esa carpeta.
+CREATE TABLE ProveedorDocumentoLegal (
+    Id bigserial PRIMARY KEY,
+    ProveedorId bigint NOT NULL REFERENCES Proveedor (Id),
+    TipoDocumentoLegalId bigint NOT NULL REFERENCES TipoDocumentoLegal (Id),
+    Nombre varchar(255) NOT NULL,
+    TipoContenido varchar(100) NOT NULL,
+    Extension varchar(20),
+    Ruta varchar(300) NOT NULL,
+    Fecha timestamp NOT NULL DEFAULT now()
+);
+CREATE TABLE EmpresaProveedorDocumentoLegal (
+    Id bigserial PRIMARY KEY,
+    EmpresaId bigint NOT NULL REFERENCES Empresa (Id),
+    ProveedorId bigint NOT NULL REFERENCES Proveedor (Id),
+    NombreDocumentoLegal varchar(100),
+    Nombre varchar(255) NOT NULL,
+    TipoContenido varchar(100) NOT NULL,
+    Extension varchar(20),
+    Ruta varchar(300) NOT NULL,
+    Fecha timestamp NOT NULL DEFAULT now()
+);

@@ -188,5 +188,39 @@ namespace SelraVia.Tests
             Assert.False((bool)_sitio.Listar("Gestion/EmpresaProveedor/Listar/" + empresa, "").Single()["Estado"]);
             Assert.Empty(_sitio.Json(_sitio.Post(opciones, null, Campos()))["data"]);
         }
+
+        [Fact]
+        public void DocumentosLegalesDelProveedorYEnLaEmpresa()
+        {
+            var ubicacion = Empresa().Split(',');
+            var (empresa, proveedor) = (ubicacion[0], (string)Proveedor(_sitio, ubicacion)["Id"]);
+            var tipo = Sitio.Unico("RUT");
+            var tipoId = Sitio.Sql("WITH t AS (INSERT INTO TipoDocumentoLegal (Nombre, ParPaisId) VALUES ('" + tipo + "', " + ubicacion[1] + ") RETURNING Id) SELECT Id FROM t");
+            var pdf = System.Text.Encoding.ASCII.GetBytes("%PDF-1.4 rut");
+            var crear = "Gestion/ProveedorDocumentoLegal/Crear/" + proveedor;
+            Assert.Contains(">" + tipo + "</option>", _sitio.Pagina(crear));
+            Assert.Contains("Documento cargado correctamente.", Sitio.Html(_sitio.PostArchivos(crear, Sitio.Token(_sitio.Pagina(crear)),
+                Campos("NombreDocumentoLegal", tipoId), ("Documento", "rut.pdf", "application/pdf", pdf))));
+            Assert.Contains("Debe diligenciar el formulario correctamente.", Sitio.Html(_sitio.PostArchivos(crear, Sitio.Token(_sitio.Pagina(crear)),
+                Campos("NombreDocumentoLegal", tipoId))));
+            var documento = _sitio.Listar("Gestion/ProveedorDocumentoLegal/Listar/" + proveedor, "").Single();
+            Assert.Equal(tipo, (string)documento["NombreDocumentoLegal"]);
+            Assert.Equal((string)documento["Id"], (string)Filas("Gestion/ProveedorDocumentoLegal/ListarPorAnticipo/1?proveedorId=" + proveedor).Single()["Id"]);
+            var descarga = _sitio.Get("Gestion/ProveedorDocumentoLegal/DownloadFile/" + documento["Id"]);
+            Assert.Equal(pdf, descarga.Content.ReadAsByteArrayAsync().Result);
+            Assert.Equal("rut.pdf", descarga.Content.Headers.ContentDisposition.FileName.Trim('"'));
+            Exito((JObject)_sitio.Json(_sitio.Post("Gestion/ProveedorDocumentoLegal/EliminarDocumento/" + documento["Id"], null, Campos())));
+            Assert.Empty(_sitio.Listar("Gestion/ProveedorDocumentoLegal/Listar/" + proveedor, ""));
+
+            var png = new byte[] { 0x89, 0x50, 0x4E, 0x47, 1, 2, 3 };
+            var crearEnEmpresa = "Gestion/EmpresaProveedorDocumentoLegal/Crear/" + proveedor + "?empresaId=" + empresa;
+            Assert.Contains("Documento cargado correctamente.", Sitio.Html(_sitio.PostArchivos(crearEnEmpresa, Sitio.Token(_sitio.Pagina(crearEnEmpresa)),
+                Campos("EmpresaId", empresa, "NombreDocumentoLegal", "Cámara de comercio"), ("Documento", "camara.png", "image/png", png))));
+            Assert.Contains("Debes diligenciar el formulario correctamente.", Sitio.Html(_sitio.PostArchivos(crearEnEmpresa, Sitio.Token(_sitio.Pagina(crearEnEmpresa)),
+                Campos("EmpresaId", empresa, "NombreDocumentoLegal", "Otro"))));
+            var enEmpresa = _sitio.Listar("Gestion/EmpresaProveedorDocumentoLegal/Listar/" + proveedor + "?empresaId=" + empresa, "").Single();
+            Assert.Equal("Cámara de comercio", (string)enEmpresa["NombreDocumentoLegal"]);
+            Assert.Equal(png, _sitio.Get("Gestion/EmpresaProveedorDocumentoLegal/DownloadFile/" + enEmpresa["Id"]).Content.ReadAsByteArrayAsync().Result);
+        }
     }
 }

@@ -57,6 +57,10 @@ namespace BL.Gestion
             return transaccion;
         }
 
+        /// <summary>El Id del país del proveedor.</summary>
+        public Transaction ConsultarPaisPorId(long id) =>
+            ConsultarUno<long?>("SELECT ParPaisId FROM Proveedor WHERE Id = @id", new { id });
+
         public Transaction ConsultarListaTiposProveedores<T>() => ListarServicios<T>();
 
         public Transaction EditarProveedor(EditarProveedorViewModel model) =>

@@ -60,7 +60,7 @@ namespace SelraVia.Areas.Gestion.Controllers
             ViewBag.MensajeProceso = "";
 
             var empresaBl = new EmpresaBl();
-            var respuesta = empresaBl.ConsultarPaisPorId(id);
+            var respuesta = new ProveedorBl().ConsultarPaisPorId(id);
             var pais = respuesta.Result;
 
             var model = new CrearProveedorDocumentoLegalViewModel()
@@ -109,7 +109,7 @@ namespace SelraVia.Areas.Gestion.Controllers
             }
 
             var empresaBl = new EmpresaBl();
-            respuesta = empresaBl.ConsultarPaisPorId(id.Value);
+            respuesta = new ProveedorBl().ConsultarPaisPorId(id.Value);
             var pais = respuesta.Result;
 
             var tipoDocumentoLegalBl = new TipoDocumentoLegalBl();
