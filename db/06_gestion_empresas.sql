@@ -62,3 +62,69 @@ CREATE TABLE Cargo (
     Estado boolean NOT NULL DEFAULT true
 );
 CREATE UNIQUE INDEX Cargo_Nombre ON Cargo (lower(Nombre));
+
+CREATE TABLE EmpresaCentroCosto (
+    Id bigserial PRIMARY KEY,
+    EmpresaId bigint NOT NULL REFERENCES Empresa (Id),
+    Nombre varchar(100) NOT NULL,
+    Estado boolean NOT NULL DEFAULT true
+);
+CREATE UNIQUE INDEX EmpresaCentroCosto_Nombre ON EmpresaCentroCosto (EmpresaId, lower(Nombre));
+
+-- Tipos y clasificaciones de presupuesto (sin página propia) y los que usa cada empresa.
+CREATE TABLE TipoPresupuesto (
+    Id bigserial PRIMARY KEY,
+    Nombre varchar(100) NOT NULL,
+    Estado boolean NOT NULL DEFAULT true
+);
+INSERT INTO TipoPresupuesto (Nombre) VALUES ('Producción'), ('Medios'), ('Digital'), ('Eventos');
+CREATE TABLE ClasificacionPresupuesto (
+    Id bigserial PRIMARY KEY,
+    Nombre varchar(100) NOT NULL,
+    Estado boolean NOT NULL DEFAULT true
+);
+INSERT INTO ClasificacionPresupuesto (Nombre) VALUES ('Cliente'), ('Interno'), ('Nuevo negocio');
+
+CREATE TABLE EmpresaPresupuestoTipo (
+    Id bigserial PRIMARY KEY,
+    EmpresaId bigint NOT NULL REFERENCES Empresa (Id),
+    TipoPresupuestoId bigint NOT NULL REFERENCES TipoPresupuesto (Id)
+);
+CREATE UNIQUE INDEX EmpresaPresupuestoTipo_Tipo ON EmpresaPresupuestoTipo (EmpresaId, TipoPresupuestoId);
+CREATE TABLE EmpresaPresupuestoClasificacion (
+    Id bigserial PRIMARY KEY,
+    EmpresaId bigint NOT NULL REFERENCES Empresa (Id),
+    ClasificacionPresupuestoId bigint NOT NULL REFERENCES ClasificacionPresupuesto (Id)
+);
+CREATE UNIQUE INDEX EmpresaPresupuestoClasificacion_Clasificacion ON EmpresaPresupuestoClasificacion (EmpresaId, ClasificacionPresupuestoId);
+
+-- Departamentos de tráfico (las solicitudes de Tráfico los eligen).
+CREATE TABLE DepartamentoTrafico (
+    Id bigserial PRIMARY KEY,
+    Nombre varchar(100) NOT NULL,
+    Estado boolean NOT NULL DEFAULT true
+);
+CREATE UNIQUE INDEX DepartamentoTrafico_Nombre ON DepartamentoTrafico (lower(Nombre));
+
+-- Tipos de tarea, de solicitud administrativa y de actividad de horas hombre de cada departamento de tráfico.
+CREATE TABLE TipoTareaTrafico (
+    Id bigserial PRIMARY KEY,
+    Nombre varchar(300) NOT NULL,
+    DepartamentoTraficoId bigint NOT NULL REFERENCES DepartamentoTrafico (Id),
+    Estado boolean NOT NULL DEFAULT true
+);
+CREATE UNIQUE INDEX TipoTareaTrafico_Nombre ON TipoTareaTrafico (DepartamentoTraficoId, lower(Nombre));
+CREATE TABLE TipoSolicitudAdministrativa (
+    Id bigserial PRIMARY KEY,
+    Nombre varchar(300) NOT NULL,
+    DepartamentoTraficoId bigint NOT NULL REFERENCES DepartamentoTrafico (Id),
+    Estado boolean NOT NULL DEFAULT true
+);
+CREATE UNIQUE INDEX TipoSolicitudAdministrativa_Nombre ON TipoSolicitudAdministrativa (DepartamentoTraficoId, lower(Nombre));
+CREATE TABLE TipoActividadHoraHombre (
+    Id bigserial PRIMARY KEY,
+    DepartamentoTraficoId bigint NOT NULL REFERENCES DepartamentoTrafico (Id),
+    TipoActividadId bigint NOT NULL REFERENCES TipoActividad (Id),
+    Estado boolean NOT NULL DEFAULT true
+);
+CREATE UNIQUE INDEX TipoActividadHoraHombre_Unico ON TipoActividadHoraHombre (DepartamentoTraficoId, TipoActividadId);

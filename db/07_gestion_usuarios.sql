@@ -27,3 +27,17 @@ CREATE TABLE UsuarioCliente (
     Estado boolean NOT NULL DEFAULT true
 );
 CREATE UNIQUE INDEX UsuarioCliente_Usuario_Producto ON UsuarioCliente (UsuarioId, ProductoId);
+
+-- Departamentos de tráfico de un usuario y los que tiene a cargo (issue 6 los lee; aquí por si aún no están).
+CREATE TABLE IF NOT EXISTS UsuarioDepartamento (
+    Id bigserial PRIMARY KEY,
+    UsuarioId bigint NOT NULL REFERENCES Usuario (Id),
+    DepartamentoTraficoId bigint NOT NULL REFERENCES DepartamentoTrafico (Id),
+    Estado boolean NOT NULL DEFAULT true
+);
+CREATE TABLE IF NOT EXISTS UsuarioResponsable (
+    Id bigserial PRIMARY KEY,
+    UsuarioId bigint NOT NULL REFERENCES Usuario (Id),
+    DepartamentoTraficoId bigint NOT NULL REFERENCES DepartamentoTrafico (Id),
+    Estado boolean NOT NULL DEFAULT true
+);

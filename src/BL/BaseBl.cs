@@ -42,6 +42,10 @@ namespace BL
             {
                 return new Transaction { Message = mensajeDuplicado };
             }
+            catch (PostgresException ex) when (ex.SqlState == "23502")
+            {
+                return new Transaction { Message = "Debe diligenciar los campos obligatorios." };
+            }
             catch (Exception ex)
             {
                 return new Transaction { Message = ex.Message };

@@ -144,5 +144,75 @@ namespace SelraVia.Tests
             Assert.Equal("Otra", (string)fila["Descripcion"]);
             Assert.Equal("Inactivo", (string)fila["Estado"]);
         }
+        private JArray Datos(string ruta) => (JArray)_sitio.Json(_sitio.Post(ruta, null, C("start", "0", "length", "50")))["data"];
+
+        [Fact]
+        public void CentrosDeCostoYPresupuestosDeLaEmpresa()
+        {
+            var empresa = Insertar("INSERT INTO Empresa (NombreComercial) VALUES ('" + Sitio.Unico("Empresa") + "')");
+            var ruta = "Gestion/EmpresaCentroCosto/";
+            Exito(_sitio.Enviar(ruta + "Crear/" + empresa, C("EmpresaId", empresa, "Nombre", "Cuentas", "Estado", "true")));
+            Assert.Equal("Ya existe un centro de costo con ese nombre en la empresa.", (string)_sitio.Enviar(ruta + "Crear/" + empresa, C("EmpresaId", empresa, "Nombre", "CUENTAS", "Estado", "true"))["message"]);
+            var centro = (string)_sitio.Listar(ruta + "Listar/" + empresa, "").Single()["Id"];
+            Assert.Contains(Datos(ruta + "ListarOpciones"), o => (string)o["Value"] == centro);
+            Exito(_sitio.Enviar(ruta + "Editar/" + centro, C("Id", centro, "EmpresaId", empresa, "Nombre", "Cuentas 2", "Estado", "false")));
+            Assert.Equal("Inactivo", (string)_sitio.Listar(ruta + "Listar/" + empresa, "").Single()["Estado"]);
+            Assert.Empty(Datos(ruta + "ListarOpcionesPorEmpresa/" + empresa));
+
+            foreach (var (controlador, campo, columna, opcion, repetido) in new[] {
+                ("EmpresaPresupuestoTipo", "PresupuestoTipoId", "Tipo", "Medios", "La empresa ya tiene ese tipo de presupuesto."),
+                ("EmpresaPresupuestoClasificacion", "PresupuestoClasificacionId", "Clasificacion", "Interno", "La empresa ya tiene esa clasificación de presupuesto.") })
+            {
+                ruta = "Gestion/" + controlador + "/";
+                Assert.Contains("Gestion/" + controlador + "/Listar/" + empresa, _sitio.Pagina("Gestion/Empresa/Menu/" + empresa));
+                var valor = System.Text.RegularExpressions.Regex.Match(_sitio.Pagina(ruta + "Crear/" + empresa), "value=\"(\\d+)\">" + opcion + "<").Groups[1].Value;
+                Exito(_sitio.Enviar(ruta + "Crear/" + empresa, C("EmpresaId", empresa, campo, valor)));
+                Assert.Equal(repetido, (string)_sitio.Enviar(ruta + "Crear/" + empresa, C("EmpresaId", empresa, campo, valor))["message"]);
+                var fila = _sitio.Listar(ruta + "Listar/" + empresa + "?empresaId=" + empresa, "").Single();
+                Assert.Equal(opcion, (string)fila[columna]);
+                Assert.Equal(valor, (string)Datos(ruta + "ListarOpcionesPorEmpresa/" + empresa).Single()["Value"]);
+                Exito((JObject)_sitio.Json(_sitio.Post(ruta + "Eliminar/" + fila["Id"], null, C())));
+                Assert.Empty(Datos(ruta + "ListarOpcionesPorEmpresa/" + empresa));
+            }
+        }
+
+        [Fact]
+        public void DepartamentoDeTraficoYSusTipos()
+        {
+            var nombre = Sitio.Unico("Depto");
+            Exito(_sitio.Enviar("Gestion/DepartamentoTrafico/Crear", C("Nombre", nombre)));
+            Assert.Equal("Ya existe un departamento de tráfico con ese nombre.", (string)_sitio.Enviar("Gestion/DepartamentoTrafico/Crear", C("Nombre", nombre.ToUpper()))["message"]);
+            Assert.Equal("Debe diligenciar los campos obligatorios.", (string)_sitio.Enviar("Gestion/DepartamentoTrafico/Crear", C("Nombre", ""))["message"]);
+            var depto = (string)_sitio.Listar("Gestion/DepartamentoTrafico/Listar", nombre).Single()["Id"];
+            Exito(_sitio.Enviar("Gestion/DepartamentoTrafico/Editar/" + depto, C("Id", depto, "Nombre", nombre + " E", "Estado", "true")));
+            Assert.Contains(Datos("Gestion/DepartamentoTrafico/ListarActivos"), d => (string)d["Nombre"] == nombre + " E");
+            Sitio.Sql("INSERT INTO UsuarioDepartamento (UsuarioId, DepartamentoTraficoId) VALUES (1, " + depto + ")");
+            Assert.Contains(Datos("Gestion/DepartamentoTrafico/ListarActivosPorUsuarioId/1"), d => (string)d["Id"] == depto);
+            Assert.DoesNotContain(Datos("Gestion/DepartamentoTrafico/ListarActivosFiltradoPorUsuarioNoDepartamento/1"), d => (string)d["Id"] == depto);
+
+            foreach (var controlador in new[] { "TipoTareaTrafico", "TiposSolicitudesAdministrativas" })
+            {
+                var ruta = "Gestion/" + controlador + "/";
+                Assert.Contains("value=\"" + depto + "\"", _sitio.Pagina(ruta + "Crear"));
+                Exito(_sitio.Enviar(ruta + "Crear", C("Nombre", nombre + " tipo", "DepartamentoTraficoId", depto)));
+                Assert.Equal("Debe diligenciar el formulario correctamente.", (string)_sitio.Enviar(ruta + "Crear", C("Nombre", "abc", "DepartamentoTraficoId", depto))["message"]);
+                var fila = _sitio.Listar(ruta + "Listar", nombre + " tipo").Single();
+                Assert.Equal(nombre + " E", (string)fila["DepartamentoTrafico"]);
+                Exito(_sitio.Enviar(ruta + "Editar/" + fila["Id"], C("Id", (string)fila["Id"], "Nombre", nombre + " tipo", "DepartamentoTraficoId", depto, "Estado", "false")));
+                Assert.Equal("Inactivo", (string)_sitio.Listar(ruta + "Listar", nombre + " tipo").Single()["Estado"]);
+            }
+            Exito(_sitio.Enviar("Gestion/TipoTareaTrafico/Crear", C("Nombre", nombre + " activa", "DepartamentoTraficoId", depto)));
+            Assert.Equal(nombre + " activa", (string)Datos("Gestion/TipoTareaTrafico/ListarOpcionesPorDepartamento?departamentoTraficoId=" + depto).Single()["Text"]);
+
+            var actividad = Insertar("INSERT INTO TipoActividad (Nombre, CategoriaId) VALUES ('" + nombre + "', 3)");
+            var hh = "Gestion/TiposActividadHoraHombre/";
+            Assert.Contains("value=\"" + actividad + "\"", _sitio.Pagina(hh + "Crear"));
+            Exito(_sitio.Enviar(hh + "Crear", C("DepartamentoTraficoId", depto, "TipoActividad", actividad)));
+            Assert.Equal("El departamento de tráfico ya tiene ese tipo de actividad.", (string)_sitio.Enviar(hh + "Crear", C("DepartamentoTraficoId", depto, "TipoActividad", actividad))["message"]);
+            var registro = _sitio.Listar(hh + "Listar", nombre).Single();
+            Assert.Equal(nombre, (string)registro["TipoActividad"]);
+            Exito(_sitio.Enviar(hh + "Editar/" + registro["Id"], C("Id", (string)registro["Id"], "DepartamentoTraficoId", depto, "TipoActividad", actividad, "Estado", "false")));
+            Assert.Equal("Inactivo", (string)_sitio.Listar(hh + "Listar", nombre).Single()["Estado"]);
+        }
     }
 }

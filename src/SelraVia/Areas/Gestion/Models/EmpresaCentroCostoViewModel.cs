@@ -1,10 +1,7 @@
-using BL.Gestion.Entities;
-using BL.Gestion.Managers;
 using SelraVia.Helpers;
 using PPE.Utils;
 using System;
 using System.ComponentModel.DataAnnotations;
-using System.Data.Entity;
 
 namespace SelraVia.Areas.Gestion.Models
 {
