@@ -63,6 +63,42 @@ CREATE TABLE Cargo (
 );
 CREATE UNIQUE INDEX Cargo_Nombre ON Cargo (lower(Nombre));
 
+CREATE TABLE EmpresaCentroCosto (
+    Id bigserial PRIMARY KEY,
+    EmpresaId bigint NOT NULL REFERENCES Empresa (Id),
+    Nombre varchar(100) NOT NULL,
+    Estado boolean NOT NULL DEFAULT true
+);
+CREATE UNIQUE INDEX EmpresaCentroCosto_Nombre ON EmpresaCentroCosto (EmpresaId, lower(Nombre));
+
+-- Tipos y clasificaciones de presupuesto (sin página propia) y los que usa cada empresa.
+-- Los Id de TipoPresupuesto son los de ProduccionCustom.TipoPresupuesto.
+CREATE TABLE TipoPresupuesto (
+    Id bigserial PRIMARY KEY,
+    Nombre varchar(100) NOT NULL,
+    Estado boolean NOT NULL DEFAULT true
+);
+INSERT INTO TipoPresupuesto (Nombre) VALUES ('Cotización'), ('Cargo agencia'), ('Presupuesto');
+CREATE TABLE ClasificacionPresupuesto (
+    Id bigserial PRIMARY KEY,
+    Nombre varchar(100) NOT NULL,
+    Estado boolean NOT NULL DEFAULT true
+);
+INSERT INTO ClasificacionPresupuesto (Nombre) VALUES ('Cliente'), ('Interno'), ('Nuevo negocio');
+
+CREATE TABLE EmpresaPresupuestoTipo (
+    Id bigserial PRIMARY KEY,
+    EmpresaId bigint NOT NULL REFERENCES Empresa (Id),
+    TipoPresupuestoId bigint NOT NULL REFERENCES TipoPresupuesto (Id)
+);
+CREATE UNIQUE INDEX EmpresaPresupuestoTipo_Tipo ON EmpresaPresupuestoTipo (EmpresaId, TipoPresupuestoId);
+CREATE TABLE EmpresaPresupuestoClasificacion (
+    Id bigserial PRIMARY KEY,
+    EmpresaId bigint NOT NULL REFERENCES Empresa (Id),
+    ClasificacionPresupuestoId bigint NOT NULL REFERENCES ClasificacionPresupuesto (Id)
+);
+CREATE UNIQUE INDEX EmpresaPresupuestoClasificacion_Clasificacion ON EmpresaPresupuestoClasificacion (EmpresaId, ClasificacionPresupuestoId);
+
 -- Departamentos de tráfico (las solicitudes de Tráfico los eligen).
 CREATE TABLE DepartamentoTrafico (
     Id bigserial PRIMARY KEY,
@@ -71,37 +107,29 @@ CREATE TABLE DepartamentoTrafico (
 );
 CREATE UNIQUE INDEX DepartamentoTrafico_Nombre ON DepartamentoTrafico (lower(Nombre));
 
--- Tipos y clasificaciones de presupuesto que usa cada empresa, y sus centros de costo.
--- Los Id de TipoPresupuesto son los de ProduccionCustom.TipoPresupuesto.
-CREATE TABLE TipoPresupuesto (
-    Id bigint PRIMARY KEY,
-    Nombre varchar(100) NOT NULL
-);
-INSERT INTO TipoPresupuesto (Id, Nombre) VALUES (1, 'Cotización'), (2, 'Cargo agencia'), (3, 'Presupuesto');
-CREATE TABLE ClasificacionPresupuesto (
+-- Tipos de tarea, de solicitud administrativa y de actividad de horas hombre de cada departamento de tráfico.
+CREATE TABLE TipoTareaTrafico (
     Id bigserial PRIMARY KEY,
-    Nombre varchar(100) NOT NULL
-);
-INSERT INTO ClasificacionPresupuesto (Nombre) VALUES ('Producción'), ('Medios'), ('Digital');
-CREATE TABLE EmpresaPresupuestoTipo (
-    Id bigserial PRIMARY KEY,
-    EmpresaId bigint NOT NULL REFERENCES Empresa (Id),
-    PresupuestoTipoId bigint NOT NULL REFERENCES TipoPresupuesto (Id),
-    UNIQUE (EmpresaId, PresupuestoTipoId)
-);
-CREATE TABLE EmpresaPresupuestoClasificacion (
-    Id bigserial PRIMARY KEY,
-    EmpresaId bigint NOT NULL REFERENCES Empresa (Id),
-    PresupuestoClasificacionId bigint NOT NULL REFERENCES ClasificacionPresupuesto (Id),
-    UNIQUE (EmpresaId, PresupuestoClasificacionId)
-);
-CREATE TABLE EmpresaCentroCosto (
-    Id bigserial PRIMARY KEY,
-    EmpresaId bigint NOT NULL REFERENCES Empresa (Id),
-    Nombre varchar(100) NOT NULL,
+    Nombre varchar(300) NOT NULL,
+    DepartamentoTraficoId bigint NOT NULL REFERENCES DepartamentoTrafico (Id),
     Estado boolean NOT NULL DEFAULT true
 );
-CREATE UNIQUE INDEX EmpresaCentroCosto_Nombre ON EmpresaCentroCosto (EmpresaId, lower(Nombre));
+CREATE UNIQUE INDEX TipoTareaTrafico_Nombre ON TipoTareaTrafico (DepartamentoTraficoId, lower(Nombre));
+CREATE TABLE TipoSolicitudAdministrativa (
+    Id bigserial PRIMARY KEY,
+    Nombre varchar(300) NOT NULL,
+    DepartamentoTraficoId bigint NOT NULL REFERENCES DepartamentoTrafico (Id),
+    Estado boolean NOT NULL DEFAULT true
+);
+CREATE UNIQUE INDEX TipoSolicitudAdministrativa_Nombre ON TipoSolicitudAdministrativa (DepartamentoTraficoId, lower(Nombre));
+CREATE TABLE TipoActividadHoraHombre (
+    Id bigserial PRIMARY KEY,
+    DepartamentoTraficoId bigint NOT NULL REFERENCES DepartamentoTrafico (Id),
+    TipoActividadId bigint NOT NULL REFERENCES TipoActividad (Id),
+    Estado boolean NOT NULL DEFAULT true
+);
+CREATE UNIQUE INDEX TipoActividadHoraHombre_Unico ON TipoActividadHoraHombre (DepartamentoTraficoId, TipoActividadId);
+
 CREATE TABLE EmpresaImpuesto (
     Id bigserial PRIMARY KEY,
     EmpresaId bigint NOT NULL REFERENCES Empresa (Id),

@@ -2,14 +2,8 @@ using PPE.Utils;
 
 namespace BL.General
 {
-    /// <summary>
-    /// Tipos de presupuesto (cotización, cargo agencia, presupuesto).
-    /// </summary>
-    public class TipoPresupuestoBl : BaseBl
+    public class TipoPresupuestoBl : CatalogoBl
     {
-        public TipoPresupuestoBl(SesionModel sesion = null) : base(sesion) { }
-
-        public Transaction ListarOpciones<T>() =>
-            ConsultarLista<T>("SELECT CAST(Id AS text) AS Value, Nombre AS Text FROM TipoPresupuesto ORDER BY Id");
+        public TipoPresupuestoBl(SesionModel sesion = null) : base(sesion, "TipoPresupuesto", "un tipo de presupuesto") { }
     }
 }
