@@ -88,3 +88,30 @@ CREATE TABLE UsuarioCliente (
     Estado boolean NOT NULL DEFAULT true
 );
 CREATE UNIQUE INDEX UsuarioCliente_Usuario_Producto ON UsuarioCliente (UsuarioId, ProductoId);
+
+-- Contactos personales de cada usuario.
+CREATE TABLE ContactoPersonal (
+    Id serial PRIMARY KEY,
+    UsuarioId bigint NOT NULL REFERENCES Usuario (Id),
+    PrimerNombre varchar(100) NOT NULL,
+    SegundoNombre varchar(100),
+    PrimerApellido varchar(100) NOT NULL,
+    SegundoApellido varchar(100),
+    Cargo varchar(100) NOT NULL,
+    CorreoElectronico varchar(100) NOT NULL,
+    Telefono varchar(15),
+    Celular varchar(15),
+    FechaCumpleanos date,
+    Estado boolean NOT NULL DEFAULT true
+);
+CREATE UNIQUE INDEX ContactoPersonal_Correo ON ContactoPersonal (UsuarioId, lower(CorreoElectronico));
+
+-- Unidades de negocio de un usuario (la de por defecto es con la que inicia sesión).
+CREATE TABLE UsuarioUnidad (
+    Id bigserial PRIMARY KEY,
+    UsuarioId bigint NOT NULL REFERENCES Usuario (Id),
+    UnidadNegocioId bigint NOT NULL REFERENCES UnidadNegocio (Id),
+    Defecto boolean NOT NULL DEFAULT false,
+    Estado boolean NOT NULL DEFAULT true
+);
+CREATE UNIQUE INDEX UsuarioUnidad_Usuario_Unidad ON UsuarioUnidad (UsuarioId, UnidadNegocioId);

@@ -134,6 +134,22 @@
         });
     });
 
+    // input.subir: sube el archivo (campo "file") a data-url y guarda lo que responde (FileP) en campos ocultos data-prefijo + propiedad.
+    document.addEventListener('change', function (e) {
+        var entrada = e.target;
+        if (!entrada.matches('input.subir') || !entrada.files.length) return;
+        var datos = new FormData();
+        datos.append('file', entrada.files[0]);
+        post(entrada.dataset.url, datos).then(function (r) {
+            if (!r.state) { alert(r.message); return; }
+            Object.keys(r.data).forEach(function (k) {
+                var nombre = entrada.dataset.prefijo + k, campo = entrada.form.querySelector('[name="' + nombre + '"]');
+                if (!campo) { campo = document.createElement('input'); campo.type = 'hidden'; campo.name = nombre; entrada.form.appendChild(campo); }
+                campo.value = r.data[k] === null ? '' : r.data[k];
+            });
+        });
+    });
+
     document.addEventListener('submit', function (e) {
         var form = e.target;
         if (!form.classList.contains('formulario')) return;

@@ -1,4 +1,3 @@
-using AppMenu;
 using BL.Gestion;
 using PPE.Utils;
 using SelraVia.Areas.Gestion.Models;

@@ -46,7 +46,7 @@ namespace SelraVia.Areas.Gestion.Controllers
         {
             var model = new CrearPersonaViewModel();
 
-            var tipoDocumentoBl = new BL.General.TipoDocumentoBl();
+            var tipoDocumentoBl = new BL.Parametrizacion.TipoDocumentoBl();
             var transaction = tipoDocumentoBl.ListarOpciones<SelectListItem>();
             if (transaction.State == TransactionState.Failed)
                 return new HttpStatusCodeResult(System.Net.HttpStatusCode.InternalServerError, transaction.Message);
@@ -119,7 +119,7 @@ namespace SelraVia.Areas.Gestion.Controllers
                 return new HttpStatusCodeResult(System.Net.HttpStatusCode.InternalServerError, transaction.Message);
             var model = transaction.Result as EditarPersonaViewModel;
 
-            var tipoDocumentoBl = new BL.General.TipoDocumentoBl();
+            var tipoDocumentoBl = new BL.Parametrizacion.TipoDocumentoBl();
             transaction = tipoDocumentoBl.ListarOpciones<SelectListItem>();
             if (transaction.State == TransactionState.Failed)
                 return new HttpStatusCodeResult(System.Net.HttpStatusCode.InternalServerError, transaction.Message);
@@ -154,7 +154,7 @@ namespace SelraVia.Areas.Gestion.Controllers
                 return new HttpStatusCodeResult(System.Net.HttpStatusCode.InternalServerError, transaction.Message);
             var model = transaction.Result as EditarPersonaViewModel;
 
-            var tipoDocumentoBl = new BL.General.TipoDocumentoBl();
+            var tipoDocumentoBl = new BL.Parametrizacion.TipoDocumentoBl();
             transaction = tipoDocumentoBl.ListarOpciones<SelectListItem>();
             if (transaction.State == TransactionState.Failed)
                 return new HttpStatusCodeResult(System.Net.HttpStatusCode.InternalServerError, transaction.Message);
