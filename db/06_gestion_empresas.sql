@@ -62,3 +62,11 @@ CREATE TABLE Cargo (
     Estado boolean NOT NULL DEFAULT true
 );
 CREATE UNIQUE INDEX Cargo_Nombre ON Cargo (lower(Nombre));
+
+-- Departamentos de tráfico (las solicitudes de Tráfico los eligen).
+CREATE TABLE DepartamentoTrafico (
+    Id bigserial PRIMARY KEY,
+    Nombre varchar(100) NOT NULL,
+    Estado boolean NOT NULL DEFAULT true
+);
+CREATE UNIQUE INDEX DepartamentoTrafico_Nombre ON DepartamentoTrafico (lower(Nombre));
