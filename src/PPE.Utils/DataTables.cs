@@ -52,4 +52,34 @@ namespace PPE.Utils
         public bool @checked { get; set; }
         public List<RequestGijgo> children { get; set; } = new List<RequestGijgo>();
     }
+
+    /// <summary>
+    /// Rango de fechas que pide el calendario (FullCalendar: start y end, yyyy-MM-dd).
+    /// </summary>
+    public class RequestFC
+    {
+        public string start { get; set; }
+        public string end { get; set; }
+    }
+
+    /// <summary>
+    /// Serie de una gráfica de torta (CanvasJS).
+    /// </summary>
+    public class ResponseCanvasPie
+    {
+        public string type { get; set; }
+        public dynamic dataPoints { get; set; }
+        public bool showInLegend { get; set; }
+        public string toolTipContent { get; set; }
+        public string legendText { get; set; }
+    }
+
+    /// <summary>
+    /// Serie de una gráfica de barras (CanvasJS).
+    /// </summary>
+    public class ResponseCanvasBarras
+    {
+        public string type { get; set; }
+        public dynamic dataPoints { get; set; }
+    }
 }

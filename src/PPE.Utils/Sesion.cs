@@ -40,5 +40,16 @@ namespace PPE.Utils
         public static List<string> GetPermisos() => GetSesionModel()?.Permisos ?? new List<string>();
 
         public static bool HasPermission(string codigo) => GetPermisos().Contains(codigo);
+
+        /// <summary>La fecha de hoy (yyyy-MM-dd), con la que se validan las horas hombre de la sesión.</summary>
+        public static string GetFecha() => System.DateTime.Today.ToString("yyyy-MM-dd");
+
+        /// <summary>Anota si el usuario tiene horas hombre pendientes por registrar.</summary>
+        public static void SetHorasHombre(bool pendientes)
+        {
+            var sesion = GetSesionModel();
+            if (sesion != null)
+                sesion.HorasHombre = pendientes;
+        }
     }
 }

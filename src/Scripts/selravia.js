@@ -76,6 +76,8 @@
     }
 
     function iniciar(raiz) {
+        // Los scripts de una vista parcial cargada con innerHTML no corren solos: se vuelven a crear.
+        if (raiz !== document) raiz.querySelectorAll('script').forEach(function (s) { var n = document.createElement('script'); n.textContent = s.textContent; s.replaceWith(n); });
         raiz.querySelectorAll('table.dt').forEach(cargarTabla);
         raiz.querySelectorAll('[data-arbol]').forEach(cargarArbol);
         raiz.querySelectorAll('select[data-dt]').forEach(function (s) { post(s.dataset.dt, todas()).then(function (r) { opciones(s, r); }); });
