@@ -207,6 +207,7 @@ namespace SelraVia.Tests
             var items = PostJson(t + "ListarItem", Campos("search.value", grupo))["data"].OrderBy(i => (string)i["Nombre"]).Select(i => (string)i["Id"]).ToArray();
 
             var r = "Gestion/PresupuestoGeneral/";
+            Assert.Contains("PresupuestoGeneralTarifario/Menu", _sitio.Pagina(r + "Menu"));
             Assert.Contains("value=\"" + empresa + "\"", _sitio.Pagina(r + "Crear"));
             var anio = Campos("anio", "2026", "EmpresaId", empresa);
             Assert.False((bool)PostJson(r + "ExistePresupuestoPorAnio", anio)["data"]);
