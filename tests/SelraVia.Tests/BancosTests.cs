@@ -42,14 +42,14 @@ namespace SelraVia.Tests
         }
 
         /// <summary>Filas de una lista (DataTables) que solo se pide por POST.</summary>
-        private JArray Filas(string ruta) => (JArray)_sitio.Json(_sitio.Post(ruta, null, Campos("start", "0", "length", "50")))["data"];
+        private JArray Filas(string ruta) => (JArray)_sitio.Json(_sitio.Post(ruta, null, Campos("start", "0", "length", "1000")))["data"];
 
         private static string Nit() => Azar.Next(100000000, 999999999) + "-" + Azar.Next(10);
 
         private (string banco, string empresa) BancoConEmpresa()
         {
             var banco = CrearBanco(DatosBanco(Sitio.Unico("Banco").Substring(0, 14), Nit()));
-            var empresa = Insertar("INSERT INTO Empresa (NombreComercial, Nit) VALUES ('" + Sitio.Unico("Empresa") + "', '800111222-1')");
+            var empresa = Insertar("INSERT INTO Empresa (NombreComercial, Nit) VALUES ('" + Sitio.Unico("Empresa") + "', '" + Nit() + "')");
             var asignar = _sitio.Enviar("Gestion/BancoEmpresas/Crear/" + banco, Campos("BancoId", banco, "Empresas", empresa));
             Assert.True((bool)asignar["state"], (string)asignar["message"]);
             return (banco, empresa);
@@ -105,7 +105,7 @@ namespace SelraVia.Tests
         public void BancoEmpresasAsignaYCambiaEstado()
         {
             var (banco, empresa) = BancoConEmpresa();
-            var otra = Insertar("INSERT INTO Empresa (NombreComercial, Nit) VALUES ('" + Sitio.Unico("Empresa") + "', '800111222-2')");
+            var otra = Insertar("INSERT INTO Empresa (NombreComercial, Nit) VALUES ('" + Sitio.Unico("Empresa") + "', '" + Nit() + "')");
             var libres = Filas("Gestion/BancoEmpresas/ListarEmpresasNoAsignadas/" + banco);
             Assert.Contains(libres, e => (string)e["Id"] == otra);
             Assert.DoesNotContain(libres, e => (string)e["Id"] == empresa);
