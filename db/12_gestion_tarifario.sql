@@ -1,37 +1,6 @@
 -- Gestión: tarifario de cada empresa (grupos, subgrupos e ítems con su impuesto), grupos tarifarios y tarifas
 -- de clientes, y el presupuesto general con sus grupos e ítems.
 
--- Empresa es de las empresas (issue 6, db/06_*): aquí solo lo que estas páginas leen, por si aún no está.
-CREATE TABLE IF NOT EXISTS Empresa (
-    Id bigserial PRIMARY KEY,
-    NombreComercial varchar(125) NOT NULL,
-    Estado boolean NOT NULL DEFAULT true
-);
-ALTER TABLE Empresa ADD COLUMN IF NOT EXISTS PaisId bigint REFERENCES Pais (Id);
--- UnidadNegocio (issue 6), UsuarioEmpresa (issue 7), Proveedor (issue 11) y Cliente (issue 10): lo mismo.
-CREATE TABLE IF NOT EXISTS UnidadNegocio (
-    Id bigserial PRIMARY KEY,
-    EmpresaId bigint NOT NULL REFERENCES Empresa (Id),
-    Nombre varchar(100) NOT NULL,
-    Estado boolean NOT NULL DEFAULT true
-);
-CREATE TABLE IF NOT EXISTS UsuarioEmpresa (
-    Id bigserial PRIMARY KEY,
-    UsuarioId bigint NOT NULL REFERENCES Usuario (Id),
-    EmpresaId bigint NOT NULL REFERENCES Empresa (Id),
-    Estado boolean NOT NULL DEFAULT true
-);
-CREATE TABLE IF NOT EXISTS Proveedor (
-    Id bigserial PRIMARY KEY,
-    NombreComercial varchar(200) NOT NULL,
-    Estado boolean NOT NULL DEFAULT true
-);
-CREATE TABLE IF NOT EXISTS Cliente (
-    Id bigserial PRIMARY KEY,
-    NombreComercial varchar(100) NOT NULL,
-    Estado boolean NOT NULL DEFAULT true
-);
-
 CREATE TABLE TarifarioGrupo (
     Id bigserial PRIMARY KEY,
     EmpresaId bigint NOT NULL REFERENCES Empresa (Id),

@@ -63,6 +63,7 @@ namespace SelraVia.Tests
             var (empresa, _) = EmpresaConImpuesto();
             var r = "Gestion/Tarifario/";
             Assert.Contains("ListarGrupo/" + empresa, _sitio.Pagina(r + "Menu/" + empresa));
+            Assert.Contains("Tarifario/Menu/" + empresa, _sitio.Pagina("Gestion/Empresa/Menu/" + empresa));
             Assert.Contains("Grupo creado correctamente.", EnviarHtml(r + "CrearGrupo/" + empresa, Campos("Nombre", "Digital")));
             Assert.Contains("Ya existe un grupo con ese nombre en el tarifario.", EnviarHtml(r + "CrearGrupo/" + empresa, Campos("Nombre", "DIGITAL")));
             Assert.Contains("Debes diligenciar el formulario correctamente.", EnviarHtml(r + "CrearGrupo/" + empresa, Campos("Nombre", "")));
@@ -208,6 +209,7 @@ namespace SelraVia.Tests
 
             var r = "Gestion/PresupuestoGeneral/";
             Assert.Contains("PresupuestoGeneralTarifario/Menu", _sitio.Pagina(r + "Menu"));
+            Assert.Contains("PresupuestoGeneral/Menu", _sitio.Pagina("Gestion/Menu"));
             Assert.Contains("value=\"" + empresa + "\"", _sitio.Pagina(r + "Crear"));
             var anio = Campos("anio", "2026", "EmpresaId", empresa);
             Assert.False((bool)PostJson(r + "ExistePresupuestoPorAnio", anio)["data"]);
