@@ -160,7 +160,7 @@ namespace SelraVia.Tests
             Assert.Empty(Datos(ruta + "ListarOpcionesPorEmpresa/" + empresa));
 
             foreach (var (controlador, campo, columna, opcion, repetido) in new[] {
-                ("EmpresaPresupuestoTipo", "PresupuestoTipoId", "Tipo", "Medios", "La empresa ya tiene ese tipo de presupuesto."),
+                ("EmpresaPresupuestoTipo", "PresupuestoTipoId", "Tipo", "Cargo agencia", "La empresa ya tiene ese tipo de presupuesto."),
                 ("EmpresaPresupuestoClasificacion", "PresupuestoClasificacionId", "Clasificacion", "Interno", "La empresa ya tiene esa clasificación de presupuesto.") })
             {
                 ruta = "Gestion/" + controlador + "/";
