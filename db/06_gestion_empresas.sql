@@ -70,3 +70,11 @@ CREATE TABLE DepartamentoTrafico (
     Estado boolean NOT NULL DEFAULT true
 );
 CREATE UNIQUE INDEX DepartamentoTrafico_Nombre ON DepartamentoTrafico (lower(Nombre));
+
+-- Tipos de solicitud administrativa de cada departamento de tráfico.
+CREATE TABLE TipoSolicitudAdministrativa (
+    Id bigserial PRIMARY KEY,
+    Nombre varchar(300) NOT NULL,
+    DepartamentoTraficoId bigint NOT NULL REFERENCES DepartamentoTrafico (Id),
+    Estado boolean NOT NULL DEFAULT true
+);

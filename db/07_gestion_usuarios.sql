@@ -88,3 +88,12 @@ CREATE TABLE UsuarioCliente (
     Estado boolean NOT NULL DEFAULT true
 );
 CREATE UNIQUE INDEX UsuarioCliente_Usuario_Producto ON UsuarioCliente (UsuarioId, ProductoId);
+
+-- Departamentos de tráfico de un usuario.
+CREATE TABLE UsuarioDepartamento (
+    Id bigserial PRIMARY KEY,
+    UsuarioId bigint NOT NULL REFERENCES Usuario (Id),
+    DepartamentoTraficoId bigint NOT NULL REFERENCES DepartamentoTrafico (Id),
+    Estado boolean NOT NULL DEFAULT true
+);
+CREATE UNIQUE INDEX UsuarioDepartamento_Usuario_Departamento ON UsuarioDepartamento (UsuarioId, DepartamentoTraficoId);

@@ -35,6 +35,14 @@ namespace PPE.Utils
 
         public static long? GetEmpresaId() => GetSesionModel()?.EmpresaId;
 
+        public static string GetPrimerNombre() => GetSesionModel()?.PrimerNombre;
+
+        public static string GetSegundoNombre() => GetSesionModel()?.SegundoNombre;
+
+        public static string GetPrimerApellido() => GetSesionModel()?.PrimerApellido;
+
+        public static string GetSegundoApellido() => GetSesionModel()?.SegundoApellido;
+
         public static long? GetUnidadNegocioId() => GetSesionModel()?.UnidadNegocioId;
 
         public static List<string> GetPermisos() => GetSesionModel()?.Permisos ?? new List<string>();

@@ -135,6 +135,20 @@
         });
     });
 
+    // input type=file data-subir="url": sube el archivo (UploadFile) y agrega al formulario sus datos como data-lista[i].Name/Path/OriginalName.
+    document.addEventListener('change', function (e) {
+        var input = e.target;
+        if (!input.matches('input[type=file][data-subir]') || !input.files.length) return;
+        var datos = new FormData();
+        datos.append('file', input.files[0]);
+        post(input.dataset.subir, datos).then(function (r) {
+            if (!r.state) { alert(r.message); return; }
+            var i = input.form.querySelectorAll('[name$=".Name"]').length, lista = input.dataset.lista;
+            ['Name', 'Path', 'OriginalName'].forEach(function (k) { input.insertAdjacentHTML('afterend', '<input type="hidden" name="' + lista + '[' + i + '].' + k + '" value="' + r.data[k] + '">'); });
+            input.insertAdjacentHTML('afterend', ' <span>' + r.data.OriginalName + '</span>');
+        });
+    });
+
     document.addEventListener('submit', function (e) {
         var form = e.target;
         if (!form.classList.contains('formulario')) return;

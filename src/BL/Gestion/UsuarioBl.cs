@@ -22,7 +22,8 @@ namespace BL.Gestion
             Ejecutar(c =>
             {
                 var sesion = c.QueryFirstOrDefault<SesionModel>(@"SELECT u.Id, u.UserName, p.PrimerNombre, p.SegundoNombre, p.PrimerApellido, p.SegundoApellido,
-                    u.UnidadNegocioId, u.HorasHombre
+                    u.UnidadNegocioId, u.HorasHombre,
+                    (SELECT ue.EmpresaId FROM UsuarioEmpresa ue WHERE ue.UsuarioId = u.Id AND ue.Estado ORDER BY ue.Defecto DESC, ue.Id LIMIT 1) AS EmpresaId
                     FROM Usuario u JOIN Persona p ON p.Id = u.PersonaId JOIN Rol r ON r.Id = u.RolId
                     WHERE lower(u.UserName) = lower(@usuario) AND u.PasswordHash = crypt(@password, u.PasswordHash) AND u.Estado AND r.Estado",
                     new { usuario, password });

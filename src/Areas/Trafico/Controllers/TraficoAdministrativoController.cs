@@ -7,7 +7,6 @@ using PPE.Utils;
 using SelraVia.Helpers;
 using BL.Trafico;
 using BL.General;
-using PPE.Helpers.Extencion;
 
 namespace SelraVia.Areas.Trafico.Controllers
 {
@@ -244,7 +243,7 @@ namespace SelraVia.Areas.Trafico.Controllers
 
             model.ListaCalificacion = transaction.Result;
             ViewBag.IdSolicitud = solicitudId;
-            model.IdSolicitud = solicitudId;
+            model.SolicitudId = solicitudId;
 
             return PartialView(model);
         }

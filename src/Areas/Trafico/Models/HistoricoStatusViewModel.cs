@@ -1,5 +1,3 @@
-using BL.Gestion.Logic.Comun;
-using BL.Gestion.Logic.TipoStatusLogic;
 using System.Web;
 
 namespace SelraVia.Areas.Trafico.Models

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.Web;
 using System.Web.Mvc;
-using BL.Gestion.Logic.TipoProyectoLogic;
 
 
 namespace SelraVia.Areas.Trafico.Models

@@ -13,7 +13,6 @@ using RazorEngine;
 using RazorEngine.Templating;
 using PPE.Utils;
 using System.Web.WebPages;
-using SelraVia.Models.Handling;
 
 namespace SelraVia.Helpers
 {
@@ -158,7 +157,7 @@ namespace SelraVia.Helpers
                     }
                     var smtp = new SmtpClient
                     {
-                        Host = section.Network.Host,
+                        Host = string.IsNullOrEmpty(section.Network.Host) ? "127.0.0.1" : section.Network.Host,
                         EnableSsl = Convert.ToBoolean(section.Network.EnableSsl)
                     };
                     var ntwd = new NetworkCredential
@@ -166,9 +165,15 @@ namespace SelraVia.Helpers
                         UserName = section.Network.UserName,
                         Password = section.Network.Password
                     };
-                    smtp.UseDefaultCredentials = true;
+                    smtp.UseDefaultCredentials = false; // Mono no admite las credenciales por defecto; las de Web.config van enseguida
                     smtp.Credentials = ntwd;
                     smtp.Port = section.Network.Port; 
+                    // Carpeta de recogida de Web.config, relativa al sitio (SmtpClient de Mono solo la acepta absoluta y no lee el método).
+                    if (section.DeliveryMethod == SmtpDeliveryMethod.SpecifiedPickupDirectory)
+                    {
+                        smtp.DeliveryMethod = section.DeliveryMethod;
+                        smtp.PickupDirectoryLocation = Path.Combine(HostingEnvironment.MapPath("~/"), section.SpecifiedPickupDirectory.PickupDirectoryLocation);
+                    }
                     smtp.Send(message);
                     transaction.State = TransactionState.Ok;
                     transaction.Message = "Correo enviado correctamente.";

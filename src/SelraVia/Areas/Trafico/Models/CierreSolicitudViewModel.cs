@@ -1,11 +1,9 @@
 using SelraVia.Helpers;
 using System.Collections.Generic;
-using BL.Gestion.Logic.TipoTareaLogic;
 using System.Web;
 using System.ComponentModel.DataAnnotations;
 using System.Web.UI.WebControls;
 using System.Web.Mvc;
-using BL.Gestion.Logic.Modalidad;
 
 namespace SelraVia.Areas.Trafico.Models
 {
