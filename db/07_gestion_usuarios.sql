@@ -89,11 +89,43 @@ CREATE TABLE UsuarioCliente (
 );
 CREATE UNIQUE INDEX UsuarioCliente_Usuario_Producto ON UsuarioCliente (UsuarioId, ProductoId);
 
--- Departamentos de tráfico de un usuario.
-CREATE TABLE UsuarioDepartamento (
+-- Contactos personales de cada usuario.
+CREATE TABLE ContactoPersonal (
+    Id serial PRIMARY KEY,
+    UsuarioId bigint NOT NULL REFERENCES Usuario (Id),
+    PrimerNombre varchar(100) NOT NULL,
+    SegundoNombre varchar(100),
+    PrimerApellido varchar(100) NOT NULL,
+    SegundoApellido varchar(100),
+    Cargo varchar(100) NOT NULL,
+    CorreoElectronico varchar(100) NOT NULL,
+    Telefono varchar(15),
+    Celular varchar(15),
+    FechaCumpleanos date,
+    Estado boolean NOT NULL DEFAULT true
+);
+CREATE UNIQUE INDEX ContactoPersonal_Correo ON ContactoPersonal (UsuarioId, lower(CorreoElectronico));
+
+-- Unidades de negocio de un usuario (la de por defecto es con la que inicia sesión).
+CREATE TABLE UsuarioUnidad (
+    Id bigserial PRIMARY KEY,
+    UsuarioId bigint NOT NULL REFERENCES Usuario (Id),
+    UnidadNegocioId bigint NOT NULL REFERENCES UnidadNegocio (Id),
+    Defecto boolean NOT NULL DEFAULT false,
+    Estado boolean NOT NULL DEFAULT true
+);
+CREATE UNIQUE INDEX UsuarioUnidad_Usuario_Unidad ON UsuarioUnidad (UsuarioId, UnidadNegocioId);
+
+-- Departamentos de tráfico de un usuario y los que tiene a cargo (issue 6 los lee; aquí por si aún no están).
+CREATE TABLE IF NOT EXISTS UsuarioDepartamento (
     Id bigserial PRIMARY KEY,
     UsuarioId bigint NOT NULL REFERENCES Usuario (Id),
     DepartamentoTraficoId bigint NOT NULL REFERENCES DepartamentoTrafico (Id),
     Estado boolean NOT NULL DEFAULT true
 );
-CREATE UNIQUE INDEX UsuarioDepartamento_Usuario_Departamento ON UsuarioDepartamento (UsuarioId, DepartamentoTraficoId);
+CREATE TABLE IF NOT EXISTS UsuarioResponsable (
+    Id bigserial PRIMARY KEY,
+    UsuarioId bigint NOT NULL REFERENCES Usuario (Id),
+    DepartamentoTraficoId bigint NOT NULL REFERENCES DepartamentoTrafico (Id),
+    Estado boolean NOT NULL DEFAULT true
+);

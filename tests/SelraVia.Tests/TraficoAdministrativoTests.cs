@@ -25,7 +25,7 @@ namespace SelraVia.Tests
                 "u AS (INSERT INTO Usuario (UserName, PasswordHash, PersonaId, RolId, EsDirector) SELECT 'dir{0}', 'x', Id, 1, true FROM p RETURNING Id), " +
                 "ud AS (INSERT INTO UsuarioDepartamento (UsuarioId, DepartamentoTraficoId) SELECT x.u, d.Id FROM d, (SELECT Id AS u FROM u UNION SELECT 1) x RETURNING Id), " +
                 "e AS (INSERT INTO Empresa (NombreComercial) VALUES ('Empresa {0}') RETURNING Id), " +
-                "ue AS (INSERT INTO UsuarioEmpresa (UsuarioId, EmpresaId) SELECT 1, Id FROM e RETURNING Id) " +
+                "ue AS (INSERT INTO UsuarioEmpresa (UsuarioId, EmpresaId, Defecto) SELECT 1, Id, NOT EXISTS (SELECT 1 FROM UsuarioEmpresa WHERE UsuarioId = 1 AND Defecto) FROM e RETURNING Id) " +
                 "SELECT d.Id || ' ' || t.Id FROM d, t, (SELECT COUNT(*) FROM ud) c, ue").Replace("{0}", n)).Split(' ');
             (_depto, _tipo) = (ids[0], ids[1]);
             _sitio = new Sitio();
