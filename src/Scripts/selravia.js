@@ -137,6 +137,20 @@
         });
     });
 
+    // input type=file data-subir="url": sube el archivo (UploadFile) y agrega al formulario sus datos como data-lista[i].Name/Path/OriginalName.
+    document.addEventListener('change', function (e) {
+        var input = e.target;
+        if (!input.matches('input[type=file][data-subir]') || !input.files.length) return;
+        var datos = new FormData();
+        datos.append('file', input.files[0]);
+        post(input.dataset.subir, datos).then(function (r) {
+            if (!r.state) { alert(r.message); return; }
+            var i = input.form.querySelectorAll('[name$=".Name"]').length, lista = input.dataset.lista;
+            ['Name', 'Path', 'OriginalName'].forEach(function (k) { input.insertAdjacentHTML('afterend', '<input type="hidden" name="' + lista + '[' + i + '].' + k + '" value="' + r.data[k] + '">'); });
+            input.insertAdjacentHTML('afterend', ' <span>' + r.data.OriginalName + '</span>');
+        });
+    });
+
     // input.subir: sube el archivo (campo "file") a data-url y guarda lo que responde (FileP) en campos ocultos data-prefijo + propiedad.
     document.addEventListener('change', function (e) {
         var entrada = e.target;
