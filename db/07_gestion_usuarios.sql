@@ -63,7 +63,7 @@ CREATE UNIQUE INDEX UsuarioDirector_Usuario_Director ON UsuarioDirector (Usuario
 CREATE TABLE UsuarioAsignado (
     Id bigserial PRIMARY KEY,
     UsuarioId bigint NOT NULL REFERENCES Usuario (Id),
-    DepartamentoTraficoId bigint NOT NULL,
+    DepartamentoTraficoId bigint NOT NULL REFERENCES DepartamentoTrafico (Id),
     UsuarioAsignadoId bigint NOT NULL REFERENCES Usuario (Id),
     Estado boolean NOT NULL DEFAULT true
 );
@@ -116,16 +116,18 @@ CREATE TABLE UsuarioUnidad (
 );
 CREATE UNIQUE INDEX UsuarioUnidad_Usuario_Unidad ON UsuarioUnidad (UsuarioId, UnidadNegocioId);
 
--- Departamentos de tráfico de un usuario y los que tiene a cargo (issue 6 los lee; aquí por si aún no están).
-CREATE TABLE IF NOT EXISTS UsuarioDepartamento (
+-- Departamentos de tráfico de un usuario y los que tiene a cargo (responsable).
+CREATE TABLE UsuarioDepartamento (
     Id bigserial PRIMARY KEY,
     UsuarioId bigint NOT NULL REFERENCES Usuario (Id),
     DepartamentoTraficoId bigint NOT NULL REFERENCES DepartamentoTrafico (Id),
     Estado boolean NOT NULL DEFAULT true
 );
-CREATE TABLE IF NOT EXISTS UsuarioResponsable (
+CREATE UNIQUE INDEX UsuarioDepartamento_Unico ON UsuarioDepartamento (UsuarioId, DepartamentoTraficoId);
+CREATE TABLE UsuarioResponsable (
     Id bigserial PRIMARY KEY,
     UsuarioId bigint NOT NULL REFERENCES Usuario (Id),
     DepartamentoTraficoId bigint NOT NULL REFERENCES DepartamentoTrafico (Id),
     Estado boolean NOT NULL DEFAULT true
 );
+CREATE UNIQUE INDEX UsuarioResponsable_Unico ON UsuarioResponsable (UsuarioId, DepartamentoTraficoId);

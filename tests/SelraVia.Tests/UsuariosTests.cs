@@ -107,5 +107,43 @@ namespace SelraVia.Tests
             Exito((JObject)_admin.Json(_admin.Post(ruta + "Editar", null, Campos("Id", (string)fila["Id"], "Estado", "false"))));
             Assert.Equal("Inactivo", (string)_admin.Listar(ruta + "Listar", nombreDirector).Single()["Estado"]);
         }
+
+        private JArray Filas(string ruta, params string[] campos) => (JArray)_admin.Json(_admin.Post(ruta, null, Campos(campos)))["data"];
+
+        [Fact]
+        public void DepartamentosResponsablesYAsignadosDelUsuario()
+        {
+            var nombre = Sitio.Unico("u").Replace(" ", "");
+            var usuario = Usuario(_admin, nombre, "1");
+            var asignado = Usuario(_admin, nombre + "a", "1");
+            var departamento = Sitio.Sql("WITH d AS (INSERT INTO DepartamentoTrafico (Nombre) VALUES ('" + Sitio.Unico("Dep") + "') RETURNING Id) SELECT Id FROM d");
+
+            var ruta = "Gestion/UsuarioDepartamento/";
+            Exito(_admin.Enviar(ruta + "Crear", Campos("UsuarioId", usuario, "DepartamentosTrafico", departamento)));
+            Assert.Equal("El usuario ya pertenece a alguno de los departamentos.", (string)_admin.Enviar(ruta + "Crear", Campos("UsuarioId", usuario, "DepartamentosTrafico", departamento))["message"]);
+            Assert.Equal(departamento, (string)Filas("Gestion/DepartamentoTrafico/ListarActivosPorUsuarioId/" + usuario).Single()["Id"]);
+            var fila = _admin.Listar(ruta + "Listar", nombre).Single(f => (string)f["UserName"] == nombre);
+            Exito((JObject)_admin.Json(_admin.Post(ruta + "Editar", null, Campos("Id", (string)fila["Id"], "Estado", "false"))));
+            Assert.Empty(Filas("Gestion/DepartamentoTrafico/ListarActivosPorUsuarioId/" + usuario));
+            Exito((JObject)_admin.Json(_admin.Post(ruta + "Editar", null, Campos("Id", (string)fila["Id"], "Estado", "true"))));
+
+            ruta = "Gestion/UsuarioResponsable/";
+            Exito(_admin.Enviar(ruta + "Crear", Campos("UsuarioId", usuario, "DepartamentosTrafico", departamento)));
+            Assert.DoesNotContain(Filas("Gestion/DepartamentoTrafico/ListarActivosFiltradoPorUsuarioNoResponsable/" + usuario, "length", "1000"), f => (string)f["Id"] == departamento);
+            Assert.Contains("Debes diligenciar el formulario correctamente.", Sitio.Html(_admin.Post(ruta + "Crear", Sitio.Token(_admin.Pagina(ruta + "Crear")), Campos("UsuarioId", usuario))));
+            Assert.Equal("Activo", (string)_admin.Listar(ruta + "Listar", nombre).Single()["Estado"]);
+
+            ruta = "Gestion/UsuarioAsignado/";
+            Assert.Contains(Filas("Gestion/Usuario/ListarNoAsignados", "id", departamento, "usuarioId", usuario, "length", "1000"), f => (string)f["Id"] == asignado);
+            Exito(_admin.Enviar(ruta + "Crear", Campos("UsuarioId", usuario, "DepartamentoTraficoId", departamento, "AsignadosId", asignado)));
+            Assert.Equal("Alguno de los usuarios ya está asignado al usuario en ese departamento.",
+                (string)_admin.Enviar(ruta + "Crear", Campos("UsuarioId", usuario, "DepartamentoTraficoId", departamento, "AsignadosId", asignado))["message"]);
+            Assert.Equal("Debes diligenciar el formulario correctamente.", (string)_admin.Enviar(ruta + "Crear", Campos("UsuarioId", usuario, "DepartamentoTraficoId", "", "AsignadosId", asignado))["message"]);
+            Assert.DoesNotContain(Filas("Gestion/Usuario/ListarNoAsignados", "id", departamento, "usuarioId", usuario, "length", "1000"), f => (string)f["Id"] == asignado);
+            fila = _admin.Listar(ruta + "Listar", nombre + "a").Single();
+            Assert.Equal(nombre + "a", (string)fila["UserNameAsignado"]);
+            Exito((JObject)_admin.Json(_admin.Post(ruta + "Editar", null, Campos("Id", (string)fila["Id"], "Estado", "false"))));
+            Assert.Equal("Inactivo", (string)_admin.Listar(ruta + "Listar", nombre + "a").Single()["Estado"]);
+        }
     }
 }

@@ -54,7 +54,10 @@ namespace SelraVia.Areas.Gestion.Controllers
 
             // valida
             if (!ModelState.IsValid)
+            {
                 ModelState.AddModelError("Error", "Debes diligenciar el formulario correctamente.");
+                response.message = "Debes diligenciar el formulario correctamente.";
+            }
             else
             {
                 transaction = _usuarioAsignadoBl.Crear(model);
