@@ -72,12 +72,13 @@ CREATE TABLE EmpresaCentroCosto (
 CREATE UNIQUE INDEX EmpresaCentroCosto_Nombre ON EmpresaCentroCosto (EmpresaId, lower(Nombre));
 
 -- Tipos y clasificaciones de presupuesto (sin página propia) y los que usa cada empresa.
+-- Los Id de TipoPresupuesto son los de ProduccionCustom.TipoPresupuesto.
 CREATE TABLE TipoPresupuesto (
     Id bigserial PRIMARY KEY,
     Nombre varchar(100) NOT NULL,
     Estado boolean NOT NULL DEFAULT true
 );
-INSERT INTO TipoPresupuesto (Nombre) VALUES ('Producción'), ('Medios'), ('Digital'), ('Eventos');
+INSERT INTO TipoPresupuesto (Nombre) VALUES ('Cotización'), ('Cargo agencia'), ('Presupuesto');
 CREATE TABLE ClasificacionPresupuesto (
     Id bigserial PRIMARY KEY,
     Nombre varchar(100) NOT NULL,
@@ -128,3 +129,14 @@ CREATE TABLE TipoActividadHoraHombre (
     Estado boolean NOT NULL DEFAULT true
 );
 CREATE UNIQUE INDEX TipoActividadHoraHombre_Unico ON TipoActividadHoraHombre (DepartamentoTraficoId, TipoActividadId);
+
+CREATE TABLE EmpresaImpuesto (
+    Id bigserial PRIMARY KEY,
+    EmpresaId bigint NOT NULL REFERENCES Empresa (Id),
+    ImpuestoId bigint NOT NULL REFERENCES Impuesto (Id),
+    PeriocidadId bigint NOT NULL,
+    Valor varchar(100) NOT NULL,
+    FechaVencimiento date NOT NULL,
+    CorreoNotificacion varchar(100),
+    Estado boolean NOT NULL DEFAULT true
+);
