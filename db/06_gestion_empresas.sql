@@ -128,3 +128,17 @@ CREATE TABLE TipoActividadHoraHombre (
     Estado boolean NOT NULL DEFAULT true
 );
 CREATE UNIQUE INDEX TipoActividadHoraHombre_Unico ON TipoActividadHoraHombre (DepartamentoTraficoId, TipoActividadId);
+
+-- Documentos legales de la empresa: el archivo queda bajo UploadsPathBase (Ruta relativa a esa carpeta).
+CREATE TABLE EmpresaDocumentoLegal (
+    Id bigserial PRIMARY KEY,
+    EmpresaId bigint NOT NULL REFERENCES Empresa (Id),
+    TipoDocumentoLegalEmpresaId bigint NOT NULL REFERENCES TipoDocumentoLegalEmpresa (Id),
+    Nombre varchar(100),
+    FechaVencimiento date NOT NULL,
+    Correos text[] NOT NULL,
+    ArchivoNombre varchar(255) NOT NULL,
+    ArchivoTipo varchar(100),
+    ArchivoRuta varchar(500) NOT NULL,
+    Estado boolean NOT NULL DEFAULT true
+);

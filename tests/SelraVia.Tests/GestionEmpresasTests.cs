@@ -214,5 +214,40 @@ namespace SelraVia.Tests
             Exito(_sitio.Enviar(hh + "Editar/" + registro["Id"], C("Id", (string)registro["Id"], "DepartamentoTraficoId", depto, "TipoActividad", actividad, "Estado", "false")));
             Assert.Equal("Inactivo", (string)_sitio.Listar(hh + "Listar", nombre).Single()["Estado"]);
         }
+        [Fact]
+        public void DocumentoLegalSeSubeEditaDescargaYEnviaPorCorreo()
+        {
+            var empresa = CrearEmpresa(_sitio, Sitio.Unico("Agencia"));
+            var tipo = Insertar("INSERT INTO TipoDocumentoLegalEmpresa (Nombre) VALUES ('" + Sitio.Unico("Cámara de comercio") + "')");
+            var ruta = "Gestion/EmpresaDocumentoLegal/";
+            Assert.Contains("value=\"" + tipo + "\"", _sitio.Pagina(ruta + "Crear/" + empresa));
+            var pdf = System.Text.Encoding.ASCII.GetBytes("%PDF-1.4 documento legal");
+            var campos = C("EmpresaId", empresa, "DocLegalEmpresaId", tipo, "Nombre", "Certificado", "FechaVencimiento", "31/12/2030", "Correos", "legal@agencia.co");
+            var html = Sitio.Html(_sitio.PostArchivos(ruta + "Crear/" + empresa, Sitio.Token(_sitio.Pagina(ruta + "Crear/" + empresa)), campos, ("Documento", "certificado.pdf", "application/pdf", pdf)));
+            Assert.Contains("Documento legal creado correctamente.", html);
+            campos.Remove("Correos");
+            html = Sitio.Html(_sitio.PostArchivos(ruta + "Crear/" + empresa, Sitio.Token(_sitio.Pagina(ruta + "Crear/" + empresa)), campos, ("Documento", "otro.pdf", "application/pdf", pdf)));
+            Assert.Contains("Debe agregar al menos un correo de notificaci", html);
+
+            var documento = _sitio.Listar(ruta + "Listar/" + empresa, "").Single();
+            Assert.Equal("31/12/2030", (string)documento["FechaVencimiento"]);
+            Assert.Equal("legal@agencia.co", (string)documento["NotificarEmail"]);
+            var id = (string)documento["Id"];
+            var editar = C("Id", id, "EmpresaId", empresa, "DocLegalEmpresaId", tipo, "Nombre", "Certificado 2030", "FechaVencimiento", "30/06/2030", "Correos", "otro@agencia.co", "Estado", "true");
+            Assert.Contains("Documento legal editado correctamente.", Sitio.Html(_sitio.PostArchivos(ruta + "Editar/" + id, Sitio.Token(_sitio.Pagina(ruta + "Editar/" + id)), editar)));
+            Assert.Equal("30/06/2030", (string)_sitio.Listar(ruta + "Listar/" + empresa, "").Single()["FechaVencimiento"]);
+            var descarga = _sitio.Get(ruta + "DownloadFile/" + id);
+            Assert.Equal("application/pdf", descarga.Content.Headers.ContentType.MediaType);
+            Assert.Equal(pdf, descarga.Content.ReadAsByteArrayAsync().Result);
+
+            var asunto = Sitio.Unico("Documentos");
+            Assert.Contains("value=\"" + id + "\"", _sitio.Pagina(ruta + "EnviarDocumentos/" + empresa));
+            Exito(_sitio.Enviar(ruta + "EnviarDocumentos/" + empresa, C("EmpresaId", empresa, "DocumentosLegales", id, "Correos", "banco@cliente.co", "Asunto", asunto, "Mensaje", "Adjuntamos los documentos.")));
+            var correo = System.IO.Directory.GetFiles(System.IO.Path.Combine(Sitio.Raiz, "src", "App_Data", "Mail"), "*.eml")
+                .Select(System.IO.File.ReadAllText).Single(t => t.Contains("Subject: " + asunto));
+            Assert.Contains("To: banco@cliente.co", correo);
+            Assert.Contains("filename=certificado.pdf", correo);
+            Assert.Equal("Debe diligenciar el formulario correctamente.", (string)_sitio.Enviar(ruta + "EnviarDocumentos/" + empresa, C("EmpresaId", empresa, "DocumentosLegales", id, "Correos", "a@b.co", "Asunto", "", "Mensaje", "x"))["message"]);
+        }
     }
 }

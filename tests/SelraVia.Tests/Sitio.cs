@@ -16,6 +16,10 @@ namespace SelraVia.Tests
     public class Sitio
     {
         public static readonly string Url = Environment.GetEnvironmentVariable("SELRAVIA_URL") ?? "http://127.0.0.1:8080/";
+
+        /// <summary>Carpeta del repositorio (la que tiene src/): los correos quedan en src/App_Data/Mail.</summary>
+        public static readonly string Raiz = Enumerable.Range(0, 8).Select(n => System.IO.Path.GetFullPath(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, string.Concat(Enumerable.Repeat("../", n)))))
+            .First(d => System.IO.File.Exists(System.IO.Path.Combine(d, "src", "SelraVia.csproj")));
         private readonly HttpClient _cliente;
 
         public Sitio(string usuario = "admin", string password = "Admin123*")

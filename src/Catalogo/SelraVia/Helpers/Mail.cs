@@ -13,7 +13,6 @@ using RazorEngine;
 using RazorEngine.Templating;
 using PPE.Utils;
 using System.Web.WebPages;
-using SelraVia.Models.Handling;
 
 namespace SelraVia.Helpers
 {
@@ -158,7 +157,7 @@ namespace SelraVia.Helpers
                     }
                     var smtp = new SmtpClient
                     {
-                        Host = section.Network.Host,
+                        Host = string.IsNullOrEmpty(section.Network.Host) ? "127.0.0.1" : section.Network.Host,
                         EnableSsl = Convert.ToBoolean(section.Network.EnableSsl)
                     };
                     var ntwd = new NetworkCredential
@@ -166,9 +165,14 @@ namespace SelraVia.Helpers
                         UserName = section.Network.UserName,
                         Password = section.Network.Password
                     };
-                    smtp.UseDefaultCredentials = true;
+                    smtp.UseDefaultCredentials = false; // Mono no admite las credenciales por defecto; las de la línea siguiente las reemplazan igual.
                     smtp.Credentials = ntwd;
                     smtp.Port = section.Network.Port; 
+                    // Mono no toma de Web.config el modo de entrega; la carpeta de recogida va relativa al sitio y SmtpClient solo la acepta absoluta.
+                    smtp.DeliveryMethod = section.DeliveryMethod;
+                    var carpeta = section.SpecifiedPickupDirectory.PickupDirectoryLocation;
+                    if (smtp.DeliveryMethod == SmtpDeliveryMethod.SpecifiedPickupDirectory)
+                        smtp.PickupDirectoryLocation = Path.IsPathRooted(carpeta) ? carpeta : HostingEnvironment.MapPath("~/" + carpeta);
                     smtp.Send(message);
                     transaction.State = TransactionState.Ok;
                     transaction.Message = "Correo enviado correctamente.";

@@ -44,7 +44,7 @@ namespace SelraVia.Areas.Gestion.Controllers
 
             //se listan los tipos de documento legal
             var tipoDocumentoLegalEmpresa = new TipoDocumentoLegalEmpresaBl();
-            result = tipoDocumentoLegalEmpresa.ListarOpcionesPorPais<SelectListItem>(id);
+            result = tipoDocumentoLegalEmpresa.ListarOpcionesPorPais<SelectListItem>(pais);
             if (result.State == TransactionState.Error)
                 return new HttpStatusCodeResult(500, result.Message);
 
@@ -172,7 +172,7 @@ namespace SelraVia.Areas.Gestion.Controllers
             //se llama el pais
             var pais = result.Result;
 
-            var tipoDocumentoLegalBl =new TipoDocumentoLegalBl();
+            var tipoDocumentoLegalBl =new TipoDocumentoLegalEmpresaBl();
             
             result = tipoDocumentoLegalBl.ListarOpcionesPorPais<SelectListItem>(pais);
             if (result.State == TransactionState.Error)
@@ -203,7 +203,7 @@ namespace SelraVia.Areas.Gestion.Controllers
 
             model = result.Result;
 
-            result = empresaBl.ConsultarPaisPorId(id);
+            result = empresaBl.ConsultarPaisPorId(model.EmpresaId);
 
            
             var pais = result.Result;
@@ -267,11 +267,11 @@ namespace SelraVia.Areas.Gestion.Controllers
 
             //consultar empresa a la que se le esta agregando el tipoDocuemntoLegal
             var empresaBl = new EmpresaBl();
-            result = empresaBl.ConsultarPaisPorId(id.Value);
+            result = empresaBl.ConsultarPaisPorId(model.EmpresaId);
             var pais = result.Result;
 
             //consulta de lista bl de la empresa seleccionada
-           var tipoDocumentoBl = new TipoDocumentoLegalBl();
+           var tipoDocumentoBl = new TipoDocumentoLegalEmpresaBl();
             result = tipoDocumentoBl.ListarOpcionesPorPais<SelectListItem>(pais);
             ViewBag.ListaTipoDocumentoLegal = result.Result;
 
