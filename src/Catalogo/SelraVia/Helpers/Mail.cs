@@ -165,14 +165,15 @@ namespace SelraVia.Helpers
                         UserName = section.Network.UserName,
                         Password = section.Network.Password
                     };
-                    smtp.UseDefaultCredentials = false; // Mono no admite las credenciales por defecto; las de la línea siguiente las reemplazan igual.
+                    smtp.UseDefaultCredentials = false; // Mono no admite las credenciales por defecto; las de Web.config van enseguida
                     smtp.Credentials = ntwd;
                     smtp.Port = section.Network.Port; 
-                    // Mono no toma de Web.config el modo de entrega; la carpeta de recogida va relativa al sitio y SmtpClient solo la acepta absoluta.
-                    smtp.DeliveryMethod = section.DeliveryMethod;
-                    var carpeta = section.SpecifiedPickupDirectory.PickupDirectoryLocation;
-                    if (smtp.DeliveryMethod == SmtpDeliveryMethod.SpecifiedPickupDirectory)
-                        smtp.PickupDirectoryLocation = Path.IsPathRooted(carpeta) ? carpeta : HostingEnvironment.MapPath("~/" + carpeta);
+                    // Carpeta de recogida de Web.config, relativa al sitio (SmtpClient de Mono solo la acepta absoluta y no lee el método).
+                    if (section.DeliveryMethod == SmtpDeliveryMethod.SpecifiedPickupDirectory)
+                    {
+                        smtp.DeliveryMethod = section.DeliveryMethod;
+                        smtp.PickupDirectoryLocation = Path.Combine(HostingEnvironment.MapPath("~/"), section.SpecifiedPickupDirectory.PickupDirectoryLocation);
+                    }
                     smtp.Send(message);
                     transaction.State = TransactionState.Ok;
                     transaction.Message = "Correo enviado correctamente.";
