@@ -131,3 +131,26 @@ CREATE TABLE UsuarioResponsable (
     Estado boolean NOT NULL DEFAULT true
 );
 CREATE UNIQUE INDEX UsuarioResponsable_Unico ON UsuarioResponsable (UsuarioId, DepartamentoTraficoId);
+
+-- Jerarquías de aprobación: por tipo (GestionCustom.JerarquiaAprobacionTipo) y empresa (y, si se da, cliente y centro de costo),
+-- grupos en orden, cada uno con sus usuarios.
+CREATE TABLE JerarquiaAprobacion (
+    Id bigserial PRIMARY KEY,
+    JerarquiaAprobacionTipoId int NOT NULL,
+    EmpresaId bigint NOT NULL REFERENCES Empresa (Id),
+    ClienteId bigint,
+    CentroCostoId bigint REFERENCES EmpresaCentroCosto (Id),
+    PorcentajeRentabilidad real,
+    Estado boolean NOT NULL DEFAULT true
+);
+CREATE TABLE JerarquiaAprobacionGrupo (
+    Id bigserial PRIMARY KEY,
+    JerarquiaAprobacionId bigint NOT NULL REFERENCES JerarquiaAprobacion (Id),
+    Orden int NOT NULL,
+    Grupo varchar(100) NOT NULL
+);
+CREATE TABLE JerarquiaAprobacionGrupoUsuario (
+    JerarquiaAprobacionGrupoId bigint NOT NULL REFERENCES JerarquiaAprobacionGrupo (Id),
+    UsuarioId bigint NOT NULL REFERENCES Usuario (Id),
+    PRIMARY KEY (JerarquiaAprobacionGrupoId, UsuarioId)
+);

@@ -4,12 +4,12 @@ using System;
 using System.Collections.Generic;
 using System.Web;
 using System.Web.Mvc;
-using PPE = PPE.Utils;
 using BL.Produccion;
 using SelraVia.Areas.Produccion.Models;
 
 namespace SelraVia.Areas.Produccion.Controllers
 {
+    using PPE = PPE.Utils;
     [AuthorizeP]
     [Authorize]
     public class AprobacionCierrePresupuestoController : Controller

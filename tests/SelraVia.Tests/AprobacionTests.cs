@@ -1,0 +1,96 @@
+using Newtonsoft.Json.Linq;
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Xunit;
+
+namespace SelraVia.Tests
+{
+    /// <summary>Aprobaciones de presupuestos por su jerarquía: el administrador (grupo 1) y otro aprobador (grupo 2) responden en orden.</summary>
+    public class AprobacionTests : IClassFixture<ContextoPresupuesto>
+    {
+        private readonly Sitio _sitio = new Sitio();
+        private readonly ContextoPresupuesto _c;
+        private readonly string _aprobador;
+
+        public AprobacionTests(ContextoPresupuesto c)
+        {
+            _c = c;
+            _aprobador = "aprob" + Guid.NewGuid().ToString("N").Substring(0, 8);
+            Sitio.Sql("UPDATE Persona SET Correo = 'admin@selravia.co' WHERE Id = 1 AND Correo IS NULL");
+            Sitio.Sql("WITH p AS (INSERT INTO Persona (PrimerNombre, PrimerApellido, Correo) VALUES ('Aprobador', 'Dos', '" + _aprobador + "@selravia.co') RETURNING Id) " +
+                "INSERT INTO Usuario (UserName, PasswordHash, PersonaId, RolId) SELECT '" + _aprobador + "', crypt('Clave123*', gen_salt('bf')), Id, 1 FROM p");
+        }
+
+        /// <summary>Jerarquía del tipo para la empresa: grupo 1 el administrador, grupo 2 el aprobador.</summary>
+        private void Jerarquia(int tipo) =>
+            Sitio.Sql("WITH j AS (INSERT INTO JerarquiaAprobacion (JerarquiaAprobacionTipoId, EmpresaId) VALUES (" + tipo + ", " + _c.Empresa + ") RETURNING Id), " +
+                "g1 AS (INSERT INTO JerarquiaAprobacionGrupo (JerarquiaAprobacionId, Orden, Grupo) SELECT Id, 1, 'Dirección' FROM j RETURNING Id), " +
+                "g2 AS (INSERT INTO JerarquiaAprobacionGrupo (JerarquiaAprobacionId, Orden, Grupo) SELECT Id, 2, 'Gerencia' FROM j RETURNING Id), " +
+                "u1 AS (INSERT INTO JerarquiaAprobacionGrupoUsuario SELECT Id, 1 FROM g1 RETURNING 1) " +
+                "INSERT INTO JerarquiaAprobacionGrupoUsuario SELECT g2.Id, u.Id FROM g2, Usuario u WHERE u.UserName = '" + _aprobador + "'");
+
+        private string Presupuesto(int tipo) => Sitio.Sql("WITH p AS (INSERT INTO Presupuesto (EmpresaId, TipoPresupuestoId, ClasificacionPresupuestoId, CentroCostoId, ClienteId, " +
+            "OrdenTrabajoId, EstadoPresupuestoId, UsuarioId) VALUES (" + _c.Empresa + ", " + tipo + ", 1, 1, " + _c.Cliente + ", " + _c.Ot + ", 1, 1) RETURNING Id), " +
+            "v AS (INSERT INTO PresupuestoVersion (PresupuestoId, VersionInterna, VersionExterna, Referencia, VigenciaInicial, VigenciaFinal, UsuarioId) " +
+            "SELECT Id, 1, 1, 'Aprobar', current_date, current_date, 1 FROM p RETURNING PresupuestoId) SELECT PresupuestoId FROM v");
+
+        private static string Estado(string presupuesto) => Sitio.Sql("SELECT EstadoPresupuestoId FROM Presupuesto WHERE Id = " + presupuesto);
+
+        private static JObject Responder(Sitio sitio, string controlador, string presupuesto, int status)
+        {
+            var fila = sitio.Listar("Produccion/" + controlador + "/Listar", "").First(f => (string)f["PresupuestoId"] == presupuesto && (int)f["EstadoId"] == 1);
+            var clave = controlador == "AprobacionCierrePresupuesto" ? "AprobacionCierrePresupuestoGrupoUsuarioId" : "AprobacionPresupuestoGrupoUsuarioId";
+            return sitio.Enviar("Produccion/" + controlador + "/Responder/" + fila[clave], new Dictionary<string, string>
+                { [clave] = (string)fila[clave], ["AprobacionStatusId"] = status.ToString(), ["Observaciones"] = "Revisado" });
+        }
+
+        private JObject Solicitar(string controlador, string presupuesto) =>
+            _sitio.Enviar("Produccion/" + controlador + "/Crear/" + presupuesto, new Dictionary<string, string> { ["PresupuestoId"] = presupuesto, ["Observaciones"] = "Por favor" });
+
+        [Fact]
+        public void PresupuestoSeApruebaPorGruposEnOrdenYAvisaPorCorreo()
+        {
+            Jerarquia(2);
+            var presupuesto = Presupuesto(3);
+            var correos = Directory.GetFiles("../../../../../src/App_Data/Mail").Length;
+            var r = Solicitar("AprobacionPresupuesto", presupuesto);
+            Assert.True((bool)r["state"], (string)r["message"]);
+            Assert.Equal("2", Estado(presupuesto));
+            Assert.Equal("El presupuesto ya tiene una solicitud de aprobación pendiente.", (string)Solicitar("AprobacionPresupuesto", presupuesto)["message"]);
+            Assert.True(Directory.GetFiles("../../../../../src/App_Data/Mail").Length > correos);
+
+            // El aprobador del grupo 2 aún no tiene turno.
+            var aprobador = new Sitio(_aprobador, "Clave123*");
+            Assert.Equal("No tiene una aprobación pendiente por responder en su turno.", (string)Responder(aprobador, "AprobacionPresupuesto", presupuesto, 2)["message"]);
+            Assert.True((bool)Responder(_sitio, "AprobacionPresupuesto", presupuesto, 2)["state"]);
+            Assert.Equal("2", Estado(presupuesto));
+            Assert.True((bool)Responder(aprobador, "AprobacionPresupuesto", presupuesto, 2)["state"]);
+            Assert.Equal("3", Estado(presupuesto));
+            var jerarquia = (JArray)_sitio.Json(_sitio.Post("Produccion/AprobacionPresupuesto/ListarJerarquia", null,
+                new Dictionary<string, string> { ["presupuestoId"] = presupuesto, ["length"] = "0" }))["data"];
+            Assert.Equal(new[] { 2, 2 }, jerarquia.Select(g => (int)g["GrupoUsuarioStatusId"]));
+            Assert.Contains("Jerarquía de aprobación", _sitio.Pagina("Produccion/AprobacionPresupuesto/ListarJerarquia/" + presupuesto));
+        }
+
+        [Fact]
+        public void CotizacionRechazadaYCierreSinJerarquia()
+        {
+            Jerarquia(1);
+            var cotizacion = Presupuesto(1);
+            Assert.True((bool)Solicitar("AprobacionCotizacion", cotizacion)["state"]);
+            Assert.Equal("18", Estado(cotizacion));
+            Assert.True((bool)Responder(_sitio, "AprobacionCotizacion", cotizacion, 3)["state"]);
+            Assert.Equal("20", Estado(cotizacion));
+
+            var presupuesto = Presupuesto(3);
+            Assert.Equal("No hay una jerarquía de aprobación para el presupuesto.", (string)Solicitar("AprobacionCierrePresupuesto", presupuesto)["message"]);
+            Jerarquia(6);
+            Assert.True((bool)Solicitar("AprobacionCierrePresupuesto", presupuesto)["state"]);
+            Assert.Equal("11", Estado(presupuesto));
+            foreach (var ruta in new[] { "Produccion/Aprobacion/Menu", "Produccion/AprobacionCancelacionPresupuesto/Listar" })
+                _sitio.Pagina(ruta);
+        }
+    }
+}
