@@ -145,5 +145,30 @@ namespace SelraVia.Tests
             Exito((JObject)_admin.Json(_admin.Post(ruta + "Editar", null, Campos("Id", (string)fila["Id"], "Estado", "false"))));
             Assert.Equal("Inactivo", (string)_admin.Listar(ruta + "Listar", nombre + "a").Single()["Estado"]);
         }
+
+        [Fact]
+        public void ClientesYProductosDelUsuario()
+        {
+            var t = new ContextoTrafico();
+            var nombre = Sitio.Unico("u").Replace(" ", "");
+            var usuario = Usuario(_admin, nombre, "1");
+            Assert.Empty(Filas("Gestion/UsuarioCliente/ListarClientes/" + usuario));
+            Sitio.Sql("INSERT INTO UsuarioEmpresa (UsuarioId, EmpresaId) VALUES (" + usuario + ", " + t.Empresa + ")");
+            Assert.Equal(t.Cliente, (string)Filas("Gestion/UsuarioCliente/ListarClientes/" + usuario).Single()["Id"]);
+            Assert.Equal(t.Producto, (string)Filas("Gestion/UsuarioCliente/ListarProductos/" + t.Cliente).Single()["Id"]);
+
+            var ruta = "Gestion/UsuarioCliente/";
+            Exito(_admin.Enviar(ruta + "Crear", Campos("UsuarioId", usuario, "ClienteId", t.Cliente, "Productos", t.Producto)));
+            Assert.Equal("Alguno de los productos ya está asignado al usuario.", (string)_admin.Enviar(ruta + "Crear", Campos("UsuarioId", usuario, "ClienteId", t.Cliente, "Productos", t.Producto))["message"]);
+            Assert.Equal("Alguno de los productos no es del cliente.", (string)_admin.Enviar(ruta + "Crear", Campos("UsuarioId", usuario, "ClienteId", new ContextoTrafico().Cliente, "Productos", t.Producto))["message"]);
+            Assert.Contains("Debes diligenciar el formulario correctamente.", Sitio.Html(_admin.Post(ruta + "Crear", Sitio.Token(_admin.Pagina(ruta + "Crear")), Campos("UsuarioId", usuario, "ClienteId", t.Cliente))));
+            var fila = _admin.Listar(ruta + "Listar", nombre).Single();
+            Exito((JObject)_admin.Json(_admin.Post(ruta + "Editar", null, Campos("Id", (string)fila["Id"], "Estado", "false"))));
+            Assert.Equal("Inactivo", (string)_admin.Listar(ruta + "Listar", nombre).Single()["Estado"]);
+
+            var opciones = (JObject)_admin.Json(_admin.Post(ruta + "ListarOpcionesProductoPorEmpresaYCliente", null, Campos("empresaId", t.Empresa, "clienteId", t.Cliente)));
+            Assert.Equal(t.Producto, (string)opciones["data"].Single()["Value"]);
+            Assert.Equal(t.Cliente, (string)((JObject)_admin.Json(_admin.Post(ruta + "ListarOpcionesPorEmpresa", null, Campos("empresaId", t.Empresa))))["data"].Single()["Value"]);
+        }
     }
 }
