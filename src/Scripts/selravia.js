@@ -17,7 +17,8 @@
         datos.append('length', 10);
         datos.append('search.value', tabla.buscar || '');
         // Filtros de la lista: los campos con nombre dentro de data-filtros (selector).
-        if (tabla.dataset.filtros) document.querySelectorAll(tabla.dataset.filtros + ' [name]').forEach(function (c) { datos.append(c.name, c.value); });
+        // data-como: el nombre con que el filtro va a la lista, si no es el del campo.
+        if (tabla.dataset.filtros) document.querySelectorAll(tabla.dataset.filtros + ' [name]').forEach(function (c) { datos.append(c.dataset.como || c.name, c.value); });
         post(tabla.dataset.url, datos).then(function (r) {
             var filas = Array.isArray(r) ? r : r.data || [], info = document.querySelector('.dt-info');
             if (filas.length && !tabla.tHead.rows.length) {
@@ -62,7 +63,7 @@
     // Opciones de un select: SelectListItem (Value, Text) o filas de una lista DataTables (Id y las demás columnas).
     function opciones(select, r) {
         var filas = Array.isArray(r) ? r : (r.data || []);
-        select.innerHTML = (select.multiple ? '' : '<option value="">Seleccione...</option>') + filas.map(function (f) {
+        select.innerHTML = (select.multiple ? '' : '<option value="' + (select.dataset.vacio || '') + '">Seleccione...</option>') + filas.map(function (f) {
             if ('Value' in f) return '<option value="' + f.Value + '">' + f.Text + '</option>';
             return '<option value="' + f.Id + '">' + Object.keys(f).filter(function (k) { return k !== 'Id'; }).map(function (k) { return f[k]; }).join(' - ') + '</option>';
         }).join('');
