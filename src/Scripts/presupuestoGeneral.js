@@ -19,8 +19,8 @@
             }).join('');
         });
         crear.addEventListener('change', function () {
-            if (!crear.Anio.value) return;
-            post(crear.dataset.existe, { anio: crear.Anio.value, EmpresaId: crear.EmpresaId.value }).then(function (r) {
+            if (!crear.elements.Anio.value) return;
+            post(crear.dataset.existe, { anio: crear.elements.Anio.value, EmpresaId: crear.elements.EmpresaId.value }).then(function (r) {
                 document.getElementById('pg-existe').textContent = r.message || '';
             });
         });
@@ -56,7 +56,7 @@
         document.addEventListener('submit', function () { setTimeout(cargarParametrizar, 800); });
         document.addEventListener('click', function (e) {
             if (!e.target.matches('.pg-eliminar') || !confirm('¿Quitar el ítem del presupuesto?')) return;
-            post(param.dataset.eliminar, { id: param.PresupuestoGeneralId.value, itemId: e.target.dataset.item }).then(function (r) { alert(r.message); cargarParametrizar(); });
+            post(param.dataset.eliminar, { id: param.elements.PresupuestoGeneralId.value, itemId: e.target.dataset.item }).then(function (r) { alert(r.message); cargarParametrizar(); });
         });
         // El formulario de adicionar ítem (en la ventana) ofrece los ítems del catálogo.
         new MutationObserver(function () {
