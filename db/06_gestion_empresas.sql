@@ -144,6 +144,13 @@ CREATE TABLE EmpresaDocumentoLegal (
     Estado boolean NOT NULL DEFAULT true
 );
 
+-- Impuestos de la empresa, con la periodicidad de su pago y los correos a los que se avisa su vencimiento.
+CREATE TABLE ImpuestoPeriocidadPago (
+    Id bigserial PRIMARY KEY,
+    Nombre varchar(45) NOT NULL,
+    Estado boolean NOT NULL DEFAULT true
+);
+INSERT INTO ImpuestoPeriocidadPago (Nombre) VALUES ('Mensual'), ('Bimestral'), ('Trimestral'), ('Cuatrimestral'), ('Semestral'), ('Anual');
 CREATE TABLE EmpresaImpuesto (
     Id bigserial PRIMARY KEY,
     EmpresaId bigint NOT NULL REFERENCES Empresa (Id),
@@ -153,4 +160,8 @@ CREATE TABLE EmpresaImpuesto (
     FechaVencimiento date NOT NULL,
     CorreoNotificacion varchar(100),
     Estado boolean NOT NULL DEFAULT true
+);
+CREATE TABLE EmpresaImpuestoCorreo (
+    EmpresaImpuestoId bigint NOT NULL REFERENCES EmpresaImpuesto (Id) ON DELETE CASCADE,
+    Correo varchar(100) NOT NULL
 );

@@ -249,5 +249,39 @@ namespace SelraVia.Tests
             Assert.Contains("filename=certificado.pdf", correo);
             Assert.Equal("Debe diligenciar el formulario correctamente.", (string)_sitio.Enviar(ruta + "EnviarDocumentos/" + empresa, C("EmpresaId", empresa, "DocumentosLegales", id, "Correos", "a@b.co", "Asunto", "", "Mensaje", "x"))["message"]);
         }
+        [Fact]
+        public void ImpuestosDeLaEmpresaConSusCorreosUnoActivoPorImpuesto()
+        {
+            var empresa = CrearEmpresa(_sitio, Sitio.Unico("Agencia"));
+            var pais = Sitio.Sql("SELECT PaisId FROM Empresa WHERE Id = " + empresa);
+            var impuesto = Insertar("INSERT INTO Impuesto (Nombre, PaisId, TipoImpuestoId, Porcentaje) VALUES ('IVA', " + pais + ", 1, 19)");
+            var ruta = "Gestion/EmpresaImpuesto/";
+            Assert.Contains("value=\"" + impuesto + "\">IVA<", _sitio.Pagina(ruta + "Crear/" + empresa));
+            var crear = C("EmpresaId", empresa, "ImpuestoId", impuesto, "PeriocidadId", "1", "Valor", "19", "FechaVencimiento", "15/01/2031",
+                "CorreosElectronicos[0].Value", "contador@agencia.co", "CorreosElectronicos[1].Value", "gerente@agencia.co");
+            Exito(_sitio.Enviar(ruta + "Crear/" + empresa, crear));
+            Assert.Equal("La empresa ya tiene ese impuesto activo.", (string)_sitio.Enviar(ruta + "Crear/" + empresa, crear)["message"]);
+            var fila = _sitio.Listar(ruta + "Listar/" + empresa, "").Single();
+            Assert.Equal("Mensual", (string)fila["Periocidad"]);
+            var id = (string)fila["Id"];
+            Assert.Equal(2, Datos(ruta + "ListarCorreos/" + id).Count);
+            Assert.Equal(19d, (double)((JArray)_sitio.Json(_sitio.Post(ruta + "ConsultarImpuestoPorEmpresa/" + empresa, null, C()))["data"]).Single()["Valor"]);
+
+            Exito(_sitio.Enviar(ruta + "Editar/" + id, C("Id", id, "EmpresaId", empresa, "ImpuestoId", impuesto, "PeriocidadId", "6", "Valor", "16",
+                "FechaVencimiento", "15/01/2032", "Estado", "false", "CorreosElectronicos[0].Value", "contador@agencia.co")));
+            fila = _sitio.Listar(ruta + "Listar/" + empresa, "").Single();
+            Assert.Equal("Anual Inactivo 16", fila["Periocidad"] + " " + fila["Estado"] + " " + fila["Valor"]);
+            Assert.Single(Datos(ruta + "ListarCorreos/" + id));
+            Assert.Empty(Datos(ruta + "ListarOpcionesPorEmpresa/" + empresa));
+            // Con otro activo del mismo impuesto, el inactivo no se puede reactivar; quitado el otro, sí.
+            Exito(_sitio.Enviar(ruta + "Crear/" + empresa, crear));
+            var reactivar = C("Id", id, "EmpresaId", empresa, "ImpuestoId", impuesto, "PeriocidadId", "6", "Valor", "16", "FechaVencimiento", "15/01/2032", "Estado", "true",
+                "CorreosElectronicos[0].Value", "contador@agencia.co");
+            Assert.Equal("La empresa ya tiene ese impuesto activo.", (string)_sitio.Enviar(ruta + "Editar/" + id, reactivar)["message"]);
+            var otro = (string)_sitio.Listar(ruta + "Listar/" + empresa, "").Single(f => (string)f["Id"] != id)["Id"];
+            _sitio.Json(_sitio.Post(ruta + "Eliminar/" + otro, null, C()));
+            Exito(_sitio.Enviar(ruta + "Editar/" + id, reactivar));
+            Assert.Equal("IVA", (string)Datos(ruta + "ListarOpcionesPorEmpresa/" + empresa).Single()["Text"]);
+        }
     }
 }

@@ -34,5 +34,11 @@ namespace BL.Parametrizacion
         public Transaction ListarOpcionesOrdenablesPorPais<T>(long paisId) =>
             ConsultarLista<T>(@"SELECT i.Id AS Value, i.Nombre AS Text, i.Porcentaje FROM Impuesto i
                 WHERE i.Estado AND i.PaisId = @paisId ORDER BY i.TipoImpuestoId, i.Nombre", new { paisId });
+
+        /// <summary>
+        /// Impuestos activos de un país que una empresa puede tomar (Value, Text).
+        /// </summary>
+        public Transaction ListarOpcionesRentablesPorPais<T>(long paisId) =>
+            ConsultarLista<T>("SELECT CAST(Id AS text) AS Value, Nombre AS Text FROM Impuesto WHERE Estado AND PaisId = @paisId ORDER BY Nombre", new { paisId });
     }
 }
