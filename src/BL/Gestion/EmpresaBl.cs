@@ -35,6 +35,10 @@ namespace BL.Gestion
         public Transaction ConsultarPaisPorId(long id) =>
             ConsultarUno<long?>("SELECT PaisId FROM Empresa WHERE Id = @id", new { id });
 
+        /// <summary>La nota legal de las órdenes de compra de la empresa.</summary>
+        public Transaction ConsultarNotaLegalOcPorId(long id) =>
+            Ejecutar(c => new Transaction { State = TransactionState.Ok, Result = c.ExecuteScalar<string>("SELECT NotaLegalOC FROM Empresa WHERE Id = @id", new { id }) });
+
         public Transaction ConsultarNotaLegalPorId(long id) =>
             ConsultarUno<dynamic>("SELECT NotaLegalGeneral AS \"NotaLegalGeneral\", NotaLegalOC AS \"NotaLegalOC\", NotaLegalOP AS \"NotaLegalOP\" FROM Empresa WHERE Id = @id", new { id });
 

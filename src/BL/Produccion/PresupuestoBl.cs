@@ -120,6 +120,16 @@ namespace BL.Produccion
                 return c.ExecuteScalar<long>("SELECT Bloqueo FROM Presupuesto WHERE Id = @presupuestoId", new { presupuestoId });
         }
 
+        /// <summary>Proveedores de los ítems y asociados de la versión vigente.</summary>
+        public Transaction ListarOpcionesProveedoresPorPresupuesto<T>(long id) =>
+            ConsultarLista<T>(@"SELECT CAST(pr.Id AS text) AS Value, pr.NombreComercial AS Text FROM Proveedor pr WHERE pr.Id IN (
+                    SELECT i.ProveedorId FROM PresupuestoItem i JOIN " + Vigente + @" v ON v.Id = i.PresupuestoVersionId WHERE v.PresupuestoId = @id
+                    UNION SELECT a.ProveedorId FROM PresupuestoItemAsociado a JOIN PresupuestoItem i ON i.Id = a.PresupuestoItemId
+                    JOIN " + Vigente + " v ON v.Id = i.PresupuestoVersionId WHERE v.PresupuestoId = @id) ORDER BY pr.NombreComercial", new { id });
+
+        public Transaction ConsultarEmpresaIdPorPresupuesto(long id) =>
+            ConsultarUno<long>("SELECT EmpresaId FROM Presupuesto WHERE Id = @id", new { id });
+
         public Transaction ListarOpcionesPorOrdenTrabajo<T>(long id) =>
             ConsultarLista<T>(@"SELECT CAST(p.Id AS text) AS Value, p.Id || ' - ' || v.Referencia AS Text FROM Presupuesto p
                 JOIN " + Vigente + " v ON v.PresupuestoId = p.Id WHERE p.OrdenTrabajoId = @id ORDER BY p.Id", new { id });

@@ -225,7 +225,7 @@ namespace SelraVia.Areas.Produccion.Controllers
         [HasPermission("GES-PROVEEDOR_LISTAR")]
         public ActionResult ConsultarImpuestosOrdenCompra(long id, RequestDT request)
         {
-            var transaction = _presupuestoOrdenCompraBl.ListarImpuestoOrdenCompraFactura<ListarImpuestoOrdenCompraFacturaViewModel>(id);
+            var transaction = _presupuestoOrdenCompraBl.ListarImpuestoOrdenCompraFactura<ListarImpuestoOrdenCompraFacturaViewModel.Impuestos>(id);
             var response = new ResponseDT { error = transaction.Message };
             if (transaction.State == TransactionState.Error)
                 return Json(response, JsonRequestBehavior.AllowGet);
