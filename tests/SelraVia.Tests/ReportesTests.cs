@@ -31,5 +31,23 @@ namespace SelraVia.Tests
             Assert.Contains((JArray)_sitio.Json(_sitio.Get("Reportes/Menu/General?Id=1")), f => (string)f["Nombre"] == "Empresas" && (int)f["Valor"] > 0);
             Assert.Equal(500, (int)_sitio.Get("Reportes/Menu/General?Id=9").StatusCode);
         }
+    
+        [Fact]
+        public void IndicadoresDeTraficoCuentanLasOrdenesPorEmpresaEstadoClienteYEjecutivo()
+        {
+            Assert.Contains("Indicadores de tráfico", System.Net.WebUtility.HtmlDecode(_sitio.Pagina("Reportes/IndicadoresTrafico")));
+            JArray Indicador(string accion, params string[] campos)
+            {
+                var datos = new System.Collections.Generic.Dictionary<string, string> { ["empresaId"] = _c.Empresa };
+                for (var i = 0; i < campos.Length; i += 2) datos[campos[i]] = campos[i + 1];
+                return (JArray)_sitio.Json(_sitio.Post("Reportes/IndicadoresTrafico/" + accion, null, datos))["data"];
+            }
+            Assert.Equal(1, (int)Indicador("PintaEmpresa").Single()["y"]);
+            Assert.Equal("Abierta", (string)Indicador("ListarEstadosOt").Single()["indexLabel"]);
+            Assert.Equal(_c.Cliente, (string)Indicador("ListarClientesEstadosOt", "estadoOt", "1").Single()["val1"]);
+            Assert.Equal(_c.Director, (string)Indicador("ListaAsesoresPorCliente", "IdCliente", _c.Cliente).Single()["val1"]);
+            Assert.Equal(_c.Ot, (string)Indicador("ListarOtPorAsesores", "IdAsesor", _c.Director, "IdCliente", _c.Cliente).Single()["val1"]);
+            Assert.Empty(Indicador("ListarOtPorAsesores", "estadoOt", "2"));
+        }
     }
 }
