@@ -28,6 +28,8 @@ namespace PPE.Utils
         public long recordsFiltered => recordsTotal;
         public dynamic data { get; set; } = new object[0];
         public string error { get; set; }
+        public bool state { get; set; }
+        public string message { get; set; }
     }
 
     /// <summary>

@@ -17,11 +17,11 @@ namespace PPE.Utils
     /// <summary>
     /// Responde 403 si los permisos de la sesión no tienen alguno de los códigos.
     /// </summary>
-    public class HasPermission : ActionFilterAttribute
+    public class HasPermissionAttribute : ActionFilterAttribute
     {
         private readonly string[] _codigos;
 
-        public HasPermission(params string[] codigos)
+        public HasPermissionAttribute(params string[] codigos)
         {
             _codigos = codigos;
         }

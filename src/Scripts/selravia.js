@@ -6,6 +6,9 @@
             .then(function (r) { if (!r.ok) throw new Error(r.status + ' ' + r.statusText); return r.json(); });
     }
 
+    // Enlace de una fila: "{id}" en la url se reemplaza por el Id; si no, se agrega "/Id".
+    function enlace(url, id) { return url.indexOf('{id}') >= 0 ? url.replace('{id}', id) : url + '/' + id; }
+
     function cargarTabla(tabla) {
         var datos = new FormData();
         datos.append('draw', 1);
@@ -19,7 +22,10 @@
             }
             tabla.tBodies[0].innerHTML = filas.map(function (f) {
                 var celdas = Object.keys(f).map(function (k) { var td = document.createElement('td'); td.textContent = f[k] === null ? '' : f[k]; return td.outerHTML; });
-                var editar = tabla.dataset.editar ? '<td><a class="abrir" href="' + tabla.dataset.editar + '/' + f.Id + '">Editar</a></td>' : '<td></td>';
+                var editar = tabla.dataset.editar ? '<td><a class="abrir" href="' + enlace(tabla.dataset.editar, f.Id) + '">Editar</a></td>' : '<td></td>';
+                if (tabla.dataset.enlaces) editar += '<td>' + tabla.dataset.enlaces.split('|').map(function (e) {
+                    var i = e.indexOf(':'); return '<a href="' + enlace(e.substring(i + 1), f.Id) + '">' + e.substring(0, i) + '</a>';
+                }).join(' ') + '</td>';
                 var estado = tabla.dataset.estado ? '<td><button type="button" class="cambiar-estado" data-id="' + f.Id + '" data-estado="' + !f.Estado + '">Cambiar estado</button></td>' : '';
                 return '<tr>' + celdas.join('') + editar + estado + '</tr>';
             }).join('');
@@ -56,6 +62,11 @@
                 modal.innerHTML = html;
                 iniciar(modal);
             });
+        } else if (e.target.matches('.agregar-item')) {
+            // Agrega al formulario los campos de un ítem más de la lista (hijos, distribución salarial).
+            var items = e.target.parentNode.querySelector('.items');
+            fetch(e.target.dataset.url + '?indice=' + items.children.length, { credentials: 'same-origin' }).then(function (r) { return r.text(); })
+                .then(function (html) { items.insertAdjacentHTML('beforeend', html); });
         } else if (tabla && e.target.matches('.cambiar-estado')) {
             var datos = new FormData();
             datos.append('__RequestVerificationToken', document.querySelector('[name=__RequestVerificationToken]').value);
@@ -79,6 +90,7 @@
         if (!form || e.target.tagName !== 'SELECT') return;
         form.querySelectorAll('select[data-padre="' + e.target.name + '"]').forEach(function (hijo) {
             post(hijo.dataset.url + '/' + e.target.value, new FormData()).then(function (opciones) {
+                opciones = opciones.data || opciones;
                 hijo.innerHTML = '<option value="">Seleccione...</option>' + opciones.map(function (o) {
                     return '<option value="' + o.Value + '">' + o.Text + '</option>';
                 }).join('');

@@ -1,5 +1,6 @@
 using BL.General;
 using BL.Gestion;
+using BL.Parametrizacion;
 using SelraVia.Areas.Gestion.Models;
 
 using PPE.Utils;

@@ -26,7 +26,7 @@ namespace SelraVia.Areas.Gestion.Controllers
                 EmpleadoId = id
             };
 
-            TipoNovedadBl tipoNovedadBl = new TipoNovedadBl();
+            var tipoNovedadBl = new BL.Parametrizacion.TipoNovedadEmpleadoBl();
             var tr = tipoNovedadBl.ListarOpciones<SelectListItem>();
             if (tr.State == TransactionState.Error)
                 return new HttpStatusCodeResult(500, tr.Message);
@@ -55,7 +55,7 @@ namespace SelraVia.Areas.Gestion.Controllers
         [HasPermission("GES-EMPLEADO_NOVEDAD_CREAR")]
         public ActionResult Crear(long id)
         {
-            TipoNovedadBl tipoNovedadBl = new TipoNovedadBl();
+            var tipoNovedadBl = new BL.Parametrizacion.TipoNovedadEmpleadoBl();
 
             var trTipoNovedad = tipoNovedadBl.ListarOpciones<SelectListItem>();
             if (trTipoNovedad.State == TransactionState.Error)
@@ -72,7 +72,7 @@ namespace SelraVia.Areas.Gestion.Controllers
         [HasPermission("GES-EMPLEADO_NOVEDAD_EDITAR")]
         public ActionResult Editar(long empleadoId, long novedadId)
         {
-            TipoNovedadBl tipoNovedadBl = new TipoNovedadBl();
+            var tipoNovedadBl = new BL.Parametrizacion.TipoNovedadEmpleadoBl();
             var model = new EditarEmpleadoNovedadViewModel()
             {
                 Id = novedadId,

@@ -1,4 +1,3 @@
-using AppMenu;
 using BL.Gestion;
 using SelraVia.Areas.Gestion.Models;
 using PPE.Utils;

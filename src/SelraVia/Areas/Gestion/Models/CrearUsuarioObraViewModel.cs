@@ -1,10 +1,8 @@
-using BL.ModelosDTO;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.Web;
 using System.Web.Mvc;
-using static BL.Cache.CacheManager.HorasHombre;
 
 namespace SelraVia.Areas.Gestion.Models
 {

@@ -1,7 +1,6 @@
 using System.Web;
 using System.ComponentModel.DataAnnotations;
 using SelraVia.Helpers;
-using static BL.ModelosDTO.LiquidacionEmpleadoDTO;
 
 namespace SelraVia.Areas.Gestion.Models
 {
