@@ -1,3 +1,5 @@
+// Los controladores de las áreas usan [AuthorizeP] y [HasPermission] también sin importar PPE.Utils.
+global using PPE.Utils;
 using System.Linq;
 using System.Web.Mvc;
 

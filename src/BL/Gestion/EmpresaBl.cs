@@ -1,4 +1,3 @@
-using Dapper;
 using PPE.Utils;
 
 namespace BL.Gestion
@@ -13,9 +12,12 @@ namespace BL.Gestion
         public Transaction ConsultarNombreLogo<T>(long id) =>
             ConsultarUno<T>("SELECT Id, NombreComercial, LogoPath FROM Empresa WHERE Id = @id", new { id });
 
+        /// <summary>
+        /// País de la empresa (su Id).
+        /// </summary>
         public Transaction ConsultarPaisPorId(long id) =>
-            Ejecutar(c => new Transaction { State = TransactionState.Ok, Result = c.ExecuteScalar<long>("SELECT PaisId FROM Empresa WHERE Id = @id", new { id }) });
-
+            ConsultarUno<long?>("SELECT PaisId FROM Empresa WHERE Id = @id", new { id });
+   
         public Transaction ListarOpcionesPorCiudadId<T>(long ciudadId) =>
             ConsultarLista<T>("SELECT CAST(Id AS text) AS Value, NombreComercial AS Text FROM Empresa WHERE Estado AND CiudadId = @ciudadId ORDER BY NombreComercial", new { ciudadId });
     }
