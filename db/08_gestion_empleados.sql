@@ -1,6 +1,69 @@
 -- Gestión: empleados (datos básicos, familiares, seguridad social, información laboral y salarial), sus documentos,
 -- memorandos y novedades, la nómina cargada de Excel, liquidaciones e indemnizaciones, y prospectos.
 
+-- De las empresas (issue 6, db/06_*) y las personas (issue 7, db/07_*): aquí solo lo que estas páginas leen, por si aún no está.
+CREATE TABLE IF NOT EXISTS Empresa (
+    Id bigserial PRIMARY KEY,
+    NombreComercial varchar(125) NOT NULL,
+    Estado boolean NOT NULL DEFAULT true
+);
+ALTER TABLE Empresa
+    ADD COLUMN IF NOT EXISTS LogoPath varchar(500),
+    ADD COLUMN IF NOT EXISTS PaisId bigint REFERENCES Pais (Id),
+    ADD COLUMN IF NOT EXISTS DepartamentoId bigint REFERENCES Departamento (Id),
+    ADD COLUMN IF NOT EXISTS CiudadId bigint REFERENCES Ciudad (Id);
+CREATE TABLE IF NOT EXISTS UnidadNegocio (
+    Id bigserial PRIMARY KEY,
+    EmpresaId bigint NOT NULL REFERENCES Empresa (Id),
+    Nombre varchar(100) NOT NULL,
+    Estado boolean NOT NULL DEFAULT true
+);
+CREATE TABLE IF NOT EXISTS Area (
+    Id bigserial PRIMARY KEY,
+    UnidadNegocioId bigint NOT NULL REFERENCES UnidadNegocio (Id),
+    Nombre varchar(100) NOT NULL,
+    Estado boolean NOT NULL DEFAULT true
+);
+CREATE TABLE IF NOT EXISTS Cargo (
+    Id bigserial PRIMARY KEY,
+    Nombre varchar(45) NOT NULL,
+    Estado boolean NOT NULL DEFAULT true
+);
+CREATE TABLE IF NOT EXISTS Sexo (
+    Id bigserial PRIMARY KEY,
+    Nombre varchar(45) NOT NULL,
+    Estado boolean NOT NULL DEFAULT true
+);
+CREATE TABLE IF NOT EXISTS EstadoCivil (
+    Id bigserial PRIMARY KEY,
+    Nombre varchar(45) NOT NULL,
+    Estado boolean NOT NULL DEFAULT true
+);
+CREATE TABLE IF NOT EXISTS RH (
+    Id bigserial PRIMARY KEY,
+    Nombre varchar(45) NOT NULL,
+    Estado boolean NOT NULL DEFAULT true
+);
+INSERT INTO Sexo (Nombre) SELECT n FROM unnest(ARRAY['Femenino', 'Masculino']) n WHERE NOT EXISTS (SELECT 1 FROM Sexo);
+INSERT INTO EstadoCivil (Nombre) SELECT n FROM unnest(ARRAY['Soltero(a)', 'Casado(a)', 'Unión libre', 'Separado(a)', 'Viudo(a)']) n WHERE NOT EXISTS (SELECT 1 FROM EstadoCivil);
+INSERT INTO RH (Nombre) SELECT n FROM unnest(ARRAY['O+', 'O-', 'A+', 'A-', 'B+', 'B-', 'AB+', 'AB-']) n WHERE NOT EXISTS (SELECT 1 FROM RH);
+ALTER TABLE Persona
+    ADD COLUMN IF NOT EXISTS SegundoNombre varchar(45),
+    ADD COLUMN IF NOT EXISTS SegundoApellido varchar(45),
+    ADD COLUMN IF NOT EXISTS TipoDocumentoId bigint REFERENCES TipoDocumento (Id),
+    ADD COLUMN IF NOT EXISTS Documento varchar(25),
+    ADD COLUMN IF NOT EXISTS SexoId bigint REFERENCES Sexo (Id),
+    ADD COLUMN IF NOT EXISTS Correo varchar(100),
+    ADD COLUMN IF NOT EXISTS FechaNacimiento date,
+    ADD COLUMN IF NOT EXISTS EstadoCivilId bigint REFERENCES EstadoCivil (Id),
+    ADD COLUMN IF NOT EXISTS RHId bigint REFERENCES RH (Id),
+    ADD COLUMN IF NOT EXISTS Direcciones varchar(200),
+    ADD COLUMN IF NOT EXISTS Telefonos varchar(200),
+    ADD COLUMN IF NOT EXISTS Celulares varchar(200),
+    ADD COLUMN IF NOT EXISTS Foto text,
+    ADD COLUMN IF NOT EXISTS Estado boolean NOT NULL DEFAULT true;
+CREATE UNIQUE INDEX IF NOT EXISTS Persona_Documento ON Persona (Documento);
+
 -- Catálogos fijos del empleado (sin página propia).
 CREATE TABLE Parentesco (
     Id bigserial PRIMARY KEY,

@@ -20,11 +20,10 @@ namespace SelraVia.Tests
                 de AS (INSERT INTO Departamento (Nombre, PaisId) SELECT 'Depto {u}', Id FROM pa RETURNING Id),
                 ci AS (INSERT INTO Ciudad (Nombre, DepartamentoId) SELECT 'Ciudad {u}', Id FROM de RETURNING Id),
                 cc AS (INSERT INTO CajaCompensacion (Nombre, PaisId) SELECT 'Caja {u}', Id FROM pa RETURNING Id),
-                em AS (INSERT INTO Empresa (NombreComercial, RazonSocial, Nit, PaisId, DepartamentoId, CiudadId, Direccion, Telefono, Correo, FechaAniversario, CajaCompensacionId)
-                    SELECT 'Empresa {u}', 'Empresa {u} SAS', '{u}', pa.Id, de.Id, ci.Id, 'Calle 1', '123', 'e@e.co', '2000-01-01', cc.Id FROM pa, de, ci, cc RETURNING Id),
+                em AS (INSERT INTO Empresa (NombreComercial, PaisId, DepartamentoId, CiudadId) SELECT 'Empresa {u}', pa.Id, de.Id, ci.Id FROM pa, de, ci RETURNING Id),
                 un AS (INSERT INTO UnidadNegocio (EmpresaId, Nombre) SELECT Id, 'Unidad {u}' FROM em RETURNING Id),
                 ar AS (INSERT INTO Area (UnidadNegocioId, Nombre) SELECT Id, 'Area {u}' FROM un RETURNING Id),
-                ca AS (INSERT INTO Cargo (Nombre, Descripcion, RolId) VALUES ('Cargo {u}', 'Cargo', 1) RETURNING Id),
+                ca AS (INSERT INTO Cargo (Nombre) VALUES ('Cargo {u}') RETURNING Id),
                 tc AS (INSERT INTO TipoContrato (Nombre, PaisId) SELECT 'Indefinido {u}', Id FROM pa RETURNING Id),
                 es AS (INSERT INTO EntidadSalud (Nombre, ParPaisId) SELECT 'EPS {u}', Id FROM pa RETURNING Id),
                 ce AS (INSERT INTO EntidadCesantia (Nombre, PaisId) SELECT 'Cesantias {u}', Id FROM pa RETURNING Id),
