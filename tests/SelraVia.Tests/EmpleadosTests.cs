@@ -12,8 +12,12 @@ namespace SelraVia.Tests
 
         /// <summary>
         /// Empresa de prueba con su estructura y catálogos (las páginas de Empresa son de otro módulo): sus Id en un diccionario.
+        /// Una por corrida, para no llenar la base de empresas.
         /// </summary>
-        public static Dictionary<string, string> Empresa()
+        public static Dictionary<string, string> Empresa() => _empresa.Value;
+        private static readonly System.Lazy<Dictionary<string, string>> _empresa = new System.Lazy<Dictionary<string, string>>(CrearEmpresa);
+
+        private static Dictionary<string, string> CrearEmpresa()
         {
             var u = Sitio.Unico("E").Replace(" ", "");
             var ids = Sitio.Sql($@"WITH pa AS (INSERT INTO Pais (Nombre, Moneda, SimboloMonetario) VALUES ('{u}', 'Peso', 'COP') RETURNING Id),
