@@ -49,7 +49,7 @@ namespace SelraVia.Tests
         private (string banco, string empresa) BancoConEmpresa()
         {
             var banco = CrearBanco(DatosBanco(Sitio.Unico("Banco").Substring(0, 14), Nit()));
-            var empresa = Insertar("INSERT INTO Empresa (NombreComercial, Nit) VALUES ('" + Sitio.Unico("Empresa") + "', '800111222-1')");
+            var empresa = Insertar("INSERT INTO Empresa (NombreComercial, Nit) VALUES ('" + Sitio.Unico("Empresa") + "', '" + Nit() + "')");
             var asignar = _sitio.Enviar("Gestion/BancoEmpresas/Crear/" + banco, Campos("BancoId", banco, "Empresas", empresa));
             Assert.True((bool)asignar["state"], (string)asignar["message"]);
             return (banco, empresa);
@@ -105,7 +105,7 @@ namespace SelraVia.Tests
         public void BancoEmpresasAsignaYCambiaEstado()
         {
             var (banco, empresa) = BancoConEmpresa();
-            var otra = Insertar("INSERT INTO Empresa (NombreComercial, Nit) VALUES ('" + Sitio.Unico("Empresa") + "', '800111222-2')");
+            var otra = Insertar("INSERT INTO Empresa (NombreComercial, Nit) VALUES ('" + Sitio.Unico("Empresa") + "', '" + Nit() + "')");
             var libres = Filas("Gestion/BancoEmpresas/ListarEmpresasNoAsignadas/" + banco);
             Assert.Contains(libres, e => (string)e["Id"] == otra);
             Assert.DoesNotContain(libres, e => (string)e["Id"] == empresa);

@@ -27,7 +27,7 @@ namespace SelraVia.Tests
                 em AS (INSERT INTO Empresa (NombreComercial, PaisId, DepartamentoId, CiudadId) SELECT 'Empresa {u}', pa.Id, de.Id, ci.Id FROM pa, de, ci RETURNING Id),
                 un AS (INSERT INTO UnidadNegocio (EmpresaId, Nombre) SELECT Id, 'Unidad {u}' FROM em RETURNING Id),
                 ar AS (INSERT INTO Area (UnidadNegocioId, Nombre) SELECT Id, 'Area {u}' FROM un RETURNING Id),
-                ca AS (INSERT INTO Cargo (Nombre) VALUES ('Cargo {u}') RETURNING Id),
+                ca AS (INSERT INTO Cargo (Nombre, Descripcion, RolId) VALUES ('Cargo {u}', 'Cargo', 1) RETURNING Id),
                 tc AS (INSERT INTO TipoContrato (Nombre, PaisId) SELECT 'Indefinido {u}', Id FROM pa RETURNING Id),
                 es AS (INSERT INTO EntidadSalud (Nombre, ParPaisId) SELECT 'EPS {u}', Id FROM pa RETURNING Id),
                 ce AS (INSERT INTO EntidadCesantia (Nombre, PaisId) SELECT 'Cesantias {u}', Id FROM pa RETURNING Id),

@@ -6,6 +6,9 @@ namespace BL.Gestion
     {
         public PersonaBl(SesionModel sesion = null) : base(sesion) { }
 
+        public Transaction ListarOpciones<T>() =>
+            ConsultarLista<T>("SELECT CAST(Id AS text) AS Value, PrimerNombre || ' ' || PrimerApellido AS Text FROM Persona ORDER BY 2");
+   
         /// <summary>
         /// Datos de la persona para editar (Id de sus listas); ver = false.
         /// </summary>
