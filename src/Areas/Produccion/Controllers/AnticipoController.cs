@@ -5,11 +5,11 @@ using SelraVia.Areas.Produccion.Models;
 using SelraVia.Helpers;
 using System.Web;
 using System.Web.Mvc;
-using PPE = PPE.Utils;
-using PPEP = PPE.Utils.Paging;
 
 namespace SelraVia.Areas.Produccion.Controllers
 {
+    using PPE = PPE.Utils;
+
     [AuthorizeP]
     [Authorize]
     public class AnticipoController : Controller
@@ -89,6 +89,8 @@ namespace SelraVia.Areas.Produccion.Controllers
                 transaction = _anticipoBl.Crear<AnticipoViewModel>(model);
                 if (transaction.State == PPE.TransactionState.Ok)
                     response.state = transaction.State == PPE.TransactionState.Ok;
+                else
+                    return Json(new PPE.ResponseP { message = transaction.Message }, JsonRequestBehavior.AllowGet);
 
                 AnticipoViewModel anticipoModel = new AnticipoViewModel();
                 anticipoModel.Id = model.Id;
