@@ -32,7 +32,7 @@ namespace SelraVia.Tests
             var antes = Directory.GetFiles(carpeta).Length;
             var asunto = Sitio.Unico("Prueba");
             _sitio.Pagina("Prueba/SendMail");
-            Assert.Contains("Success", _sitio.Post("Prueba/SendMail", null, new Dictionary<string, string> { ["To"] = "prueba@selravia.co", ["Subject"] = asunto }).Content.ReadAsStringAsync().Result);
+            Assert.Contains("mensaje-exito", _sitio.Post("Prueba/SendMail", null, new Dictionary<string, string> { ["To"] = "prueba@selravia.co", ["Subject"] = asunto }).Content.ReadAsStringAsync().Result);
             Assert.Contains(Directory.GetFiles(carpeta), f => File.ReadAllText(f).Contains("prueba@selravia.co"));
             Assert.True(Directory.GetFiles(carpeta).Length > antes);
         }
@@ -40,11 +40,12 @@ namespace SelraVia.Tests
         [Fact]
         public void ArchivoTemporalSeCopiaALaCarpetaDePruebas()
         {
-            foreach (var ruta in new[] { "Prueba/UploadFileAjax", "Prueba/UploadFile2", "Prueba/UploadExcel", "Prueba/Reporte", "Prueba/Charts", "Prueba/UploadImage", "Prueba/UploadImageModal", "Prueba/ModalConfirmation" })
+            var token = Sitio.Token(_sitio.Pagina("Prueba/UploadFileAjax"));
+            foreach (var ruta in new[] { "Prueba/UploadFile2", "Prueba/UploadExcel", "Prueba/Reporte", "Prueba/Charts", "Prueba/UploadImage", "Prueba/UploadImageModal", "Prueba/ModalConfirmation" })
                 _sitio.Pagina(ruta);
             var temporal = (JObject)_sitio.Json(_sitio.PostArchivos("Prueba/UploadFileTemp", null, new Dictionary<string, string>(), ("file", "nota.txt", "text/plain", new byte[] { 104, 111, 108, 97 })));
             Assert.True((bool)temporal["state"], (string)temporal["message"]);
-            var copia = (JObject)_sitio.Json(_sitio.Post("Prueba/UploadFileAjax", null, new Dictionary<string, string>
+            var copia = (JObject)_sitio.Json(_sitio.Post("Prueba/UploadFileAjax", token, new Dictionary<string, string>
                 { ["File.Name"] = (string)temporal["data"]["Name"], ["File.Path"] = (string)temporal["data"]["Path"] }));
             Assert.True((bool)copia["state"], (string)copia["message"]);
         }
