@@ -92,5 +92,25 @@ namespace SelraVia.Tests
             foreach (var ruta in new[] { "Produccion/Aprobacion/Menu", "Produccion/AprobacionCancelacionPresupuesto/Listar" })
                 _sitio.Pagina(ruta);
         }
+    
+        [Fact]
+        public void AnticipoSeApruebaYQuedaAprobado()
+        {
+            Jerarquia(7);
+            var presupuesto = Presupuesto(3);
+            var anticipo = Sitio.Sql("WITH ta AS (INSERT INTO TipoAnticipo (Nombre) VALUES ('" + Sitio.Unico("Anticipo") + "') RETURNING Id), " +
+                "tp AS (INSERT INTO TipoPago (Nombre) VALUES ('" + Sitio.Unico("Pago") + "') RETURNING Id) " +
+                "INSERT INTO Anticipo (PresupuestoId, PresupuestoVersionId, TipoAnticipoId, TipoPagoId, FechaAnticipo, FechaLegalizacionAnticipo, Razones, UsuarioId) " +
+                "SELECT " + presupuesto + ", (SELECT MAX(Id) FROM PresupuestoVersion WHERE PresupuestoId = " + presupuesto + "), ta.Id, tp.Id, current_date, current_date, 'Compra', 1 " +
+                "FROM ta, tp RETURNING Id").Split('\n')[0];
+            var r = _sitio.Enviar("Produccion/AprobacionAnticipo/Crear/" + presupuesto + "?anticipoId=" + anticipo, new Dictionary<string, string>
+                { ["PresupuestoId"] = presupuesto, ["AnticipoId"] = anticipo, ["Observaciones"] = "Anticipo" });
+            Assert.True((bool)r["state"], (string)r["message"]);
+            Assert.Equal("2", Sitio.Sql("SELECT EstadoAnticipoId FROM Anticipo WHERE Id = " + anticipo));
+            Assert.True((bool)Responder(_sitio, "AprobacionAnticipo", presupuesto, 2)["state"]);
+            Assert.True((bool)Responder(new Sitio(_aprobador, "Clave123*"), "AprobacionAnticipo", presupuesto, 2)["state"]);
+            Assert.Equal("3", Sitio.Sql("SELECT EstadoAnticipoId FROM Anticipo WHERE Id = " + anticipo));
+            Assert.Equal("1", Estado(presupuesto));
+        }
     }
 }
