@@ -131,3 +131,28 @@ CREATE TABLE UsuarioResponsable (
     Estado boolean NOT NULL DEFAULT true
 );
 CREATE UNIQUE INDEX UsuarioResponsable_Unico ON UsuarioResponsable (UsuarioId, DepartamentoTraficoId);
+
+-- Jerarquías de aprobación de un tipo (GestionCustom.JerarquiaAprobacionTipo) para una empresa, cliente y centro de costo
+-- (sin alguno de ellos vale para todos), con sus grupos de usuarios en orden.
+CREATE TABLE JerarquiaAprobacion (
+    Id bigserial PRIMARY KEY,
+    JerarquiaAprobacionTipoId bigint NOT NULL,
+    EmpresaId bigint REFERENCES Empresa (Id),
+    ClienteId bigint,
+    CentroCostoId bigint REFERENCES EmpresaCentroCosto (Id),
+    PorcentajeRentabilidad real,
+    Estado boolean NOT NULL DEFAULT true
+);
+CREATE UNIQUE INDEX JerarquiaAprobacion_Unica ON JerarquiaAprobacion (JerarquiaAprobacionTipoId, COALESCE(EmpresaId, 0), COALESCE(ClienteId, 0), COALESCE(CentroCostoId, 0));
+CREATE TABLE JerarquiaAprobacionGrupo (
+    Id bigserial PRIMARY KEY,
+    JerarquiaAprobacionId bigint NOT NULL REFERENCES JerarquiaAprobacion (Id) ON DELETE CASCADE,
+    Orden int NOT NULL,
+    Nombre varchar(100) NOT NULL,
+    PosicionRentabilidadId int
+);
+CREATE TABLE JerarquiaAprobacionGrupoUsuario (
+    JerarquiaAprobacionGrupoId bigint NOT NULL REFERENCES JerarquiaAprobacionGrupo (Id) ON DELETE CASCADE,
+    UsuarioId bigint NOT NULL REFERENCES Usuario (Id),
+    PRIMARY KEY (JerarquiaAprobacionGrupoId, UsuarioId)
+);

@@ -151,6 +151,19 @@
         });
     });
 
+    // [data-agregar]: su botón .agregar trae los campos de un elemento nuevo (data-agregar) y cambia __i__ por su posición (data-siguiente).
+    document.addEventListener('click', function (e) {
+        var caja = e.target.matches('.agregar') && e.target.closest('[data-agregar]');
+        if (!caja) return;
+        fetch(caja.dataset.agregar, { credentials: 'same-origin' }).then(function (r) { return r.text(); }).then(function (html) {
+            var div = document.createElement('div');
+            div.innerHTML = html.replace(/__i__/g, caja.dataset.siguiente);
+            caja.dataset.siguiente = +caja.dataset.siguiente + 1;
+            caja.insertBefore(div, e.target);
+            iniciar(div);
+        });
+    });
+
     // input.subir: sube el archivo (campo "file") a data-url y guarda lo que responde (FileP) en campos ocultos data-prefijo + propiedad.
     document.addEventListener('change', function (e) {
         var entrada = e.target;

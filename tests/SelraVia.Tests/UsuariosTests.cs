@@ -170,5 +170,35 @@ namespace SelraVia.Tests
             Assert.Equal(t.Producto, (string)opciones["data"].Single()["Value"]);
             Assert.Equal(t.Cliente, (string)((JObject)_admin.Json(_admin.Post(ruta + "ListarOpcionesPorEmpresa", null, Campos("empresaId", t.Empresa))))["data"].Single()["Value"]);
         }
+
+        [Fact]
+        public void JerarquiaDeAprobacionPorEmpresaConSusGrupos()
+        {
+            var nombre = Sitio.Unico("Empresa");
+            var empresas = new[] { nombre, nombre + " B" }.Select(n => Sitio.Sql("WITH e AS (INSERT INTO Empresa (NombreComercial) VALUES ('" + n + "') RETURNING Id) SELECT Id FROM e")).ToArray();
+            var aprobador = Usuario(_admin, Sitio.Unico("u").Replace(" ", ""), "1");
+            var ruta = "Gestion/JerarquiaAprobacion/";
+            Assert.Contains(ruta + "Listar/5", _admin.Pagina(ruta + "Menu"));
+            Assert.Contains("Agregar grupo", _admin.Pagina(ruta + "Crear/5"));
+            Assert.Contains("Grupos[__i__].Usuarios", _admin.Pagina(ruta + "CrearGrupo/5"));
+            var grupo = new[] { global::SelraVia.Tests.Campos.Par("Grupos[0].Orden", 1), global::SelraVia.Tests.Campos.Par("Grupos[0].Grupo", "Gerencia"), global::SelraVia.Tests.Campos.Par("Grupos[0].PosicionRentabilidadId", 1), global::SelraVia.Tests.Campos.Par("Grupos[0].Usuarios", aprobador) };
+            var crear = Campos("JerarquiaAprobacionTipoId", "5", "Empresas", empresas[0], "PorcentajeRentabilidad", "12");
+            Assert.Equal("Debe agregar al menos un grupo, cada uno con nombre y usuarios.", (string)_admin.Enviar(ruta + "Crear/5", crear)["message"]);
+            Exito(_admin.Enviar(ruta + "Crear/5", crear, grupo.Append(global::SelraVia.Tests.Campos.Par("Empresas", empresas[1])).ToArray()));
+            Assert.Equal("Ya existe una jerarquía de aprobación de ese tipo para alguna de las combinaciones.", (string)_admin.Enviar(ruta + "Crear/5", crear, grupo)["message"]);
+
+            _admin.Pagina(ruta + "Listar/5");
+            var filas = (JArray)_admin.Json(_admin.Post(ruta + "Listar", null, Campos("jerarquiaAprobacionTipoId", "5", "search.value", nombre)))["data"];
+            Assert.Equal(2, filas.Count);
+            var id = (string)filas.Single(f => (string)f["Empresa"] == nombre)["Id"];
+            Assert.Contains("value=\"Gerencia\"", _admin.Pagina(ruta + "Editar/" + id));
+            Exito(_admin.Enviar(ruta + "Editar/" + id, Campos("Id", id, "JerarquiaAprobacionTipoId", "5", "PorcentajeRentabilidad", "20"), grupo.Concat(new[] {
+                global::SelraVia.Tests.Campos.Par("Grupos[1].Orden", 2), global::SelraVia.Tests.Campos.Par("Grupos[1].Grupo", "Dirección"), global::SelraVia.Tests.Campos.Par("Grupos[1].Usuarios", aprobador), global::SelraVia.Tests.Campos.Par("Grupos[1].Usuarios", 1) }).ToArray()));
+            var grupos = (JArray)_admin.Json(_admin.Post(ruta + "ListarGrupos", null, Campos("jerarquiaAprobacionId", id)))["data"];
+            Assert.Equal(new[] { "Gerencia:1", "Dirección:2" }, grupos.Select(g => (string)g["Grupo"] + ":" + ((JArray)g["Usuarios"]).Count));
+            Exito((JObject)_admin.Json(_admin.Post(ruta + "CambiarEstado", null, Campos("Id", id, "Estado", "false"))));
+            var fila = ((JArray)_admin.Json(_admin.Post(ruta + "Listar", null, Campos("jerarquiaAprobacionTipoId", "5", "search.value", nombre)))["data"]).Single(f => (string)f["Id"] == id);
+            Assert.Equal(new[] { "20", "Inactivo" }, new[] { (string)fila["Rentabilidad"], (string)fila["Estado"] });
+        }
     }
 }
