@@ -132,23 +132,23 @@ CREATE TABLE UsuarioResponsable (
 );
 CREATE UNIQUE INDEX UsuarioResponsable_Unico ON UsuarioResponsable (UsuarioId, DepartamentoTraficoId);
 
--- Jerarquías de aprobación de un tipo (GestionCustom.JerarquiaAprobacionTipo) para una empresa, cliente y centro de costo
--- (sin alguno de ellos vale para todos), con sus grupos de usuarios en orden.
+-- Jerarquías de aprobación: por tipo (GestionCustom.JerarquiaAprobacionTipo) y empresa (y, si se da, cliente y centro de costo),
+-- grupos en orden, cada uno con sus usuarios.
 CREATE TABLE JerarquiaAprobacion (
     Id bigserial PRIMARY KEY,
-    JerarquiaAprobacionTipoId bigint NOT NULL,
-    EmpresaId bigint REFERENCES Empresa (Id),
+    JerarquiaAprobacionTipoId int NOT NULL,
+    EmpresaId bigint NOT NULL REFERENCES Empresa (Id),
     ClienteId bigint,
     CentroCostoId bigint REFERENCES EmpresaCentroCosto (Id),
     PorcentajeRentabilidad real,
     Estado boolean NOT NULL DEFAULT true
 );
-CREATE UNIQUE INDEX JerarquiaAprobacion_Unica ON JerarquiaAprobacion (JerarquiaAprobacionTipoId, COALESCE(EmpresaId, 0), COALESCE(ClienteId, 0), COALESCE(CentroCostoId, 0));
+CREATE UNIQUE INDEX JerarquiaAprobacion_Unica ON JerarquiaAprobacion (JerarquiaAprobacionTipoId, EmpresaId, COALESCE(ClienteId, 0), COALESCE(CentroCostoId, 0));
 CREATE TABLE JerarquiaAprobacionGrupo (
     Id bigserial PRIMARY KEY,
     JerarquiaAprobacionId bigint NOT NULL REFERENCES JerarquiaAprobacion (Id) ON DELETE CASCADE,
     Orden int NOT NULL,
-    Nombre varchar(100) NOT NULL,
+    Grupo varchar(100) NOT NULL,
     PosicionRentabilidadId int
 );
 CREATE TABLE JerarquiaAprobacionGrupoUsuario (

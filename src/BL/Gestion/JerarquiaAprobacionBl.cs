@@ -30,13 +30,15 @@ namespace BL.Gestion
                 FROM JerarquiaAprobacion j LEFT JOIN Empresa e ON e.Id = j.EmpresaId LEFT JOIN Cliente c ON c.Id = j.ClienteId
                 LEFT JOIN EmpresaCentroCosto cc ON cc.Id = j.CentroCostoId WHERE j.Id = @id", new { id });
 
-        /// <summary>Crea una jerarquía por cada combinación de empresa, cliente y centro de costo (sin escoger: todos), con los mismos grupos.</summary>
+        /// <summary>Crea una jerarquía por cada combinación de empresa, cliente y centro de costo (sin escoger cliente o centro: todos), con los mismos grupos.</summary>
         public Transaction Crear(CrearJerarquiaAprobacionViewModel model) =>
             Ejecutar(c =>
             {
+                if (model.Empresas == null || model.Empresas.Count == 0)
+                    return new Transaction { Message = "Debe escoger al menos una empresa." };
                 if (!GruposValidos(model.Grupos))
                     return new Transaction { Message = SinGrupos };
-                var empresas = Opciones(model.Empresas);
+                var empresas = model.Empresas;
                 var clientes = Opciones(model.Clientes);
                 var centros = Opciones(model.CentrosCosto);
                 using (var tx = c.BeginTransaction())
@@ -75,7 +77,7 @@ namespace BL.Gestion
         public Transaction ListarGrupos<TGrupo, TUsuario>(long jerarquiaAprobacionId) =>
             Ejecutar(c =>
             {
-                var grupos = c.Query<TGrupo>(@"SELECT Id, Orden, Nombre AS Grupo, PosicionRentabilidadId FROM JerarquiaAprobacionGrupo
+                var grupos = c.Query<TGrupo>(@"SELECT Id, Orden, Grupo, PosicionRentabilidadId FROM JerarquiaAprobacionGrupo
                     WHERE JerarquiaAprobacionId = @jerarquiaAprobacionId ORDER BY Orden, Id", new { jerarquiaAprobacionId }).ToList();
                 foreach (dynamic grupo in grupos)
                     grupo.Usuarios = c.Query<TUsuario>("SELECT u.Id, " + UsuarioBl.NombrePersona + @" AS Nombre FROM JerarquiaAprobacionGrupoUsuario gu
@@ -97,7 +99,7 @@ namespace BL.Gestion
         {
             foreach (var grupo in grupos)
             {
-                var grupoId = c.ExecuteScalar<long>(@"INSERT INTO JerarquiaAprobacionGrupo (JerarquiaAprobacionId, Orden, Nombre, PosicionRentabilidadId)
+                var grupoId = c.ExecuteScalar<long>(@"INSERT INTO JerarquiaAprobacionGrupo (JerarquiaAprobacionId, Orden, Grupo, PosicionRentabilidadId)
                     VALUES (@jerarquiaId, @Orden, @Grupo, @PosicionRentabilidadId) RETURNING Id", new { jerarquiaId, grupo.Orden, grupo.Grupo, grupo.PosicionRentabilidadId }, tx);
                 c.Execute("INSERT INTO JerarquiaAprobacionGrupoUsuario (JerarquiaAprobacionGrupoId, UsuarioId) VALUES (@grupoId, @u)",
                     grupo.Usuarios.Distinct().Select(u => new { grupoId, u }), tx);
