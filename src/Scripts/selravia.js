@@ -64,7 +64,7 @@
         var filas = Array.isArray(r) ? r : (r.data || []);
         select.innerHTML = (select.multiple ? '' : '<option value="">Seleccione...</option>') + filas.map(function (f) {
             if ('Value' in f) return '<option value="' + f.Value + '">' + f.Text + '</option>';
-            return '<option value="' + f.Id + '">' + Object.keys(f).filter(function (k) { return k !== 'Id'; }).map(function (k) { return f[k]; }).join(' - ') + '</option>';
+            return '<option value="' + (select.dataset.clave ? f[select.dataset.clave] : f.Id) + '">' + Object.keys(f).filter(function (k) { return k !== 'Id'; }).map(function (k) { return f[k]; }).join(' - ') + '</option>';
         }).join('');
     }
 

@@ -37,5 +37,12 @@ namespace BL.Gestion
 
         public Transaction Editar(EditarUsuarioAsignadoViewModel model) =>
             Guardar("UPDATE UsuarioAsignado SET Estado = @Estado WHERE Id = @Id", model, "Estado del usuario asignado actualizado correctamente.");
+
+        /// <summary>Departamentos de tráfico activos del usuario (los suyos, los que dirige y en los que tiene asignados).</summary>
+        public Transaction ListarOpcionesDepartamentosTraficoPorUsuario<T>(long usuarioId) =>
+            ConsultarLista<T>(@"SELECT CAST(d.Id AS text) AS Value, d.Nombre AS Text FROM DepartamentoTrafico d WHERE d.Estado AND d.Id IN (
+                SELECT DepartamentoTraficoId FROM UsuarioDepartamento WHERE UsuarioId = @usuarioId AND Estado
+                UNION SELECT DepartamentoTraficoId FROM UsuarioResponsable WHERE UsuarioId = @usuarioId AND Estado
+                UNION SELECT DepartamentoTraficoId FROM UsuarioAsignado WHERE UsuarioId = @usuarioId AND Estado) ORDER BY d.Nombre", new { usuarioId });
     }
 }

@@ -88,5 +88,9 @@ namespace BL.Gestion
         public Transaction ListarOpcionesEmpresasPermitidas<T>(long usuarioId) =>
             ConsultarLista<T>(@"SELECT CAST(e.Id AS text) AS Value, e.NombreComercial AS Text FROM UsuarioEmpresa ue JOIN Empresa e ON e.Id = ue.EmpresaId
                 WHERE ue.UsuarioId = @usuarioId AND ue.Estado AND e.Estado ORDER BY e.NombreComercial", new { usuarioId });
+
+        /// <summary>Correo de la persona del usuario (para notificarle).</summary>
+        public Transaction ConsultarCorreo(long usuarioId) =>
+            ConsultarUno<string>("SELECT p.Correo FROM Usuario u JOIN Persona p ON p.Id = u.PersonaId WHERE u.Id = @usuarioId AND p.Correo IS NOT NULL", new { usuarioId });
     }
 }

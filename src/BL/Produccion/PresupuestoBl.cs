@@ -205,5 +205,19 @@ namespace BL.Produccion
                 }
             });
         }
+
+        /// <summary>Presupuestos de la orden de trabajo pendientes de aprobación del cliente (estado 3).</summary>
+        public Transaction ListaOpcionesPendientesAprobacionClientePorOrdenTrabajo<T>(long id) =>
+            ConsultarLista<T>(@"SELECT CAST(p.Id AS text) AS Value, p.Id || ' - ' || v.Referencia AS Text FROM Presupuesto p
+                JOIN " + Vigente + " v ON v.PresupuestoId = p.Id WHERE p.OrdenTrabajoId = @id AND p.EstadoPresupuestoId = 3 ORDER BY p.Id", new { id });
+
+        /// <summary>Datos del correo de aprobación del cliente: el presupuesto y quien lo creó.</summary>
+        public Transaction ConsultarDatosAprobacionCliente<T>(long id) =>
+            ConsultarUno<T>(@"SELECT CAST(p.Id AS text) AS PresupuestoId, CAST(v.VersionInterna AS text) AS VersionInterna, CAST(v.VersionExterna AS text) AS VersionExterna,
+                tp.Nombre AS PresupuestoTipo, e.NombreComercial AS Empresa, c.NombreComercial AS Cliente, ot.Referencia AS Producto, ot.Codigo AS OrdenTrabajo,
+                concat_ws(' ', pe.PrimerNombre, pe.PrimerApellido) AS AprobadoPor, pe.Correo AS CorreoPersonal, to_char(now(), 'DD/MM/YYYY HH24:MI') AS FechaHora
+                FROM Presupuesto p JOIN " + Vigente + @" v ON v.PresupuestoId = p.Id LEFT JOIN TipoPresupuesto tp ON tp.Id = p.TipoPresupuestoId
+                LEFT JOIN Empresa e ON e.Id = p.EmpresaId LEFT JOIN Cliente c ON c.Id = p.ClienteId LEFT JOIN OrdenTrabajo ot ON ot.Id = p.OrdenTrabajoId
+                JOIN Usuario u ON u.Id = p.UsuarioId JOIN Persona pe ON pe.Id = u.PersonaId WHERE p.Id = @id", new { id });
     }
 }

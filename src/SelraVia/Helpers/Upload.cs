@@ -269,7 +269,7 @@ namespace SelraVia.Helpers
             }
             return transaction;
         }
-        public static Transaction GenerateZip(List<string> filesPath, string folderPath, string fileName)
+        public static Transaction GenerateZip(List<string> filesPath, string folderPath, string fileName = null)
         {
             var transaction = new Transaction();
             try

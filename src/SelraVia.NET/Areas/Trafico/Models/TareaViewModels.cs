@@ -1,5 +1,4 @@
 using BL.General;
-using Excel;
 using Newtonsoft.Json;
 using SelraVia.Helpers;
 using System;
@@ -9,7 +8,6 @@ using System.Web.Mvc;
 using System.ComponentModel.DataAnnotations;
 using DataAnnotationsExtensions;
 using BL.Parametrizacion;
-using PPE.Utils.Helpers;
 
 namespace SelraVia.Areas.Trafico.Models
 {

@@ -156,7 +156,7 @@ namespace SelraVia.Areas.Trafico.Controllers
         {
             var response = new ResponseP();
             if (!ModelState.IsValid)
-                response.message = "Debes diligenciar el formulario correctamente.";
+                return Json(new ResponseP { message = "Debes diligenciar el formulario correctamente." });
             else
             {
                 //Mover archivos
@@ -361,7 +361,7 @@ namespace SelraVia.Areas.Trafico.Controllers
         {
             var response = new ResponseP();
             if (!ModelState.IsValid)
-                response.message = "Debes diligenciar el formulario correctamente.";
+                return Json(new ResponseP { message = "Debes diligenciar el formulario correctamente." });
             else
             {
                 //Mover archivos

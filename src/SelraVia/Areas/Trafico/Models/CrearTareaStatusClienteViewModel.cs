@@ -1,6 +1,5 @@
 using SelraVia.Helpers;
 using System.Collections.Generic;
-using BL.Gestion.Logic.TipoTareaLogic;
 using System.Web;
 using System.ComponentModel.DataAnnotations;
 using System.Web.UI.WebControls;
