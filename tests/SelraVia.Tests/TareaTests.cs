@@ -8,12 +8,13 @@ namespace SelraVia.Tests
     /// <summary>Una orden de trabajo abierta y otra cerrada, un departamento de tráfico con su tipo de tarea y un usuario (con correo) que es su director y asignado del administrador.</summary>
     public class ContextoTarea : ContextoTrafico
     {
-        public string Orden, OrdenCerrada, Departamento, Tipo, Usuario, Login;
+        public string Orden, OrdenCerrada, Departamento, Tipo, Usuario, Login, Correo;
 
         public ContextoTarea()
         {
             var u = System.Guid.NewGuid().ToString("N").Substring(0, 10);
             Login = "tar" + u;
+            Correo = "dis" + u + "@x.co";
             var ids = Sitio.Sql(string.Format("WITH dt AS (INSERT INTO DepartamentoTrafico (Nombre) VALUES ('Dpto {0}') RETURNING Id), " +
                 "tt AS (INSERT INTO TipoTareaTrafico (Nombre, DepartamentoTraficoId) SELECT 'Diseño {0}', Id FROM dt RETURNING Id), " +
                 "pe AS (INSERT INTO Persona (PrimerNombre, PrimerApellido, Correo) VALUES ('Diseñador', '{0}', 'dis{0}@x.co') RETURNING Id), " +
@@ -67,12 +68,13 @@ namespace SelraVia.Tests
             Assert.Equal(_c.Usuario, (string)Filas(_sitio, "ListarAsignados", "departamentoTraficoId", _c.Departamento).Single()["UsuarioId"]);
             var subido = (JObject)_sitio.Json(_sitio.PostArchivos(Ruta + "UploadFileCrear", null, new Dictionary<string, string>(), ("file", "brief.txt", "text/plain", System.Text.Encoding.UTF8.GetBytes("brief"))));
             Assert.True((bool)subido["state"], (string)subido["message"]);
-            var correos = System.IO.Directory.GetFiles(System.IO.Path.Combine(Sitio.Raiz, "src", "App_Data", "Mail")).Length;
+            System.Func<int> correos = () => System.IO.Directory.GetFiles(System.IO.Path.Combine(Sitio.Raiz, "src", "App_Data", "Mail")).Count(f => System.IO.File.ReadAllText(f).Contains(_c.Correo));
+            var antes = correos();
 
             var titulo = Sitio.Unico("Piezas");
             var r = Crear(_c.Orden, titulo, true, "ListaArchivos[0].Name", (string)subido["data"]["Name"], "ListaArchivos[0].Path", (string)subido["data"]["Path"], "ListaArchivos[0].OriginalName", "brief.txt");
             Assert.True((bool)r["state"], (string)r["message"]);
-            Assert.Equal(correos + 2, System.IO.Directory.GetFiles(System.IO.Path.Combine(Sitio.Raiz, "src", "App_Data", "Mail")).Length);
+            Assert.Equal(antes + 2, correos());
 
             var tarea = Tarea(titulo);
             Assert.Equal("Pendiente", (string)tarea["Estado"]);
