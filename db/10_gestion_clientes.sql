@@ -106,3 +106,39 @@ CREATE TABLE EmpresaClientePlanNegocio (
     Septiembre numeric(18,2) NOT NULL, Octubre numeric(18,2) NOT NULL, Noviembre numeric(18,2) NOT NULL, Diciembre numeric(18,2) NOT NULL
 );
 CREATE UNIQUE INDEX EmpresaClientePlanNegocio_Plan ON EmpresaClientePlanNegocio (EmpresaId, ClienteId, CentroCostoId, Anio);
+
+-- Contratos del cliente (tipos de contrato de su país) y de cada empresa con su cliente; el PDF va en Archivo (db/09).
+CREATE TABLE ClienteContrato (
+    Id bigserial PRIMARY KEY,
+    ClienteId bigint NOT NULL REFERENCES Cliente (Id),
+    TipoContratoId bigint NOT NULL REFERENCES TipoContrato (Id),
+    Nombre varchar(200) NOT NULL,
+    FechaFirma date NOT NULL,
+    FechaInicio date NOT NULL,
+    FechaFin date NOT NULL,
+    Valor varchar(100) NOT NULL,
+    Estado boolean NOT NULL DEFAULT true,
+    DocumentoId bigint NOT NULL REFERENCES Archivo (Id)
+);
+
+CREATE TABLE EmpresaClienteContrato (
+    Id bigserial PRIMARY KEY,
+    EmpresaId bigint NOT NULL REFERENCES Empresa (Id),
+    ClienteId bigint NOT NULL REFERENCES Cliente (Id),
+    NombreContrato varchar(200) NOT NULL,
+    FechaContrato date NOT NULL,
+    FechaFirma date NOT NULL,
+    FechaTerminacion date NOT NULL,
+    Valor varchar(100) NOT NULL,
+    TipoContrato int NOT NULL,
+    DocumentoId bigint NOT NULL REFERENCES Archivo (Id)
+);
+
+-- Documentos legales del cliente (tipos de documento legal de su país).
+CREATE TABLE ClienteDocumentoLegal (
+    Id bigserial PRIMARY KEY,
+    ClienteId bigint NOT NULL REFERENCES Cliente (Id),
+    TipoDocumentoLegalId bigint NOT NULL REFERENCES TipoDocumentoLegal (Id),
+    DocumentoId bigint NOT NULL REFERENCES Archivo (Id),
+    Estado boolean NOT NULL DEFAULT true
+);

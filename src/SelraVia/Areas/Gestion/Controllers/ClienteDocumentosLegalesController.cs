@@ -57,7 +57,7 @@ namespace SelraVia.Areas.Gestion.Controllers
                 return new HttpStatusCodeResult(System.Net.HttpStatusCode.InternalServerError, Transaction.Message);
 
             var paisId = (long)Transaction.Result;
-            var tipoDocumentoBl = new BL.Parametrizacion.TipoDocumentoLegalClienteBl();
+            var tipoDocumentoBl = new BL.Parametrizacion.TipoDocumentoLegalBl();
             Transaction = tipoDocumentoBl.ListarOpcionesPorPais<SelectListItem>(paisId);
 
             if (Transaction.State == TransactionState.Error)
