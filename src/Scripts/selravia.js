@@ -25,7 +25,8 @@
             }
             tabla.tBodies[0].innerHTML = filas.map(function (f) {
                 var celdas = Object.keys(f).map(function (k) { var td = document.createElement('td'); td.textContent = f[k] === null ? '' : f[k]; return td.outerHTML; });
-                var editar = tabla.dataset.editar ? '<td><a class="abrir" href="' + tabla.dataset.editar + '/' + f.Id + '">Editar</a></td>' : '<td></td>';
+                var editar = tabla.dataset.editar ? '<td><a class="abrir" href="' + tabla.dataset.editar + '/' + f.Id + '">Editar</a>' : '<td>';
+                editar += (tabla.dataset.menu ? ' <a href="' + tabla.dataset.menu + '/' + f.Id + '">Menú</a>' : '') + '</td>';
                 // Otras acciones por fila (data-acciones: acciones de data-base, con el Id en la ruta o tras un 'param=').
                 if (tabla.dataset.acciones) editar += '<td>' + tabla.dataset.acciones.split(' ').map(function (a) { return '<a class="abrir" href="' + tabla.dataset.base + a + (a.indexOf('=') < 0 ? '/' : '') + f.Id + '">' + a.split('?')[0] + '</a>'; }).join(' ') + '</td>';
                 var estado = tabla.dataset.estado ? '<td><button type="button" class="cambiar-estado" data-id="' + f.Id + '" data-estado="' + !(f.Estado === true || f.Estado === 'Activo') + '">Cambiar estado</button></td>' : '';
