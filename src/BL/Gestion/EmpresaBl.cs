@@ -121,5 +121,8 @@ namespace BL.Gestion
                 "JOIN Persona p ON p.Id = d.PersonaId WHERE d.EmpresaId = @empresaId ORDER BY 2", new { empresaId });
 
         public Transaction ListarRedesSocialesPorEmpresa<T>(long empresaId) => ConsultarLista<T>(SqlRedes, new { id = empresaId });
+   
+        public Transaction ListarOpcionesPorCiudadId<T>(long ciudadId) =>
+            ConsultarLista<T>("SELECT CAST(Id AS text) AS Value, NombreComercial AS Text FROM Empresa WHERE Estado AND CiudadId = @ciudadId ORDER BY NombreComercial", new { ciudadId });
     }
 }
