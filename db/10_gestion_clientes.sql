@@ -142,3 +142,32 @@ CREATE TABLE ClienteDocumentoLegal (
     DocumentoId bigint NOT NULL REFERENCES Archivo (Id),
     Estado boolean NOT NULL DEFAULT true
 );
+
+-- Plan de negocio anual de una unidad de negocio, con sus metas mensuales y sus recursos (documento del empleado y porcentaje).
+CREATE TABLE PlanNegocio (
+    Id bigserial PRIMARY KEY,
+    EmpresaId bigint REFERENCES Empresa (Id),
+    UnidadNegocioId bigint NOT NULL REFERENCES UnidadNegocio (Id),
+    Nombre varchar(100) NOT NULL,
+    Anio varchar(4) NOT NULL,
+    MetaAnual numeric(18,2) NOT NULL,
+    PromedioMensual numeric(18,2) NOT NULL
+);
+CREATE UNIQUE INDEX PlanNegocio_Anio ON PlanNegocio (UnidadNegocioId, Anio);
+
+CREATE TABLE PlanNegocioMensual (
+    Id bigserial PRIMARY KEY,
+    PlanNegocioId bigint NOT NULL REFERENCES PlanNegocio (Id),
+    MesId int NOT NULL CHECK (MesId BETWEEN 1 AND 12),
+    MetaPromedio numeric(18,2) NOT NULL, MetaPromedioRecurso numeric(18,2) NOT NULL,
+    MetaEstimada numeric(18,2) NOT NULL, MetaEstimadaRecurso numeric(18,2) NOT NULL,
+    Utilidad numeric(18,2) NOT NULL, UtilidadRecurso numeric(18,2) NOT NULL
+);
+
+CREATE TABLE PlanNegocioRecurso (
+    Id bigserial PRIMARY KEY,
+    PlanNegocioId bigint NOT NULL REFERENCES PlanNegocio (Id),
+    Documento varchar(25) NOT NULL,
+    Nombre varchar(200),
+    Porcentaje numeric(5,2) NOT NULL
+);

@@ -15,6 +15,11 @@ namespace BL.Gestion
 
         private const string Nombre = "concat_ws(' ', p.PrimerNombre, p.SegundoNombre, p.PrimerApellido, p.SegundoApellido)";
 
+        /// <summary>Empleados activos (sin retiro) de la unidad de negocio de la empresa: su documento y su nombre (recursos del plan de negocio).</summary>
+        public Transaction ListarOpciones<T>(long empresaId, long unidadId) =>
+            ConsultarLista<T>(@"SELECT p.Documento AS Value, concat_ws(' ', p.PrimerNombre, p.PrimerApellido) AS Text FROM Empleado e JOIN Persona p ON p.Id = e.PersonaId
+                WHERE e.EmpresaId = @empresaId AND e.UnidadNegocioId = @unidadId AND e.FechaRetiro IS NULL ORDER BY 2", new { empresaId, unidadId });
+
         public Transaction Listar<T>(long empresaId, RequestDT request) =>
             Paginar<T>(request, @"SELECT e.Id, e.EmpresaId, p.Documento, " + Nombre + @" AS NombreCompleto, c.Nombre AS Cargo,
                 to_char(e.FechaIngreso, 'DD/MM/YYYY') AS FechaIngreso, to_char(e.FechaRetiro, 'DD/MM/YYYY') AS FechaRetiro,
