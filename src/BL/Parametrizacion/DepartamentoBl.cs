@@ -23,6 +23,10 @@ namespace BL.Parametrizacion
             Guardar("UPDATE Departamento SET Nombre = @Nombre, PaisId = @PaisId, Estado = @Estado WHERE Id = @Id",
                 new { model.Id, model.Nombre, model.PaisId, model.Estado }, "Departamento editado correctamente.", Duplicado);
 
+        /// <summary>Departamentos activos de todos los países (p. ej. el lugar de una reunión).</summary>
+        public Transaction ListarOpciones<T>() =>
+            ConsultarLista<T>("SELECT CAST(Id AS text) AS Value, Nombre AS Text FROM Departamento WHERE Estado ORDER BY Nombre");
+
         public Transaction ListarOpcionesPorPais<T>(long paisId) =>
             ConsultarLista<T>("SELECT CAST(Id AS text) AS Value, Nombre AS Text FROM Departamento WHERE Estado AND PaisId = @paisId ORDER BY Nombre", new { paisId });
     }

@@ -93,6 +93,10 @@ namespace BL.Trafico
             return transaction;
         }
 
+        /// <summary>Empresa de la orden (de ella salen los asistentes por defecto de sus reuniones).</summary>
+        public Transaction ConsultarAsistenteEmpresaId(long id) =>
+            ConsultarUno<long>("SELECT EmpresaId FROM OrdenTrabajo WHERE Id = @id", new { id });
+
         public Transaction ConsultarCodigo(long id) =>
             ConsultarUno<string>("SELECT Codigo FROM OrdenTrabajo WHERE Id = @id", new { id });
 

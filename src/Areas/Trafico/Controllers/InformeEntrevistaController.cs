@@ -360,7 +360,7 @@ namespace SelraVia.Areas.Trafico.Controllers
 
         #region Edita Informe
         [HttpPost]
-        [HasPermission("INFORME_ENTREVISTA_CREAR")]
+        [HasPermission("TRA-INFORME_ENTREVISTA_CREAR")]
         public ActionResult CrearVersion(CrearVersionInformeEntrevistaViewModel model)
         {
             EmailInformeEntrevistaViewModel modelMail = new EmailInformeEntrevistaViewModel();
@@ -405,9 +405,9 @@ namespace SelraVia.Areas.Trafico.Controllers
                 }
 
                 // Carga lista de terceros
-                if (model.ListaClientes != null)
+                if (model.ListaClientesVersion != null)
                 {
-                    foreach (var cliente in model.ListaClientes)
+                    foreach (var cliente in model.ListaClientesVersion)
                     {
                         modelMail.ListaClientes.Add(cliente.nombre);
                     }
@@ -452,16 +452,16 @@ namespace SelraVia.Areas.Trafico.Controllers
 
                     foreach (var item in correos)
                     {
-                        if (item.copia == false) { correosEnviar.Add(item.Correo); }
+                        if (item.Copia == false) { correosEnviar.Add(item.Correo); }
                         else
                         {
                             correosCopia.Add(item.Correo);
                         }
                     }
 
-                    if (model.ListaClientes != null)
+                    if (model.ListaClientesVersion != null)
                     {
-                        foreach (var item in model.ListaClientes)
+                        foreach (var item in model.ListaClientesVersion)
                         {
                             if (item.copia == false)
                             {
@@ -476,7 +476,7 @@ namespace SelraVia.Areas.Trafico.Controllers
                     }
 
                     // enviar el correo electrónico
-                    string mensaje = Mail.RenderView("~/Areas/Trafico/Views/InformeEntrevista/TemplateEmail.cshtml", modelMail, null);
+                    string mensaje = Mail.RenderView("~/Areas/Trafico/Views/InformeEntrevista/TemplateEmail.cshtml", modelMail, "~/Views/Shared/_LayoutMail.cshtml");
                     transaction = Mail.EnviarConCopia(model.Titulo, mensaje, correosEnviar, correosCopia, null);
                 }
                 response.message = transaction.Message;
