@@ -223,4 +223,20 @@
                 });
             });
     });
+    // Reportes: button[data-reporte="url"] envía los campos de su formulario (y cada valor también con los nombres de su data-alias)
+    // y muestra la respuesta (torta o tabla) en el .resultado del formulario.
+    document.addEventListener('click', function (e) {
+        var boton = e.target.closest('button[data-reporte]');
+        if (!boton) return;
+        var form = boton.form, datos = todas();
+        form.querySelectorAll('[name]').forEach(function (c) {
+            var valores = c.multiple ? Array.from(c.selectedOptions).map(function (o) { return o.value; }) : [c.value];
+            valores.filter(function (v) { return v !== ''; }).forEach(function (v) {
+                [c.name].concat((c.dataset.alias || '').split(' ').filter(Boolean)).forEach(function (n) { datos.append(n, v); });
+            });
+        });
+        post(boton.dataset.reporte, datos).then(function (r) {
+            form.querySelector('.resultado').textContent = boton.textContent + ':\n' + JSON.stringify(r.data || r.dataPoints || r, null, 1);
+        });
+    });
 })();
