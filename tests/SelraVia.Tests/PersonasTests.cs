@@ -71,6 +71,7 @@ namespace SelraVia.Tests
             var tipo = TipoDocumento();
             Exito(_admin.Enviar("Gestion/Persona/Crear", Persona(documento, tipo, Foto("UploadFotoCrear"))));
             Assert.Equal("Ya existe una persona con ese documento.", (string)_admin.Enviar("Gestion/Persona/Crear", Persona(documento, tipo, Foto("UploadFotoCrear")))["message"]);
+            Assert.Equal("Debes diligenciar el formulario correctamente.", (string)_admin.Enviar("Gestion/Persona/Crear", Persona(documento + "x", tipo, null))["message"]);
             var vacio = Persona(documento + "x", tipo, Foto("UploadFotoCrear"));
             vacio["PrimerNombre"] = "";
             Assert.Equal("Debes diligenciar el formulario correctamente.", (string)_admin.Enviar("Gestion/Persona/Crear", vacio)["message"]);

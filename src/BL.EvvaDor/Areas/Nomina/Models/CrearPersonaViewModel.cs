@@ -117,6 +117,7 @@ namespace SelraVia.Areas.Gestion.Models
         /// <summary>
         /// Foto.
         /// </summary>
+        [Required]
         [Display(Name = "Foto (*)")]
         public FileP Foto { get; set; }
     }
