@@ -63,6 +63,14 @@ namespace PPE.Utils
     }
 
     /// <summary>
+    /// Respuesta al calendario: sus eventos.
+    /// </summary>
+    public class ResponseFC
+    {
+        public dynamic events { get; set; }
+    }
+
+    /// <summary>
     /// Serie de una gráfica de torta (CanvasJS).
     /// </summary>
     public class ResponseCanvasPie

@@ -90,6 +90,8 @@ namespace SelraVia.Tests
             asignado.Pagina(Ruta + "Responder/" + id);
             Assert.True((bool)((JArray)Tarea(titulo)["Usuarios"]).First()["Lectura"]);
 
+            Assert.Equal("feliz cumpleanios", _sitio.Pagina(Ruta + "Cumpleanios/" + id));
+            Assert.Contains("Reportes de tráfico", _sitio.Pagina(Ruta + "Ver?url=~/Areas/Trafico/Views/Reportes/Menu.cshtml"));
             var consulta = _sitio.Pagina(Ruta + "Consultar/" + id);
             Assert.Contains(titulo, consulta);
             Assert.Contains("brief.txt", consulta);
@@ -151,6 +153,32 @@ namespace SelraVia.Tests
             Assert.True((bool)Enviar("CrearStatusCliente", id, "TareaId", id, "StatusClienteId", "1", "FechaEntrega", "30/12/2026", "Observaciones", "En revisión")["state"]);
             _sitio.Pagina(Ruta + "ListarStatusCliente/" + id);
             Assert.Equal("En revisión", (string)Filas(_sitio, "ListarStatusCliente", "tareaId", id).Single()["Observaciones"]);
+        }
+
+        [Fact]
+        public void TimeTableMuestraTareasYCumpleaniosYAvisaARecursosHumanos()
+        {
+            var u = System.Guid.NewGuid().ToString("N").Substring(0, 10);
+            Sitio.Sql(string.Format("WITH pe AS (INSERT INTO Persona (PrimerNombre, PrimerApellido, FechaNacimiento) VALUES ('Cumple', '{0}', current_date - interval '30 years') RETURNING Id), " +
+                "a AS (INSERT INTO Area (UnidadNegocioId, Nombre) VALUES ({1}, 'Recursos Humanos {0}') RETURNING Id), " +
+                "ca AS (INSERT INTO Cargo (Nombre, Descripcion, RolId) VALUES ('Analista {0}', 'RRHH', 1) RETURNING Id), " +
+                "tc AS (INSERT INTO TipoContrato (Nombre, PaisId) SELECT 'Fijo {0}', MIN(Id) FROM Pais RETURNING Id) " +
+                "INSERT INTO Empleado (EmpresaId, PersonaId, FechaIngreso, UnidadNegocioId, AreaId, CargoId, CorreoInstitucional, Extension, FechaPeriodoPrueba, TipoContratoId, ValorSalario) " +
+                "SELECT {2}, pe.Id, current_date, {1}, a.Id, ca.Id, 'rh{0}@x.co', '1', current_date, tc.Id, 1000 FROM pe, a, ca, tc", u, _c.Unidad, _c.Empresa));
+            var titulo = Sitio.Unico("Calendario");
+            Assert.True((bool)Crear(_c.Orden, titulo)["state"]);
+            var asignado = new Sitio(_c.Login, "Clave123*");
+            asignado.Pagina("Trafico/TimeTable/Listar");
+            var eventos = (JArray)asignado.Json(asignado.Post("Trafico/TimeTable/Listar", null, Campos("start", "2026-12-01", "end", "2026-12-31")));
+            Assert.Equal(new System.DateTime(2026, 12, 20, 15, 30, 0), (System.DateTime)eventos.Single(e => ((string)e["title"]).EndsWith(titulo))["start"]);
+            var hoy = System.DateTime.Today.ToString("yyyy-MM-dd");
+            eventos = (JArray)asignado.Json(asignado.Post("Trafico/TimeTable/Listar", null, Campos("start", hoy, "end", hoy)));
+            Assert.Contains(eventos, e => (string)e["title"] == "Cumpleaños: Cumple " + u);
+
+            System.Func<int> correos = () => System.IO.Directory.GetFiles(System.IO.Path.Combine(Sitio.Raiz, "src", "App_Data", "Mail")).Count(f => System.IO.File.ReadAllText(f).Contains("rh" + u + "@x.co"));
+            var antes = correos();
+            _sitio.Json(_sitio.Get("Trafico/TimeTable/Cumpleanos"));
+            Assert.Equal(antes + 1, correos());
         }
     }
 }

@@ -257,5 +257,32 @@ namespace BL.Gestion
                     return new Transaction { State = TransactionState.Ok, Message = mensaje };
                 }
             });
+
+        /// <summary>Cumpleaños de los empleados activos: la persona y la fecha en que cumple años en cada año (de @desde a @hasta).</summary>
+        private const string Cumpleanios = @"SELECT * FROM (SELECT em.Id AS id, 'Cumpleaños: ' || concat_ws(' ', p.PrimerNombre, p.PrimerApellido) AS title,
+                to_char(CAST(p.FechaNacimiento + make_interval(years => y - CAST(extract(year FROM p.FechaNacimiento) AS int)) AS date), 'YYYY-MM-DD') AS start,
+                'Cumpleaños' AS Tipo, COALESCE(em.CorreoInstitucional, p.Correo) AS Correo
+            FROM Empleado em JOIN Persona p ON p.Id = em.PersonaId
+            CROSS JOIN generate_series(CAST(extract(year FROM @desde) AS int), CAST(extract(year FROM @hasta) AS int)) y
+            WHERE em.Estado AND p.FechaNacimiento IS NOT NULL) c WHERE CAST(c.start AS date) BETWEEN @desde AND @hasta ORDER BY start, title";
+
+        /// <summary>Cumpleaños en el rango del calendario.</summary>
+        public Transaction ListarCumpleanios<T>(RequestFC request) =>
+            ConsultarLista<T>(Cumpleanios.Replace("@desde", "CAST(@start AS date)").Replace("@hasta", "CAST(@end AS date)"), new { request.start, request.end });
+
+        /// <summary>Los empleados que cumplen años hoy (RecordsTotal: cuántos).</summary>
+        public Transaction FelizCumpleanios<T>()
+        {
+            var transaction = ConsultarLista<T>(Cumpleanios.Replace("@desde", "current_date").Replace("@hasta", "current_date"));
+            if (transaction.State == TransactionState.Ok)
+                transaction.RecordsTotal = transaction.Result.Count;
+            return transaction;
+        }
+
+        /// <summary>Empleados activos del área de recursos humanos (a quienes se avisa de los cumpleaños).</summary>
+        public Transaction Empleados<T>() =>
+            ConsultarLista<T>(@"SELECT em.Id AS id, concat_ws(' ', p.PrimerNombre, p.PrimerApellido) AS title, COALESCE(em.CorreoInstitucional, p.Correo) AS Correo
+                FROM Empleado em JOIN Persona p ON p.Id = em.PersonaId JOIN Area a ON a.Id = em.AreaId
+                WHERE em.Estado AND a.Nombre ~* '(recursos humanos|rrhh|talento humano)' ORDER BY em.Id");
     }
 }

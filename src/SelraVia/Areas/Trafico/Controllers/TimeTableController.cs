@@ -1,7 +1,6 @@
 using SelraVia.Areas.Trafico.Models;
 using SelraVia.Helpers;
 using RazorEngine;
-using RazorEngine.Configuration;
 using RazorEngine.Templating;
 using System;
 using System.Collections.Generic;
@@ -85,7 +84,7 @@ namespace SelraVia.Areas.Trafico.Controllers
             var tEmpleadoRrhh= eEmpleadoBl.Empleados<ListarTimeTableViewModel>();
             if (inEmpleadoCumpleCount > 0)
             {
-                var oCrearTareaEmail = tEmpleadoCumple.Result as CrearTareaEmail;
+                var oCrearTareaEmail = new CrearTareaEmail { Titulo = "Cumpleaños", Descripcion = string.Join(", ", olEmpleadoCumple.Select(e => e.title)), FechaEntrega = DateTime.Today.ToString("dd/MM/yyyy") };
                 //Se renderiza lo que queremos mostrar en un html y lo queremos mostrar en cuerpo del correo
                 var body = Mail.RenderView("~/Areas/Trafico/Views/Tarea/CrearTareaResponsableEmail.cshtml", oCrearTareaEmail, "~/Views/Shared/_LayoutMail.cshtml");
                 if (tEmpleadoCumple.State == TransactionState.Error)
