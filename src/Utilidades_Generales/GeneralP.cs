@@ -1,4 +1,3 @@
-using Microsoft.AspNet.Identity.EntityFramework;
 using PPE.Utils;
 using System;
 using System.Web;

@@ -4,7 +4,7 @@ using System.Web.Mvc;
 
 namespace SelraVia.Areas.Gestion.Models
 {
-    public class EditarEmpresaClienteNegociacionViewModel
+    public partial class EditarEmpresaClienteNegociacionViewModel
     {
         public EditarEmpresaClienteNegociacionViewModel()
         {
@@ -12,35 +12,7 @@ namespace SelraVia.Areas.Gestion.Models
             ListaImpuestos = new List<SelectListItem>();
         }
 
-        public long Id { get; set; }
         public long EmpresaId { get; set; }
-        [Display(Name = "Cliente (*)")]
-        public long ClienteId { get; set; }
-        public List<SelectListItem> ListaClientes { get; set; }
-        [Display(Name = "Tipo de regimen (*)")]
-        public long TipoRegimenId { get; set; }
-        public List<SelectListItem> ListaTiposRegimen { get; set; }
-        [Display(Name = "Tipo de comisión (*)")]
-        public long TipoComisionId { get; set; }
-        public List<SelectListItem> ListaTipoComisiones { get; set; }
-        [Required]
-        [Display(Name = "Valor de la comisión (*)")]
-        [Range(0,100)]
-        public float ValorComision { get; set; }
-        [Required]
-        [Display(Name = "Auto-retenedor (*)")]
-        public bool AutoRetenedor { get; set; }
-        [Required]
-        [Display(Name = "Día de cierre de facturación (*)")]
-        [Range(1,31)]
-        public int DiaCierreFacturacion { get; set; }
-        [Required]
-        [Display(Name = "Plazo de pagos (Dias) (*)")]
-        [Range(1,90)]
-        public int DiasPlazo { get; set; }
-        [Display(Name = "Impuesto(s)")]
-        public List<long> Impuestos { get; set; }
-        public List<SelectListItem> ListaImpuestos { get; set; }  
         public bool Estado { get; set; }
     }
 }

@@ -6,7 +6,7 @@ using System.Web.Mvc;
 
 namespace SelraVia.Areas.Gestion.Models
 {
-    public class EditarEmpresaClienteNegociacionViewModel
+    public partial class EditarEmpresaClienteNegociacionViewModel
     {
         public long Id { get; set; }
 
