@@ -40,5 +40,19 @@ namespace BL.Parametrizacion
         /// </summary>
         public Transaction ListarOpcionesRentablesPorPais<T>(long paisId) =>
             ConsultarLista<T>("SELECT CAST(Id AS text) AS Value, Nombre AS Text FROM Impuesto WHERE Estado AND PaisId = @paisId ORDER BY Nombre", new { paisId });
+
+        /// <summary>
+        /// Retenciones activas (tipos de impuesto de sigla R...) de un país.
+        /// </summary>
+        public Transaction ListarRetencionesPorPais<T>(long paisId) =>
+            ConsultarLista<T>(@"SELECT CAST(i.Id AS text) AS Value, i.Nombre AS Text FROM Impuesto i JOIN TipoImpuesto ti ON ti.Id = i.TipoImpuestoId
+                WHERE i.Estado AND i.PaisId = @paisId AND ti.Sigla LIKE 'R%' ORDER BY i.Nombre", new { paisId });
+
+        /// <summary>
+        /// Porcentaje de cada retención de la lista de Id separados por coma.
+        /// </summary>
+        public Transaction ListarRetencionesEmpresa<T>(string retenciones) =>
+            ConsultarLista<T>(@"SELECT CAST(Id AS text) AS Id, Porcentaje AS Value FROM Impuesto
+                WHERE Id = ANY (CAST(string_to_array(@retenciones, ',') AS bigint[])) ORDER BY Id", new { retenciones = retenciones ?? "" });
     }
 }

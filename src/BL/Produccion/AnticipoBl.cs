@@ -36,5 +36,12 @@ namespace BL.Produccion
         public Transaction ConsultarCorreo(long id) =>
             ConsultarLista<string>(@"SELECT p.Correo FROM Anticipo an JOIN Usuario u ON u.Id = an.UsuarioId JOIN Persona p ON p.Id = u.PersonaId
                 WHERE an.Id = @id AND p.Correo IS NOT NULL", new { id });
+
+        /// <summary>El valor desembolsado del anticipo.</summary>
+        public static decimal ConsultarValorAnticipo(long anticipoId)
+        {
+            using (var c = Conexion())
+                return c.ExecuteScalar<decimal?>("SELECT TotalDesembolsado FROM Anticipo WHERE Id = @anticipoId", new { anticipoId }) ?? 0;
+        }
     }
 }

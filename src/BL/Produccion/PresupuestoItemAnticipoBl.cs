@@ -26,8 +26,12 @@ namespace BL.Produccion
                 to_char(an.FechaHoraCreacion, 'DD/MM/YYYY HH24:MI') AS FechaRegistro, to_char(an.FechaAnticipo, 'DD/MM/YYYY') AS FechaAnticipo,
                 to_char(an.FechaLegalizacionAnticipo, 'DD/MM/YYYY') AS FechaLegalizacionAnticipo, tp.Nombre AS FormaPago, e.Nombre AS Estado, an.EstadoAnticipoId,
                 (SELECT COALESCE(SUM(d.ValorAnticipo + d.ValorImpuestos), 0) FROM AnticipoDetalle d WHERE d.AnticipoId = an.Id) AS TotalAnticipo,
-                '' AS NumerosLegalizacion, to_char(an.FechaDesembolso, 'DD/MM/YYYY') AS FechaDesembolso, to_char(an.FechaDesembolso, 'DD/MM/YYYY') AS FechaDesembolsoAnticipo,
-                0 AS TotalLegalizado, 0 AS TotalLegalizadoAprobado, an.TotalDesembolsado, an.Adjunto
+                COALESCE((SELECT string_agg(CAST(l.Id AS text), ', ' ORDER BY l.Id) FROM Legalizacion l WHERE l.AnticipoId = an.Id AND l.EstadoLegalizacionId <> 5), '') AS NumerosLegalizacion,
+                to_char(an.FechaDesembolso, 'DD/MM/YYYY') AS FechaDesembolso, to_char(an.FechaDesembolso, 'DD/MM/YYYY') AS FechaDesembolsoAnticipo,
+                COALESCE((SELECT SUM(li.Total) FROM Legalizacion l JOIN LegalizacionItem li ON li.LegalizacionId = l.Id AND li.Estado
+                    WHERE l.AnticipoId = an.Id AND l.EstadoLegalizacionId <> 5), 0) AS TotalLegalizado,
+                COALESCE((SELECT SUM(li.Total) FROM Legalizacion l JOIN LegalizacionItem li ON li.LegalizacionId = l.Id AND li.Estado
+                    WHERE l.AnticipoId = an.Id AND l.EstadoLegalizacionId = 3), 0) AS TotalLegalizadoAprobado, an.TotalDesembolsado, an.Adjunto
             FROM Anticipo an JOIN PresupuestoVersion v ON v.Id = an.PresupuestoVersionId JOIN Usuario u ON u.Id = an.UsuarioId
             JOIN TipoPago tp ON tp.Id = an.TipoPagoId JOIN EstadoAnticipo e ON e.Id = an.EstadoAnticipoId";
 
