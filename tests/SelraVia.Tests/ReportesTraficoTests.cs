@@ -95,5 +95,24 @@ namespace SelraVia.Tests
             var empresa = Post("Trafico/EstadoPresupuesto/TablaEmpresas", "empresasId", _c.Empresa)["data"].Single();
             Assert.Equal((1, 6000), ((int)empresa["Cantidad"], (int)empresa["Total"]));
         }
+
+        [Fact]
+        public void LasDemasTortasYTablasRespondenConDatos()
+        {
+            var filtro = new[] { "empresasId", _c.Empresa, "empresaId", _c.Empresa, "EmpresasId", _c.Empresa, "unidadId", _c.Unidad, "unidadNegocioId", _c.Unidad,
+                "UnidadNegocioId", _c.Unidad, "estado", "1", "EstadoUnidad", "1", "clienteId", _c.Cliente, "ClienteId", _c.Cliente, "ejecutivoId", _c.Usuario };
+            foreach (var accion in ("ReporteTrafico/TablaEmpresas ReporteTrafico/PieUnidades ReporteTrafico/UnidadesArrayId ReporteTrafico/TablaUnidadesNegocio " +
+                "ReporteTrafico/TablaEstadosUnidadesNegocio ReporteTrafico/TablaClientes ReporteTrafico/ClientesPie ReporteTrafico/DataTablaClientes " +
+                "ReporteTrafico/EjecutivosDatetable ReporteTrafico/TablaEjecutivosPorCliente ReporteTrafico/ProductosPie EstadoPresupuesto/PieEmpresas " +
+                "Consolidado/TablaOtCreada Consolidado/ReporteClientePie Consolidado/ReporteClientePieCerrada Consolidado/ClienteProductos Consolidado/ClienteTareas " +
+                "Consolidado/TareasTabla Consolidado/SumatoriaProductosPie Consolidado/TareasTablaSumatoria Consolidado/SumatoriaTareasPie " +
+                "Consolidado/TareaSumatoriaDatatable Consolidado/PresupuestosPie Consolidado/PresupuestoTabla Consolidado/SumatoriaPresupuestoPie").Split(' '))
+            {
+                var r = Post("Trafico/" + accion, filtro);
+                Assert.True(((JArray)(r["data"] ?? r["dataPoints"])).Count > 0, accion);
+            }
+            foreach (var pagina in new[] { "Tarea/" + _c.Cliente, "DetalleTareas/" + _c.Cliente, "Presupuestos/" + _c.Cliente, "SumatoriaProductos", "SumatoriaTareas" })
+                _sitio.Pagina("Trafico/Consolidado/" + pagina);
+        }
     }
 }

@@ -68,6 +68,9 @@ namespace SelraVia.Tests
             Assert.Equal(_c.Usuario, (string)Filas(_sitio, "ListarAsignados", "departamentoTraficoId", _c.Departamento).Single()["UsuarioId"]);
             var subido = (JObject)_sitio.Json(_sitio.PostArchivos(Ruta + "UploadFileCrear", null, new Dictionary<string, string>(), ("file", "brief.txt", "text/plain", System.Text.Encoding.UTF8.GetBytes("brief"))));
             Assert.True((bool)subido["state"], (string)subido["message"]);
+            var varios = (JArray)_sitio.Json(_sitio.PostArchivos(Ruta + "UploadMultiFilesCrear", null, new Dictionary<string, string>(),
+                ("file", "a.txt", "text/plain", new byte[] { 65 }), ("file", "b.txt", "text/plain", new byte[] { 66 })));
+            Assert.Equal(new[] { "a.txt", "b.txt" }, varios.Select(v => (string)v["data"]["OriginalName"]));
             System.Func<int> correos = () => System.IO.Directory.GetFiles(System.IO.Path.Combine(Sitio.Raiz, "src", "App_Data", "Mail")).Count(f => System.IO.File.ReadAllText(f).Contains(_c.Correo));
             var antes = correos();
 
@@ -121,6 +124,7 @@ namespace SelraVia.Tests
                 "HoraEntrega", "9:00 AM", "Titulo", respuesta, "Descripcion", "Listo", "ListaResponsables", _c.Usuario, "ListaAsignados", _c.Usuario, "PiezaArteId", "1", "CantidadPiezaArte", "3");
             Assert.True((bool)r["state"], (string)r["message"]);
             Assert.Equal("Contestada", (string)Tarea(titulo)["Estado"]);
+            Assert.Equal(id, (string)Tarea(titulo, new Sitio(_c.Login, "Clave123*"), "ListarContestadas", "tipoAsignacionId", "1")["Id"]);
             var idRespuesta = (string)Tarea(respuesta, null, "Listar", "ordenTrabajoId", _c.Orden, "tareaTipoCreacionId", "2")["Id"];
             Assert.Contains("Afiche: 3", _sitio.Pagina(Ruta + "Consultar/" + idRespuesta));
 
