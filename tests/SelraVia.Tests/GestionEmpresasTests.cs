@@ -283,5 +283,40 @@ namespace SelraVia.Tests
             Exito(_sitio.Enviar(ruta + "Editar/" + id, reactivar));
             Assert.Equal("IVA", (string)Datos(ruta + "ListarOpcionesPorEmpresa/" + empresa).Single()["Text"]);
         }
+        [Fact]
+        public void EmpresasActivasMarcanLasAsignadasAlUsuario()
+        {
+            var nombre = Sitio.Unico("Agencia");
+            var empresa = CrearEmpresa(_sitio, nombre);
+            Func<JToken> fila = () => ((JArray)_sitio.Json(_sitio.Post("Gestion/Empresa/ListarActivos", null, C("start", "0", "length", "10", "search.value", nombre, "usuarioId", "1")))["data"]).Single();
+            Assert.False((bool)fila()["Asignado"]);
+            Sitio.Sql("INSERT INTO UsuarioEmpresa (UsuarioId, EmpresaId) VALUES (1, " + empresa + ")");
+            Assert.True((bool)fila()["Asignado"]);
+        }
+        [Fact]
+        public void DirectorioDelPersonalConSusFiltros()
+        {
+            var nombre = Sitio.Unico("Agencia");
+            var empresa = CrearEmpresa(_sitio, nombre);
+            Exito(_sitio.Enviar("Gestion/UnidadDeNegocio/Crear/" + empresa, C("EmpresaId", empresa, "Nombre", "Digital", "Estado", "true")));
+            var unidad = (string)_sitio.Listar("Gestion/UnidadDeNegocio/Listar/" + empresa, "").Single()["Id"];
+            Exito(_sitio.Enviar("Gestion/Area/Crear/" + unidad, C("UnidadNegocioId", unidad, "Nombre", "Creativa")));
+            var area = (string)_sitio.Listar("Gestion/Area/Listar/" + unidad, "").Single()["Id"];
+            var cargo = Sitio.Unico("Disenador");
+            Exito(_sitio.Enviar("Gestion/Cargo/Crear", C("Nombre", cargo, "Descripcion", "Diseña", "RolId", "1")));
+            var cargoId = (string)_sitio.Listar("Gestion/Cargo/Listar", cargo).Single()["Id"];
+            var persona = Insertar("INSERT INTO Persona (PrimerNombre, PrimerApellido, Celulares) VALUES ('Laura', '" + nombre + "', '3001112233')");
+            Sitio.Sql("INSERT INTO Empleado (EmpresaId, PersonaId, UnidadNegocioId, AreaId, CargoId, CorreoInstitucional, Extension) VALUES (" +
+                empresa + ", " + persona + ", " + unidad + ", " + area + ", " + cargoId + ", 'laura@agencia.co', '101')");
+
+            var pagina = _sitio.Pagina("Gestion/EmpresaDirectorio/Listar");
+            Assert.Contains(">" + nombre + "</option>", pagina);
+            Assert.Contains(">" + cargo + "</option>", pagina);
+            Assert.Equal("Digital", (string)((JArray)_sitio.Json(_sitio.Post("Gestion/EmpresaDirectorio/ListarOpcionesUnidadesNegocio/" + empresa, null, C()))["data"]).Single()["Text"]);
+            Assert.Equal("Creativa", (string)((JArray)_sitio.Json(_sitio.Post("Gestion/EmpresaDirectorio/ListarOpcionesAreas/" + unidad, null, C()))["data"]).Single()["Text"]);
+            var fila = _sitio.Listar("Gestion/EmpresaDirectorio/Listar", nombre).Single();
+            Assert.Equal("Laura " + nombre + " " + nombre + " " + cargo + " Digital Creativa laura@agencia.co 3001112233 101 Activo",
+                string.Join(" ", new[] { "Nombre", "Empresa", "Cargo", "UnidadNegocio", "Area", "CorreoEmpresarial", "Celular", "Extension", "Estado" }.Select(k => (string)fila[k])));
+        }
     }
 }
