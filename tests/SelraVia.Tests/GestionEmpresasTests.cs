@@ -306,8 +306,9 @@ namespace SelraVia.Tests
             Exito(_sitio.Enviar("Gestion/Cargo/Crear", C("Nombre", cargo, "Descripcion", "Diseña", "RolId", "1")));
             var cargoId = (string)_sitio.Listar("Gestion/Cargo/Listar", cargo).Single()["Id"];
             var persona = Insertar("INSERT INTO Persona (PrimerNombre, PrimerApellido, Celulares) VALUES ('Laura', '" + nombre + "', '3001112233')");
-            Sitio.Sql("INSERT INTO Empleado (EmpresaId, PersonaId, UnidadNegocioId, AreaId, CargoId, CorreoInstitucional, Extension) VALUES (" +
-                empresa + ", " + persona + ", " + unidad + ", " + area + ", " + cargoId + ", 'laura@agencia.co', '101')");
+            var contrato = Insertar("INSERT INTO TipoContrato (Nombre, PaisId) SELECT 'Indefinido', PaisId FROM Empresa WHERE Id = " + empresa);
+            Sitio.Sql("INSERT INTO Empleado (EmpresaId, PersonaId, UnidadNegocioId, AreaId, CargoId, CorreoInstitucional, Extension, FechaIngreso, FechaPeriodoPrueba, TipoContratoId, ValorSalario) " +
+                "VALUES (" + empresa + ", " + persona + ", " + unidad + ", " + area + ", " + cargoId + ", 'laura@agencia.co', '101', '2024-01-15', '2024-03-15', " + contrato + ", 3000000)");
 
             var pagina = _sitio.Pagina("Gestion/EmpresaDirectorio/Listar");
             Assert.Contains(">" + nombre + "</option>", pagina);
