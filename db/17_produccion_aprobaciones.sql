@@ -1,11 +1,11 @@
--- Producción: solicitudes de aprobación (de presupuestos, cotizaciones, cierres, cancelaciones y anticipos) y la respuesta de cada
+-- Producción: solicitudes de aprobación (de presupuestos, cotizaciones, cierres, cancelaciones, anticipos y legalizaciones) y la respuesta de cada
 -- usuario de la jerarquía. JerarquiaAprobacionTipoId: GestionCustom.JerarquiaAprobacionTipo;
 -- EstadoId: AprobacionBl.AprobacionStatus (1 pendiente, 2 aprobada, 3 rechazada).
 CREATE TABLE Aprobacion (
     Id bigserial PRIMARY KEY,
     JerarquiaAprobacionTipoId int NOT NULL,
     PresupuestoId bigint NOT NULL REFERENCES Presupuesto (Id),
-    AnticipoId bigint REFERENCES Anticipo (Id),
+    EntidadId bigint, -- el anticipo o la legalización que se aprueba
     EstadoId int NOT NULL DEFAULT 1,
     Observaciones varchar(255),
     UsuarioId bigint NOT NULL REFERENCES Usuario (Id),

@@ -94,7 +94,7 @@ namespace SelraVia.Tests
         }
     
         [Fact]
-        public void AnticipoSeApruebaYQuedaAprobado()
+        public void AnticipoYLegalizacionSeAprueban()
         {
             Jerarquia(7);
             var presupuesto = Presupuesto(3);
@@ -111,6 +111,15 @@ namespace SelraVia.Tests
             Assert.True((bool)Responder(new Sitio(_aprobador, "Clave123*"), "AprobacionAnticipo", presupuesto, 2)["state"]);
             Assert.Equal("3", Sitio.Sql("SELECT EstadoAnticipoId FROM Anticipo WHERE Id = " + anticipo));
             Assert.Equal("1", Estado(presupuesto));
+
+            // Su legalización se aprueba igual; un rechazo la deja rechazada.
+            Jerarquia(4);
+            var legalizacion = Sitio.Sql("INSERT INTO Legalizacion (AnticipoId, Version, UsuarioId) VALUES (" + anticipo + ", 1, 1) RETURNING Id").Split('\n')[0];
+            Assert.True((bool)_sitio.Enviar("Produccion/AprobacionLegalizacion/Crear/" + presupuesto + "?legalizacionId=" + legalizacion, new Dictionary<string, string>
+                { ["PresupuestoId"] = presupuesto, ["LegalizacionId"] = legalizacion, ["Observaciones"] = "Legalizar" })["state"]);
+            Assert.Equal("2", Sitio.Sql("SELECT EstadoLegalizacionId FROM Legalizacion WHERE Id = " + legalizacion));
+            Assert.True((bool)Responder(_sitio, "AprobacionLegalizacion", presupuesto, 3)["state"]);
+            Assert.Equal("4", Sitio.Sql("SELECT EstadoLegalizacionId FROM Legalizacion WHERE Id = " + legalizacion));
         }
     }
 }

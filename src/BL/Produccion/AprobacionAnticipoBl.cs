@@ -8,7 +8,7 @@ namespace BL.Produccion
     /// </summary>
     public class AprobacionAnticipoBl : AprobacionBl
     {
-        public AprobacionAnticipoBl(SesionModel sesion = null) : base(sesion, 7, 2, 3, 4, true) { }
+        public AprobacionAnticipoBl(SesionModel sesion = null) : base(sesion, 7, 2, 3, 4, "Anticipo") { }
 
         public Transaction Crear(AprobacionAnticipoCrearViewModel model) => Crear(model.PresupuestoId, model.Observaciones, model.AnticipoId);
 

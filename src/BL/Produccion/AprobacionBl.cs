@@ -5,7 +5,7 @@ using System.Data;
 namespace BL.Produccion
 {
     /// <summary>
-    /// Aprobación de un presupuesto (o de un anticipo suyo) por su jerarquía: la solicitud copia los grupos y usuarios de la jerarquía del tipo
+    /// Aprobación de un presupuesto (o de un anticipo o una legalización suya) por su jerarquía: la solicitud copia los grupos y usuarios de la jerarquía del tipo
     /// (la de la empresa, el cliente y el centro de costo del presupuesto, o la más general de la empresa); los grupos responden
     /// en orden, todos sus usuarios; un rechazo o la aprobación del último grupo cierran la solicitud y mueven el estado del presupuesto.
     /// </summary>
@@ -24,10 +24,10 @@ namespace BL.Produccion
 
         private readonly int _tipo;
         private readonly long _pendiente, _aprobado, _rechazado;
-        private readonly bool _anticipo;
+        private readonly string _entidad;
 
         /// <summary>Datos de la solicitud y de su presupuesto para las listas y los correos.</summary>
-        private const string Solicitud = @"SELECT a.Id, a.PresupuestoId, a.AnticipoId, v.VersionInterna, v.VersionExterna AS VersionPresupuesto, v.VersionExterna, tp.Nombre AS PresupuestoTipo, e.NombreComercial AS Empresa,
+        private const string Solicitud = @"SELECT a.Id, a.PresupuestoId, a.EntidadId AS AnticipoId, a.EntidadId AS LegalizacionId, v.VersionInterna, v.VersionExterna AS VersionPresupuesto, v.VersionExterna, tp.Nombre AS PresupuestoTipo, e.NombreComercial AS Empresa,
                 c.NombreComercial AS Cliente, ot.Referencia AS Producto, ot.Codigo AS OrdenTrabajo, ps.PrimerNombre || ' ' || ps.PrimerApellido AS EnviadoPor,
                 ps.Correo AS CorreoPersonal, NULL AS CorreoEmpresarial, to_char(a.FechaHora, 'DD/MM/YYYY HH24:MI') AS FechaHora,
                 CASE a.EstadoId WHEN 1 THEN 'Pendiente' WHEN 2 THEN 'Aprobada' ELSE 'Rechazada' END AS Estado, a.EstadoId
@@ -40,20 +40,21 @@ namespace BL.Produccion
         private const string Turno = "(SELECT MIN(Orden) FROM AprobacionGrupoUsuario WHERE AprobacionId = {0} AND EstadoId = 1)";
 
         /// <param name="tipo">GestionCustom.JerarquiaAprobacionTipo.</param>
-        /// <param name="pendiente">Estado del presupuesto (o del anticipo) mientras se aprueba; aprobado y rechazado, al terminar.</param>
-        protected AprobacionBl(SesionModel sesion, int tipo, long pendiente, long aprobado, long rechazado, bool anticipo = false) : base(sesion)
+        /// <param name="pendiente">Estado del presupuesto (o de la entidad) mientras se aprueba; aprobado y rechazado, al terminar.</param>
+        /// <param name="entidad">Tabla que se aprueba en vez del presupuesto (Anticipo, Legalizacion); su estado es Estado{entidad}Id.</param>
+        protected AprobacionBl(SesionModel sesion, int tipo, long pendiente, long aprobado, long rechazado, string entidad = null) : base(sesion)
         {
-            (_tipo, _pendiente, _aprobado, _rechazado, _anticipo) = (tipo, pendiente, aprobado, rechazado, anticipo);
+            (_tipo, _pendiente, _aprobado, _rechazado, _entidad) = (tipo, pendiente, aprobado, rechazado, entidad);
         }
 
         /// <summary>Crea la solicitud; Result es su Id.</summary>
-        protected Transaction Crear(long presupuestoId, string observaciones, long? anticipoId = null) =>
+        protected Transaction Crear(long presupuestoId, string observaciones, long? entidadId = null) =>
             Ejecutar(c =>
             {
                 using (var t = c.BeginTransaction())
                 {
                     if (c.ExecuteScalar<bool>(@"SELECT EXISTS (SELECT 1 FROM Aprobacion WHERE PresupuestoId = @presupuestoId AND JerarquiaAprobacionTipoId = @_tipo AND EstadoId = 1
-                            AND AnticipoId IS NOT DISTINCT FROM @anticipoId)", new { presupuestoId, _tipo, anticipoId }, t))
+                            AND EntidadId IS NOT DISTINCT FROM @entidadId)", new { presupuestoId, _tipo, entidadId }, t))
                         return new Transaction { Message = "El presupuesto ya tiene una solicitud de aprobación pendiente." };
                     var jerarquia = c.ExecuteScalar<long?>(@"SELECT j.Id FROM JerarquiaAprobacion j JOIN Presupuesto p ON p.Id = @presupuestoId AND p.EmpresaId = j.EmpresaId
                         WHERE j.JerarquiaAprobacionTipoId = @_tipo AND j.Estado AND (j.ClienteId IS NULL OR j.ClienteId = p.ClienteId)
@@ -61,12 +62,12 @@ namespace BL.Produccion
                         ORDER BY (j.ClienteId IS NOT NULL)::int + (j.CentroCostoId IS NOT NULL)::int DESC, j.Id LIMIT 1", new { presupuestoId, _tipo }, t);
                     if (jerarquia == null)
                         return new Transaction { Message = "No hay una jerarquía de aprobación para el presupuesto." };
-                    var id = c.ExecuteScalar<long>(@"INSERT INTO Aprobacion (JerarquiaAprobacionTipoId, PresupuestoId, AnticipoId, Observaciones, UsuarioId)
-                        VALUES (@_tipo, @presupuestoId, @anticipoId, @observaciones, @usuario) RETURNING Id", new { _tipo, presupuestoId, anticipoId, observaciones, usuario = _sesion.Id }, t);
+                    var id = c.ExecuteScalar<long>(@"INSERT INTO Aprobacion (JerarquiaAprobacionTipoId, PresupuestoId, EntidadId, Observaciones, UsuarioId)
+                        VALUES (@_tipo, @presupuestoId, @entidadId, @observaciones, @usuario) RETURNING Id", new { _tipo, presupuestoId, entidadId, observaciones, usuario = _sesion.Id }, t);
                     c.Execute(@"INSERT INTO AprobacionGrupoUsuario (AprobacionId, Orden, Grupo, UsuarioId) SELECT @id, g.Orden, g.Grupo, gu.UsuarioId
                         FROM JerarquiaAprobacionGrupo g JOIN JerarquiaAprobacionGrupoUsuario gu ON gu.JerarquiaAprobacionGrupoId = g.Id WHERE g.JerarquiaAprobacionId = @jerarquia",
                         new { id, jerarquia }, t);
-                    CambiarEstado(c, t, presupuestoId, anticipoId, _pendiente);
+                    CambiarEstado(c, t, presupuestoId, entidadId, _pendiente);
                     t.Commit();
                     return new Transaction { State = TransactionState.Ok, Message = "Solicitud de aprobación enviada.", Result = id };
                 }
@@ -86,7 +87,7 @@ namespace BL.Produccion
             {
                 using (var t = c.BeginTransaction())
                 {
-                    var aprobacion = c.QueryFirstOrDefault<(long Id, long PresupuestoId, long? AnticipoId)>(@"SELECT a.Id, a.PresupuestoId, a.AnticipoId FROM AprobacionGrupoUsuario g JOIN Aprobacion a ON a.Id = g.AprobacionId
+                    var aprobacion = c.QueryFirstOrDefault<(long Id, long PresupuestoId, long? EntidadId)>(@"SELECT a.Id, a.PresupuestoId, a.EntidadId FROM AprobacionGrupoUsuario g JOIN Aprobacion a ON a.Id = g.AprobacionId
                         WHERE g.Id = @grupoUsuarioId AND g.UsuarioId = @usuario AND g.EstadoId = 1 AND a.EstadoId = 1 AND a.JerarquiaAprobacionTipoId = @_tipo
                             AND g.Orden = " + string.Format(Turno, "a.Id"), new { grupoUsuarioId, usuario = _sesion.Id, _tipo }, t);
                     if (aprobacion.Id == 0)
@@ -101,7 +102,7 @@ namespace BL.Produccion
                     if (final != AprobacionStatus.Pendiente)
                     {
                         c.Execute("UPDATE Aprobacion SET EstadoId = @final WHERE Id = @Id", new { final = (int)final, aprobacion.Id }, t);
-                        CambiarEstado(c, t, aprobacion.PresupuestoId, aprobacion.AnticipoId, final == AprobacionStatus.Aprobada ? _aprobado : _rechazado);
+                        CambiarEstado(c, t, aprobacion.PresupuestoId, aprobacion.EntidadId, final == AprobacionStatus.Aprobada ? _aprobado : _rechazado);
                     }
                     t.Commit();
                     return new Transaction { State = TransactionState.Ok, Message = "Respuesta registrada.", Result = aprobacion.Id };
@@ -130,11 +131,11 @@ namespace BL.Produccion
                 WHERE g.AprobacionId = (SELECT MAX(Id) FROM Aprobacion WHERE PresupuestoId = @presupuestoId AND JerarquiaAprobacionTipoId = @_tipo)",
                 new { presupuestoId, _tipo });
 
-        private void CambiarEstado(IDbConnection c, IDbTransaction t, long presupuestoId, long? anticipoId, long estado)
+        private void CambiarEstado(IDbConnection c, IDbTransaction t, long presupuestoId, long? entidadId, long estado)
         {
-            if (_anticipo)
+            if (_entidad != null)
             {
-                c.Execute("UPDATE Anticipo SET EstadoAnticipoId = @estado WHERE Id = @anticipoId", new { estado, anticipoId }, t);
+                c.Execute("UPDATE " + _entidad + " SET Estado" + _entidad + "Id = @estado WHERE Id = @entidadId", new { estado, entidadId }, t);
                 return;
             }
             c.Execute("UPDATE Presupuesto SET EstadoPresupuestoId = @estado WHERE Id = @presupuestoId", new { estado, presupuestoId }, t);
