@@ -191,6 +191,7 @@ namespace SelraVia.Helpers
             try
             {
                 t.Result = SaveFile(archivo, carpeta);
+                t.State = TransactionState.SUCCESS;
             }
             catch (Exception e)
             {
