@@ -1,18 +1,5 @@
 -- Gestión: clientes y su asociación con las empresas del grupo.
--- Empresa es de las empresas (issue 6); aquí solo lo que los clientes leen, por si aún no está.
-CREATE TABLE IF NOT EXISTS Empresa (
-    Id bigserial PRIMARY KEY,
-    NombreComercial varchar(100) NOT NULL,
-    LogoPath varchar(300),
-    Estado boolean NOT NULL DEFAULT true
-);
--- Cargo es de las empresas (issue 6); los contactos de clientes toman su nombre.
-CREATE TABLE IF NOT EXISTS Cargo (
-    Id bigserial PRIMARY KEY,
-    Nombre varchar(45) NOT NULL,
-    Estado boolean NOT NULL DEFAULT true
-);
-
+-- Empresa, Cargo y EmpresaCentroCosto: db/06_gestion_empresas.sql.
 CREATE TABLE Cliente (
     Id bigserial PRIMARY KEY,
     NombreLegal varchar(100) NOT NULL,
@@ -84,14 +71,6 @@ CREATE TABLE GesBriefPregunta (
     TipoPreguntaBriefId bigint NOT NULL REFERENCES TipoPreguntaBrief (Id),
     Obligatorio boolean NOT NULL DEFAULT false,
     Opciones text
-);
-
--- Centros de costo de la empresa (issue 6); aquí solo lo que el plan de negocio lee, por si aún no está.
-CREATE TABLE IF NOT EXISTS EmpresaCentroCosto (
-    Id bigserial PRIMARY KEY,
-    EmpresaId bigint NOT NULL REFERENCES Empresa (Id),
-    Nombre varchar(100) NOT NULL,
-    Estado boolean NOT NULL DEFAULT true
 );
 
 -- Plan de negocio de cada cliente de la empresa: valor de cada mes de un año por centro de costo.

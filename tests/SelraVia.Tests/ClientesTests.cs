@@ -97,6 +97,8 @@ namespace SelraVia.Tests
             Exito((JObject)_sitio.Json(_sitio.Post("Gestion/Cliente/CambiarEstadoAsociaionClienteEmpresa", token, Campos("Id", asociacion["Id"], "Estado", "false"))));
             Assert.DoesNotContain(opciones("Gestion/Cliente/ListarPorEmpresa"), o => (string)o["Value"] == cliente);
 
+            Sitio.Sql("INSERT INTO ClienteProducto (ClienteId, Nombre) VALUES (" + cliente + ", 'Producto')");
+            Assert.Equal(1, (int)((JArray)_sitio.Json(_sitio.Post("Gestion/Cliente/ListarActivos", null, Campos()))["data"]).Single(o => (string)o["Id"] == cliente)["CantidadProductos"]);
             Assert.Contains(opciones("Gestion/Cliente/ListarOpciones"), o => (string)o["Value"] == cliente);
             Exito((JObject)_sitio.Json(_sitio.Post("Gestion/Cliente/CambiarEstado", token, Campos("Id", cliente, "Estado", "false"))));
             Assert.DoesNotContain(opciones("Gestion/Cliente/ListarOpciones"), o => (string)o["Value"] == cliente);

@@ -86,7 +86,8 @@ namespace BL.Gestion
         public Transaction ListarActivos<T>() =>
             Ejecutar(c =>
             {
-                var lista = c.Query<T>("SELECT Id, NombreComercial AS Nombre FROM Cliente WHERE Estado ORDER BY NombreComercial").ToList();
+                var lista = c.Query<T>(@"SELECT c.Id, c.NombreComercial AS Nombre, (SELECT COUNT(*) FROM ClienteProducto p
+                    WHERE p.ClienteId = c.Id AND p.Estado AND p.ProductoId IS NULL)::int AS CantidadProductos FROM Cliente c WHERE c.Estado ORDER BY c.NombreComercial").ToList();
                 return new Transaction { State = TransactionState.Ok, Result = lista, RecordsTotal = lista.Count };
             });
 
