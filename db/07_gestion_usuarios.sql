@@ -143,14 +143,16 @@ CREATE TABLE JerarquiaAprobacion (
     PorcentajeRentabilidad real,
     Estado boolean NOT NULL DEFAULT true
 );
+CREATE UNIQUE INDEX JerarquiaAprobacion_Unica ON JerarquiaAprobacion (JerarquiaAprobacionTipoId, EmpresaId, COALESCE(ClienteId, 0), COALESCE(CentroCostoId, 0));
 CREATE TABLE JerarquiaAprobacionGrupo (
     Id bigserial PRIMARY KEY,
-    JerarquiaAprobacionId bigint NOT NULL REFERENCES JerarquiaAprobacion (Id),
+    JerarquiaAprobacionId bigint NOT NULL REFERENCES JerarquiaAprobacion (Id) ON DELETE CASCADE,
     Orden int NOT NULL,
-    Grupo varchar(100) NOT NULL
+    Grupo varchar(100) NOT NULL,
+    PosicionRentabilidadId int
 );
 CREATE TABLE JerarquiaAprobacionGrupoUsuario (
-    JerarquiaAprobacionGrupoId bigint NOT NULL REFERENCES JerarquiaAprobacionGrupo (Id),
+    JerarquiaAprobacionGrupoId bigint NOT NULL REFERENCES JerarquiaAprobacionGrupo (Id) ON DELETE CASCADE,
     UsuarioId bigint NOT NULL REFERENCES Usuario (Id),
     PRIMARY KEY (JerarquiaAprobacionGrupoId, UsuarioId)
 );
