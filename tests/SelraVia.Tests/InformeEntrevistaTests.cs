@@ -94,7 +94,8 @@ namespace SelraVia.Tests
             var ot = Ot();
             Sitio.Sql("INSERT INTO UsuarioInformeReunion (UsuarioId, EmpresaId) VALUES (" + _c.Director + ", " + _c.Empresa + ")");
             Assert.Contains((JArray)Post("CargaAsistentesPredeterminados", "ordenTrabajoId", ot)["data"], a => (string)a["UsuarioId"] == _c.Director);
-            Assert.Contains((JArray)_sitio.Json(_sitio.Get(Ruta + "ListarUsuarios?filtro=Director"))["data"], u => (string)u["Id"] == _c.Director);
+            var apellido = Sitio.Sql("SELECT p.PrimerApellido FROM Persona p JOIN Usuario u ON u.PersonaId = p.Id WHERE u.Id = " + _c.Director);
+            Assert.Contains((JArray)_sitio.Json(_sitio.Get(Ruta + "ListarUsuarios?filtro=" + apellido))["data"], u => (string)u["Id"] == _c.Director);
             var subido = _sitio.Json(_sitio.PostArchivos(Ruta + "UploadFile", null, Campos(), ("file", "acta.pdf", "application/pdf", new byte[] { 1, 2 })));
             Assert.Equal("acta.pdf", (string)subido["data"]["OriginalName"]);
         }
