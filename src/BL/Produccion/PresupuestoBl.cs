@@ -128,9 +128,9 @@ namespace BL.Produccion
             ConsultarLista<T>(@"SELECT CAST(p.Id AS text) AS Value, p.Id || ' - ' || v.Referencia AS Text FROM Presupuesto p
                 JOIN " + Vigente + " v ON v.PresupuestoId = p.Id WHERE p.ClienteId = @id ORDER BY p.Id", new { id });
 
-        /// <summary>Valor externo (con impuestos) de la versión vigente.</summary>
+        /// <summary>Valor externo (con impuestos) de la versión vigente menos lo ya facturado (facturas registradas).</summary>
         public Transaction ConsultarValorPendienteFacturar(long id) =>
-            ConsultarValor(id, "SELECT COALESCE(SUM(i.CostoExterno), 0)");
+            Ejecutar(c => new Transaction { State = TransactionState.Ok, Result = c.ExecuteScalar<decimal>(FacturaClienteBl.Pendiente, new { PresupuestoId = id }) });
 
         /// <summary>Impuestos de los valores externos de la versión vigente.</summary>
         public Transaction ConsultarValorImpuestos(long id) =>

@@ -3,7 +3,6 @@
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.Web.Mvc;
-using FacturaPagoCliente = BL.Produccion.FacturaPagoCliente;
 using SelraVia.Helpers;
 
 
