@@ -95,6 +95,11 @@
                 modal.innerHTML = html;
                 iniciar(modal);
             });
+        } else if (e.target.matches('.agregar-item')) {
+            // Agrega al formulario los campos de un ítem más de la lista (hijos, distribución salarial).
+            var items = e.target.parentNode.querySelector('.items');
+            fetch(e.target.dataset.url + '?indice=' + items.children.length, { credentials: 'same-origin' }).then(function (r) { return r.text(); })
+                .then(function (html) { items.insertAdjacentHTML('beforeend', html); });
         } else if (tabla && e.target.matches('.cambiar-estado')) {
             var datos = new FormData();
             datos.append('__RequestVerificationToken', document.querySelector('[name=__RequestVerificationToken]').value);
