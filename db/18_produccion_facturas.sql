@@ -36,3 +36,65 @@ CREATE TABLE FacturaPagoCliente (
     UsuarioId bigint NOT NULL REFERENCES Usuario (Id),
     FechaHoraRegistro timestamp NOT NULL DEFAULT now()
 );
+
+-- Facturas (u otros documentos) de los proveedores sobre una orden de compra, con sus adjuntos.
+-- Estado: 1 Registrada (la orden queda Facturada pendiente por aprobar), 2 Cancelada.
+CREATE TABLE FacturaTipoDocumento (
+    Id bigserial PRIMARY KEY,
+    Nombre varchar(100) NOT NULL,
+    Estado boolean NOT NULL DEFAULT true
+);
+INSERT INTO FacturaTipoDocumento (Nombre) VALUES ('Factura'), ('Cuenta de cobro'), ('Documento equivalente');
+
+CREATE TABLE FacturaProveedor (
+    Id bigserial PRIMARY KEY,
+    OrdenCompraId bigint NOT NULL REFERENCES OrdenCompra (Id),
+    TipoDocumentoId bigint NOT NULL REFERENCES FacturaTipoDocumento (Id),
+    NumeroDocumento bigint NOT NULL,
+    FechaDocumento date NOT NULL,
+    FechaVencimiento date NOT NULL,
+    ValorDocumento numeric(18, 2) NOT NULL DEFAULT 0,
+    ImpuestoDocumento numeric(18, 2) NOT NULL DEFAULT 0,
+    ValorTotalDocumento numeric(18, 2) NOT NULL DEFAULT 0,
+    Volumen real NOT NULL DEFAULT 0,
+    Observacion varchar(1000),
+    AdjuntoComprimido varchar(500),
+    Estado int NOT NULL DEFAULT 1,
+    UsuarioId bigint NOT NULL REFERENCES Usuario (Id),
+    FechaHoraRegistro timestamp NOT NULL DEFAULT now()
+);
+CREATE UNIQUE INDEX FacturaProveedor_Numero ON FacturaProveedor (OrdenCompraId, TipoDocumentoId, NumeroDocumento) WHERE Estado = 1;
+
+CREATE TABLE FacturaProveedorAdjunto (
+    Id bigserial PRIMARY KEY,
+    FacturaProveedorId bigint NOT NULL REFERENCES FacturaProveedor (Id),
+    Nombre varchar(300) NOT NULL,
+    Ruta varchar(500) NOT NULL
+);
+
+-- Pagos a proveedores de sus facturas (con adjuntos); el pago deja la orden de compra Pagada y su cancelación la devuelve al estado que tenía.
+-- Estado: 1 Pagado, 2 Cancelado.
+CREATE TABLE FacturaPagoProveedor (
+    Id bigserial PRIMARY KEY,
+    FacturaProveedorId bigint NOT NULL REFERENCES FacturaProveedor (Id),
+    OrdenCompraId bigint NOT NULL REFERENCES OrdenCompra (Id),
+    EstadoOrdenAnteriorId bigint NOT NULL REFERENCES EstadoOrdenCompra (Id),
+    FechaPago date NOT NULL,
+    ImpuestoId bigint REFERENCES Impuesto (Id),
+    ValorDescuento numeric(18, 2) NOT NULL DEFAULT 0,
+    TotalPago numeric(18, 2) NOT NULL,
+    AdjuntoComprimido varchar(500),
+    Estado int NOT NULL DEFAULT 1,
+    Observacion varchar(1000),
+    UsuarioId bigint NOT NULL REFERENCES Usuario (Id),
+    FechaHoraRegistro timestamp NOT NULL DEFAULT now(),
+    UsuarioCancelacionId bigint REFERENCES Usuario (Id)
+);
+CREATE UNIQUE INDEX FacturaPagoProveedor_Factura ON FacturaPagoProveedor (FacturaProveedorId) WHERE Estado = 1;
+
+CREATE TABLE FacturaPagoProveedorAdjunto (
+    Id bigserial PRIMARY KEY,
+    FacturaPagoProveedorId bigint NOT NULL REFERENCES FacturaPagoProveedor (Id),
+    Nombre varchar(300) NOT NULL,
+    Ruta varchar(500) NOT NULL
+);

@@ -61,6 +61,13 @@ namespace BL.Produccion
                 LATERAL (SELECT COALESCE(SUM(SubTotal), 0) AS SubTotal, COALESCE(SUM(Costo), 0) AS Costo FROM (" + Valores + @") x) x
                 WHERE o.Id = @id", new { id });
 
+        /// <summary>Valores de la orden de compra (subtotal, impuestos, total y volumen) para registrar su factura.</summary>
+        public Transaction ConsultarValorDocumento<T>(long id) =>
+            ConsultarUno<T>(@"SELECT o.Id AS OrdenCompra, CAST(x.SubTotal AS float8) AS ValorDocumento, CAST(x.Costo - x.SubTotal AS float8) AS ImpuestoDocumento,
+                    CAST(x.Costo AS float8) AS ValorTotalDocumento, CAST(o.Volumen AS float8) AS Volumen
+                FROM OrdenCompra o, LATERAL (SELECT COALESCE(SUM(SubTotal), 0) AS SubTotal, COALESCE(SUM(Costo), 0) AS Costo FROM (" + Valores + @") x) x
+                WHERE o.Id = @id", new { id });
+
         /// <summary>Total de cada impuesto sobre los ítems y asociados de la orden de compra.</summary>
         public Transaction ListarImpuestoOrdenCompraFactura<T>(long id) =>
             Ejecutar(c =>

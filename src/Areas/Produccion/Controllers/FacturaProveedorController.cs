@@ -3,7 +3,6 @@ using System.Linq;
 using System.Web;
 using System.Web.Mvc;
 using BL.General;
-using SelraVia.Areas.Produccion.Filters;
 using SelraVia.Areas.Produccion.Models;
 using BL.Produccion;
 using BL.Gestion;

@@ -2,7 +2,6 @@ using SelraVia.Helpers;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.Web.Mvc;
-using FacturaPagoCliente = BL.Produccion.FacturaPagoCliente;
 
 namespace SelraVia.Areas.Produccion.Models
 {
