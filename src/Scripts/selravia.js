@@ -65,7 +65,7 @@
         var filas = Array.isArray(r) ? r : (r.data || []);
         select.innerHTML = (select.multiple ? '' : '<option value="' + (select.dataset.vacio || '') + '">Seleccione...</option>') + filas.map(function (f) {
             if ('Value' in f) return '<option value="' + f.Value + '">' + f.Text + '</option>';
-            return '<option value="' + f.Id + '">' + Object.keys(f).filter(function (k) { return k !== 'Id'; }).map(function (k) { return f[k]; }).join(' - ') + '</option>';
+            return '<option value="' + (select.dataset.clave ? f[select.dataset.clave] : f.Id) + '">' + Object.keys(f).filter(function (k) { return k !== 'Id'; }).map(function (k) { return f[k]; }).join(' - ') + '</option>';
         }).join('');
     }
 
@@ -154,6 +154,19 @@
             var i = input.form.querySelectorAll('[name$=".Name"]').length, lista = input.dataset.lista;
             ['Name', 'Path', 'OriginalName'].forEach(function (k) { input.insertAdjacentHTML('afterend', '<input type="hidden" name="' + lista + '[' + i + '].' + k + '" value="' + r.data[k] + '">'); });
             input.insertAdjacentHTML('afterend', ' <span>' + r.data.OriginalName + '</span>');
+        });
+    });
+
+    // [data-agregar]: su botón .agregar trae los campos de un elemento nuevo (data-agregar) y cambia __i__ por su posición (data-siguiente).
+    document.addEventListener('click', function (e) {
+        var caja = e.target.matches('.agregar') && e.target.closest('[data-agregar]');
+        if (!caja) return;
+        fetch(caja.dataset.agregar, { credentials: 'same-origin' }).then(function (r) { return r.text(); }).then(function (html) {
+            var div = document.createElement('div');
+            div.innerHTML = html.replace(/__i__/g, caja.dataset.siguiente);
+            caja.dataset.siguiente = +caja.dataset.siguiente + 1;
+            caja.insertBefore(div, e.target);
+            iniciar(div);
         });
     });
 
