@@ -64,7 +64,7 @@ namespace SelraVia.Areas.Reportes.Controllers
         public object ReporteEmpresasClientesFinal()
         {
             ApiTraficoBL blApi = new ApiTraficoBL(null);
-            Transaction transaction = blApi.EstadoPresupuesto<object>();
+            Transaction transaction = blApi.ReporteEmpresaClienteFinal<object>();
             if (transaction.State == TransactionState.Error) return new HttpStatusCodeResult(HttpStatusCode.InternalServerError, transaction.Message);
             var res = transaction.Result;
             return Json(res, JsonRequestBehavior.AllowGet);
