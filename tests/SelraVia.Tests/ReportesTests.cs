@@ -56,12 +56,12 @@ namespace SelraVia.Tests
                 _sitio.Pagina(ruta);
             var u = Sitio.Unico("G").Substring(2);
             var pg = Sitio.Sql("WITH p AS (INSERT INTO Pais (Nombre, Moneda, SimboloMonetario) VALUES ('P " + u + "', 'Peso', 'COP') RETURNING Id), " +
-                "a AS (INSERT INTO Area (UnidadNegocioId, Nombre) VALUES (" + _c.Unidad + ", 'Area') RETURNING Id), ca AS (INSERT INTO Cargo (Nombre, Descripcion, RolId) VALUES ('Cargo', 'd', 1) RETURNING Id), " +
+                "a AS (INSERT INTO Area (UnidadNegocioId, Nombre) VALUES (" + _c.Unidad + ", 'Area') RETURNING Id), ca AS (INSERT INTO Cargo (Nombre, Descripcion, RolId) VALUES ('Cargo " + u + "', 'd', 1) RETURNING Id), " +
                 "tc AS (INSERT INTO TipoContrato (Nombre, PaisId) SELECT 'Fijo', Id FROM p RETURNING Id), eps AS (INSERT INTO EntidadSalud (Nombre, ParPaisId) SELECT 'EPS " + u + "', Id FROM p RETURNING Id), " +
                 "pe AS (INSERT INTO Persona (PrimerNombre, PrimerApellido) VALUES ('Ana', '" + u + "') RETURNING Id), " +
                 "em AS (INSERT INTO Empleado (EmpresaId, PersonaId, EntidadSaludId, FechaIngreso, UnidadNegocioId, AreaId, CargoId, CorreoInstitucional, Extension, FechaPeriodoPrueba, TipoContratoId, ValorSalario, BonosAlimentacion) " +
                 "  SELECT " + _c.Empresa + ", pe.Id, eps.Id, '2020-01-01', " + _c.Unidad + ", a.Id, ca.Id, 'a@x.co', '1', '2020-03-01', tc.Id, 1000, 200 FROM pe, eps, a, ca, tc RETURNING Id), " +
-                "g AS (INSERT INTO PresupuestoGeneralGrupo (Nombre, Tipo) VALUES ('Nómina', 'Gasto') RETURNING Id), i AS (INSERT INTO PresupuestoGeneralItem (GrupoId, Nombre) SELECT Id, 'Salarios' FROM g RETURNING Id), " +
+                "g AS (INSERT INTO PresupuestoGeneralGrupo (Nombre, Tipo) VALUES ('Nómina " + u + "', 'Gasto') RETURNING Id), i AS (INSERT INTO PresupuestoGeneralItem (GrupoId, Nombre) SELECT Id, 'Salarios' FROM g RETURNING Id), " +
                 "pg AS (INSERT INTO PresupuestoGeneral (EmpresaId, Anio) VALUES (" + _c.Empresa + ", 2031) RETURNING Id), " +
                 "d AS (INSERT INTO PresupuestoGeneralDetalle (PresupuestoGeneralId, ItemId, ValorMes) SELECT pg.Id, i.Id, 500 FROM pg, i RETURNING 1) SELECT pg.Id FROM pg, em, d");
             JArray Datos(string accion) => (JArray)_sitio.Json(_sitio.Get("Reportes/Gestion/" + accion));
