@@ -162,9 +162,9 @@ namespace SelraVia.Tests
             var (empresa, _) = EmpresaConImpuesto();
             var cliente = ClientesTests.Cliente(_sitio);
             var r = "Gestion/EmpresaClienteTarifario/";
-            Assert.DoesNotContain("value=\"" + cliente + "\"", _sitio.Pagina(r + "Crear/" + empresa));
+            Assert.DoesNotContain("<option value=\"" + cliente + "\"", _sitio.Pagina(r + "Crear/" + empresa));
             Sitio.Sql("INSERT INTO EmpresaCliente (EmpresaId, ClienteId, Identificador) VALUES (" + empresa + ", " + cliente + ", 'A1')");
-            Assert.Contains("value=\"" + cliente + "\"", _sitio.Pagina(r + "Crear/" + empresa));
+            Assert.Contains("<option value=\"" + cliente + "\"", _sitio.Pagina(r + "Crear/" + empresa));
             Assert.Contains("Tarifa creada correctamente.", EnviarHtml(r + "Crear/" + empresa, Campos("ClienteId", cliente, "Nombre", "Fee mensual", "Tarifa", "1500000")));
             Assert.Contains("Ya existe una tarifa con ese nombre para el cliente en la empresa.",
                 EnviarHtml(r + "Crear/" + empresa, Campos("ClienteId", cliente, "Nombre", "FEE MENSUAL", "Tarifa", "1")));
