@@ -1,6 +1,3 @@
-using BL.Gestion.Logic.Comun;
-using BL.Gestion.Logic.Estado;
-using BL.Gestion.Logic.TipoStatusLogic;
 using System.ComponentModel.DataAnnotations;
 using System.Web;
 using System.Web.Mvc;
