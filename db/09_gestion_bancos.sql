@@ -1,13 +1,4 @@
 -- Gestión: bancos, las empresas que trabajan con ellos, sus productos, contactos y libros.
--- Empresa es de las empresas (issue 6); aquí solo lo que los bancos leen, por si aún no está (como en 10_gestion_clientes.sql).
-CREATE TABLE IF NOT EXISTS Empresa (
-    Id bigserial PRIMARY KEY,
-    NombreComercial varchar(100) NOT NULL,
-    LogoPath varchar(300),
-    Estado boolean NOT NULL DEFAULT true
-);
-ALTER TABLE Empresa ADD COLUMN IF NOT EXISTS Nit varchar(20);
-
 -- Archivos (imágenes) guardados en la base: SelraVia.Helpers.ArchivoModel.
 CREATE TABLE Archivo (
     Id bigserial PRIMARY KEY,

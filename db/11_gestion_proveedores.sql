@@ -1,8 +1,5 @@
 -- Gestión: proveedores, sus empresas, servicios, contactos, documentos legales y tarifas.
 
--- Empresa es de la issue 6 (db/06_*) y ya la crea db/10_*: aquí solo la columna que estas páginas leen, por si aún no está.
-ALTER TABLE Empresa ADD COLUMN IF NOT EXISTS PaisId bigint REFERENCES Pais (Id);
-
 CREATE TABLE Proveedor (
     Id bigserial PRIMARY KEY,
     NombreComercial varchar(200) NOT NULL,
