@@ -73,4 +73,57 @@ namespace SelraVia.Tests
             Assert.Equal(_c.Producto, (string)Datos("Productos?idCliente=" + _c.Cliente).Single()["Id"]);
         }
     }
+
+    /// <summary>Reportes de tráfico (órdenes, tareas, artes finales, solicitudes, bloqueos, cierres y reaperturas) y financieros, sobre una orden propia.</summary>
+    public class ReportesTraficoFinancierosTests : IClassFixture<ContextoPresupuesto>
+    {
+        private readonly Sitio _sitio = new Sitio();
+        private readonly ContextoPresupuesto _c;
+
+        public ReportesTraficoFinancierosTests(ContextoPresupuesto c) => _c = c;
+
+        private JArray Datos(string accion) => (JArray)_sitio.Json(_sitio.Get("Reportes/Trafico/" + accion));
+
+        [Fact]
+        public void TraficoMuestraOrdenesTareasArtesSolicitudesYCambiosDeEstado()
+        {
+            foreach (var pagina in new[] { "Menu", "ConsolidadoMisOrdenesTrabajo", "ConsolidadoOrdenTrabajoPorPersona", "ListaTareas", "EstadosPresupuestos", "ReporteArteFinal", "ReporteTrafico" })
+                _sitio.Pagina("Reportes/Trafico/" + pagina);
+            var u = Sitio.Unico("T").Substring(2);
+            var codigo = Sitio.Sql("SELECT Codigo FROM OrdenTrabajo WHERE Id = " + _c.Ot);
+            Sitio.Sql("WITH dt AS (INSERT INTO DepartamentoTrafico (Nombre) VALUES ('Dpto " + u + "') RETURNING Id), tt AS (INSERT INTO TipoTareaTrafico (Nombre, DepartamentoTraficoId) SELECT 'Arte', Id FROM dt RETURNING Id), " +
+                "t AS (INSERT INTO Tarea (OrdenTrabajoId, Numero, DepartamentoTraficoId, TipoId, Titulo, Descripcion, FechaEntrega, HoraEntrega, UsuarioCreacionId) SELECT " + _c.Ot + ", 'T" + u + "', dt.Id, tt.Id, 'Afiche', 'a', current_date, '10:00', 1 FROM dt, tt RETURNING Id), " +
+                "tu AS (INSERT INTO TareaUsuario (TareaId, UsuarioId, TipoAsignacionId) SELECT Id, " + _c.Director + ", 2 FROM t), pa AS (INSERT INTO TareaPiezaArte (TareaId, PiezaArteId, Cantidad) SELECT Id, 1, 2 FROM t) " +
+                "INSERT INTO Solicitud (Tipo, DepartamentoTraficoId, EstadoId, Titulo, UsuarioId) SELECT 'C', Id, 1, 'Solicitud " + u + "', 1 FROM dt");
+            var ot = Datos("ReporteOt").Single(f => (string)f["OrdenTrabajo"] == codigo);
+            Assert.Equal((1, 1, "Abierta"), ((int)ot["Tareas"], (int)ot["TareasPendientes"], (string)ot["Estado"]));
+            Assert.DoesNotContain(Datos("ReporteOt?FechaInicio=1999-01-01&FechaFin=1999-12-31"), f => (string)f["OrdenTrabajo"] == codigo);
+            Assert.StartsWith("Director", (string)Datos("ReporteTareaOt?Ot=" + codigo).Single()["Asignados"]);
+            Assert.Equal(2, (int)Datos("ReporteApi").Single(f => (string)f["Tarea"] == "T" + u)["Cantidad"]);
+            Assert.Equal("Pendiente", (string)Datos("ReporteTraficoFinal").Single(f => (string)f["Titulo"] == "Solicitud " + u)["Estado"]);
+
+            Assert.DoesNotContain(Datos("ReporteOtBloqueo"), f => (string)f["OrdenTrabajo"] == codigo);
+            _sitio.Get("Trafico/OrdenTrabajo/Bloqueo?ordentrabajoId=" + _c.Ot);
+            Assert.Contains(Datos("ReporteOtBloqueo"), f => (string)f["OrdenTrabajo"] == codigo);
+            _sitio.Get("Trafico/OrdenTrabajo/Bloqueo?ordentrabajoId=" + _c.Ot);
+            var cerrar = Sitio.Sql("SELECT Id FROM OrdenTrabajoRazon WHERE Nombre = 'Trabajo terminado'");
+            Assert.True((bool)_sitio.Json(_sitio.Post("Trafico/OrdenTrabajo/CambiarEstado", null, new System.Collections.Generic.Dictionary<string, string>
+                { ["OrdenTrabajoId"] = _c.Ot, ["RazonId"] = cerrar, ["Justificacion"] = "Entregado " + u }))["state"]);
+            Assert.Equal("Trabajo terminado", (string)Datos("ReporteOtBloqueoR").Single(f => (string)f["Justificacion"] == "Entregado " + u)["Razon"]);
+            Assert.DoesNotContain(Datos("ReporteOtBloqueoRR"), f => (string)f["OrdenTrabajo"] == codigo);
+        }
+
+        [Fact]
+        public void FinancierosOfrecenLosAniosFacturados()
+        {
+            foreach (var pagina in new[] { "Menu", "CuentasPorCobrar", "CuentasPorPagar", "InformeFacturacion" })
+                _sitio.Pagina("Reportes/Financieros/" + pagina);
+            Sitio.Sql("WITH p AS (INSERT INTO Presupuesto (EmpresaId, TipoPresupuestoId, ClasificacionPresupuestoId, CentroCostoId, ClienteId, OrdenTrabajoId, EstadoPresupuestoId, UsuarioId) " +
+                "VALUES (" + _c.Empresa + ", 3, 1, 1, " + _c.Cliente + ", " + _c.Ot + ", 8, 1) RETURNING Id) " +
+                "INSERT INTO FacturaCliente (PresupuestoId, NumeroFactura, FechaFactura, ValorFacturaSinIva, UsuarioId) SELECT Id, '" + Sitio.Unico("F") + "', '2033-05-10', 1000, 1 FROM p");
+            var html = _sitio.Pagina("Reportes/Financieros/UnoAUno");
+            Assert.Contains("<option value=\"2033\">2033</option>", html);
+            Assert.Contains("Reportes/Produccion/ReporteFacturacionUnoAUnoFinal", html);
+        }
+    }
 }

@@ -44,6 +44,11 @@ namespace BL.Produccion
             ConsultarLista<T>(@"SELECT CAST(i.Id AS text) AS Value, i.Nombre || ' (' || i.Porcentaje || ' %)' AS Text FROM Impuesto i
                 JOIN TipoImpuesto t ON t.Id = i.TipoImpuestoId WHERE i.Estado AND t.Sigla <> 'IVA' ORDER BY i.Nombre");
 
+        /// <summary>Años en que hay facturas a clientes registradas (filtro de los reportes financieros).</summary>
+        public Transaction ConsultarListaAnios<T>() =>
+            ConsultarLista<T>(@"SELECT DISTINCT CAST(EXTRACT(YEAR FROM FechaFactura) AS text) AS Value, CAST(EXTRACT(YEAR FROM FechaFactura) AS text) AS Text
+                FROM FacturaCliente WHERE Estado = 1 ORDER BY 1 DESC");
+
         public Transaction ConsultarDetalleImpuesto<T>(long id) =>
             ConsultarUno<T>("SELECT Id, Nombre, PaisId, CAST(TipoImpuestoId AS int) AS TipoImpuestoId, Porcentaje, Estado FROM Impuesto WHERE Id = @id", new { id });
 

@@ -121,6 +121,71 @@ namespace BL.Reportes
                 JOIN PresupuestoGeneralItem i ON i.Id = d.ItemId JOIN PresupuestoGeneralGrupo g ON g.Id = i.GrupoId
                 WHERE CAST(@id AS bigint) IS NULL OR pg.Id = @id GROUP BY pg.Id, e.NombreComercial, pg.Anio, g.Id, g.Tipo, g.Nombre" + (porItem ? ", i.Id, i.Nombre" : "") + " ORDER BY pg.Id, g.Id", new { id = idPresupuestoG });
 
+        // Tráfico (Reportes/Trafico): órdenes de trabajo, tareas, artes finales y solicitudes de tráfico del rango de creación.
+        private const string OrdenesSql = @"SELECT ot.Id AS ""Id"", ot.Codigo AS ""OrdenTrabajo"", e.NombreComercial AS ""Empresa"", un.Nombre AS ""UnidadNegocio"", c.NombreComercial AS ""Cliente"",
+                cp.Nombre AS ""Producto"", ot.Referencia AS ""Referencia"", pd.PrimerNombre || ' ' || pd.PrimerApellido AS ""Director"", pe.PrimerNombre || ' ' || pe.PrimerApellido AS ""Ejecutivo"",
+                CASE ot.EstadoId WHEN 1 THEN 'Abierta' WHEN 2 THEN 'Cerrada' ELSE 'Trasladada' END AS ""Estado"", CASE WHEN ot.Bloqueo = 1 THEN 'Sí' ELSE 'No' END AS ""Bloqueada"",
+                to_char(ot.FechaHoraCreacion, 'YYYY-MM-DD') AS ""FechaCreacion"", ot.DirectorId AS ""DirectorId"", ot.EjecutivoId AS ""EjecutivoId"", ot.UsuarioCreacionId AS ""UsuarioCreacionId""
+            FROM OrdenTrabajo ot JOIN Empresa e ON e.Id = ot.EmpresaId JOIN UnidadNegocio un ON un.Id = ot.UnidadNegocioId JOIN Cliente c ON c.Id = ot.ClienteId
+            JOIN ClienteProducto cp ON cp.Id = ot.ProductoId JOIN Usuario ud ON ud.Id = ot.DirectorId JOIN Persona pd ON pd.Id = ud.PersonaId
+            JOIN Usuario ue ON ue.Id = ot.EjecutivoId JOIN Persona pe ON pe.Id = ue.PersonaId";
+
+        private const string TareasSql = @"SELECT t.Id AS ""Id"", t.Numero AS ""Tarea"", ot.Codigo AS ""OrdenTrabajo"", c.NombreComercial AS ""Cliente"", d.Nombre AS ""Departamento"", tt.Nombre AS ""Tipo"",
+                t.Titulo AS ""Titulo"", to_char(t.FechaHoraCreacion, 'YYYY-MM-DD') AS ""FechaCreacion"", to_char(t.FechaEntrega, 'YYYY-MM-DD') AS ""FechaEntrega"",
+                CASE t.EstadoId WHEN 1 THEN 'Pendiente' WHEN 2 THEN 'Contestada' WHEN 3 THEN 'Cancelada' ELSE 'Finalizada' END AS ""Estado"",
+                (SELECT string_agg(p.PrimerNombre || ' ' || p.PrimerApellido, ', ' ORDER BY p.PrimerNombre) FROM TareaUsuario tu JOIN Usuario u ON u.Id = tu.UsuarioId JOIN Persona p ON p.Id = u.PersonaId
+                    WHERE tu.TareaId = t.Id AND tu.TipoAsignacionId = 1) AS ""Directores"",
+                (SELECT string_agg(p.PrimerNombre || ' ' || p.PrimerApellido, ', ' ORDER BY p.PrimerNombre) FROM TareaUsuario tu JOIN Usuario u ON u.Id = tu.UsuarioId JOIN Persona p ON p.Id = u.PersonaId
+                    WHERE tu.TareaId = t.Id AND tu.TipoAsignacionId = 2) AS ""Asignados""
+            FROM Tarea t JOIN OrdenTrabajo ot ON ot.Id = t.OrdenTrabajoId JOIN Cliente c ON c.Id = ot.ClienteId
+            JOIN DepartamentoTrafico d ON d.Id = t.DepartamentoTraficoId JOIN TipoTareaTrafico tt ON tt.Id = t.TipoId";
+
+        /// <summary>Órdenes de trabajo creadas en el rango, con sus tareas (pendientes) y sus presupuestos con los estados en que están.</summary>
+        public Transaction ReporteOT<T>(string fechaInicio, string fechaFin) =>
+            ConsultarLista<T>(OrdenesSql.Replace(@" FROM OrdenTrabajo ot", @", (SELECT COUNT(*) FROM Tarea t WHERE t.OrdenTrabajoId = ot.Id) AS ""Tareas"",
+                    (SELECT COUNT(*) FROM Tarea t WHERE t.OrdenTrabajoId = ot.Id AND t.EstadoId = 1) AS ""TareasPendientes"",
+                    (SELECT COUNT(*) FROM Presupuesto p WHERE p.OrdenTrabajoId = ot.Id) AS ""Presupuestos"",
+                    (SELECT string_agg(DISTINCT ep.Nombre, ', ') FROM Presupuesto p JOIN EstadoPresupuesto ep ON ep.Id = p.EstadoPresupuestoId WHERE p.OrdenTrabajoId = ot.Id) AS ""EstadosPresupuesto""
+                FROM OrdenTrabajo ot") + " WHERE CAST(ot.FechaHoraCreacion AS date) BETWEEN @desde AND @hasta ORDER BY ot.Codigo", Rango(fechaInicio, fechaFin));
+
+        /// <summary>Órdenes de trabajo bloqueadas, creadas en el rango.</summary>
+        public Transaction ReporteOtBloqueo<T>(string fechaInicio, string fechaFin) =>
+            ConsultarLista<T>(OrdenesSql + " WHERE ot.Bloqueo = 1 AND CAST(ot.FechaHoraCreacion AS date) BETWEEN @desde AND @hasta ORDER BY ot.Codigo", Rango(fechaInicio, fechaFin));
+
+        /// <summary>Cierres de órdenes de trabajo del rango, con la razón (tipo 0) y la justificación.</summary>
+        public Transaction ReporteOtBloqueoR<T>(string fechaInicio, string fechaFin) => CambiosEstado<T>(0, fechaInicio, fechaFin);
+
+        /// <summary>Reaperturas de órdenes de trabajo del rango, con la razón (tipo 1) y la justificación.</summary>
+        public Transaction ReporteOtBloqueoRR<T>(string fechaInicio, string fechaFin) => CambiosEstado<T>(1, fechaInicio, fechaFin);
+
+        private static Transaction CambiosEstado<T>(int tipo, string fechaInicio, string fechaFin) =>
+            ConsultarLista<T>(OrdenesSql.Replace(@" FROM OrdenTrabajo ot", @", r.Nombre AS ""Razon"", ce.Justificacion AS ""Justificacion"", to_char(ce.FechaHora, 'YYYY-MM-DD HH24:MI') AS ""FechaCambio"",
+                    pu.PrimerNombre || ' ' || pu.PrimerApellido AS ""UsuarioCambio""
+                FROM OrdenTrabajoCambioEstado ce JOIN OrdenTrabajoRazon r ON r.Id = ce.RazonId JOIN Usuario uu ON uu.Id = ce.UsuarioId JOIN Persona pu ON pu.Id = uu.PersonaId
+                JOIN OrdenTrabajo ot ON ot.Id = ce.OrdenTrabajoId") + " WHERE r.Tipo = @tipo AND CAST(ce.FechaHora AS date) BETWEEN @desde AND @hasta ORDER BY ce.FechaHora",
+                new { tipo, desde = Fecha(fechaInicio) ?? new DateTime(1900, 1, 1), hasta = Fecha(fechaFin) ?? new DateTime(2999, 12, 31) });
+
+        /// <summary>Tareas de una orden de trabajo (por código o Id; sin ella, todas), con sus directores y asignados.</summary>
+        public Transaction ReporteTareaXOt<T>(string ot) =>
+            ConsultarLista<T>(TareasSql + " WHERE CAST(@ot AS text) IS NULL OR lower(ot.Codigo) = lower(@ot) OR CAST(ot.Id AS text) = @ot ORDER BY t.FechaEntrega, t.Id",
+                new { ot = string.IsNullOrWhiteSpace(ot) ? null : ot.Trim() });
+
+        /// <summary>Piezas de arte (artes finales) de las tareas creadas en el rango, con su cantidad.</summary>
+        public Transaction ReporteArtesFinales<T>(string fechaInicio, string fechaFin) =>
+            ConsultarLista<T>(TareasSql.Replace(@" FROM Tarea t", @", pa.Nombre AS ""PiezaArte"", tp.Cantidad AS ""Cantidad"" FROM Tarea t JOIN TareaPiezaArte tp ON tp.TareaId = t.Id JOIN PiezaArte pa ON pa.Id = tp.PiezaArteId")
+                + " WHERE CAST(t.FechaHoraCreacion AS date) BETWEEN @desde AND @hasta ORDER BY t.Id, pa.Nombre", Rango(fechaInicio, fechaFin));
+
+        /// <summary>Solicitudes de tráfico (del cliente y pendientes) creadas en el rango, con sus responsables y su último status.</summary>
+        public Transaction ReporteTraficoFinal<T>(string fechaInicio, string fechaFin) =>
+            ConsultarLista<T>(@"SELECT s.Id AS ""Id"", CASE s.Tipo WHEN 'C' THEN 'Cliente' ELSE 'Pendiente' END AS ""Tipo"", d.Nombre AS ""Departamento"", g.Nombre AS ""Grupo"",
+                    s.Titulo AS ""Titulo"", se.Nombre AS ""Estado"", to_char(s.FechaEntrega, 'YYYY-MM-DD') AS ""FechaEntrega"", to_char(s.FechaCreacion, 'YYYY-MM-DD') AS ""FechaCreacion"",
+                    p.PrimerNombre || ' ' || p.PrimerApellido AS ""Solicitante"",
+                    (SELECT string_agg(pr.PrimerNombre || ' ' || pr.PrimerApellido, ', ' ORDER BY pr.PrimerNombre) FROM SolicitudResponsable r JOIN Persona pr ON pr.Id = r.PersonaId WHERE r.SolicitudId = s.Id) AS ""Responsables"",
+                    (SELECT st.Status FROM SolicitudStatus st WHERE st.SolicitudId = s.Id ORDER BY st.Id DESC LIMIT 1) AS ""UltimoStatus""
+                FROM Solicitud s JOIN DepartamentoTrafico d ON d.Id = s.DepartamentoTraficoId LEFT JOIN SolicitudGrupo g ON g.Id = s.GrupoId
+                JOIN SolicitudEstado se ON se.Id = s.EstadoId JOIN Usuario u ON u.Id = s.UsuarioId JOIN Persona p ON p.Id = u.PersonaId
+                WHERE CAST(s.FechaCreacion AS date) BETWEEN @desde AND @hasta ORDER BY s.Id", Rango(fechaInicio, fechaFin));
+
         private static object Rango(string fechaInicio, string fechaFin) =>
             new { desde = Fecha(fechaInicio) ?? new DateTime(1900, 1, 1), hasta = Fecha(fechaFin) ?? new DateTime(2999, 12, 31) };
 

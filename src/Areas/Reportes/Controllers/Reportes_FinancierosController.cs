@@ -6,16 +6,12 @@ using BL.Produccion;
 using PPE.Utils;
 using SelraVia.Areas.Parametrizacion.Models;
 using SelraVia.Areas.Produccion.Models;
-using SelraVia.Areas.Produccion.ViewModel;
 using SelraVia.Areas.Reportes.Models;
 using SelraVia.Areas.Trafico;
 using SelraVia.Helpers;
 using BL.Trafico;
 using SelraVia.Areas.Trafico.Models;
-using SelraVia.Areas.Trafico.ViewModel;
 using BL.HorasHombre;
-using SelraVia.Util;
-using SelraVia.Areas.Seguridad.Models;
 
 namespace SelraVia.Areas.Reportes.Controllers
 {

@@ -1,7 +1,7 @@
 using System.Web;
 using System.Web.Mvc;
 using BL.Reportes;
-using SelraVia.Filters;
+using PPE.Utils;
 
 namespace SelraVia.Areas.Reportes.Controllers
 {
