@@ -1,6 +1,6 @@
 using System;
 using System.Web;
-using System.Web.ModelBinding;
+using System.Web.Mvc;
 
 namespace SelraVia.Common
 {
