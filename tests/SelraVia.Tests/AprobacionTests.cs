@@ -121,5 +121,49 @@ namespace SelraVia.Tests
             Assert.True((bool)Responder(_sitio, "AprobacionLegalizacion", presupuesto, 3)["state"]);
             Assert.Equal("4", Sitio.Sql("SELECT EstadoLegalizacionId FROM Legalizacion WHERE Id = " + legalizacion));
         }
+
+        [Fact]
+        public void FacturaProveedorAprobadaFacturaLaOrdenYRechazadaLaDevuelve()
+        {
+            Jerarquia(5);
+            var presupuesto = Presupuesto(3);
+            var numero = DateTime.Now.Ticks % 1000000000;
+            var oc = Sitio.Sql("WITH pr AS (INSERT INTO Proveedor (NombreComercial, NombreLegal, Nit, ParPaisId, ParDepartamentoId, ParCiudadId, Direccion, Telefono, Correo, " +
+                "FechaConstitucion, CorreoGerente) SELECT 'Prov', 'Prov', '" + numero + "', d.PaisId, d.Id, ci.Id, 'Calle', '555', 'p@x.co', '2020', 'g@x.co' " +
+                "FROM Ciudad ci JOIN Departamento d ON d.Id = ci.DepartamentoId LIMIT 1 RETURNING Id) INSERT INTO OrdenCompra (PresupuestoId, PresupuestoVersionId, ProveedorId, " +
+                "FormaPagoOrdenId, FechaEntrega, FechaRadicacion, FechaVigenciaInicial, FechaVigenciaFinal, LugarEntrega, Observacion, UsuarioId) SELECT " + presupuesto +
+                ", v.Id, pr.Id, 1, now(), now(), now(), now(), 'Bodega', 'OC', 1 FROM pr, PresupuestoVersion v WHERE v.PresupuestoId = " + presupuesto + " RETURNING Id").Split('\n')[0];
+            string Factura(long n) => Sitio.Sql("INSERT INTO FacturaProveedor (OrdenCompraId, TipoDocumentoId, NumeroDocumento, FechaDocumento, FechaVencimiento, ValorTotalDocumento, UsuarioId) " +
+                "VALUES (" + oc + ", 1, " + n + ", current_date, current_date, 7340, 1) RETURNING Id").Split('\n')[0];
+            JObject Solicitar(string id, string observaciones) => _sitio.Enviar("Produccion/AprobacionFacturaProveedor/Crear/" + presupuesto + "?facturaProveedorId=" + id,
+                new Dictionary<string, string> { ["PresupuestoId"] = presupuesto, ["FacturaProveedorId"] = id, ["Observaciones"] = observaciones });
+            JObject Responder(Sitio sitio, long n, int status)
+            {
+                var clave = (string)sitio.Listar("Produccion/AprobacionFacturaProveedor/Listar", n.ToString()).First(f => (int)f["EstadoId"] == 1)["AprobacionPresupuestoGrupoUsuarioId"];
+                return sitio.Enviar("Produccion/AprobacionFacturaProveedor/Responder/" + clave, new Dictionary<string, string>
+                    { ["AprobacionPresupuestoGrupoUsuarioId"] = clave, ["AprobacionStatusId"] = status.ToString(), ["Observaciones"] = "Revisada" });
+            }
+            string EstadoOrden() => Sitio.Sql("SELECT EstadoOrdenCompraId FROM OrdenCompra WHERE Id = " + oc);
+
+            var factura = Factura(numero);
+            Assert.Equal("Debes diligenciar el formulario correctamente.", (string)Solicitar(factura, "")["message"]);
+            Assert.True((bool)Solicitar(factura, "Revisar")["state"]);
+            Assert.Equal("3", EstadoOrden());
+            Assert.Equal(oc, (string)_sitio.Listar("Produccion/AprobacionFacturaProveedor/Listar", numero.ToString()).First()["OrdenCompra"]);
+            Assert.True((bool)Responder(_sitio, numero, 2)["state"]);
+            var correos = Directory.GetFiles("../../../../../src/App_Data/Mail").Length;
+            Assert.True((bool)Responder(new Sitio(_aprobador, "Clave123*"), numero, 2)["state"]);
+            Assert.Equal("4", EstadoOrden());
+            Assert.True(Directory.GetFiles("../../../../../src/App_Data/Mail").Length > correos);
+            var jerarquia = (JArray)_sitio.Json(_sitio.Post("Produccion/AprobacionFacturaProveedor/ListarJerarquia", null,
+                new Dictionary<string, string> { ["facturaId"] = factura, ["length"] = "0" }))["data"];
+            Assert.Equal(new[] { 2, 2 }, jerarquia.Select(g => (int)g["GrupoUsuarioStatusId"]));
+            Assert.Contains("Jerarquía de aprobación de la factura", _sitio.Pagina("Produccion/AprobacionFacturaProveedor/ListarJerarquia/" + factura));
+
+            // Otra factura de la orden, rechazada: la orden vuelve a Registrada.
+            Assert.True((bool)Solicitar(Factura(numero + 1), "Revisar")["state"]);
+            Assert.True((bool)Responder(_sitio, numero + 1, 3)["state"]);
+            Assert.Equal("1", EstadoOrden());
+        }
     }
 }

@@ -27,7 +27,9 @@ namespace BL.Produccion
         private readonly string _entidad;
 
         /// <summary>Datos de la solicitud y de su presupuesto para las listas y los correos.</summary>
-        private const string Solicitud = @"SELECT a.Id, a.PresupuestoId, a.EntidadId AS AnticipoId, a.EntidadId AS LegalizacionId, v.VersionInterna, v.VersionExterna AS VersionPresupuesto, v.VersionExterna, tp.Nombre AS PresupuestoTipo, e.NombreComercial AS Empresa,
+        protected virtual string Solicitud => SolicitudPresupuesto;
+
+        private const string SolicitudPresupuesto = @"SELECT a.Id, a.PresupuestoId, a.EntidadId, a.EntidadId AS AnticipoId, a.EntidadId AS LegalizacionId, v.VersionInterna, v.VersionExterna AS VersionPresupuesto, v.VersionExterna, tp.Nombre AS PresupuestoTipo, e.NombreComercial AS Empresa,
                 c.NombreComercial AS Cliente, ot.Referencia AS Producto, ot.Codigo AS OrdenTrabajo, ps.PrimerNombre || ' ' || ps.PrimerApellido AS EnviadoPor,
                 ps.Correo AS CorreoPersonal, NULL AS CorreoEmpresarial, to_char(a.FechaHora, 'DD/MM/YYYY HH24:MI') AS FechaHora,
                 CASE a.EstadoId WHEN 1 THEN 'Pendiente' WHEN 2 THEN 'Aprobada' ELSE 'Rechazada' END AS Estado, a.EstadoId
@@ -119,19 +121,19 @@ namespace BL.Produccion
                 FROM AprobacionGrupoUsuario g JOIN Usuario u ON u.Id = g.UsuarioId JOIN Persona p ON p.Id = u.PersonaId
                 WHERE g.AprobacionId = @id AND g.EstadoId = 1 AND g.Orden = " + string.Format(Turno, "@id"), new { id });
 
-        public Transaction Consultar<T>(long id) => ConsultarUno<T>(Solicitud + " WHERE a.Id = @id", new { id });
+        public Transaction Consultar<T>(long id) => ConsultarUno<T>("SELECT * FROM (" + Solicitud + ") s WHERE s.Id = @id", new { id });
 
-        /// <summary>Las respuestas de la última solicitud del presupuesto, por grupo.</summary>
+        /// <summary>Las respuestas de la última solicitud del presupuesto (o de la entidad), por grupo.</summary>
         public Transaction ListarJerarquia<T>(long presupuestoId, RequestDT request) =>
             Paginar<T>(request, @"SELECT g.Orden, g.Grupo, p.PrimerNombre || ' ' || p.PrimerApellido AS Persona,
                     (SELECT CASE WHEN bool_or(o.EstadoId = 3) THEN 3 WHEN bool_and(o.EstadoId = 2) THEN 2 ELSE 1 END FROM AprobacionGrupoUsuario o
                         WHERE o.AprobacionId = g.AprobacionId AND o.Orden = g.Orden) AS GrupoStatusId,
                     g.EstadoId AS GrupoUsuarioStatusId, g.Observacion, to_char(g.FechaHoraRespuesta, 'DD/MM/YYYY HH24:MI') AS FechaHoraRespuesta
                 FROM AprobacionGrupoUsuario g JOIN Usuario u ON u.Id = g.UsuarioId JOIN Persona p ON p.Id = u.PersonaId
-                WHERE g.AprobacionId = (SELECT MAX(Id) FROM Aprobacion WHERE PresupuestoId = @presupuestoId AND JerarquiaAprobacionTipoId = @_tipo)",
+                WHERE g.AprobacionId = (SELECT MAX(Id) FROM Aprobacion WHERE " + (_entidad == null ? "PresupuestoId" : "EntidadId") + @" = @presupuestoId AND JerarquiaAprobacionTipoId = @_tipo)",
                 new { presupuestoId, _tipo });
 
-        private void CambiarEstado(IDbConnection c, IDbTransaction t, long presupuestoId, long? entidadId, long estado)
+        protected virtual void CambiarEstado(IDbConnection c, IDbTransaction t, long presupuestoId, long? entidadId, long estado)
         {
             if (_entidad != null)
             {
