@@ -29,8 +29,11 @@
                 if (tabla.dataset.clave) f.Id = f[tabla.dataset.clave]; // data-clave: la columna que hace de Id de la fila
                 var editar = tabla.dataset.editar ? '<td><a class="abrir" href="' + tabla.dataset.editar + '/' + f.Id + '">Editar</a>' : '<td>';
                 editar += (tabla.dataset.menu ? ' <a href="' + tabla.dataset.menu + '/' + f.Id + '">Menú</a>' : '') + '</td>';
-                // Otras acciones por fila (data-acciones: acciones de data-base, con el Id en la ruta o tras un 'param=').
-                if (tabla.dataset.acciones) editar += '<td>' + tabla.dataset.acciones.split(' ').map(function (a) { return '<a class="abrir" href="' + tabla.dataset.base + a + (a.indexOf('=') < 0 ? '/' : '') + f.Id + '">' + a.split('?')[0] + '</a>'; }).join(' ') + '</td>';
+                // Otras acciones por fila (data-acciones: acciones de data-base, con el Id en la ruta o tras un 'param=', o con {Campo} de la fila).
+                if (tabla.dataset.acciones) editar += '<td>' + tabla.dataset.acciones.split(' ').map(function (a) {
+                    var ruta = /\{\w+\}/.test(a) ? a.replace(/\{(\w+)\}/g, function (m, k) { return encodeURIComponent(f[k]); }) : a + (a.indexOf('=') < 0 ? '/' : '') + f.Id;
+                    return '<a class="abrir" href="' + tabla.dataset.base + ruta + '">' + a.split('?')[0].replace(/\/\{\w+\}/g, '') + '</a>';
+                }).join(' ') + '</td>';
                 var estado = tabla.dataset.estado ? '<td><button type="button" class="cambiar-estado" data-id="' + f.Id + '" data-estado="' + !(f.Estado === true || f.Estado === 'Activo') + '">Cambiar estado</button></td>' : '';
                 var defecto = tabla.dataset.defecto ? '<td><button type="button" class="por-defecto" data-id="' + f.Id + '">Por defecto</button></td>' : '';
                 // data-ver: una o más direcciones (separadas por espacio) con sus textos en data-ver-texto (separados por |).
@@ -151,7 +154,7 @@
         datos.append('file', input.files[0]);
         post(input.dataset.subir, datos).then(function (r) {
             if (!r.state) { alert(r.message); return; }
-            var i = input.form.querySelectorAll('[name$=".Name"]').length, lista = input.dataset.lista;
+            var lista = input.dataset.lista, i = input.form.querySelectorAll('[name^="' + lista + '["][name$=".Name"]').length;
             ['Name', 'Path', 'OriginalName'].forEach(function (k) { input.insertAdjacentHTML('afterend', '<input type="hidden" name="' + lista + '[' + i + '].' + k + '" value="' + r.data[k] + '">'); });
             input.insertAdjacentHTML('afterend', ' <span>' + r.data.OriginalName + '</span>');
         });

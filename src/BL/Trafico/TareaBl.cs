@@ -139,7 +139,7 @@ namespace BL.Trafico
             responsables == null || responsables.Count == 0 || asignados == null || asignados.Count == 0
                 ? "Debes escoger al menos un director y un asignado." : null;
 
-        private void GuardarDetalle(IDbConnection c, IDbTransaction tx, long tareaId, List<long> responsables, List<long> asignados,
+        internal static void GuardarDetalle(IDbConnection c, IDbTransaction tx, long tareaId, List<long> responsables, List<long> asignados,
             List<SelraVia.Helpers.FileP> archivos, IEnumerable<TareaPiezaArteViewModel> piezas)
         {
             c.Execute("INSERT INTO TareaUsuario (TareaId, UsuarioId, TipoAsignacionId) VALUES (@tareaId, @u, @tipo) ON CONFLICT DO NOTHING",
@@ -152,7 +152,7 @@ namespace BL.Trafico
         }
 
         /// <summary>Inserta la tarea en una orden abierta; su número es el código de la orden y el consecutivo de sus tareas.</summary>
-        private static long Insertar(IDbConnection c, IDbTransaction tx, object datos) =>
+        internal static long Insertar(IDbConnection c, IDbTransaction tx, object datos) =>
             c.QuerySingleOrDefault<long?>(@"INSERT INTO Tarea (OrdenTrabajoId, TareaOrigenId, Numero, TipoCreacionId, DepartamentoTraficoId, TipoId, Titulo, Descripcion,
                     FechaEntrega, HoraEntrega, PresupuestoId, UsuarioCreacionId)
                 SELECT ot.Id, @TareaOrigenId, ot.Codigo || '-' || ((SELECT COUNT(*) FROM Tarea x WHERE x.OrdenTrabajoId = ot.Id) + 1), @TipoCreacionId,
