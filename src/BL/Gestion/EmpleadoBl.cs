@@ -152,7 +152,7 @@ namespace BL.Gestion
         /// <summary>
         /// La persona del empleado: la que trae PersonaId, o la de ese documento, se actualiza; si no hay, se crea.
         /// </summary>
-        private static long GuardarPersona(IDbConnection c, IDbTransaction tx, CrearEmpleadoDatosBasicosViewModel d)
+        internal static long GuardarPersona(IDbConnection c, IDbTransaction tx, CrearEmpleadoDatosBasicosViewModel d)
         {
             var id = d.PersonaId ?? c.ExecuteScalar<long?>("SELECT Id FROM Persona WHERE Documento = @Documento", new { d.Documento }, tx);
             var p = new DynamicParameters(new

@@ -1,5 +1,6 @@
 using BL.General;
 using BL.Gestion;
+using BL.Parametrizacion;
 using BL.Reportes;
 using PPE.Utils;
 using SelraVia.Areas.Gestion.Models;

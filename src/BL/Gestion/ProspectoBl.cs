@@ -1,0 +1,97 @@
+using Dapper;
+using PPE.Utils;
+using SelraVia.Areas.Gestion.Models;
+using System.Linq;
+
+namespace BL.Gestion
+{
+    /// <summary>
+    /// Prospectos (candidatos) de una empresa: la persona, el cargo y el salario que se le ofrecen y su costo para la compañía.
+    /// </summary>
+    public class ProspectoBl : BaseBl
+    {
+        private const string Duplicado = "Ya existe un prospecto con ese documento en la empresa.";
+
+        public ProspectoBl(SesionModel sesion = null) : base(sesion) { }
+
+        /// <summary>Aportes y costos (seguridad social, parafiscales y deducciones): columnas con el nombre de su propiedad.</summary>
+        private static readonly string[] Aportes = typeof(CrearProspectoSeguridadSocialViewModel).GetProperties().Select(p => p.Name).Where(n => n != "EmpresaId")
+            .Concat(typeof(CrearProspectoDeduccionViewModel).GetProperties().Select(p => p.Name)).ToArray();
+
+        private static readonly string[] Columnas = new[] { "EmpresaId", "PersonaId", "UnidadNegocioId", "AreaId", "CargoId", "TipoContratoId", "ModalidadPagoId",
+            "ValorSalario", "ValorBeneficioNoPrestacional", "BonosAlimentacion", "Otros", "AuxilioTransporte", "ObservacionesSalario", "EmpresaSalarioId",
+            "UnidadNegocioSalarioId", "PorcentajeSalario" }.Concat(Aportes).ToArray();
+
+        private const string Salario = @"CAST(pr.ValorSalario::bigint AS text) AS ValorSalario, CAST(pr.ValorBeneficioNoPrestacional::bigint AS text) AS ValorBeneficioNoPrestacional,
+            CAST(pr.BonosAlimentacion::bigint AS text) AS BonosAlimentacion, CAST(pr.Otros::bigint AS text) AS Otros, CAST(pr.AuxilioTransporte::bigint AS text) AS AuxilioTransporte";
+
+        public Transaction Listar<T>(long empresaId, RequestDT request) =>
+            Paginar<T>(request, @"SELECT pr.Id, concat_ws(' ', p.PrimerNombre, p.SegundoNombre, p.PrimerApellido, p.SegundoApellido) AS Nombre, sx.Nombre AS Sexo,
+                td.Nombre AS TipoDocumento, p.Documento, p.Telefonos AS Telefono, p.Celulares AS Celular, c.Nombre AS Cargo, m.Nombre AS ModalidadPago,
+                CAST(pr.ValorSalario::bigint AS text) AS Salario
+                FROM Prospecto pr JOIN Persona p ON p.Id = pr.PersonaId LEFT JOIN Sexo sx ON sx.Id = p.SexoId LEFT JOIN TipoDocumento td ON td.Id = p.TipoDocumentoId
+                JOIN Cargo c ON c.Id = pr.CargoId JOIN ModalidadPago m ON m.Id = pr.ModalidadPagoId WHERE pr.EmpresaId = @empresaId", new { empresaId });
+
+        /// <summary>
+        /// Crea la persona (o actualiza la de ese documento, como en EmpleadoBl) y su prospecto en la empresa.
+        /// </summary>
+        public Transaction Crear(CrearProspectoViewModel model) =>
+            Ejecutar(c =>
+            {
+                using (var tx = c.BeginTransaction())
+                {
+                    var persona = new CrearEmpleadoDatosBasicosViewModel();
+                    foreach (var propiedad in typeof(CrearEmpleadoDatosBasicosViewModel).GetProperties())
+                        propiedad.SetValue(persona, typeof(CrearProspectoDatosBasicosViewModel).GetProperty(propiedad.Name).GetValue(model.DatosBasicos));
+                    var il = model.InformacionLaboral;
+                    var s = model.InformacionSalarial;
+                    var p = new DynamicParameters(new
+                    {
+                        model.EmpresaId, PersonaId = EmpleadoBl.GuardarPersona(c, tx, persona), il.UnidadNegocioId, il.AreaId, il.CargoId, il.TipoContratoId, il.ModalidadPagoId,
+                        ValorSalario = Numero(s.ValorSalario), ValorBeneficioNoPrestacional = Numero(s.ValorBeneficioPrestacional), BonosAlimentacion = Numero(s.BonosAlimentacion),
+                        Otros = Numero(s.Otros), AuxilioTransporte = Numero(s.AuxilioTransporte), s.ObservacionesSalario,
+                        EmpresaSalarioId = s.EmpresaSalarioId == 0 ? (long?)null : s.EmpresaSalarioId,
+                        UnidadNegocioSalarioId = s.UnidadNegocioSalarioId == 0 ? (long?)null : s.UnidadNegocioSalarioId, PorcentajeSalario = Numero(s.PorcentajeSalario)
+                    });
+                    foreach (var seccion in new object[] { model.SeguridadSocial, model.ProspectoDeduccion })
+                        foreach (var propiedad in seccion.GetType().GetProperties().Where(x => Aportes.Contains(x.Name)))
+                            p.Add(propiedad.Name, propiedad.GetValue(seccion));
+                    var id = c.ExecuteScalar<long>("INSERT INTO Prospecto (" + string.Join(", ", Columnas) + ") VALUES (" +
+                        string.Join(", ", Columnas.Select(x => "@" + x)) + ") RETURNING Id", p, tx);
+                    tx.Commit();
+                    return new Transaction { State = TransactionState.Ok, Message = "Prospecto creado correctamente.", Result = id };
+                }
+            }, Duplicado);
+
+        private static decimal? Numero(string valor) => string.IsNullOrWhiteSpace(valor) ? (decimal?)null : decimal.Parse(valor, System.Globalization.CultureInfo.InvariantCulture);
+
+        public Transaction Ver<T>(long id) =>
+            ConsultarUno<T>("SELECT " + Salario + ", " + string.Join(", ", Aportes.Select(a => "pr." + a)) + " FROM Prospecto pr WHERE pr.Id = @id", new { id });
+
+        public Transaction ConsultarEdicion<T>(long id) =>
+            ConsultarUno<T>(@"SELECT pr.Id, pr.PersonaId, p.PrimerNombre, p.SegundoNombre, p.PrimerApellido, p.SegundoApellido, pr.ModalidadPagoId, " + Salario + @", pr.Estado
+                FROM Prospecto pr JOIN Persona p ON p.Id = pr.PersonaId WHERE pr.Id = @id", new { id });
+
+        /// <summary>Cambia los nombres de la persona del prospecto, su modalidad de pago, su salario y su estado.</summary>
+        public Transaction Editar(EditarProspectoViewModel model) =>
+            Ejecutar(c =>
+            {
+                using (var tx = c.BeginTransaction())
+                {
+                    var p = new
+                    {
+                        model.Id, model.PrimerNombre, model.SegundoNombre, model.PrimerApellido, model.SegundoApellido, model.ModalidadPagoId,
+                        ValorSalario = Numero(model.ValorSalario), ValorBeneficioNoPrestacional = Numero(model.ValorBeneficioNoPrestacional),
+                        BonosAlimentacion = Numero(model.BonosAlimentacion), Otros = Numero(model.Otros), AuxilioTransporte = Numero(model.AuxilioTransporte), model.Estado
+                    };
+                    if (c.Execute(@"UPDATE Prospecto SET ModalidadPagoId = @ModalidadPagoId, ValorSalario = @ValorSalario, ValorBeneficioNoPrestacional = @ValorBeneficioNoPrestacional,
+                        BonosAlimentacion = @BonosAlimentacion, Otros = @Otros, AuxilioTransporte = @AuxilioTransporte, Estado = @Estado WHERE Id = @Id", p, tx) == 0)
+                        return new Transaction { Message = "El registro no existe." };
+                    c.Execute(@"UPDATE Persona SET PrimerNombre = @PrimerNombre, SegundoNombre = @SegundoNombre, PrimerApellido = @PrimerApellido,
+                        SegundoApellido = @SegundoApellido WHERE Id = (SELECT PersonaId FROM Prospecto WHERE Id = @Id)", p, tx);
+                    tx.Commit();
+                    return new Transaction { State = TransactionState.Ok, Message = "Prospecto editado correctamente." };
+                }
+            });
+    }
+}
