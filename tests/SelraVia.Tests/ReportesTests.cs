@@ -73,4 +73,83 @@ namespace SelraVia.Tests
             Assert.Equal(_c.Producto, (string)Datos("Productos?idCliente=" + _c.Cliente).Single()["Id"]);
         }
     }
+
+    /// <summary>Reportes de producción: presupuestos facturados, órdenes de compra con sus facturas de proveedor y anticipos con su legalización.</summary>
+    public class ReportesProduccionTests : IClassFixture<ContextoOrdenes>
+    {
+        private readonly Sitio _sitio = new Sitio();
+        private readonly ContextoOrdenes _c;
+
+        public ReportesProduccionTests(ContextoOrdenes c) => _c = c;
+
+        private JArray Datos(string accion) => (JArray)_sitio.Json(_sitio.Get("Reportes/Produccion/" + accion));
+
+        [Fact]
+        public void PresupuestoFacturadoSaleEnEstadosRentabilidadItemsYFacturacion()
+        {
+            var p = _c.Presupuesto();
+            Sitio.Sql("UPDATE PresupuestoItem SET ValorUnitarioExterno = 2000 WHERE Id = " + p[1]);
+            foreach (var ruta in new[] { "Menu", "EstadosPresupuestos", "ReportePPTO?idPpto=" + p[0] + "&version=1" })
+                _sitio.Pagina("Reportes/Produccion/" + ruta);
+            var numero = Sitio.Unico("FR");
+            var r = _sitio.Enviar("Produccion/FacturaCliente/Crear", new System.Collections.Generic.Dictionary<string, string>
+            {
+                ["EmpresaId"] = _c.Empresa, ["ClienteId"] = _c.Cliente, ["ProductoId"] = _c.Producto, ["OrdenTrabajoId"] = _c.Ot, ["PresupuestoId"] = p[0].ToString(),
+                ["NumeroFactura"] = numero, ["FechaFactura"] = "15/03/2026", ["ValorFacturaSinIva"] = "5000", ["ValorIvaFactura"] = "950", ["Archivo"] = "temp/factura.pdf"
+            });
+            Assert.True((bool)r["state"], (string)r["message"]);
+
+            var estado = Datos("ReporteEstadosPresupuestoFinal").Single(f => (long)f["Presupuesto"] == p[0]);
+            Assert.Equal((12000m, 5950m, 6050m, "Parcialmente facturado"), ((decimal)estado["ValorPresupuesto"], (decimal)estado["Facturado"], (decimal)estado["PendienteFacturar"], (string)estado["Estado"]));
+            Assert.Equal(4600m, (decimal)Datos("ReporteEstadoPresupuestoFinal").Single(f => (long)f["Presupuesto"] == p[0])["RentabilidadBruta"]);
+            Assert.Contains(Datos("ReporteEstadosOtPPTOFinal?Ot=" + _c.Ot), f => (long)f["Presupuesto"] == p[0]);
+            Assert.Equal(new[] { 12000m, 0, 0 }, Datos("ReportePPTOFinal?idPpto=" + p[0] + "&version=1").Select(f => (decimal)f["Total"]));
+            Assert.Equal(7140m, (decimal)Datos("ReportePPTOInternoFinal?idPpto=" + p[0] + "&version=1")[0]["Total"]);
+            Assert.Equal("Pendiente por ordenar", (string)Datos("ReporteEstadosPresupuestoProveedorFinal").First(f => (long)f["Presupuesto"] == p[0])["EstadoOrden"]);
+
+            var rango = "?FechaInicio=2026-03-01&FechaFin=2026-03-31";
+            Assert.Equal(5950m, (decimal)Datos("ReporteFacturacionListado" + rango + "&cliente=" + _c.Cliente).Single()["Saldo"]);
+            Assert.Empty(Datos("ReporteFacturacionListado?FechaInicio=2026-04-01&cliente=" + _c.Cliente));
+            Assert.Contains(Datos("ReporteCuentasporCobrar" + rango), f => (string)f["Factura"] == numero);
+            var cliente = Sitio.Sql("SELECT NombreComercial FROM Cliente WHERE Id = " + _c.Cliente);
+            Assert.Equal(5950m, (decimal)Datos("ReporteFacturacionCliente" + rango).Single(f => (string)f["Cliente"] == cliente)["Total"]);
+            Assert.Equal(numero, (string)Datos("ReporteFacturaPptoObcFinal").Single(f => (long)f["Presupuesto"]["Presupuesto"] == p[0])["Facturas"].Single()["Factura"]);
+        }
+
+        [Fact]
+        public void OrdenDeCompraYAnticipoSiguenSuFacturaPagoYLegalizacion()
+        {
+            var p = _c.Presupuesto();
+            var oc = Sitio.Sql("INSERT INTO OrdenCompra (PresupuestoId, PresupuestoVersionId, ProveedorId, FormaPagoOrdenId, FechaEntrega, FechaRadicacion, FechaVigenciaInicial, " +
+                "FechaVigenciaFinal, LugarEntrega, Observacion, UsuarioId) SELECT " + p[0] + ", Id, " + _c.ProveedorA + ", 1, now(), now(), now(), now(), 'Bodega', 'OC', 1 " +
+                "FROM PresupuestoVersion WHERE PresupuestoId = " + p[0] + " RETURNING Id").Split('\n')[0];
+            Sitio.Sql("UPDATE PresupuestoItem SET OrdenCompraId = " + oc + " WHERE Id = " + p[1]);
+            _sitio.Pagina("Reportes/Produccion/ReporteFacturasProveedorPendientesxLlegar");
+            Assert.Equal(7140m, (decimal)Datos("ReporteFacturasProveedorPendientesxLlegarFinal").Single(f => (string)f["OrdenCompra"] == oc)["Valor"]);
+            var factura = Sitio.Sql("INSERT INTO FacturaProveedor (OrdenCompraId, TipoDocumentoId, NumeroDocumento, FechaDocumento, FechaVencimiento, ValorTotalDocumento, UsuarioId) " +
+                "VALUES (" + oc + ", 1, 77, '2026-03-05', '2026-04-05', 7140, 1) RETURNING Id").Split('\n')[0];
+            Sitio.Sql("UPDATE OrdenCompra SET EstadoOrdenCompraId = 3 WHERE Id = " + oc);
+            bool En(string accion) => Datos(accion).Any(f => (string)f["Id"] == factura);
+            Assert.True(En("ReporteFacturasProveedorPendientesxAprobarFinal") && En("ReporteFacturacionProveedor?FechaInicio=2026-03-01") && !En("ReporteFacturasProveedorPendientesxPagarFinal"));
+            Assert.DoesNotContain(Datos("ReporteFacturasProveedorPendientesxLlegarFinal"), f => (string)f["OrdenCompra"] == oc);
+            Sitio.Sql("UPDATE OrdenCompra SET EstadoOrdenCompraId = 4 WHERE Id = " + oc);
+            Assert.True(En("ReporteFacturasProveedorPendientesxPagarFinal") && En("ReporteFacturasProveedorPendientesxPagarTemporal") && !En("ReporteFacturasProveedorPagadasFinal"));
+            Sitio.Sql("INSERT INTO FacturaPagoProveedor (FacturaProveedorId, OrdenCompraId, EstadoOrdenAnteriorId, FechaPago, TotalPago, UsuarioId) VALUES (" + factura + ", " + oc + ", 4, '2026-03-20', 7140, 1)");
+            Assert.True(En("ReporteFacturasProveedorPagadasFinal") && !En("ReporteFacturasProveedorPendientesxPagarTemporal"));
+
+            Sitio.Sql("INSERT INTO TipoAnticipo (Nombre) VALUES ('Anticipo de compra') ON CONFLICT DO NOTHING; INSERT INTO TipoPago (Nombre) VALUES ('Transferencia') ON CONFLICT DO NOTHING");
+            var anticipo = Sitio.Sql("WITH a AS (INSERT INTO Anticipo (PresupuestoId, PresupuestoVersionId, TipoAnticipoId, TipoPagoId, FechaAnticipo, FechaLegalizacionAnticipo, Razones, " +
+                "EstadoAnticipoId, UsuarioId, TotalDesembolsado) SELECT " + p[0] + ", MAX(v.Id), MIN(ta.Id), MIN(tp.Id), '2026-03-02', '2026-03-30', 'Compras', 5, 1, 3000 " +
+                "FROM PresupuestoVersion v, TipoAnticipo ta, TipoPago tp WHERE v.PresupuestoId = " + p[0] + " RETURNING Id), " +
+                "d AS (INSERT INTO AnticipoDetalle (AnticipoId, PresupuestoItemId, ValorAnticipo, ValorImpuestos) SELECT Id, " + p[1] + ", 2800, 200 FROM a), " +
+                "l AS (INSERT INTO Legalizacion (AnticipoId, UsuarioId) SELECT Id, 1 FROM a RETURNING Id) " +
+                "INSERT INTO LegalizacionItem (LegalizacionId, Concepto, ValorItem, Total, FechaFactura, NumeroFactura, Nit, Beneficiario, Telefono, CiudadId, Direccion) " +
+                "SELECT l.Id, 'Cables', 1000, 1000, '2026-03-07', 'F-1', '900', 'Ferretería', '555', MIN(ci.Id), 'Calle' FROM l, Ciudad ci GROUP BY l.Id RETURNING (SELECT Id FROM a)").Split('\n')[0];
+            _sitio.Pagina("Reportes/Produccion/ReporteAnticipoLegalizacion");
+            var fila = Datos("ReporteAnticipoLegalizacionReFinal").Single(f => (string)f["Anticipo"] == anticipo);
+            Assert.Equal((3000m, 1000m, 2000m, "Registrada"), ((decimal)fila["ValorAnticipo"], (decimal)fila["Legalizado"], (decimal)fila["Saldo"], (string)fila["EstadoLegalizacion"]));
+            Assert.Contains(Datos("ReporteAnticipoLegalizacionFinalObj?FechaInicio=2026-03-02&FechaFin=2026-03-02"), f => (string)f["Anticipo"] == anticipo);
+            Assert.Contains(Datos("ReporteAnticipoLegalizacionFinal"), f => (string)f["Anticipo"] == anticipo);
+        }
+    }
 }

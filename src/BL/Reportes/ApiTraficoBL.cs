@@ -12,6 +12,203 @@ namespace BL.Reportes
     {
         public ApiTraficoBL(SesionModel sesion = null) : base(sesion) { }
 
+        // ---- Producción (Reportes/Produccion): presupuestos, facturación a clientes, facturas de proveedores, anticipos y legalizaciones. ----
+
+        /// <summary>Cada presupuesto con su versión vigente, estado, valor externo (con impuestos), lo facturado y lo pendiente por facturar.</summary>
+        private static readonly string PresupuestoSql = @"SELECT p.Id AS ""Presupuesto"", vv.VersionInterna AS ""VersionInterna"", vv.VersionExterna AS ""VersionExterna"", vv.Referencia AS ""Referencia"",
+                e.NombreComercial AS ""Empresa"", c.NombreComercial AS ""Cliente"", ot.Codigo AS ""OrdenTrabajo"", ep.Nombre AS ""Estado"",
+                to_char(p.FechaHoraCreacion, 'YYYY-MM-DD') AS ""FechaCreacion"", t.SubTotalExterno AS ""ValorSinImpuestos"", t.TotalCostoExterno AS ""ValorPresupuesto"",
+                fa.Facturado AS ""Facturado"", t.TotalCostoExterno - fa.Facturado AS ""PendienteFacturar"", fa.Pagado AS ""Pagado""{0}
+            FROM Presupuesto p JOIN " + BL.Produccion.PresupuestoBl.Vigente + @" vv ON vv.PresupuestoId = p.Id JOIN EstadoPresupuesto ep ON ep.Id = p.EstadoPresupuestoId
+            JOIN Empresa e ON e.Id = p.EmpresaId JOIN Cliente c ON c.Id = p.ClienteId JOIN OrdenTrabajo ot ON ot.Id = p.OrdenTrabajoId,
+            LATERAL (" + BL.Produccion.PresupuestoHistoricoBl.Rentabilidad + BL.Produccion.PresupuestoBl.Totales.Replace("{0}", "").Replace("@versionId", "vv.Id") + @") t) t,
+            LATERAL (SELECT COALESCE(SUM(f.ValorFacturaSinIva + f.ValorIvaFactura), 0) AS Facturado,
+                COALESCE(SUM((SELECT SUM(pg.ValorPagado) FROM FacturaPagoCliente pg WHERE pg.FacturaClienteId = f.Id AND pg.Estado = 1)), 0) AS Pagado
+                FROM FacturaCliente f WHERE f.PresupuestoId = p.Id AND f.Estado = 1) fa ";
+
+        private const string RangoPresupuesto = "WHERE CAST(p.FechaHoraCreacion AS date) BETWEEN @desde AND @hasta ORDER BY p.Id";
+
+        /// <summary>Estado y valores de cada presupuesto creado en el rango.</summary>
+        public Transaction ReporteEstadoPresupuesto<T>(string fechaInicio, string fechaFin) =>
+            ConsultarLista<T>(string.Format(PresupuestoSql, "") + RangoPresupuesto, Rango(fechaInicio, fechaFin));
+
+        /// <summary>Estado, valores y rentabilidad (costos internos, asociados, comisión, factoring) de cada presupuesto creado en el rango.</summary>
+        public Transaction ReporteEstadoPresupuestoFinal<T>(string fechaInicio, string fechaFin) =>
+            ConsultarLista<T>(string.Format(PresupuestoSql, @", t.TotalCostoInterno AS ""CostoInterno"", t.SubTotalAsociados AS ""CostoAsociados"", t.ValorComision AS ""Comision"",
+                t.RentabilidadBruta AS ""RentabilidadBruta"", t.RentabilidadNeta AS ""RentabilidadNeta"", round(CAST(t.PorcentajeUtilidadComercial AS numeric), 2) AS ""PorcentajeUtilidadComercial""") + RangoPresupuesto,
+                Rango(fechaInicio, fechaFin));
+
+        /// <summary>Presupuestos de una orden de trabajo (por su código o su Id; sin ella, de todas).</summary>
+        public Transaction ReporteEstadoOtPPTO<T>(string ot) =>
+            ConsultarLista<T>(string.Format(PresupuestoSql, "") + "WHERE CAST(@ot AS text) IS NULL OR ot.Codigo = @ot OR CAST(ot.Id AS text) = @ot ORDER BY p.Id",
+                new { ot = string.IsNullOrWhiteSpace(ot) ? null : ot.Trim() });
+
+        /// <summary>Ítems y asociados (versión vigente) de los presupuestos creados en el rango, con su proveedor, costo interno y la orden que los ordenó.</summary>
+        public Transaction ReporteEstadoPresupuestoProveedor<T>(string fechaInicio, string fechaFin) =>
+            ConsultarLista<T>(@"SELECT p.Id AS ""Presupuesto"", v.Referencia AS ""Referencia"", ep.Nombre AS ""Estado"", i.Tipo AS ""Tipo"", i.Nombre AS ""Item"", pr.NombreComercial AS ""Proveedor"",
+                    i.Costo AS ""CostoInterno"", COALESCE('OC ' || i.OrdenCompraId, 'OP ' || i.OrdenProduccionId) AS ""Orden"",
+                    COALESCE(eoc.Nombre, eop.Nombre, 'Pendiente por ordenar') AS ""EstadoOrden""
+                FROM Presupuesto p JOIN " + BL.Produccion.PresupuestoBl.Vigente + @" v ON v.PresupuestoId = p.Id JOIN EstadoPresupuesto ep ON ep.Id = p.EstadoPresupuestoId
+                JOIN (SELECT PresupuestoVersionId, Orden, 0 AS Sub, 'Ítem' AS Tipo, Nombre, ProveedorId, CostoInterno AS Costo, OrdenCompraId, OrdenProduccionId FROM PresupuestoItemValor
+                      UNION ALL SELECT it.PresupuestoVersionId, it.Orden, a.Orden, 'Asociado', a.Nombre, a.ProveedorId, a.Costo, a.OrdenCompraId, a.OrdenProduccionId
+                      FROM PresupuestoItemAsociadoValor a JOIN PresupuestoItem it ON it.Id = a.PresupuestoItemId) i ON i.PresupuestoVersionId = v.Id
+                LEFT JOIN Proveedor pr ON pr.Id = i.ProveedorId
+                LEFT JOIN OrdenCompra oc ON oc.Id = i.OrdenCompraId LEFT JOIN EstadoOrdenCompra eoc ON eoc.Id = oc.EstadoOrdenCompraId
+                LEFT JOIN OrdenProduccion op ON op.Id = i.OrdenProduccionId LEFT JOIN EstadoOrdenProduccion eop ON eop.Id = op.EstadoOrdenProduccionId
+                WHERE CAST(p.FechaHoraCreacion AS date) BETWEEN @desde AND @hasta ORDER BY p.Id, i.Orden, i.Sub", Rango(fechaInicio, fechaFin));
+
+        /// <summary>Ítems de una versión de un presupuesto, con los valores que ve el cliente (versión externa) o los internos (versión interna).</summary>
+        private static Transaction ItemsVersion<T>(long idPpto, long version, bool interno) =>
+            ConsultarLista<T>(@"SELECT p.Id AS ""Presupuesto"", v.VersionInterna AS ""VersionInterna"", v.VersionExterna AS ""VersionExterna"", v.Referencia AS ""Referencia"",
+                    i.Orden AS ""Orden"", i.Grupo AS ""Grupo"", i.Nombre AS ""Item"", " + (interno
+                    ? @"i.DescripcionInterna AS ""Descripcion"", pr.NombreComercial AS ""Proveedor"", i.Dias AS ""Dias"", i.Cantidad AS ""Cantidad"", i.ValorUnitarioInterno AS ""ValorUnitario"",
+                    i.SubTotalInterno AS ""SubTotal"", i.CostoInterno AS ""Total"", i.TotalCostoAsociados AS ""CostoAsociados"""
+                    : @"i.DescripcionExterna AS ""Descripcion"", i.Dias AS ""Dias"", i.Cantidad AS ""Cantidad"", i.ValorUnitarioExterno AS ""ValorUnitario"",
+                    i.SubTotalExterno AS ""SubTotal"", i.CostoExterno AS ""Total""") + @"
+                FROM Presupuesto p JOIN (SELECT DISTINCT ON (PresupuestoId) * FROM PresupuestoVersion WHERE PresupuestoId = @idPpto AND " + (interno ? "VersionInterna" : "VersionExterna") + @" = @version
+                    ORDER BY PresupuestoId, Id DESC) v ON v.PresupuestoId = p.Id
+                JOIN PresupuestoItemValor i ON i.PresupuestoVersionId = v.Id LEFT JOIN Proveedor pr ON pr.Id = i.ProveedorId ORDER BY i.Orden", new { idPpto, version });
+
+        public Transaction ReportePPTOExternoProveedorFinal<T>(long idPpto, long version) => ItemsVersion<T>(idPpto, version, false);
+
+        public Transaction ReportePPTOInternoFinal<T>(long idPpto, long version) => ItemsVersion<T>(idPpto, version, true);
+
+        /// <summary>Ítems de todas las versiones de un presupuesto (o de una versión, por su Id).</summary>
+        public Transaction ReporteHistoricoItems<T>(long? idPresupuesto, long? proPresupuestoVersion) =>
+            ConsultarLista<T>(@"SELECT v.PresupuestoId AS ""Presupuesto"", v.Id AS ""PresupuestoVersionId"", v.VersionInterna AS ""VersionInterna"", v.VersionExterna AS ""VersionExterna"",
+                    to_char(v.FechaHoraCreacion, 'YYYY-MM-DD HH24:MI') AS ""FechaVersion"", i.Orden AS ""Orden"", i.Nombre AS ""Item"", pr.NombreComercial AS ""Proveedor"",
+                    i.CostoInterno AS ""CostoInterno"", i.CostoExterno AS ""CostoExterno""
+                FROM PresupuestoVersion v JOIN PresupuestoItemValor i ON i.PresupuestoVersionId = v.Id LEFT JOIN Proveedor pr ON pr.Id = i.ProveedorId
+                WHERE (CAST(@idPresupuesto AS bigint) IS NULL OR v.PresupuestoId = @idPresupuesto) AND (CAST(@proPresupuestoVersion AS bigint) IS NULL OR v.Id = @proPresupuestoVersion)
+                ORDER BY v.PresupuestoId, v.Id, i.Orden", new { idPresupuesto, proPresupuestoVersion });
+
+        /// <summary>Cada cambio guardado en el histórico de un presupuesto (de todos sin id): versión, encabezado, estado, usuario y fecha.</summary>
+        public Transaction ReporteHistoricoPresupuesto<T>(long? idPresupuesto) =>
+            ConsultarLista<T>(@"SELECT h.PresupuestoId AS ""Presupuesto"", h.VersionInterna AS ""VersionInterna"", h.VersionExterna AS ""VersionExterna"", h.Referencia AS ""Referencia"",
+                    to_char(h.VigenciaInicial, 'YYYY-MM-DD') AS ""VigenciaInicial"", to_char(h.VigenciaFinal, 'YYYY-MM-DD') AS ""VigenciaFinal"", h.Observaciones AS ""Observaciones"",
+                    e.Nombre AS ""Estado"", u.UserName AS ""Usuario"", to_char(h.FechaHora, 'YYYY-MM-DD HH24:MI') AS ""FechaHora""
+                FROM PresupuestoHistorico h JOIN EstadoPresupuesto e ON e.Id = h.EstadoPresupuestoId JOIN Usuario u ON u.Id = h.UsuarioId
+                WHERE CAST(@idPresupuesto AS bigint) IS NULL OR h.PresupuestoId = @idPresupuesto ORDER BY h.PresupuestoId, h.Id", new { idPresupuesto });
+
+        /// <summary>Facturas registradas a clientes con su presupuesto, pagos, retenciones y saldo; {0} filtra.</summary>
+        private const string FacturaClienteSql = @"SELECT f.Id AS ""Id"", f.NumeroFactura AS ""Factura"", to_char(f.FechaFactura, 'YYYY-MM-DD') AS ""FechaFactura"", p.Id AS ""Presupuesto"",
+                e.NombreComercial AS ""Empresa"", c.NombreComercial AS ""Cliente"", ot.Codigo AS ""OrdenTrabajo"", f.ValorFacturaSinIva AS ""Valor"", f.ValorIvaFactura AS ""Iva"",
+                f.ValorFacturaSinIva + f.ValorIvaFactura AS ""Total"", pg.Pagado AS ""Pagado"", pg.Retenciones AS ""Retenciones"",
+                f.ValorFacturaSinIva + f.ValorIvaFactura - pg.Pagado - pg.Retenciones AS ""Saldo"", CURRENT_DATE - f.FechaFactura AS ""Dias""
+            FROM FacturaCliente f JOIN Presupuesto p ON p.Id = f.PresupuestoId JOIN Empresa e ON e.Id = p.EmpresaId JOIN Cliente c ON c.Id = p.ClienteId
+            JOIN OrdenTrabajo ot ON ot.Id = p.OrdenTrabajoId,
+            LATERAL (SELECT COALESCE(SUM(ValorPagado), 0) AS Pagado, COALESCE(SUM(ValorRetencion), 0) AS Retenciones FROM FacturaPagoCliente WHERE FacturaClienteId = f.Id AND Estado = 1) pg
+            WHERE f.Estado = 1 AND f.FechaFactura BETWEEN @desde AND @hasta {0} ORDER BY f.FechaFactura, f.Id";
+
+        /// <summary>Facturas a clientes del rango.</summary>
+        public Transaction ReporteFacturacion<T>(string fechaInicio, string fechaFin) => ConsultarLista<T>(string.Format(FacturaClienteSql, ""), Rango(fechaInicio, fechaFin));
+
+        /// <summary>Facturas a clientes del rango de un cliente y de una empresa del grupo (cada filtro, por Id; vacío, todos).</summary>
+        public Transaction ReporteFacturacionListado<T>(string fechaInicio, string fechaFin, string cliente, string grupo)
+        {
+            return ConsultarLista<T>(string.Format(FacturaClienteSql, "AND (CAST(@cliente AS bigint) IS NULL OR p.ClienteId = @cliente) AND (CAST(@grupo AS bigint) IS NULL OR p.EmpresaId = @grupo)"),
+                new { desde = Fecha(fechaInicio) ?? new DateTime(1900, 1, 1), hasta = Fecha(fechaFin) ?? new DateTime(2999, 12, 31), cliente = long.TryParse(cliente, out var c) ? c : (long?)null, grupo = long.TryParse(grupo, out var g) ? g : (long?)null });
+        }
+
+        /// <summary>Facturas a clientes del rango con saldo por cobrar.</summary>
+        public Transaction ReporteCuentasporCobrar<T>(string fechaInicio, string fechaFin) =>
+            ConsultarLista<T>(string.Format(FacturaClienteSql, "AND f.ValorFacturaSinIva + f.ValorIvaFactura - pg.Pagado - pg.Retenciones > 0"), Rango(fechaInicio, fechaFin));
+
+        private const string FacturacionAgrupada = @"SELECT {0}, COUNT(*) AS ""Facturas"", SUM(""Valor"") AS ""Valor"", SUM(""Iva"") AS ""Iva"", SUM(""Total"") AS ""Total"",
+                SUM(""Pagado"") AS ""Pagado"", SUM(""Saldo"") AS ""Saldo"" FROM ({1}) f GROUP BY {2} ORDER BY {2}";
+
+        /// <summary>Facturación del rango por mes y empresa.</summary>
+        public Transaction ReporteFacturacionMes<T>(string fechaInicio, string fechaFin) =>
+            ConsultarLista<T>(string.Format(FacturacionAgrupada, @"left(""FechaFactura"", 7) AS ""Mes"", ""Empresa""", string.Format(FacturaClienteSql, ""), "1, 2"), Rango(fechaInicio, fechaFin));
+
+        /// <summary>Facturación del rango por cliente.</summary>
+        public Transaction ReporteFacturacionCliente<T>(string fechaInicio, string fechaFin) =>
+            ConsultarLista<T>(string.Format(FacturacionAgrupada, @"""Cliente""", string.Format(FacturaClienteSql, ""), "1"), Rango(fechaInicio, fechaFin));
+
+        /// <summary>Uno a uno: cada presupuesto creado en el rango con su valor, lo facturado, lo pagado y lo pendiente por facturar.</summary>
+        public Transaction ReporteFacturacionUnoAUno<T>(string fechaInicio, string fechaFin) => ReporteEstadoPresupuesto<T>(fechaInicio, fechaFin);
+
+        /// <summary>Uno a uno con sus facturas: cada presupuesto (TPresupuesto) con la lista de sus facturas registradas (TFactura) en "Facturas".</summary>
+        public Transaction ReporteFacturacionUnoAUnoObjet<TPresupuesto, TFactura>(string fechaInicio, string fechaFin) =>
+            Ejecutar(c =>
+            {
+                var rango = Rango(fechaInicio, fechaFin);
+                var ids = new System.Collections.Generic.List<long>(Dapper.SqlMapper.Query<long>(c, @"SELECT x.""Presupuesto"" FROM (" + string.Format(PresupuestoSql, "") + RangoPresupuesto + ") x ORDER BY 1", rango));
+                var presupuestos = new System.Collections.Generic.List<TPresupuesto>(Dapper.SqlMapper.Query<TPresupuesto>(c, string.Format(PresupuestoSql, "") + RangoPresupuesto, rango));
+                var filas = new System.Collections.Generic.List<object>();
+                for (var i = 0; i < ids.Count && i < presupuestos.Count; i++)
+                    filas.Add(new
+                    {
+                        Presupuesto = presupuestos[i],
+                        Facturas = new System.Collections.Generic.List<TFactura>(Dapper.SqlMapper.Query<TFactura>(c, string.Format(FacturaClienteSql, "AND p.Id = @id"), new { desde = new DateTime(1900, 1, 1), hasta = new DateTime(2999, 12, 31), id = ids[i] }))
+                    });
+                return new Transaction { State = TransactionState.Ok, Result = filas };
+            });
+
+        /// <summary>Facturas de proveedores registradas sobre órdenes de compra, con el estado de la orden y su pago; {0} filtra.</summary>
+        private const string FacturaProveedorSql = @"SELECT f.Id AS ""Id"", td.Nombre AS ""TipoDocumento"", f.NumeroDocumento AS ""Numero"", to_char(f.FechaDocumento, 'YYYY-MM-DD') AS ""FechaDocumento"",
+                to_char(f.FechaVencimiento, 'YYYY-MM-DD') AS ""FechaVencimiento"", pr.NombreComercial AS ""Proveedor"", pr.Nit AS ""Nit"", o.Id AS ""OrdenCompra"", o.PresupuestoId AS ""Presupuesto"",
+                e.NombreComercial AS ""Empresa"", c.NombreComercial AS ""Cliente"", f.ValorDocumento AS ""Valor"", f.ImpuestoDocumento AS ""Impuesto"", f.ValorTotalDocumento AS ""Total"",
+                eo.Nombre AS ""EstadoOrden"", to_char(pg.FechaPago, 'YYYY-MM-DD') AS ""FechaPago"", pg.TotalPago AS ""TotalPago""
+            FROM FacturaProveedor f JOIN FacturaTipoDocumento td ON td.Id = f.TipoDocumentoId JOIN OrdenCompra o ON o.Id = f.OrdenCompraId
+            JOIN EstadoOrdenCompra eo ON eo.Id = o.EstadoOrdenCompraId JOIN Proveedor pr ON pr.Id = o.ProveedorId JOIN Presupuesto p ON p.Id = o.PresupuestoId
+            JOIN Empresa e ON e.Id = p.EmpresaId JOIN Cliente c ON c.Id = p.ClienteId
+            LEFT JOIN FacturaPagoProveedor pg ON pg.FacturaProveedorId = f.Id AND pg.Estado = 1
+            WHERE f.Estado = 1 {0} ORDER BY f.FechaDocumento, f.Id";
+
+        /// <summary>Facturas de proveedores del rango (fecha del documento).</summary>
+        public Transaction ReporteFacturacionProveedor<T>(string fechaInicio, string fechaFin) =>
+            ConsultarLista<T>(string.Format(FacturaProveedorSql, "AND f.FechaDocumento BETWEEN @desde AND @hasta"), Rango(fechaInicio, fechaFin));
+
+        /// <summary>Facturas cuya orden espera la aprobación de la factura (Facturada pendiente por aprobar).</summary>
+        public Transaction ReporteFacturasProveedorPendientesxAprobarFinal<T>() => ConsultarLista<T>(string.Format(FacturaProveedorSql, "AND o.EstadoOrdenCompraId = 3 AND pg.Id IS NULL"));
+
+        /// <summary>Facturas pagadas (con pago vigente).</summary>
+        public Transaction ReporteFacturasProveedorPagadasFinal<T>() => ConsultarLista<T>(string.Format(FacturaProveedorSql, "AND pg.Id IS NOT NULL"));
+
+        /// <summary>Facturas aprobadas (orden Facturada) sin pago.</summary>
+        public Transaction ReporteFacturasProveedorPendientesxPagarFinal<T>() => ConsultarLista<T>(string.Format(FacturaProveedorSql, "AND o.EstadoOrdenCompraId = 4 AND pg.Id IS NULL"));
+
+        /// <summary>Todas las facturas sin pago, aprobadas o no.</summary>
+        public Transaction ReporteFacturasProveedorPendientesxPagarTemporal<T>() => ConsultarLista<T>(string.Format(FacturaProveedorSql, "AND pg.Id IS NULL"));
+
+        /// <summary>Órdenes de compra registradas cuya factura no ha llegado, con el costo de sus ítems y asociados.</summary>
+        public Transaction ReporteFacturasProveedorPendientesxLlegarFinal<T>() =>
+            ConsultarLista<T>(@"SELECT o.Id AS ""OrdenCompra"", o.PresupuestoId AS ""Presupuesto"", pr.NombreComercial AS ""Proveedor"", pr.Nit AS ""Nit"", e.NombreComercial AS ""Empresa"",
+                    c.NombreComercial AS ""Cliente"", to_char(o.FechaEntrega, 'YYYY-MM-DD') AS ""FechaEntrega"", to_char(o.FechaRadicacion, 'YYYY-MM-DD') AS ""FechaRadicacion"", fp.Nombre AS ""FormaPago"",
+                    COALESCE((SELECT SUM(CostoInterno) FROM PresupuestoItemValor WHERE OrdenCompraId = o.Id), 0)
+                    + COALESCE((SELECT SUM(Costo) FROM PresupuestoItemAsociadoValor WHERE OrdenCompraId = o.Id), 0) AS ""Valor""
+                FROM OrdenCompra o JOIN Proveedor pr ON pr.Id = o.ProveedorId JOIN FormaPagoOrden fp ON fp.Id = o.FormaPagoOrdenId JOIN Presupuesto p ON p.Id = o.PresupuestoId
+                JOIN Empresa e ON e.Id = p.EmpresaId JOIN Cliente c ON c.Id = p.ClienteId
+                WHERE o.EstadoOrdenCompraId = 1 AND NOT EXISTS (SELECT 1 FROM FacturaProveedor f WHERE f.OrdenCompraId = o.Id AND f.Estado = 1) ORDER BY o.FechaRadicacion, o.Id");
+
+        /// <summary>Anticipos con lo pedido, lo desembolsado, su legalización vigente (última versión), lo legalizado y el saldo; {0} filtra.</summary>
+        private const string AnticipoSql = @"SELECT a.Id AS ""Anticipo"", p.Id AS ""Presupuesto"", e.NombreComercial AS ""Empresa"", c.NombreComercial AS ""Cliente"", ot.Codigo AS ""OrdenTrabajo"",
+                ta.Nombre AS ""TipoAnticipo"", u.UserName AS ""Solicitante"", to_char(a.FechaAnticipo, 'YYYY-MM-DD') AS ""FechaAnticipo"",
+                to_char(a.FechaLegalizacionAnticipo, 'YYYY-MM-DD') AS ""FechaLegalizacion"", ea.Nombre AS ""EstadoAnticipo"",
+                COALESCE((SELECT SUM(d.ValorAnticipo + d.ValorImpuestos) FROM AnticipoDetalle d WHERE d.AnticipoId = a.Id), 0) AS ""ValorAnticipo"",
+                to_char(a.FechaDesembolso, 'YYYY-MM-DD') AS ""FechaDesembolso"", a.TotalDesembolsado AS ""Desembolsado"", el.Nombre AS ""EstadoLegalizacion"",
+                COALESCE(l.Legalizado, 0) AS ""Legalizado"", a.TotalDesembolsado - COALESCE(l.Legalizado, 0) AS ""Saldo""
+            FROM Anticipo a JOIN Presupuesto p ON p.Id = a.PresupuestoId JOIN Empresa e ON e.Id = p.EmpresaId JOIN Cliente c ON c.Id = p.ClienteId
+            JOIN OrdenTrabajo ot ON ot.Id = p.OrdenTrabajoId JOIN TipoAnticipo ta ON ta.Id = a.TipoAnticipoId JOIN Usuario u ON u.Id = a.UsuarioId
+            JOIN EstadoAnticipo ea ON ea.Id = a.EstadoAnticipoId
+            LEFT JOIN LATERAL (SELECT l.EstadoLegalizacionId, (SELECT SUM(li.Total) FROM LegalizacionItem li WHERE li.LegalizacionId = l.Id AND li.Estado) AS Legalizado
+                FROM Legalizacion l WHERE l.AnticipoId = a.Id ORDER BY l.Version DESC LIMIT 1) l ON true
+            LEFT JOIN EstadoLegalizacion el ON el.Id = l.EstadoLegalizacionId
+            {0} ORDER BY a.FechaAnticipo, a.Id";
+
+        /// <summary>Todos los anticipos con su legalización.</summary>
+        public Transaction ReporteAnticipoLegalizaciones<T>() => ConsultarLista<T>(string.Format(AnticipoSql, ""));
+
+        /// <summary>Anticipos desembolsados (que esperan su legalización).</summary>
+        public Transaction ReporteAnticipoLegalizacionesDesembolsado<T>() => ConsultarLista<T>(string.Format(AnticipoSql, "WHERE a.EstadoAnticipoId = 5"));
+
+        /// <summary>Anticipos pedidos en el rango (fecha del anticipo) con su legalización.</summary>
+        public Transaction ReporteAnticipoLegalizacionesObjet<T>(string fechaInicio, string fechaFin) =>
+            ConsultarLista<T>(string.Format(AnticipoSql, "WHERE a.FechaAnticipo BETWEEN @desde AND @hasta"), Rango(fechaInicio, fechaFin));
+
+        // ---- fin Producción ----
+
         /// <summary>Resumen de un área en el rango: 1 gestión, 2 tráfico, 3 producción, 4 horas hombre (Nombre y Valor por fila).</summary>
         public Transaction ReporteGeneral<T>(int id, string fechaInicio, string fechaFin)
         {
