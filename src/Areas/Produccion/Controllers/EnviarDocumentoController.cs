@@ -58,8 +58,8 @@ namespace SelraVia.Areas.Produccion.Controllers
             var vista = new ListarAnticipoEnvioDocumentoViewModel();
             vista.OrdenCompraId = id;
 
-            var stateBl = new EstadoAnticipoBl();
-            var result = stateBl.ListarOpciones<SelectListItem>();
+            var stateBl = new AnticipoBl();
+            var result = stateBl.ListarEstadosAnticipos<SelectListItem>();
             vista.ListaEstado = result.Result;
 
             vista.ListaTipoFiltro = ListaTipoFiltro;
