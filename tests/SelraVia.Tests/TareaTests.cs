@@ -15,6 +15,8 @@ namespace SelraVia.Tests
             var u = System.Guid.NewGuid().ToString("N").Substring(0, 10);
             Login = "tar" + u;
             Correo = "dis" + u + "@x.co";
+            // TareaController no envía correo a los usuarios 11 y 21: el usuario de la prueba queda después de ellos
+            Sitio.Sql("SELECT setval(pg_get_serial_sequence('usuario', 'id'), 21) WHERE nextval(pg_get_serial_sequence('usuario', 'id')) < 21");
             var ids = Sitio.Sql(string.Format("WITH dt AS (INSERT INTO DepartamentoTrafico (Nombre) VALUES ('Dpto {0}') RETURNING Id), " +
                 "tt AS (INSERT INTO TipoTareaTrafico (Nombre, DepartamentoTraficoId) SELECT 'Diseño {0}', Id FROM dt RETURNING Id), " +
                 "pe AS (INSERT INTO Persona (PrimerNombre, PrimerApellido, Correo) VALUES ('Diseñador', '{0}', 'dis{0}@x.co') RETURNING Id), " +
