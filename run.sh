@@ -50,7 +50,7 @@ sed "s/8080/$port/; s/9001/$((port + 1000))/" nginx.conf > "$run/nginx.conf"
 nginx -p "$run" -c "$run/nginx.conf" > "$run/nginx.out" 2>&1 < /dev/null &
 echo $! > "$run/nginx.pid"
 for i in $(seq 1 120); do
-  curl -s -o /dev/null -m 60 http://127.0.0.1:$port/Cuenta/IniciarSesion && break
+  curl -sf -o /dev/null -m 60 http://127.0.0.1:$port/Cuenta/IniciarSesion && break
   sleep 1
 done
 echo "SelraVia: http://127.0.0.1:$port/ (admin / Admin123*)"
