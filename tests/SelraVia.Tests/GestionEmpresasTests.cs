@@ -144,7 +144,7 @@ namespace SelraVia.Tests
             Assert.Equal("Otra", (string)fila["Descripcion"]);
             Assert.Equal("Inactivo", (string)fila["Estado"]);
         }
-        private JArray Datos(string ruta) => (JArray)_sitio.Json(_sitio.Post(ruta, null, C("start", "0", "length", "50")))["data"];
+        private JArray Datos(string ruta, string buscar = "") => (JArray)_sitio.Json(_sitio.Post(ruta, null, C("start", "0", "length", "50", "search.value", buscar)))["data"];
 
         [Fact]
         public void CentrosDeCostoYPresupuestosDeLaEmpresa()
@@ -185,10 +185,10 @@ namespace SelraVia.Tests
             Assert.Equal("Debe diligenciar los campos obligatorios.", (string)_sitio.Enviar("Gestion/DepartamentoTrafico/Crear", C("Nombre", ""))["message"]);
             var depto = (string)_sitio.Listar("Gestion/DepartamentoTrafico/Listar", nombre).Single()["Id"];
             Exito(_sitio.Enviar("Gestion/DepartamentoTrafico/Editar/" + depto, C("Id", depto, "Nombre", nombre + " E", "Estado", "true")));
-            Assert.Contains(Datos("Gestion/DepartamentoTrafico/ListarActivos"), d => (string)d["Nombre"] == nombre + " E");
+            Assert.Contains(Datos("Gestion/DepartamentoTrafico/ListarActivos", nombre), d => (string)d["Nombre"] == nombre + " E");
             Sitio.Sql("INSERT INTO UsuarioDepartamento (UsuarioId, DepartamentoTraficoId) VALUES (1, " + depto + ")");
-            Assert.Contains(Datos("Gestion/DepartamentoTrafico/ListarActivosPorUsuarioId/1"), d => (string)d["Id"] == depto);
-            Assert.DoesNotContain(Datos("Gestion/DepartamentoTrafico/ListarActivosFiltradoPorUsuarioNoDepartamento/1"), d => (string)d["Id"] == depto);
+            Assert.Contains(Datos("Gestion/DepartamentoTrafico/ListarActivosPorUsuarioId/1", nombre), d => (string)d["Id"] == depto);
+            Assert.DoesNotContain(Datos("Gestion/DepartamentoTrafico/ListarActivosFiltradoPorUsuarioNoDepartamento/1", nombre), d => (string)d["Id"] == depto);
 
             foreach (var controlador in new[] { "TipoTareaTrafico", "TiposSolicitudesAdministrativas" })
             {

@@ -79,7 +79,8 @@ namespace SelraVia.Tests
         public void ProveedorSeAsociaAEmpresasYServicios()
         {
             var ubicacion = Empresa().Split(',');
-            var id = (string)Proveedor(_sitio, ubicacion)["Id"];
+            var proveedor = Proveedor(_sitio, ubicacion);
+            var id = (string)proveedor["Id"];
             var otra = Empresa().Split(',')[0];
             Assert.Contains("value=\"" + otra + "\"", _sitio.Pagina("Gestion/Proveedor/CrearAsociacion/" + id));
             var asociar = Campos("Id", id, "EmpresaId", otra, "DiaPago", "20");
@@ -98,7 +99,7 @@ namespace SelraVia.Tests
             var crear = "Gestion/Proveedor/CrearAsociacionServicio?servicioId=" + servicioId + "&proveedorId=" + id;
             Exito((JObject)_sitio.Json(_sitio.Get(crear)));
             Assert.Equal("El servicio ya está asociado al proveedor.", Mensaje(_sitio.Json(_sitio.Get(crear))));
-            Assert.Equal(servicio, (string)Filas("Gestion/Proveedor/Listar").Single(f => (string)f["Id"] == id)["TipoProveedor"]);
+            Assert.Equal(servicio, (string)_sitio.Listar("Gestion/Proveedor/Listar", (string)proveedor["Nit"]).Single()["TipoProveedor"]);
             var asignado = Filas("Gestion/Proveedor/ListarServicios/" + id).Single();
             Exito((JObject)_sitio.Json(_sitio.Post("Gestion/Proveedor/EliminarAsociacionServicio/" + asignado["Id"], null, Campos())));
             Assert.Empty(Filas("Gestion/Proveedor/ListarServicios/" + id));
