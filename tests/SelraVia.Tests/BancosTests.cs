@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using Xunit;
+using static SelraVia.Tests.ClientesTests;
 
 namespace SelraVia.Tests
 {
@@ -14,13 +15,6 @@ namespace SelraVia.Tests
         private static readonly Random Azar = new Random();
         private static readonly (string, string, string, byte[]) Logo = ("Logo", "logo.png", "image/png", new byte[] { 0x89, 0x50, 0x4E, 0x47, 1, 2, 3 });
         private static readonly (string, string, string, byte[]) Imagen = ("ImagenBienvenida", "bienvenida.png", "image/png", new byte[] { 0x89, 0x50, 0x4E, 0x47, 4, 5 });
-
-        private static Dictionary<string, string> Campos(params string[] pares)
-        {
-            var campos = new Dictionary<string, string>();
-            for (var i = 0; i < pares.Length; i += 2) campos[pares[i]] = pares[i + 1];
-            return campos;
-        }
 
         private static string Insertar(string sql) => Sitio.Sql(sql + " RETURNING Id").Split('\n')[0].Trim();
 

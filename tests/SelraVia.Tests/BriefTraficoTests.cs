@@ -2,6 +2,7 @@ using Newtonsoft.Json.Linq;
 using System.Collections.Generic;
 using System.Linq;
 using Xunit;
+using static SelraVia.Tests.ClientesTests;
 
 namespace SelraVia.Tests
 {
@@ -19,13 +20,6 @@ namespace SelraVia.Tests
             var tipo = Sitio.Sql("INSERT INTO TipoPreguntaBrief (Nombre) VALUES ('" + Sitio.Unico("Abierta") + "') RETURNING Id").Split('\n')[0];
             _brief = Sitio.Sql("INSERT INTO GesBrief (UnidadNegocioId, Nombre) VALUES (" + c.Unidad + ", '" + Sitio.Unico("Creativo") + "') RETURNING Id").Split('\n')[0];
             _pregunta = Sitio.Sql("INSERT INTO GesBriefPregunta (GesBriefId, Pregunta, TipoPreguntaBriefId) VALUES (" + _brief + ", 'Objetivo', " + tipo + ") RETURNING Id").Split('\n')[0];
-        }
-
-        private static Dictionary<string, string> Campos(params string[] pares)
-        {
-            var campos = new Dictionary<string, string>();
-            for (var i = 0; i < pares.Length; i += 2) campos[pares[i]] = pares[i + 1];
-            return campos;
         }
 
         private string Formulario(string accion, string query) => _sitio.Pagina(Ruta + accion + "/" + _c.Orden + "?idEmpresa=" + _c.Empresa + query);

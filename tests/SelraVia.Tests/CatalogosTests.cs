@@ -2,6 +2,7 @@ using Newtonsoft.Json.Linq;
 using System.Collections.Generic;
 using System.Linq;
 using Xunit;
+using static SelraVia.Tests.ClientesTests;
 
 namespace SelraVia.Tests
 {
@@ -9,15 +10,6 @@ namespace SelraVia.Tests
     public class CatalogosTests
     {
         private readonly Sitio _sitio = new Sitio();
-
-        private static Dictionary<string, string> Campos(params string[] pares)
-        {
-            var campos = new Dictionary<string, string>();
-            for (var i = 0; i < pares.Length; i += 2) campos[pares[i]] = pares[i + 1];
-            return campos;
-        }
-
-        private void Exito(JObject respuesta) => Assert.True((bool)respuesta["state"], (string)respuesta["message"]);
 
         /// <summary>Crea el registro, lo busca en la lista, lo edita (inactivo) y lo vuelve a leer.</summary>
         private JToken CrearYEditar(string controlador, string buscar, Dictionary<string, string> crear, Dictionary<string, string> editar)

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Xunit;
 using static SelraVia.Tests.Campos;
+using static SelraVia.Tests.ClientesTests;
 
 namespace SelraVia.Tests
 {
@@ -15,15 +16,6 @@ namespace SelraVia.Tests
         // PNG de 2x2 píxeles.
         public static readonly byte[] Png = Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAIAAAACCAIAAAD91JpzAAAAEElEQVR4nGPgOiEHRAwQCgAZ/gPBqzAfUgAAAABJRU5ErkJggg==");
 
-        private static Dictionary<string, string> C(params string[] pares)
-        {
-            var campos = new Dictionary<string, string>();
-            for (var i = 0; i < pares.Length; i += 2) campos[pares[i]] = pares[i + 1];
-            return campos;
-        }
-
-        private static void Exito(JObject respuesta) => Assert.True((bool)respuesta["state"], (string)respuesta["message"]);
-
         private static string Insertar(string sql) => Sitio.Sql("WITH n AS (" + sql + " RETURNING Id) SELECT Id FROM n");
 
         /// <summary>País, departamento, ciudad y caja de compensación nuevos (los crea Parametrización).</summary>
@@ -31,7 +23,7 @@ namespace SelraVia.Tests
         {
             var pais = Insertar("INSERT INTO Pais (Nombre, Moneda, SimboloMonetario) VALUES ('" + Sitio.Unico("Pais") + "', 'Peso', 'COP')");
             var departamento = Insertar("INSERT INTO Departamento (Nombre, PaisId) VALUES ('Antioquia', " + pais + ")");
-            return C("PaisId", pais, "DepartamentoId", departamento,
+            return Campos("PaisId", pais, "DepartamentoId", departamento,
                 "CiudadId", Insertar("INSERT INTO Ciudad (Nombre, DepartamentoId) VALUES ('Medellín', " + departamento + ")"),
                 "CajaCompensacionId", Insertar("INSERT INTO CajaCompensacion (Nombre, PaisId) VALUES ('Comfama', " + pais + ")"));
         }
@@ -72,7 +64,7 @@ namespace SelraVia.Tests
             Assert.Contains("https://instagram.com/agencia", ver);
             Assert.Contains("15/03/2010", ver);
 
-            var redes = (JArray)_sitio.Json(_sitio.Post("Gestion/Empresa/ListarRedesSocialesPorEmpresa", null, C("empresaId", id)))["data"];
+            var redes = (JArray)_sitio.Json(_sitio.Post("Gestion/Empresa/ListarRedesSocialesPorEmpresa", null, Campos("empresaId", id)))["data"];
             Assert.Contains("Gestion/Empresa/RedSocial/", (string)redes.Single()["LogoRedSocialPath"]);
             var campos = Ubicacion();
             foreach (var (k, v) in new[] { ("Id", id), ("NombreComercial", nombre + " E"), ("RazonSocial", "Otra SAS"), ("Nit", nombre), ("Direccion", "Calle 2"),
@@ -83,11 +75,11 @@ namespace SelraVia.Tests
             Assert.Contains("selected=\"selected\" value=\"1\">Admin SelraVia", _sitio.Pagina("Gestion/Empresa/Editar/" + id));
             Exito(_sitio.Enviar("Gestion/Empresa/Editar/" + id, campos));
 
-            var red = ((JArray)_sitio.Json(_sitio.Post("Gestion/Empresa/ListarRedesSocialesPorEmpresa", null, C("empresaId", id)))["data"]).Single();
+            var red = ((JArray)_sitio.Json(_sitio.Post("Gestion/Empresa/ListarRedesSocialesPorEmpresa", null, Campos("empresaId", id)))["data"]).Single();
             Assert.Equal("Instagram 2", (string)red["NombreRedSocial"]);
             Assert.Equal((string)redes.Single()["LogoRedSocialPath"], (string)red["LogoRedSocialPath"]);
-            Assert.Empty((JArray)_sitio.Json(_sitio.Post("Gestion/Empresa/ListarDirectoresPorEmpresa", null, C("empresaId", id)))["data"]);
-            Assert.Equal("Nota OC", (string)_sitio.Json(_sitio.Post("Gestion/Empresa/ConsultarNotaLegalPorId/" + id, null, C()))["data"]["NotaLegalOC"]);
+            Assert.Empty((JArray)_sitio.Json(_sitio.Post("Gestion/Empresa/ListarDirectoresPorEmpresa", null, Campos("empresaId", id)))["data"]);
+            Assert.Equal("Nota OC", (string)_sitio.Json(_sitio.Post("Gestion/Empresa/ConsultarNotaLegalPorId/" + id, null, Campos()))["data"]["NotaLegalOC"]);
             Assert.Contains("Otra SAS", _sitio.Pagina("Gestion/Empresa/Ver/" + id));
         }
 
@@ -110,24 +102,24 @@ namespace SelraVia.Tests
         {
             var empresa = CrearEmpresa(_sitio, Sitio.Unico("Agencia"));
             var ruta = "Gestion/UnidadDeNegocio/";
-            Exito(_sitio.Enviar(ruta + "Crear/" + empresa, C("EmpresaId", empresa, "Nombre", "Digital", "Estado", "true")));
+            Exito(_sitio.Enviar(ruta + "Crear/" + empresa, Campos("EmpresaId", empresa, "Nombre", "Digital", "Estado", "true")));
             Assert.Equal("Ya existe una unidad de negocio con ese nombre en la empresa.",
-                (string)_sitio.Enviar(ruta + "Crear/" + empresa, C("EmpresaId", empresa, "Nombre", "DIGITAL", "Estado", "true"))["message"]);
-            Assert.Equal("Debes diligenciar el formulario correctamente.", (string)_sitio.Enviar(ruta + "Crear/" + empresa, C("EmpresaId", empresa, "Nombre", ""))["message"]);
+                (string)_sitio.Enviar(ruta + "Crear/" + empresa, Campos("EmpresaId", empresa, "Nombre", "DIGITAL", "Estado", "true"))["message"]);
+            Assert.Equal("Debes diligenciar el formulario correctamente.", (string)_sitio.Enviar(ruta + "Crear/" + empresa, Campos("EmpresaId", empresa, "Nombre", ""))["message"]);
             var unidad = (string)_sitio.Listar(ruta + "Listar/" + empresa, "").Single()["Id"];
             Assert.Contains("Gestion/Area/Listar/" + unidad, _sitio.Pagina(ruta + "Menu/" + unidad));
-            Assert.Single((JArray)_sitio.Json(_sitio.Post(ruta + "ListarOpcionesPorEmpresa/" + empresa, null, C()))["data"]);
+            Assert.Single((JArray)_sitio.Json(_sitio.Post(ruta + "ListarOpcionesPorEmpresa/" + empresa, null, Campos()))["data"]);
 
-            Exito(_sitio.Enviar("Gestion/Area/Crear/" + unidad, C("UnidadNegocioId", unidad, "Nombre", "Creativa")));
+            Exito(_sitio.Enviar("Gestion/Area/Crear/" + unidad, Campos("UnidadNegocioId", unidad, "Nombre", "Creativa")));
             var area = _sitio.Listar("Gestion/Area/Listar/" + unidad, "").Single();
-            Exito(_sitio.Enviar("Gestion/Area/Editar/" + area["Id"], C("Id", (string)area["Id"], "UnidadNegocioId", unidad, "Nombre", "Creativa Digital", "Estado", "true")));
-            Assert.Equal("Creativa Digital", (string)((JArray)_sitio.Json(_sitio.Post("Gestion/Area/ListarOpciones/" + unidad, null, C()))).Single()["Text"]);
+            Exito(_sitio.Enviar("Gestion/Area/Editar/" + area["Id"], Campos("Id", (string)area["Id"], "UnidadNegocioId", unidad, "Nombre", "Creativa Digital", "Estado", "true")));
+            Assert.Equal("Creativa Digital", (string)((JArray)_sitio.Json(_sitio.Post("Gestion/Area/ListarOpciones/" + unidad, null, Campos()))).Single()["Text"]);
 
             // Una unidad inactiva deja de ofrecerse y de listarse entre las activas de la empresa.
-            Exito(_sitio.Enviar(ruta + "Editar/" + unidad, C("Id", unidad, "EmpresaId", empresa, "Nombre", "Digital 2", "Estado", "false")));
+            Exito(_sitio.Enviar(ruta + "Editar/" + unidad, Campos("Id", unidad, "EmpresaId", empresa, "Nombre", "Digital 2", "Estado", "false")));
             Assert.Equal("Inactivo", (string)_sitio.Listar(ruta + "Listar/" + empresa, "").Single()["Estado"]);
-            Assert.Empty((JArray)_sitio.Json(_sitio.Post(ruta + "ListarOpcionesPorEmpresa/" + empresa, null, C()))["data"]);
-            Assert.Empty((JArray)_sitio.Json(_sitio.Post(ruta + "ListarActivosPorEmpresas", null, C("listaEmpresas[0]", empresa)))["data"]);
+            Assert.Empty((JArray)_sitio.Json(_sitio.Post(ruta + "ListarOpcionesPorEmpresa/" + empresa, null, Campos()))["data"]);
+            Assert.Empty((JArray)_sitio.Json(_sitio.Post(ruta + "ListarActivosPorEmpresas", null, Campos("listaEmpresas[0]", empresa)))["data"]);
         }
 
         [Fact]
@@ -135,27 +127,27 @@ namespace SelraVia.Tests
         {
             var nombre = Sitio.Unico("Cargo");
             Assert.Contains(">Administrador</option>", _sitio.Pagina("Gestion/Cargo/Crear"));
-            Exito(_sitio.Enviar("Gestion/Cargo/Crear", C("Nombre", nombre, "Descripcion", "Dirige la agencia", "RolId", "1")));
-            Assert.Equal("Ya existe un cargo con ese nombre.", (string)_sitio.Enviar("Gestion/Cargo/Crear", C("Nombre", nombre, "Descripcion", "x", "RolId", "1"))["message"]);
+            Exito(_sitio.Enviar("Gestion/Cargo/Crear", Campos("Nombre", nombre, "Descripcion", "Dirige la agencia", "RolId", "1")));
+            Assert.Equal("Ya existe un cargo con ese nombre.", (string)_sitio.Enviar("Gestion/Cargo/Crear", Campos("Nombre", nombre, "Descripcion", "x", "RolId", "1"))["message"]);
             var fila = _sitio.Listar("Gestion/Cargo/Listar", nombre).Single();
             Assert.Equal("Administrador", (string)fila["Rol"]);
-            Exito(_sitio.Enviar("Gestion/Cargo/Editar/" + fila["Id"], C("Id", (string)fila["Id"], "Nombre", nombre, "Descripcion", "Otra", "RolId", "1", "Estado", "false")));
+            Exito(_sitio.Enviar("Gestion/Cargo/Editar/" + fila["Id"], Campos("Id", (string)fila["Id"], "Nombre", nombre, "Descripcion", "Otra", "RolId", "1", "Estado", "false")));
             fila = _sitio.Listar("Gestion/Cargo/Listar", nombre).Single();
             Assert.Equal("Otra", (string)fila["Descripcion"]);
             Assert.Equal("Inactivo", (string)fila["Estado"]);
         }
-        private JArray Datos(string ruta, string buscar = "") => (JArray)_sitio.Json(_sitio.Post(ruta, null, C("start", "0", "length", "50", "search.value", buscar)))["data"];
+        private JArray Datos(string ruta, string buscar = "") => (JArray)_sitio.Json(_sitio.Post(ruta, null, Campos("start", "0", "length", "50", "search.value", buscar)))["data"];
 
         [Fact]
         public void CentrosDeCostoYPresupuestosDeLaEmpresa()
         {
             var empresa = Insertar("INSERT INTO Empresa (NombreComercial) VALUES ('" + Sitio.Unico("Empresa") + "')");
             var ruta = "Gestion/EmpresaCentroCosto/";
-            Exito(_sitio.Enviar(ruta + "Crear/" + empresa, C("EmpresaId", empresa, "Nombre", "Cuentas", "Estado", "true")));
-            Assert.Equal("Ya existe un centro de costo con ese nombre en la empresa.", (string)_sitio.Enviar(ruta + "Crear/" + empresa, C("EmpresaId", empresa, "Nombre", "CUENTAS", "Estado", "true"))["message"]);
+            Exito(_sitio.Enviar(ruta + "Crear/" + empresa, Campos("EmpresaId", empresa, "Nombre", "Cuentas", "Estado", "true")));
+            Assert.Equal("Ya existe un centro de costo con ese nombre en la empresa.", (string)_sitio.Enviar(ruta + "Crear/" + empresa, Campos("EmpresaId", empresa, "Nombre", "CUENTAS", "Estado", "true"))["message"]);
             var centro = (string)_sitio.Listar(ruta + "Listar/" + empresa, "").Single()["Id"];
             Assert.Contains(Datos(ruta + "ListarOpciones"), o => (string)o["Value"] == centro);
-            Exito(_sitio.Enviar(ruta + "Editar/" + centro, C("Id", centro, "EmpresaId", empresa, "Nombre", "Cuentas 2", "Estado", "false")));
+            Exito(_sitio.Enviar(ruta + "Editar/" + centro, Campos("Id", centro, "EmpresaId", empresa, "Nombre", "Cuentas 2", "Estado", "false")));
             Assert.Equal("Inactivo", (string)_sitio.Listar(ruta + "Listar/" + empresa, "").Single()["Estado"]);
             Assert.Empty(Datos(ruta + "ListarOpcionesPorEmpresa/" + empresa));
 
@@ -166,12 +158,12 @@ namespace SelraVia.Tests
                 ruta = "Gestion/" + controlador + "/";
                 Assert.Contains("Gestion/" + controlador + "/Listar/" + empresa, _sitio.Pagina("Gestion/Empresa/Menu/" + empresa));
                 var valor = System.Text.RegularExpressions.Regex.Match(_sitio.Pagina(ruta + "Crear/" + empresa), "value=\"(\\d+)\">" + opcion + "<").Groups[1].Value;
-                Exito(_sitio.Enviar(ruta + "Crear/" + empresa, C("EmpresaId", empresa, campo, valor)));
-                Assert.Equal(repetido, (string)_sitio.Enviar(ruta + "Crear/" + empresa, C("EmpresaId", empresa, campo, valor))["message"]);
+                Exito(_sitio.Enviar(ruta + "Crear/" + empresa, Campos("EmpresaId", empresa, campo, valor)));
+                Assert.Equal(repetido, (string)_sitio.Enviar(ruta + "Crear/" + empresa, Campos("EmpresaId", empresa, campo, valor))["message"]);
                 var fila = _sitio.Listar(ruta + "Listar/" + empresa + "?empresaId=" + empresa, "").Single();
                 Assert.Equal(opcion, (string)fila[columna]);
                 Assert.Equal(valor, (string)Datos(ruta + "ListarOpcionesPorEmpresa/" + empresa).Single()["Value"]);
-                Exito((JObject)_sitio.Json(_sitio.Post(ruta + "Eliminar/" + fila["Id"], null, C())));
+                Exito((JObject)_sitio.Json(_sitio.Post(ruta + "Eliminar/" + fila["Id"], null, Campos())));
                 Assert.Empty(Datos(ruta + "ListarOpcionesPorEmpresa/" + empresa));
             }
         }
@@ -180,11 +172,11 @@ namespace SelraVia.Tests
         public void DepartamentoDeTraficoYSusTipos()
         {
             var nombre = Sitio.Unico("Depto");
-            Exito(_sitio.Enviar("Gestion/DepartamentoTrafico/Crear", C("Nombre", nombre)));
-            Assert.Equal("Ya existe un departamento de tráfico con ese nombre.", (string)_sitio.Enviar("Gestion/DepartamentoTrafico/Crear", C("Nombre", nombre.ToUpper()))["message"]);
-            Assert.Equal("Debe diligenciar los campos obligatorios.", (string)_sitio.Enviar("Gestion/DepartamentoTrafico/Crear", C("Nombre", ""))["message"]);
+            Exito(_sitio.Enviar("Gestion/DepartamentoTrafico/Crear", Campos("Nombre", nombre)));
+            Assert.Equal("Ya existe un departamento de tráfico con ese nombre.", (string)_sitio.Enviar("Gestion/DepartamentoTrafico/Crear", Campos("Nombre", nombre.ToUpper()))["message"]);
+            Assert.Equal("Debe diligenciar los campos obligatorios.", (string)_sitio.Enviar("Gestion/DepartamentoTrafico/Crear", Campos("Nombre", ""))["message"]);
             var depto = (string)_sitio.Listar("Gestion/DepartamentoTrafico/Listar", nombre).Single()["Id"];
-            Exito(_sitio.Enviar("Gestion/DepartamentoTrafico/Editar/" + depto, C("Id", depto, "Nombre", nombre + " E", "Estado", "true")));
+            Exito(_sitio.Enviar("Gestion/DepartamentoTrafico/Editar/" + depto, Campos("Id", depto, "Nombre", nombre + " E", "Estado", "true")));
             Assert.Contains(Datos("Gestion/DepartamentoTrafico/ListarActivos", nombre), d => (string)d["Nombre"] == nombre + " E");
             Sitio.Sql("INSERT INTO UsuarioDepartamento (UsuarioId, DepartamentoTraficoId) VALUES (1, " + depto + ")");
             Assert.Contains(Datos("Gestion/DepartamentoTrafico/ListarActivosPorUsuarioId/1", nombre), d => (string)d["Id"] == depto);
@@ -194,24 +186,24 @@ namespace SelraVia.Tests
             {
                 var ruta = "Gestion/" + controlador + "/";
                 Assert.Contains("value=\"" + depto + "\"", _sitio.Pagina(ruta + "Crear"));
-                Exito(_sitio.Enviar(ruta + "Crear", C("Nombre", nombre + " tipo", "DepartamentoTraficoId", depto)));
-                Assert.Equal("Debe diligenciar el formulario correctamente.", (string)_sitio.Enviar(ruta + "Crear", C("Nombre", "abc", "DepartamentoTraficoId", depto))["message"]);
+                Exito(_sitio.Enviar(ruta + "Crear", Campos("Nombre", nombre + " tipo", "DepartamentoTraficoId", depto)));
+                Assert.Equal("Debe diligenciar el formulario correctamente.", (string)_sitio.Enviar(ruta + "Crear", Campos("Nombre", "abc", "DepartamentoTraficoId", depto))["message"]);
                 var fila = _sitio.Listar(ruta + "Listar", nombre + " tipo").Single();
                 Assert.Equal(nombre + " E", (string)fila["DepartamentoTrafico"]);
-                Exito(_sitio.Enviar(ruta + "Editar/" + fila["Id"], C("Id", (string)fila["Id"], "Nombre", nombre + " tipo", "DepartamentoTraficoId", depto, "Estado", "false")));
+                Exito(_sitio.Enviar(ruta + "Editar/" + fila["Id"], Campos("Id", (string)fila["Id"], "Nombre", nombre + " tipo", "DepartamentoTraficoId", depto, "Estado", "false")));
                 Assert.Equal("Inactivo", (string)_sitio.Listar(ruta + "Listar", nombre + " tipo").Single()["Estado"]);
             }
-            Exito(_sitio.Enviar("Gestion/TipoTareaTrafico/Crear", C("Nombre", nombre + " activa", "DepartamentoTraficoId", depto)));
+            Exito(_sitio.Enviar("Gestion/TipoTareaTrafico/Crear", Campos("Nombre", nombre + " activa", "DepartamentoTraficoId", depto)));
             Assert.Equal(nombre + " activa", (string)Datos("Gestion/TipoTareaTrafico/ListarOpcionesPorDepartamento?departamentoTraficoId=" + depto).Single()["Text"]);
 
             var actividad = Insertar("INSERT INTO TipoActividad (Nombre, CategoriaId) VALUES ('" + nombre + "', 3)");
             var hh = "Gestion/TiposActividadHoraHombre/";
             Assert.Contains("value=\"" + actividad + "\"", _sitio.Pagina(hh + "Crear"));
-            Exito(_sitio.Enviar(hh + "Crear", C("DepartamentoTraficoId", depto, "TipoActividad", actividad)));
-            Assert.Equal("El departamento de tráfico ya tiene ese tipo de actividad.", (string)_sitio.Enviar(hh + "Crear", C("DepartamentoTraficoId", depto, "TipoActividad", actividad))["message"]);
+            Exito(_sitio.Enviar(hh + "Crear", Campos("DepartamentoTraficoId", depto, "TipoActividad", actividad)));
+            Assert.Equal("El departamento de tráfico ya tiene ese tipo de actividad.", (string)_sitio.Enviar(hh + "Crear", Campos("DepartamentoTraficoId", depto, "TipoActividad", actividad))["message"]);
             var registro = _sitio.Listar(hh + "Listar", nombre).Single();
             Assert.Equal(nombre, (string)registro["TipoActividad"]);
-            Exito(_sitio.Enviar(hh + "Editar/" + registro["Id"], C("Id", (string)registro["Id"], "DepartamentoTraficoId", depto, "TipoActividad", actividad, "Estado", "false")));
+            Exito(_sitio.Enviar(hh + "Editar/" + registro["Id"], Campos("Id", (string)registro["Id"], "DepartamentoTraficoId", depto, "TipoActividad", actividad, "Estado", "false")));
             Assert.Equal("Inactivo", (string)_sitio.Listar(hh + "Listar", nombre).Single()["Estado"]);
         }
         [Fact]
@@ -222,7 +214,7 @@ namespace SelraVia.Tests
             var ruta = "Gestion/EmpresaDocumentoLegal/";
             Assert.Contains("value=\"" + tipo + "\"", _sitio.Pagina(ruta + "Crear/" + empresa));
             var pdf = System.Text.Encoding.ASCII.GetBytes("%PDF-1.4 documento legal");
-            var campos = C("EmpresaId", empresa, "DocLegalEmpresaId", tipo, "Nombre", "Certificado", "FechaVencimiento", "31/12/2030", "Correos", "legal@agencia.co");
+            var campos = Campos("EmpresaId", empresa, "DocLegalEmpresaId", tipo, "Nombre", "Certificado", "FechaVencimiento", "31/12/2030", "Correos", "legal@agencia.co");
             var html = Sitio.Html(_sitio.PostArchivos(ruta + "Crear/" + empresa, Sitio.Token(_sitio.Pagina(ruta + "Crear/" + empresa)), campos, ("Documento", "certificado.pdf", "application/pdf", pdf)));
             Assert.Contains("Documento legal creado correctamente.", html);
             campos.Remove("Correos");
@@ -233,7 +225,7 @@ namespace SelraVia.Tests
             Assert.Equal("31/12/2030", (string)documento["FechaVencimiento"]);
             Assert.Equal("legal@agencia.co", (string)documento["NotificarEmail"]);
             var id = (string)documento["Id"];
-            var editar = C("Id", id, "EmpresaId", empresa, "DocLegalEmpresaId", tipo, "Nombre", "Certificado 2030", "FechaVencimiento", "30/06/2030", "Correos", "otro@agencia.co", "Estado", "true");
+            var editar = Campos("Id", id, "EmpresaId", empresa, "DocLegalEmpresaId", tipo, "Nombre", "Certificado 2030", "FechaVencimiento", "30/06/2030", "Correos", "otro@agencia.co", "Estado", "true");
             Assert.Contains("Documento legal editado correctamente.", Sitio.Html(_sitio.PostArchivos(ruta + "Editar/" + id, Sitio.Token(_sitio.Pagina(ruta + "Editar/" + id)), editar)));
             Assert.Equal("30/06/2030", (string)_sitio.Listar(ruta + "Listar/" + empresa, "").Single()["FechaVencimiento"]);
             var descarga = _sitio.Get(ruta + "DownloadFile/" + id);
@@ -242,12 +234,12 @@ namespace SelraVia.Tests
 
             var asunto = Sitio.Unico("Documentos");
             Assert.Contains("value=\"" + id + "\"", _sitio.Pagina(ruta + "EnviarDocumentos/" + empresa));
-            Exito(_sitio.Enviar(ruta + "EnviarDocumentos/" + empresa, C("EmpresaId", empresa, "DocumentosLegales", id, "Correos", "banco@cliente.co", "Asunto", asunto, "Mensaje", "Adjuntamos los documentos.")));
+            Exito(_sitio.Enviar(ruta + "EnviarDocumentos/" + empresa, Campos("EmpresaId", empresa, "DocumentosLegales", id, "Correos", "banco@cliente.co", "Asunto", asunto, "Mensaje", "Adjuntamos los documentos.")));
             var correo = System.IO.Directory.GetFiles(System.IO.Path.Combine(Sitio.Raiz, "src", "App_Data", "Mail"), "*.eml")
                 .Select(System.IO.File.ReadAllText).Single(t => t.Contains("Subject: " + asunto));
             Assert.Contains("To: banco@cliente.co", correo);
             Assert.Contains("filename=certificado.pdf", correo);
-            Assert.Equal("Debe diligenciar el formulario correctamente.", (string)_sitio.Enviar(ruta + "EnviarDocumentos/" + empresa, C("EmpresaId", empresa, "DocumentosLegales", id, "Correos", "a@b.co", "Asunto", "", "Mensaje", "x"))["message"]);
+            Assert.Equal("Debe diligenciar el formulario correctamente.", (string)_sitio.Enviar(ruta + "EnviarDocumentos/" + empresa, Campos("EmpresaId", empresa, "DocumentosLegales", id, "Correos", "a@b.co", "Asunto", "", "Mensaje", "x"))["message"]);
         }
         [Fact]
         public void ImpuestosDeLaEmpresaConSusCorreosUnoActivoPorImpuesto()
@@ -257,7 +249,7 @@ namespace SelraVia.Tests
             var impuesto = Insertar("INSERT INTO Impuesto (Nombre, PaisId, TipoImpuestoId, Porcentaje) VALUES ('IVA', " + pais + ", 1, 19)");
             var ruta = "Gestion/EmpresaImpuesto/";
             Assert.Contains("value=\"" + impuesto + "\">IVA<", _sitio.Pagina(ruta + "Crear/" + empresa));
-            var crear = C("EmpresaId", empresa, "ImpuestoId", impuesto, "PeriocidadId", "1", "Valor", "19", "FechaVencimiento", "15/01/2031",
+            var crear = Campos("EmpresaId", empresa, "ImpuestoId", impuesto, "PeriocidadId", "1", "Valor", "19", "FechaVencimiento", "15/01/2031",
                 "CorreosElectronicos[0].Value", "contador@agencia.co", "CorreosElectronicos[1].Value", "gerente@agencia.co");
             Exito(_sitio.Enviar(ruta + "Crear/" + empresa, crear));
             Assert.Equal("La empresa ya tiene ese impuesto activo.", (string)_sitio.Enviar(ruta + "Crear/" + empresa, crear)["message"]);
@@ -265,9 +257,9 @@ namespace SelraVia.Tests
             Assert.Equal("Mensual", (string)fila["Periocidad"]);
             var id = (string)fila["Id"];
             Assert.Equal(2, Datos(ruta + "ListarCorreos/" + id).Count);
-            Assert.Equal(19d, (double)((JArray)_sitio.Json(_sitio.Post(ruta + "ConsultarImpuestoPorEmpresa/" + empresa, null, C()))["data"]).Single()["Valor"]);
+            Assert.Equal(19d, (double)((JArray)_sitio.Json(_sitio.Post(ruta + "ConsultarImpuestoPorEmpresa/" + empresa, null, Campos()))["data"]).Single()["Valor"]);
 
-            Exito(_sitio.Enviar(ruta + "Editar/" + id, C("Id", id, "EmpresaId", empresa, "ImpuestoId", impuesto, "PeriocidadId", "6", "Valor", "16",
+            Exito(_sitio.Enviar(ruta + "Editar/" + id, Campos("Id", id, "EmpresaId", empresa, "ImpuestoId", impuesto, "PeriocidadId", "6", "Valor", "16",
                 "FechaVencimiento", "15/01/2032", "Estado", "false", "CorreosElectronicos[0].Value", "contador@agencia.co")));
             fila = _sitio.Listar(ruta + "Listar/" + empresa, "").Single();
             Assert.Equal("Anual Inactivo 16", fila["Periocidad"] + " " + fila["Estado"] + " " + fila["Valor"]);
@@ -275,11 +267,11 @@ namespace SelraVia.Tests
             Assert.Empty(Datos(ruta + "ListarOpcionesPorEmpresa/" + empresa));
             // Con otro activo del mismo impuesto, el inactivo no se puede reactivar; quitado el otro, sí.
             Exito(_sitio.Enviar(ruta + "Crear/" + empresa, crear));
-            var reactivar = C("Id", id, "EmpresaId", empresa, "ImpuestoId", impuesto, "PeriocidadId", "6", "Valor", "16", "FechaVencimiento", "15/01/2032", "Estado", "true",
+            var reactivar = Campos("Id", id, "EmpresaId", empresa, "ImpuestoId", impuesto, "PeriocidadId", "6", "Valor", "16", "FechaVencimiento", "15/01/2032", "Estado", "true",
                 "CorreosElectronicos[0].Value", "contador@agencia.co");
             Assert.Equal("La empresa ya tiene ese impuesto activo.", (string)_sitio.Enviar(ruta + "Editar/" + id, reactivar)["message"]);
             var otro = (string)_sitio.Listar(ruta + "Listar/" + empresa, "").Single(f => (string)f["Id"] != id)["Id"];
-            _sitio.Json(_sitio.Post(ruta + "Eliminar/" + otro, null, C()));
+            _sitio.Json(_sitio.Post(ruta + "Eliminar/" + otro, null, Campos()));
             Exito(_sitio.Enviar(ruta + "Editar/" + id, reactivar));
             Assert.Equal("IVA", (string)Datos(ruta + "ListarOpcionesPorEmpresa/" + empresa).Single()["Text"]);
         }
@@ -288,7 +280,7 @@ namespace SelraVia.Tests
         {
             var nombre = Sitio.Unico("Agencia");
             var empresa = CrearEmpresa(_sitio, nombre);
-            Func<JToken> fila = () => ((JArray)_sitio.Json(_sitio.Post("Gestion/Empresa/ListarActivos", null, C("start", "0", "length", "10", "search.value", nombre, "usuarioId", "1")))["data"]).Single();
+            Func<JToken> fila = () => ((JArray)_sitio.Json(_sitio.Post("Gestion/Empresa/ListarActivos", null, Campos("start", "0", "length", "10", "search.value", nombre, "usuarioId", "1")))["data"]).Single();
             Assert.False((bool)fila()["Asignado"]);
             Sitio.Sql("INSERT INTO UsuarioEmpresa (UsuarioId, EmpresaId) VALUES (1, " + empresa + ")");
             Assert.True((bool)fila()["Asignado"]);
@@ -298,12 +290,12 @@ namespace SelraVia.Tests
         {
             var nombre = Sitio.Unico("Agencia");
             var empresa = CrearEmpresa(_sitio, nombre);
-            Exito(_sitio.Enviar("Gestion/UnidadDeNegocio/Crear/" + empresa, C("EmpresaId", empresa, "Nombre", "Digital", "Estado", "true")));
+            Exito(_sitio.Enviar("Gestion/UnidadDeNegocio/Crear/" + empresa, Campos("EmpresaId", empresa, "Nombre", "Digital", "Estado", "true")));
             var unidad = (string)_sitio.Listar("Gestion/UnidadDeNegocio/Listar/" + empresa, "").Single()["Id"];
-            Exito(_sitio.Enviar("Gestion/Area/Crear/" + unidad, C("UnidadNegocioId", unidad, "Nombre", "Creativa")));
+            Exito(_sitio.Enviar("Gestion/Area/Crear/" + unidad, Campos("UnidadNegocioId", unidad, "Nombre", "Creativa")));
             var area = (string)_sitio.Listar("Gestion/Area/Listar/" + unidad, "").Single()["Id"];
             var cargo = Sitio.Unico("Disenador");
-            Exito(_sitio.Enviar("Gestion/Cargo/Crear", C("Nombre", cargo, "Descripcion", "Diseña", "RolId", "1")));
+            Exito(_sitio.Enviar("Gestion/Cargo/Crear", Campos("Nombre", cargo, "Descripcion", "Diseña", "RolId", "1")));
             var cargoId = (string)_sitio.Listar("Gestion/Cargo/Listar", cargo).Single()["Id"];
             var persona = Insertar("INSERT INTO Persona (PrimerNombre, PrimerApellido, Celulares) VALUES ('Laura', '" + nombre + "', '3001112233')");
             var contrato = Insertar("INSERT INTO TipoContrato (Nombre, PaisId) SELECT 'Indefinido', PaisId FROM Empresa WHERE Id = " + empresa);
@@ -313,8 +305,8 @@ namespace SelraVia.Tests
             var pagina = _sitio.Pagina("Gestion/EmpresaDirectorio/Listar");
             Assert.Contains(">" + nombre + "</option>", pagina);
             Assert.Contains(">" + cargo + "</option>", pagina);
-            Assert.Equal("Digital", (string)((JArray)_sitio.Json(_sitio.Post("Gestion/EmpresaDirectorio/ListarOpcionesUnidadesNegocio/" + empresa, null, C()))["data"]).Single()["Text"]);
-            Assert.Equal("Creativa", (string)((JArray)_sitio.Json(_sitio.Post("Gestion/EmpresaDirectorio/ListarOpcionesAreas/" + unidad, null, C()))["data"]).Single()["Text"]);
+            Assert.Equal("Digital", (string)((JArray)_sitio.Json(_sitio.Post("Gestion/EmpresaDirectorio/ListarOpcionesUnidadesNegocio/" + empresa, null, Campos()))["data"]).Single()["Text"]);
+            Assert.Equal("Creativa", (string)((JArray)_sitio.Json(_sitio.Post("Gestion/EmpresaDirectorio/ListarOpcionesAreas/" + unidad, null, Campos()))["data"]).Single()["Text"]);
             var fila = _sitio.Listar("Gestion/EmpresaDirectorio/Listar", nombre).Single();
             Assert.Equal("Laura " + nombre + " " + nombre + " " + cargo + " Digital Creativa laura@agencia.co 3001112233 101 Activo",
                 string.Join(" ", new[] { "Nombre", "Empresa", "Cargo", "UnidadNegocio", "Area", "CorreoEmpresarial", "Celular", "Extension", "Estado" }.Select(k => (string)fila[k])));

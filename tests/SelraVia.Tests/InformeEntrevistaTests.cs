@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Xunit;
+using static SelraVia.Tests.ClientesTests;
 
 namespace SelraVia.Tests
 {
@@ -15,15 +16,6 @@ namespace SelraVia.Tests
         private readonly ContextoTrafico _c;
 
         public InformeEntrevistaTests(ContextoTrafico c) => _c = c;
-
-        private static Dictionary<string, string> Campos(params string[] pares)
-        {
-            var campos = new Dictionary<string, string>();
-            for (var i = 0; i < pares.Length; i += 2) campos[pares[i]] = pares[i + 1];
-            return campos;
-        }
-
-        private static void Exito(JObject r) => Assert.True((bool)r["state"], (string)r["message"]);
 
         private JToken Post(string accion, params string[] pares) => _sitio.Json(_sitio.Post(Ruta + accion, null, Campos(pares)));
 

@@ -2,6 +2,7 @@ using Newtonsoft.Json.Linq;
 using System.Collections.Generic;
 using System.Linq;
 using Xunit;
+using static SelraVia.Tests.ClientesTests;
 
 namespace SelraVia.Tests
 {
@@ -44,15 +45,6 @@ namespace SelraVia.Tests
         private readonly ContextoTrafico _c;
 
         public OrdenTrabajoTests(ContextoTrafico c) => _c = c;
-
-        private static Dictionary<string, string> Campos(params string[] pares)
-        {
-            var campos = new Dictionary<string, string>();
-            for (var i = 0; i < pares.Length; i += 2) campos[pares[i]] = pares[i + 1];
-            return campos;
-        }
-
-        private static void Exito(JObject r) => Assert.True((bool)r["state"], (string)r["message"]);
 
         private JObject Post(string accion, params string[] pares) => (JObject)_sitio.Json(_sitio.Post(Ruta + accion, null, Campos(pares)));
 

@@ -2,6 +2,7 @@ using Newtonsoft.Json.Linq;
 using System.Collections.Generic;
 using System.Linq;
 using Xunit;
+using static SelraVia.Tests.ClientesTests;
 
 namespace SelraVia.Tests
 {
@@ -39,13 +40,6 @@ namespace SelraVia.Tests
         private readonly ContextoTarea _c;
 
         public TareaTests(ContextoTarea c) => _c = c;
-
-        private static Dictionary<string, string> Campos(params string[] pares)
-        {
-            var campos = new Dictionary<string, string>();
-            for (var i = 0; i < pares.Length; i += 2) campos[pares[i]] = pares[i + 1];
-            return campos;
-        }
 
         private JArray Filas(Sitio sitio, string accion, params string[] pares) =>
             (JArray)sitio.Json(sitio.Post(Ruta + accion, null, Campos(new[] { "start", "0", "length", "100" }.Concat(pares).ToArray())))["data"];

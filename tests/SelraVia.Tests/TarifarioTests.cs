@@ -5,6 +5,7 @@ using System.Globalization;
 using System.Linq;
 using System.Net;
 using Xunit;
+using static SelraVia.Tests.ClientesTests;
 
 namespace SelraVia.Tests
 {
@@ -12,15 +13,6 @@ namespace SelraVia.Tests
     public class TarifarioTests
     {
         private readonly Sitio _sitio = new Sitio();
-
-        private static Dictionary<string, string> Campos(params string[] pares)
-        {
-            var campos = new Dictionary<string, string>();
-            for (var i = 0; i < pares.Length; i += 2) campos[pares[i]] = pares[i + 1];
-            return campos;
-        }
-
-        private static void Exito(JObject respuesta) => Assert.True((bool)respuesta["state"], (string)respuesta["message"]);
 
         /// <summary>Envía un formulario que responde con su vista parcial; devuelve el HTML con sus mensajes.</summary>
         private string EnviarHtml(string ruta, Dictionary<string, string> campos)

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Xunit;
+using static SelraVia.Tests.ClientesTests;
 
 namespace SelraVia.Tests
 {
@@ -30,15 +31,6 @@ namespace SelraVia.Tests
             (_depto, _tipo) = (ids[0], ids[1]);
             _sitio = new Sitio();
         }
-
-        private static Dictionary<string, string> Campos(params string[] pares)
-        {
-            var campos = new Dictionary<string, string>();
-            for (var i = 0; i < pares.Length; i += 2) campos[pares[i]] = pares[i + 1];
-            return campos;
-        }
-
-        private static void Exito(JObject r) => Assert.True((bool)r["state"], (string)r["message"]);
 
         private JObject Post(string ruta, params string[] pares) => (JObject)_sitio.Json(_sitio.Post(ruta, null, Campos(pares)));
 

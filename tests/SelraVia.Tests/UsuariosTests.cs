@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using Xunit;
+using static SelraVia.Tests.ClientesTests;
 
 namespace SelraVia.Tests
 {
@@ -10,15 +11,6 @@ namespace SelraVia.Tests
     public class UsuariosTests
     {
         private readonly Sitio _admin = new Sitio();
-
-        private static Dictionary<string, string> Campos(params string[] pares)
-        {
-            var campos = new Dictionary<string, string>();
-            for (var i = 0; i < pares.Length; i += 2) campos[pares[i]] = pares[i + 1];
-            return campos;
-        }
-
-        private static void Exito(JObject respuesta) => Assert.True((bool)respuesta["state"], (string)respuesta["message"]);
 
         /// <summary>Una persona sin usuario (la página de personas la crea en PersonasTests).</summary>
         internal static string Persona(string nombre) =>
