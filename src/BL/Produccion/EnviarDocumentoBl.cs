@@ -51,9 +51,8 @@ namespace BL.Produccion
                 using (var tx = c.BeginTransaction())
                 {
                     var enviados = c.Query<long>(@"INSERT INTO DocumentoEnvio (FacturaProveedorId, OrdenCompraId, UsuarioEnviaId, UsuarioRecibeId)
-                        SELECT f.Id, f.OrdenCompraId, @UsuarioId, u.Id FROM FacturaProveedor f, Usuario u
-                        WHERE f.Id = ANY(@facturas) AND u.Id = ANY(@usuarios) AND u.Estado AND f.Estado = 1
-                            AND NOT EXISTS (SELECT 1 FROM DocumentoEnvio de WHERE de.FacturaProveedorId = f.Id AND de.EstadoId IN (2, 3))
+                        SELECT f.Id, f.OrdenCompraId, @UsuarioId, u.Id FROM FacturaProveedor f CROSS JOIN Usuario u" + PorEnviar + @"
+                            AND f.Id = ANY(@facturas) AND u.Id = ANY(@usuarios) AND u.Estado
                         RETURNING FacturaProveedorId", new { UsuarioId = _sesion.Id, facturas, usuarios }, tx).Distinct().Count();
                     if (enviados == 0) return new Transaction { Message = "Los documentos elegidos ya fueron enviados o no existen." };
                     var correos = c.Query<string>("SELECT p.Correo FROM Usuario u JOIN Persona p ON p.Id = u.PersonaId WHERE u.Id = ANY(@usuarios) AND p.Correo IS NOT NULL",
