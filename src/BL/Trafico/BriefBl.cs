@@ -113,14 +113,11 @@ namespace BL.Trafico
         private static bool CrearTarea(IDbConnection c, IDbTransaction tx, long briefId, long otId, long deptoId, long tipoId, string titulo, string descripcion,
             string fecha, string hora, long? presupuestoId, long? usuarioId, List<long> directores, List<long> ejecutivos, List<FileP> archivos)
         {
-            var tareaId = TareaBl.Insertar(c, tx, new { OrdenTrabajoId = otId, TareaOrigenId = (long?)null, TipoCreacionId = 1, DepartamentoTraficoId = deptoId, TipoId = tipoId,
-                Titulo = titulo, Descripcion = descripcion, FechaEntrega = fecha, HoraEntrega = hora, PresupuestoId = presupuestoId, UsuarioId = usuarioId });
+            var tareaId = TareaBl.CrearNueva(c, tx, new { OrdenTrabajoId = otId, TareaOrigenId = (long?)null, TipoCreacionId = 1, DepartamentoTraficoId = deptoId, TipoId = tipoId,
+                Titulo = titulo, Descripcion = descripcion, FechaEntrega = fecha, HoraEntrega = hora, PresupuestoId = presupuestoId, UsuarioId = usuarioId },
+                presupuestoId, directores, ejecutivos, archivos);
             if (tareaId == 0)
                 return false;
-            TareaBl.GuardarDetalle(c, tx, tareaId, directores, ejecutivos, archivos, null);
-            // Como en TareaBl.Crear: la tarea que aprueba un presupuesto lo deja aprobado por el cliente (estado 5).
-            if (presupuestoId != null)
-                c.Execute("UPDATE Presupuesto SET EstadoPresupuestoId = 5 WHERE Id = @presupuestoId AND EstadoPresupuestoId = 3", new { presupuestoId }, tx);
             c.Execute("UPDATE BriefOt SET TareaId = @tareaId WHERE Id = @briefId", new { tareaId, briefId }, tx);
             return true;
         }

@@ -139,7 +139,23 @@ namespace BL.Trafico
             responsables == null || responsables.Count == 0 || asignados == null || asignados.Count == 0
                 ? "Debes escoger al menos un director y un asignado." : null;
 
-        internal static void GuardarDetalle(IDbConnection c, IDbTransaction tx, long tareaId, List<long> responsables, List<long> asignados,
+        /// <summary>
+        /// Una tarea nueva (los datos de Insertar) con sus directores, asignados y archivos; la tarea que aprueba un presupuesto lo deja
+        /// aprobado por el cliente (estado 5). 0 si la orden está cerrada.
+        /// </summary>
+        internal static long CrearNueva(IDbConnection c, IDbTransaction tx, object datos, long? presupuestoId, List<long> responsables, List<long> asignados,
+            List<SelraVia.Helpers.FileP> archivos)
+        {
+            var id = Insertar(c, tx, datos);
+            if (id == 0)
+                return 0;
+            GuardarDetalle(c, tx, id, responsables, asignados, archivos, null);
+            if (presupuestoId != null)
+                c.Execute("UPDATE Presupuesto SET EstadoPresupuestoId = 5 WHERE Id = @presupuestoId AND EstadoPresupuestoId = 3", new { presupuestoId }, tx);
+            return id;
+        }
+
+        private static void GuardarDetalle(IDbConnection c, IDbTransaction tx, long tareaId, List<long> responsables, List<long> asignados,
             List<SelraVia.Helpers.FileP> archivos, IEnumerable<TareaPiezaArteViewModel> piezas)
         {
             c.Execute("INSERT INTO TareaUsuario (TareaId, UsuarioId, TipoAsignacionId) VALUES (@tareaId, @u, @tipo) ON CONFLICT DO NOTHING",
@@ -152,7 +168,7 @@ namespace BL.Trafico
         }
 
         /// <summary>Inserta la tarea en una orden abierta; su número es el código de la orden y el consecutivo de sus tareas.</summary>
-        internal static long Insertar(IDbConnection c, IDbTransaction tx, object datos) =>
+        private static long Insertar(IDbConnection c, IDbTransaction tx, object datos) =>
             c.QuerySingleOrDefault<long?>(@"INSERT INTO Tarea (OrdenTrabajoId, TareaOrigenId, Numero, TipoCreacionId, DepartamentoTraficoId, TipoId, Titulo, Descripcion,
                     FechaEntrega, HoraEntrega, PresupuestoId, UsuarioCreacionId)
                 SELECT ot.Id, @TareaOrigenId, ot.Codigo || '-' || ((SELECT COUNT(*) FROM Tarea x WHERE x.OrdenTrabajoId = ot.Id) + 1), @TipoCreacionId,
@@ -168,14 +184,11 @@ namespace BL.Trafico
                     return new Transaction { Message = error };
                 using (var tx = c.BeginTransaction())
                 {
-                    var id = Insertar(c, tx, new { model.OrdenTrabajoId, TareaOrigenId = (long?)null, TipoCreacionId = 1, model.DepartamentoTraficoId, model.TipoId,
-                        model.Titulo, model.Descripcion, model.FechaEntrega, model.HoraEntrega, model.PresupuestoId, UsuarioId });
+                    var id = CrearNueva(c, tx, new { model.OrdenTrabajoId, TareaOrigenId = (long?)null, TipoCreacionId = 1, model.DepartamentoTraficoId, model.TipoId,
+                        model.Titulo, model.Descripcion, model.FechaEntrega, model.HoraEntrega, model.PresupuestoId, UsuarioId },
+                        model.PresupuestoId, model.ListaResponsables, model.ListaAsignados, model.ListaArchivos);
                     if (id == 0)
                         return new Transaction { Message = "La orden de trabajo se encuentra cerrada" };
-                    GuardarDetalle(c, tx, id, model.ListaResponsables, model.ListaAsignados, model.ListaArchivos, null);
-                    // La tarea que aprueba un presupuesto lo deja aprobado por el cliente (estado 5).
-                    if (model.PresupuestoId != null)
-                        c.Execute("UPDATE Presupuesto SET EstadoPresupuestoId = 5 WHERE Id = @PresupuestoId AND EstadoPresupuestoId = 3", new { model.PresupuestoId }, tx);
                     tx.Commit();
                     return new Transaction { State = TransactionState.Ok, Result = id, Message = "Tarea creada correctamente." };
                 }
