@@ -132,15 +132,16 @@ namespace BL.Reportes
         public Transaction ReporteFacturacionUnoAUnoObjet<TPresupuesto, TFactura>(string fechaInicio, string fechaFin) =>
             Ejecutar(c =>
             {
-                var rango = Rango(fechaInicio, fechaFin);
-                var ids = new System.Collections.Generic.List<long>(Dapper.SqlMapper.Query<long>(c, @"SELECT x.""Presupuesto"" FROM (" + string.Format(PresupuestoSql, "") + RangoPresupuesto + ") x ORDER BY 1", rango));
-                var presupuestos = new System.Collections.Generic.List<TPresupuesto>(Dapper.SqlMapper.Query<TPresupuesto>(c, string.Format(PresupuestoSql, "") + RangoPresupuesto, rango));
+                // Cada presupuesto (TPresupuesto) y, aparte, su Id para buscar sus facturas.
+                var presupuestos = Dapper.SqlMapper.Query<TPresupuesto, long, (TPresupuesto Datos, long Id)>(c,
+                    @"SELECT x.*, x.""Presupuesto"" AS ""Id"" FROM (" + string.Format(PresupuestoSql, "") + RangoPresupuesto + ") x ORDER BY 1", (p, id) => (p, id),
+                    Rango(fechaInicio, fechaFin), splitOn: "Id");
                 var filas = new System.Collections.Generic.List<object>();
-                for (var i = 0; i < ids.Count && i < presupuestos.Count; i++)
+                foreach (var p in presupuestos)
                     filas.Add(new
                     {
-                        Presupuesto = presupuestos[i],
-                        Facturas = new System.Collections.Generic.List<TFactura>(Dapper.SqlMapper.Query<TFactura>(c, string.Format(FacturaClienteSql, "AND p.Id = @id"), new { desde = new DateTime(1900, 1, 1), hasta = new DateTime(2999, 12, 31), id = ids[i] }))
+                        Presupuesto = p.Datos,
+                        Facturas = new System.Collections.Generic.List<TFactura>(Dapper.SqlMapper.Query<TFactura>(c, string.Format(FacturaClienteSql, "AND p.Id = @id"), new { desde = new DateTime(1900, 1, 1), hasta = new DateTime(2999, 12, 31), id = p.Id }))
                     });
                 return new Transaction { State = TransactionState.Ok, Result = filas };
             });
