@@ -1,3 +1,4 @@
+using Dapper;
 using PPE.Utils;
 using System;
 using System.Globalization;
@@ -107,7 +108,7 @@ namespace BL.Reportes
         public Transaction ReporteFacturacionListado<T>(string fechaInicio, string fechaFin, string cliente, string grupo)
         {
             return ConsultarLista<T>(string.Format(FacturaClienteSql, "AND (CAST(@cliente AS bigint) IS NULL OR p.ClienteId = @cliente) AND (CAST(@grupo AS bigint) IS NULL OR p.EmpresaId = @grupo)"),
-                new { desde = Fecha(fechaInicio) ?? new DateTime(1900, 1, 1), hasta = Fecha(fechaFin) ?? new DateTime(2999, 12, 31), cliente = long.TryParse(cliente, out var c) ? c : (long?)null, grupo = long.TryParse(grupo, out var g) ? g : (long?)null });
+                Rango(fechaInicio, fechaFin, new { cliente = long.TryParse(cliente, out var c) ? c : (long?)null, grupo = long.TryParse(grupo, out var g) ? g : (long?)null }));
         }
 
         /// <summary>Facturas a clientes del rango con saldo por cobrar.</summary>
@@ -141,7 +142,7 @@ namespace BL.Reportes
                     filas.Add(new
                     {
                         Presupuesto = p.Datos,
-                        Facturas = new System.Collections.Generic.List<TFactura>(Dapper.SqlMapper.Query<TFactura>(c, string.Format(FacturaClienteSql, "AND p.Id = @id"), new { desde = new DateTime(1900, 1, 1), hasta = new DateTime(2999, 12, 31), id = p.Id }))
+                        Facturas = new System.Collections.Generic.List<TFactura>(Dapper.SqlMapper.Query<TFactura>(c, string.Format(FacturaClienteSql, "AND p.Id = @id"), Rango(null, null, new { id = p.Id })))
                     });
                 return new Transaction { State = TransactionState.Ok, Result = filas };
             });
@@ -361,7 +362,7 @@ namespace BL.Reportes
                     pu.PrimerNombre || ' ' || pu.PrimerApellido AS ""UsuarioCambio""
                 FROM OrdenTrabajoCambioEstado ce JOIN OrdenTrabajoRazon r ON r.Id = ce.RazonId JOIN Usuario uu ON uu.Id = ce.UsuarioId JOIN Persona pu ON pu.Id = uu.PersonaId
                 JOIN OrdenTrabajo ot ON ot.Id = ce.OrdenTrabajoId") + " WHERE r.Tipo = @tipo AND CAST(ce.FechaHora AS date) BETWEEN @desde AND @hasta ORDER BY ce.FechaHora",
-                new { tipo, desde = Fecha(fechaInicio) ?? new DateTime(1900, 1, 1), hasta = Fecha(fechaFin) ?? new DateTime(2999, 12, 31) });
+                Rango(fechaInicio, fechaFin, new { tipo }));
 
         /// <summary>Tareas de una orden de trabajo (por código o Id; sin ella, todas), con sus directores y asignados.</summary>
         public Transaction ReporteTareaXOt<T>(string ot) =>
@@ -384,8 +385,14 @@ namespace BL.Reportes
                 JOIN SolicitudEstado se ON se.Id = s.EstadoId JOIN Usuario u ON u.Id = s.UsuarioId JOIN Persona p ON p.Id = u.PersonaId
                 WHERE CAST(s.FechaCreacion AS date) BETWEEN @desde AND @hasta ORDER BY s.Id", Rango(fechaInicio, fechaFin));
 
-        private static object Rango(string fechaInicio, string fechaFin) =>
-            new { desde = Fecha(fechaInicio) ?? new DateTime(1900, 1, 1), hasta = Fecha(fechaFin) ?? new DateTime(2999, 12, 31) };
+        /// <summary>@desde y @hasta (sin fecha, el rango queda abierto), con los demás parámetros de la consulta.</summary>
+        private static DynamicParameters Rango(string fechaInicio, string fechaFin, object otros = null)
+        {
+            var parametros = new DynamicParameters(otros);
+            parametros.Add("desde", Fecha(fechaInicio) ?? new DateTime(1900, 1, 1));
+            parametros.Add("hasta", Fecha(fechaFin) ?? new DateTime(2999, 12, 31));
+            return parametros;
+        }
 
         private static DateTime? Fecha(string texto) =>
             DateTime.TryParseExact(texto, new[] { "yyyy-MM-dd", "dd/MM/yyyy" }, CultureInfo.InvariantCulture, DateTimeStyles.None, out var fecha) ? fecha : (DateTime?)null;
