@@ -1,6 +1,15 @@
 // SelraVia: envía los formularios por AJAX (ResponseP), llena las tablas (DataTables server-side),
 // los selects dependientes y los árboles de permisos.
 (function () {
+    // Reportes: las filas (JSON) en la tabla, con las columnas dadas (sin ellas, las de la primera fila).
+    window.pintarTabla = function (tabla, filas, columnas) {
+        columnas = columnas || Object.keys(filas[0] || {});
+        tabla.tHead.innerHTML = '<tr>' + columnas.map(function (c) { return '<th>' + c + '</th>'; }).join('') + '</tr>';
+        tabla.tBodies[0].innerHTML = filas.map(function (f) {
+            return '<tr>' + columnas.map(function (c) { return '<td>' + (f[c] == null ? '' : f[c]) + '</td>'; }).join('') + '</tr>';
+        }).join('');
+    };
+
     function post(url, datos) {
         return fetch(url, { method: 'POST', body: datos, credentials: 'same-origin' })
             .then(function (r) {
