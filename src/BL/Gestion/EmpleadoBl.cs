@@ -147,7 +147,7 @@ namespace BL.Gestion
             return p;
         }
 
-        private static decimal? Numero(string valor) => string.IsNullOrWhiteSpace(valor) ? (decimal?)null : decimal.Parse(valor);
+        internal static decimal? Numero(string valor) => string.IsNullOrWhiteSpace(valor) ? (decimal?)null : decimal.Parse(valor, System.Globalization.CultureInfo.InvariantCulture);
 
         /// <summary>
         /// La persona del empleado: la que trae PersonaId, o la de ese documento, se actualiza; si no hay, se crea.

@@ -48,10 +48,10 @@ namespace BL.Gestion
                     var p = new DynamicParameters(new
                     {
                         model.EmpresaId, PersonaId = EmpleadoBl.GuardarPersona(c, tx, persona), il.UnidadNegocioId, il.AreaId, il.CargoId, il.TipoContratoId, il.ModalidadPagoId,
-                        ValorSalario = Numero(s.ValorSalario), ValorBeneficioNoPrestacional = Numero(s.ValorBeneficioPrestacional), BonosAlimentacion = Numero(s.BonosAlimentacion),
-                        Otros = Numero(s.Otros), AuxilioTransporte = Numero(s.AuxilioTransporte), s.ObservacionesSalario,
+                        ValorSalario = EmpleadoBl.Numero(s.ValorSalario), ValorBeneficioNoPrestacional = EmpleadoBl.Numero(s.ValorBeneficioPrestacional), BonosAlimentacion = EmpleadoBl.Numero(s.BonosAlimentacion),
+                        Otros = EmpleadoBl.Numero(s.Otros), AuxilioTransporte = EmpleadoBl.Numero(s.AuxilioTransporte), s.ObservacionesSalario,
                         EmpresaSalarioId = s.EmpresaSalarioId == 0 ? (long?)null : s.EmpresaSalarioId,
-                        UnidadNegocioSalarioId = s.UnidadNegocioSalarioId == 0 ? (long?)null : s.UnidadNegocioSalarioId, PorcentajeSalario = Numero(s.PorcentajeSalario)
+                        UnidadNegocioSalarioId = s.UnidadNegocioSalarioId == 0 ? (long?)null : s.UnidadNegocioSalarioId, PorcentajeSalario = EmpleadoBl.Numero(s.PorcentajeSalario)
                     });
                     foreach (var seccion in new object[] { model.SeguridadSocial, model.ProspectoDeduccion })
                         foreach (var propiedad in seccion.GetType().GetProperties().Where(x => Aportes.Contains(x.Name)))
@@ -62,8 +62,6 @@ namespace BL.Gestion
                     return new Transaction { State = TransactionState.Ok, Message = "Prospecto creado correctamente.", Result = id };
                 }
             }, Duplicado);
-
-        private static decimal? Numero(string valor) => string.IsNullOrWhiteSpace(valor) ? (decimal?)null : decimal.Parse(valor, System.Globalization.CultureInfo.InvariantCulture);
 
         public Transaction Ver<T>(long id) =>
             ConsultarUno<T>("SELECT " + Salario + ", " + string.Join(", ", Aportes.Select(a => "pr." + a)) + " FROM Prospecto pr WHERE pr.Id = @id", new { id });
@@ -81,8 +79,8 @@ namespace BL.Gestion
                     var p = new
                     {
                         model.Id, model.PrimerNombre, model.SegundoNombre, model.PrimerApellido, model.SegundoApellido, model.ModalidadPagoId,
-                        ValorSalario = Numero(model.ValorSalario), ValorBeneficioNoPrestacional = Numero(model.ValorBeneficioNoPrestacional),
-                        BonosAlimentacion = Numero(model.BonosAlimentacion), Otros = Numero(model.Otros), AuxilioTransporte = Numero(model.AuxilioTransporte), model.Estado
+                        ValorSalario = EmpleadoBl.Numero(model.ValorSalario), ValorBeneficioNoPrestacional = EmpleadoBl.Numero(model.ValorBeneficioNoPrestacional),
+                        BonosAlimentacion = EmpleadoBl.Numero(model.BonosAlimentacion), Otros = EmpleadoBl.Numero(model.Otros), AuxilioTransporte = EmpleadoBl.Numero(model.AuxilioTransporte), model.Estado
                     };
                     if (c.Execute(@"UPDATE Prospecto SET ModalidadPagoId = @ModalidadPagoId, ValorSalario = @ValorSalario, ValorBeneficioNoPrestacional = @ValorBeneficioNoPrestacional,
                         BonosAlimentacion = @BonosAlimentacion, Otros = @Otros, AuxilioTransporte = @AuxilioTransporte, Estado = @Estado WHERE Id = @Id", p, tx) == 0)
