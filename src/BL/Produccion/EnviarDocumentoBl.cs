@@ -16,13 +16,7 @@ namespace BL.Produccion
                 to_char(f.FechaHoraRegistro, 'HH24:MI') AS Hora, to_char(f.FechaHoraRegistro, 'DD/MM/YYYY') AS Radicado, CAST(o.Id AS text) AS OrdenCompraId,
                 ot.Codigo AS OrdenTrabajo, e.NombreComercial AS Empresa, c.NombreComercial AS Cliente";
 
-        internal const string Origen = @" FROM FacturaProveedor f
-            JOIN FacturaTipoDocumento td ON td.Id = f.TipoDocumentoId
-            JOIN OrdenCompra o ON o.Id = f.OrdenCompraId
-            JOIN Presupuesto p ON p.Id = o.PresupuestoId
-            LEFT JOIN Empresa e ON e.Id = p.EmpresaId
-            LEFT JOIN Cliente c ON c.Id = p.ClienteId
-            LEFT JOIN OrdenTrabajo ot ON ot.Id = p.OrdenTrabajoId";
+        internal const string Origen = " " + FacturaProveedorBl.Origen;
 
         /// <summary>Facturas registradas que no están pendientes de revisión ni aprobadas (las rechazadas pueden enviarse otra vez).</summary>
         private const string PorEnviar = " WHERE f.Estado = 1 AND NOT EXISTS (SELECT 1 FROM DocumentoEnvio de WHERE de.FacturaProveedorId = f.Id AND de.EstadoId IN (2, 3))";

@@ -9,7 +9,7 @@ namespace BL.Produccion
     /// </summary>
     public class FacturaProveedorBl : BaseBl
     {
-        private const string Origen = @"FROM FacturaProveedor f
+        internal const string Origen = @"FROM FacturaProveedor f
             JOIN FacturaTipoDocumento td ON td.Id = f.TipoDocumentoId
             JOIN OrdenCompra o ON o.Id = f.OrdenCompraId
             JOIN EstadoOrdenCompra eo ON eo.Id = o.EstadoOrdenCompraId
