@@ -14,7 +14,7 @@ namespace SelraVia.Tests
         public AnticiposTests(ContextoOrdenes c) => _c = c;
 
         private JObject Post(string ruta, params (string, object)[] campos) =>
-            (JObject)_sitio.Json(_sitio.Post(ruta, null, campos.Select(c => Campos.Par(c.Item1, c.Item2)).ToDictionary(c => c.Key, c => c.Value)));
+            (JObject)_sitio.Json(ruta, null, campos);
 
         /// <summary>Presupuesto con el ítem "Luces" (costo 7140) al 50 % de anticipo; devuelve presupuesto, versión e ítem.</summary>
         private (long P, string V, long Item) Presupuesto()

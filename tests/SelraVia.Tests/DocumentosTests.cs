@@ -14,7 +14,7 @@ namespace SelraVia.Tests
         public DocumentosTests(ContextoOrdenes c) => _c = c;
 
         private JObject Post(string ruta, string token, params (string, object)[] campos) =>
-            (JObject)_sitio.Json(_sitio.Post(ruta, token, campos.Select(c => Campos.Par(c.Item1, c.Item2)).ToDictionary(c => c.Key, c => c.Value)));
+            (JObject)_sitio.Json(ruta, token, campos);
 
         /// <summary>Una orden de compra con una factura registrada; devuelve los Id de la orden y de la factura.</summary>
         private string[] Factura()

@@ -14,7 +14,7 @@ namespace SelraVia.Tests
         public FacturasProveedorTests(ContextoOrdenes c) => _c = c;
 
         private JToken Accion(string ruta, params (string, object)[] campos) =>
-            _sitio.Json(_sitio.Post(ruta, null, campos.Select(c => Campos.Par(c.Item1, c.Item2)).ToDictionary(c => c.Key, c => c.Value)));
+            _sitio.Json(ruta, null, campos);
 
         /// <summary>Una orden de compra del proveedor A con el ítem de IVA (6000 + 1140) y su asociado (200).</summary>
         private string OrdenCompra()

@@ -14,7 +14,7 @@ namespace SelraVia.Tests
         public LegalizacionesTests(ContextoOrdenes c) => _c = c;
 
         private JObject Post(string ruta, params (string, object)[] campos) =>
-            (JObject)_sitio.Json(_sitio.Post(ruta, null, campos.Select(c => Campos.Par(c.Item1, c.Item2)).ToDictionary(c => c.Key, c => c.Value)));
+            (JObject)_sitio.Json(ruta, null, campos);
 
         private static Dictionary<string, string> Factura(string concepto, string valor) => new Dictionary<string, string>
         {

@@ -44,7 +44,7 @@ namespace SelraVia.Tests
         public OrdenesTests(ContextoOrdenes c) => _c = c;
 
         private JObject Post(string ruta, params (string, object)[] campos) =>
-            (JObject)_sitio.Json(_sitio.Post(ruta, null, campos.Select(c => Campos.Par(c.Item1, c.Item2)).ToDictionary(c => c.Key, c => c.Value)));
+            (JObject)_sitio.Json(ruta, null, campos);
 
         /// <summary>Abre el formulario de la orden y lo envía con los ítems y asociados dados.</summary>
         private JObject Crear(string controlador, long presupuesto, string proveedor, string lugar, long[] items, params long[] asociados)

@@ -81,6 +81,10 @@ namespace SelraVia.Tests
             return html;
         }
 
+        /// <summary>Envía los campos (nombre, valor) por POST y devuelve el JSON de la respuesta.</summary>
+        public JToken Json(string ruta, string token, params (string, object)[] campos) =>
+            Json(Post(ruta, token, campos.Select(c => Campos.Par(c.Item1, c.Item2)).ToDictionary(c => c.Key, c => c.Value)));
+
         public JToken Json(HttpResponseMessage respuesta)
         {
             var texto = respuesta.Content.ReadAsStringAsync().Result;
