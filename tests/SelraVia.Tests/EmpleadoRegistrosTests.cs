@@ -89,8 +89,9 @@ namespace SelraVia.Tests
             Assert.Equal(pdf, _sitio.Get("Gestion/EmpleadoMemorando/DownloadFile/" + fila["MemorandoId"]).Content.ReadAsByteArrayAsync().Result);
 
             var editar = "Gestion/EmpleadoMemorando/Editar/" + e["Empresa"] + "?id2=" + fila["Id"];
-            Assert.Contains("memo.pdf", _sitio.Pagina(editar));
-            var edicion = new Dictionary<string, string> { ["Id"] = (string)fila["Id"], ["EmpleadoId"] = empleado, ["Observaciones"] = "Ausencia " + empleado,
+            var pagina = _sitio.Pagina(editar);
+            Assert.Contains("memo.pdf", pagina);
+            var edicion = new Dictionary<string, string> { ["Id"] = Sitio.Valor(pagina, "Id"), ["EmpleadoId"] = empleado, ["Observaciones"] = "Ausencia " + empleado,
                 ["IdMemorando"] = (string)fila["MemorandoId"], ["Estado"] = "false", ["Memorando.OriginalName"] = "memo.pdf" };
             Assert.True((bool)_sitio.Enviar(editar, edicion)["state"]);
             fila = _sitio.Listar("Gestion/EmpleadoMemorando/Listar/" + e["Empresa"], "Ausencia " + empleado).Single();

@@ -45,8 +45,10 @@ namespace SelraVia.Tests
             var editar = new Dictionary<string, string>
             {
                 ["Id"] = id, ["PrimerNombre"] = "Carlos Andrés", ["PrimerApellido"] = "Rojas", ["ModalidadPagoId"] = "2", ["ValorSalario"] = "2800000",
-                ["ValorBeneficioNoPrestacional"] = "100000", ["BonosAlimentacion"] = "50000", ["Otros"] = "00000", ["AuxilioTransporte"] = "140606", ["Estado"] = "true"
+                ["Estado"] = "true"
             };
+            var pagina = _sitio.Pagina("Gestion/Prospecto/Editar/" + id);
+            foreach (var campo in new[] { "ValorBeneficioNoPrestacional", "BonosAlimentacion", "Otros", "AuxilioTransporte" }) editar[campo] = Sitio.Valor(pagina, campo);
             r = _sitio.Enviar("Gestion/Prospecto/Editar/" + id, editar);
             Assert.True((bool)r["state"], (string)r["message"]);
             fila = Fila(e["Empresa"], "7007001");

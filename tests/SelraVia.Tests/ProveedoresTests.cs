@@ -2,6 +2,7 @@ using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Xunit;
 using static SelraVia.Tests.ClientesTests;
 
@@ -192,10 +193,11 @@ namespace SelraVia.Tests
             var pdf = System.Text.Encoding.ASCII.GetBytes("%PDF-1.4 rut");
             var crear = "Gestion/ProveedorDocumentoLegal/Crear/" + proveedor;
             Assert.Contains(">" + tipo + "</option>", _sitio.Pagina(crear));
-            Assert.Contains("Documento cargado correctamente.", Sitio.Html(_sitio.PostArchivos(crear, Sitio.Token(_sitio.Pagina(crear)),
-                Campos("NombreDocumentoLegal", tipoId), ("Documento", "rut.pdf", "application/pdf", pdf))));
-            Assert.Contains("Debe diligenciar el formulario correctamente.", Sitio.Html(_sitio.PostArchivos(crear, Sitio.Token(_sitio.Pagina(crear)),
-                Campos("NombreDocumentoLegal", tipoId))));
+            var cargado = Sitio.Html(_sitio.PostArchivos(crear, Sitio.Token(_sitio.Pagina(crear)),
+                Campos("NombreDocumentoLegal", tipoId), ("Documento", "rut.pdf", "application/pdf", pdf)));
+            Assert.Contains("Documento cargado correctamente.", cargado);
+            Assert.Contains("Debe diligenciar el formulario correctamente.", Sitio.Html(_sitio.PostArchivos(Regex.Match(cargado, "action=\"/([^\"]+)\"").Groups[1].Value,
+                Sitio.Token(cargado), Campos("NombreDocumentoLegal", tipoId))));
             var documento = _sitio.Listar("Gestion/ProveedorDocumentoLegal/Listar/" + proveedor, "").Single();
             Assert.Equal(tipo, (string)documento["NombreDocumentoLegal"]);
             Assert.Equal((string)documento["Id"], (string)Filas("Gestion/ProveedorDocumentoLegal/ListarPorAnticipo/1?proveedorId=" + proveedor).Single()["Id"]);

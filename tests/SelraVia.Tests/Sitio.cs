@@ -50,6 +50,10 @@ namespace SelraVia.Tests
         public static string Token(string html) =>
             Regex.Match(html, "name=\"__RequestVerificationToken\" type=\"hidden\" value=\"([^\"]+)\"").Groups[1].Value;
 
+        /// <summary>El valor con que la página muestra el campo (input de ese nombre).</summary>
+        public static string Valor(string html, string campo) =>
+            Regex.Match(html, "name=\"" + campo + "\"[^>]*value=\"([^\"]*)\"").Groups[1].Value;
+
         public HttpResponseMessage Post(string ruta, string token, IDictionary<string, string> campos, params KeyValuePair<string, string>[] mas)
         {
             var datos = campos.ToList();

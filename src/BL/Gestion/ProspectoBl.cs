@@ -22,8 +22,9 @@ namespace BL.Gestion
             "ValorSalario", "ValorBeneficioNoPrestacional", "BonosAlimentacion", "Otros", "AuxilioTransporte", "ObservacionesSalario", "EmpresaSalarioId",
             "UnidadNegocioSalarioId", "PorcentajeSalario" }.Concat(Aportes).ToArray();
 
-        private const string Salario = @"CAST(pr.ValorSalario::bigint AS text) AS ValorSalario, CAST(pr.ValorBeneficioNoPrestacional::bigint AS text) AS ValorBeneficioNoPrestacional,
-            CAST(pr.BonosAlimentacion::bigint AS text) AS BonosAlimentacion, CAST(pr.Otros::bigint AS text) AS Otros, CAST(pr.AuxilioTransporte::bigint AS text) AS AuxilioTransporte";
+        /// <summary>Los valores con al menos los 5 dígitos que piden los formularios (0 escrito 00000 vuelve como 00000).</summary>
+        private const string Salario = @"to_char(pr.ValorSalario, 'FM9999999999900000') AS ValorSalario, to_char(pr.ValorBeneficioNoPrestacional, 'FM9999999999900000') AS ValorBeneficioNoPrestacional,
+            to_char(pr.BonosAlimentacion, 'FM9999999999900000') AS BonosAlimentacion, to_char(pr.Otros, 'FM9999999999900000') AS Otros, to_char(pr.AuxilioTransporte, 'FM9999999999900000') AS AuxilioTransporte";
 
         public Transaction Listar<T>(long empresaId, RequestDT request) =>
             Paginar<T>(request, @"SELECT pr.Id, concat_ws(' ', p.PrimerNombre, p.SegundoNombre, p.PrimerApellido, p.SegundoApellido) AS Nombre, sx.Nombre AS Sexo,
