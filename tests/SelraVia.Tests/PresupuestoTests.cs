@@ -29,10 +29,13 @@ namespace SelraVia.Tests
         private long Crear(long tipo, string referencia)
         {
             var d = Datos();
+            // El cliente, de la lista que la página pide al elegir la empresa.
+            var clientes = _sitio.Json(_sitio.Post(System.Text.RegularExpressions.Regex.Match(_sitio.Pagina("Produccion/Presupuesto/Crear"),
+                "data-url=\"/([^\"]+)\" id=\"ClienteId\"").Groups[1].Value + "/" + d.Empresa, null, new Dictionary<string, string>()))["data"];
             var r = _sitio.Enviar("Produccion/Presupuesto/Crear", new Dictionary<string, string>
             {
                 ["EmpresaId"] = d.Empresa, ["TipoPresupuestoId"] = tipo.ToString(), ["ClasificacionPresupuestoId"] = "1", ["CentroCostoId"] = "1",
-                ["ClienteId"] = d.Cliente, ["OrdenTrabajoId"] = d.Ot, ["Referencia"] = referencia, ["VigenciaInicial"] = "01/02/2026",
+                ["ClienteId"] = (string)clientes.Single(c => (string)c["Value"] == d.Cliente)["Value"], ["OrdenTrabajoId"] = d.Ot, ["Referencia"] = referencia, ["VigenciaInicial"] = "01/02/2026",
                 ["VigenciaFinal"] = "28/02/2026", ["LugarEjecucion"] = "Bogotá"
             });
             Assert.True((bool)r["state"], (string)r["message"]);

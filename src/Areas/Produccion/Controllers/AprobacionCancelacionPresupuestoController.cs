@@ -209,10 +209,9 @@ namespace SelraVia.Areas.Produccion.Controllers
                             return Json(response, JsonRequestBehavior.AllowGet);
                     }
                 }
-
-                response.state = true;
             }
 
+            response.state = true;
             return Json(response, JsonRequestBehavior.AllowGet);
         }
 
