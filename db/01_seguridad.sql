@@ -20,7 +20,6 @@ CREATE TABLE Usuario (
     PasswordHash text NOT NULL,
     PersonaId bigint NOT NULL REFERENCES Persona (Id),
     RolId bigint NOT NULL REFERENCES Rol (Id),
-    UnidadNegocioId bigint,
     Estado boolean NOT NULL DEFAULT true
 );
 CREATE UNIQUE INDEX Usuario_UserName ON Usuario (lower(UserName));
@@ -71,6 +70,9 @@ FROM (VALUES
     ('GES-CLIENTE_EDITAR'),
     ('GES-CLIENTE_LISTAR'),
     ('GES-CLIENTE_MENU'),
+    ('GES-CLIENTE_PRODUCTO_CREAR'),
+    ('GES-CLIENTE_PRODUCTO_EDITAR'),
+    ('GES-CLIENTE_PRODUCTO_LISTAR'),
     ('GES-CLIENTE_TARIFARIO_CAMBIAR_ESTADO'),
     ('GES-CLIENTE_TARIFARIO_CREAR'),
     ('GES-CLIENTE_TARIFARIO_EDITAR'),

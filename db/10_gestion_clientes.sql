@@ -53,6 +53,7 @@ CREATE TABLE ClienteProducto (
     Fee double precision,
     Estado boolean NOT NULL DEFAULT true
 );
+CREATE UNIQUE INDEX ClienteProducto_Nombre ON ClienteProducto (ClienteId, COALESCE(ProductoId, 0), lower(Nombre));
 
 -- Briefs de Gestión: cuestionarios de cada unidad de negocio, con sus preguntas (Tráfico los diligencia).
 CREATE TABLE GesBrief (

@@ -97,12 +97,46 @@ namespace SelraVia.Tests
             Exito((JObject)_sitio.Json(_sitio.Post("Gestion/Cliente/CambiarEstadoAsociaionClienteEmpresa", token, Campos("Id", asociacion["Id"], "Estado", "false"))));
             Assert.DoesNotContain(opciones("Gestion/Cliente/ListarPorEmpresa"), o => (string)o["Value"] == cliente);
 
-            Sitio.Sql("INSERT INTO ClienteProducto (ClienteId, Nombre) VALUES (" + cliente + ", 'Producto')");
+            Producto(_sitio, cliente, "Producto");
             Assert.Equal(1, (int)((JArray)_sitio.Json(_sitio.Post("Gestion/Cliente/ListarActivos", null, Campos()))["data"]).Single(o => (string)o["Id"] == cliente)["CantidadProductos"]);
             Assert.Contains(opciones("Gestion/Cliente/ListarOpciones"), o => (string)o["Value"] == cliente);
             Exito((JObject)_sitio.Json(_sitio.Post("Gestion/Cliente/CambiarEstado", token, Campos("Id", cliente, "Estado", "false"))));
             Assert.DoesNotContain(opciones("Gestion/Cliente/ListarOpciones"), o => (string)o["Value"] == cliente);
             Assert.DoesNotContain((JArray)_sitio.Json(_sitio.Post("Gestion/Cliente/ListarActivos", null, Campos()))["data"], o => (string)o["Id"] == cliente);
+        }
+
+        /// <summary>Productos y subproductos del cliente (y del producto, si se pide) que lista la página.</summary>
+        internal static JArray Productos(Sitio sitio, string cliente, string producto = "0") =>
+            (JArray)sitio.Json(sitio.Post("Gestion/ClienteProducto/Listar", null, Campos("FiltroClienteId", cliente, "FiltroProductoId", producto, "start", 0, "length", 50)))["data"];
+
+        /// <summary>Crea por su página un producto del cliente (o un subproducto del producto dado) y devuelve su Id.</summary>
+        internal static string Producto(Sitio sitio, string cliente, string nombre, string producto = "")
+        {
+            Exito(sitio.Enviar("Gestion/ClienteProducto/Crear", Campos("ClienteId", cliente, "ProductoId", producto, "Nombre", nombre, "Fee", "1.5")));
+            return (string)Productos(sitio, cliente).Single(f => ((string)f["SubProducto"] ?? (string)f["Producto"]) == nombre)["Id"];
+        }
+
+        [Fact]
+        public void ProductosYSubproductosDelClienteSeCreanFiltranEditanYCambianDeEstado()
+        {
+            var cliente = Cliente(_sitio);
+            Assert.Contains("ClienteProducto/Listar", _sitio.Pagina("Gestion/Menu"));
+            Assert.Contains("value=\"" + cliente + "\"", _sitio.Pagina("Gestion/ClienteProducto/Listar"));
+            Assert.Contains("ClienteProducto/ListaOpcionesPorCliente", _sitio.Pagina("Gestion/ClienteProducto/Crear"));
+            var (uno, dos) = (Producto(_sitio, cliente, "Uno"), Producto(_sitio, cliente, "Dos"));
+            var sub = Producto(_sitio, cliente, "Sub", uno);
+            Assert.Equal(new[] { dos, uno }, ((JObject)_sitio.Json(_sitio.Post("Gestion/ClienteProducto/ListaOpcionesPorCliente/" + cliente, null, Campos())))["data"].Select(o => (string)o["Value"]));
+            Assert.Equal("Uno Sub 1.5", Productos(_sitio, cliente, uno).Select(f => f["Producto"] + " " + f["SubProducto"] + " " + f["Fee"]).Single(f => f.Contains("Sub")));
+            Assert.Equal(new[] { uno, sub }, Productos(_sitio, cliente, uno).Select(f => (string)f["Id"]));
+            Assert.Equal("El cliente ya tiene un producto con ese nombre.", (string)_sitio.Enviar("Gestion/ClienteProducto/Crear", Campos("ClienteId", cliente, "Nombre", "dos"))["message"]);
+
+            Assert.Contains("value=\"Dos\"", _sitio.Pagina("Gestion/ClienteProducto/Editar/" + dos));
+            Exito(_sitio.Enviar("Gestion/ClienteProducto/Editar/" + dos, Campos("Id", dos, "Nombre", "Dos E", "Fee", "")));
+            Assert.Equal("Dos E ", Productos(_sitio, cliente, dos).Select(f => f["Producto"] + " " + f["Fee"]).Single());
+            var token = Sitio.Token(_sitio.Pagina("Gestion/ClienteProducto/Listar"));
+            Exito((JObject)_sitio.Json(_sitio.Post("Gestion/ClienteProducto/CambiarEstado", token, Campos("Id", dos, "Estado", "false"))));
+            Assert.False((bool)Productos(_sitio, cliente, dos).Single()["Estado"]);
+            Assert.Equal(new[] { uno }, ((JObject)_sitio.Json(_sitio.Post("Gestion/ClienteProducto/ListaOpcionesPorCliente/" + cliente, null, Campos())))["data"].Select(o => (string)o["Value"]));
         }
 
         /// <summary>Cliente asociado a una empresa nueva; devuelve { empresa, cliente, asociación }.</summary>

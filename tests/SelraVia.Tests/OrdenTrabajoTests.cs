@@ -20,20 +20,23 @@ namespace SelraVia.Tests
             "c AS (INSERT INTO Cliente (NombreLegal, NombreComercial, Nit, PaisId, DepartamentoId, CiudadId, Telefonos, Direccion) " +
             "  SELECT 'Cliente {0} SAS', 'Cliente {0}', 'C{0}', p.Id, d.Id, ci.Id, '555', 'Calle 2' FROM p, d, ci RETURNING Id), " +
             "ec AS (INSERT INTO EmpresaCliente (EmpresaId, ClienteId, Identificador) SELECT e.Id, c.Id, 'CL{0}' FROM e, c RETURNING Id), " +
-            "pr AS (INSERT INTO ClienteProducto (ClienteId, Nombre) SELECT Id, 'Producto {0}' FROM c RETURNING Id), " +
             "ct AS (INSERT INTO ClienteContacto (EmpresaId, ClienteId, PrimerNombre, PrimerApellido, Cargo, Correo, Celular, Mes, Dia) " +
             "  SELECT e.Id, c.Id, 'Contacto', '{0}', 'Gerente', 'c@x.co', '300', 1, 1 FROM e, c RETURNING Id), " +
             "pe AS (INSERT INTO Persona (PrimerNombre, PrimerApellido) VALUES ('Director', '{0}') RETURNING Id), " +
-            "u AS (INSERT INTO Usuario (UserName, PasswordHash, PersonaId, RolId, UnidadNegocioId) SELECT 'dir{0}', 'x', pe.Id, 1, un.Id FROM pe, un RETURNING Id), " +
+            "u AS (INSERT INTO Usuario (UserName, PasswordHash, PersonaId, RolId) SELECT 'dir{0}', 'x', pe.Id, 1 FROM pe RETURNING Id), " +
             "ud AS (INSERT INTO UsuarioDirector (UsuarioId, UsuarioDirectorId) SELECT 1, Id FROM u RETURNING Id), " +
-            "ue AS (INSERT INTO UsuarioEmpresa (UsuarioId, EmpresaId) SELECT 1, Id FROM e RETURNING Id), " +
-            "uc AS (INSERT INTO UsuarioCliente (UsuarioId, ClienteId, ProductoId) SELECT 1, c.Id, pr.Id FROM c, pr RETURNING Id) " +
-            "SELECT e.Id || ' ' || un.Id || ' ' || c.Id || ' ' || pr.Id || ' ' || ct.Id || ' ' || u.Id FROM e, un, c, pr, ct, u, ud, ue, uc ";
+            "ue AS (INSERT INTO UsuarioEmpresa (UsuarioId, EmpresaId) SELECT 1, Id FROM e RETURNING Id) " +
+            "SELECT e.Id || ' ' || un.Id || ' ' || c.Id || ' ' || ct.Id || ' ' || u.Id FROM e, un, c, ct, u, ud, ue ";
 
         public ContextoTrafico()
         {
             var ids = Sitio.Sql(string.Format(Sql, System.Guid.NewGuid().ToString("N").Substring(0, 10))).Split(' ');
-            (Empresa, Unidad, Cliente, Producto, Contacto, Director) = (ids[0], ids[1], ids[2], ids[3], ids[4], ids[5]);
+            (Empresa, Unidad, Cliente, Contacto, Director) = (ids[0], ids[1], ids[2], ids[3], ids[4]);
+            // El producto, la unidad del director y el producto del administrador, por sus páginas.
+            var sitio = new Sitio();
+            Producto = ClientesTests.Producto(sitio, Cliente, "Producto");
+            Exito(sitio.Enviar("Gestion/UsuarioUnidad/Crear", Campos("UsuarioId", Director, "EmpresaId", Empresa, "Unidades", Unidad)));
+            Exito(sitio.Enviar("Gestion/UsuarioCliente/Crear", Campos("UsuarioId", "1", "ClienteId", Cliente, "Productos", Producto)));
         }
     }
 

@@ -23,7 +23,7 @@ namespace BL.Gestion
             {
                 var sesion = c.QueryFirstOrDefault<SesionModel>(@"SELECT u.Id, u.UserName, p.PrimerNombre, p.SegundoNombre, p.PrimerApellido, p.SegundoApellido,
                     (SELECT ue.EmpresaId FROM UsuarioEmpresa ue WHERE ue.UsuarioId = u.Id AND ue.Defecto AND ue.Estado) AS EmpresaId,
-                    COALESCE((SELECT uu.UnidadNegocioId FROM UsuarioUnidad uu WHERE uu.UsuarioId = u.Id AND uu.Defecto AND uu.Estado), u.UnidadNegocioId) AS UnidadNegocioId, u.HorasHombre
+                    (SELECT uu.UnidadNegocioId FROM UsuarioUnidad uu WHERE uu.UsuarioId = u.Id AND uu.Defecto AND uu.Estado) AS UnidadNegocioId, u.HorasHombre
                     FROM Usuario u JOIN Persona p ON p.Id = u.PersonaId JOIN Rol r ON r.Id = u.RolId
                     WHERE lower(u.UserName) = lower(@usuario) AND u.PasswordHash = crypt(@password, u.PasswordHash) AND u.Estado AND r.Estado",
                     new { usuario, password });

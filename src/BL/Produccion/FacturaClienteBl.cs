@@ -87,8 +87,7 @@ namespace BL.Produccion
             ConsultarLista<T>(@"SELECT CAST(c.Id AS text) AS Value, c.NombreComercial AS Text FROM EmpresaCliente ec JOIN Cliente c ON c.Id = ec.ClienteId
                 WHERE ec.EmpresaId = @id AND ec.Estado AND c.Estado ORDER BY c.NombreComercial", new { id });
 
-        public Transaction ConsultarProductos<T>(long id) =>
-            ConsultarLista<T>(@"SELECT CAST(Id AS text) AS Value, Nombre AS Text FROM ClienteProducto WHERE ClienteId = @id AND ProductoId IS NULL AND Estado ORDER BY Nombre", new { id });
+        public Transaction ConsultarProductos<T>(long id) => new BL.Gestion.ClienteProductoBl().ListarOpcionesPorCliente<T>(id);
 
         public Transaction ConsultarOt<T>(long empresaId, long clienteId, long productoId) =>
             ConsultarLista<T>(@"SELECT CAST(Id AS text) AS Value, Codigo || ' - ' || Referencia AS Text FROM OrdenTrabajo

@@ -326,7 +326,7 @@ namespace BL.Reportes
                 CASE ot.EstadoId WHEN 1 THEN 'Abierta' WHEN 2 THEN 'Cerrada' ELSE 'Trasladada' END AS ""Estado"", CASE WHEN ot.Bloqueo = 1 THEN 'Sí' ELSE 'No' END AS ""Bloqueada"",
                 to_char(ot.FechaHoraCreacion, 'YYYY-MM-DD') AS ""FechaCreacion"", ot.DirectorId AS ""DirectorId"", ot.EjecutivoId AS ""EjecutivoId"", ot.UsuarioCreacionId AS ""UsuarioCreacionId""
             FROM OrdenTrabajo ot JOIN Empresa e ON e.Id = ot.EmpresaId JOIN UnidadNegocio un ON un.Id = ot.UnidadNegocioId JOIN Cliente c ON c.Id = ot.ClienteId
-            JOIN ClienteProducto cp ON cp.Id = ot.ProductoId JOIN Usuario ud ON ud.Id = ot.DirectorId JOIN Persona pd ON pd.Id = ud.PersonaId
+            LEFT JOIN ClienteProducto cp ON cp.Id = ot.ProductoId JOIN Usuario ud ON ud.Id = ot.DirectorId JOIN Persona pd ON pd.Id = ud.PersonaId
             JOIN Usuario ue ON ue.Id = ot.EjecutivoId JOIN Persona pe ON pe.Id = ue.PersonaId";
 
         private const string TareasSql = @"SELECT t.Id AS ""Id"", t.Numero AS ""Tarea"", ot.Codigo AS ""OrdenTrabajo"", c.NombreComercial AS ""Cliente"", d.Nombre AS ""Departamento"", tt.Nombre AS ""Tipo"",

@@ -208,11 +208,11 @@ namespace BL.Trafico
             });
 
         /// <summary>
-        /// Usuarios activos de las unidades de negocio de la empresa.
+        /// Usuarios activos con alguna unidad de negocio de la empresa asignada (UsuarioUnidad activa).
         /// </summary>
         public Transaction ListaOpcionesPorUnidadNegocioYEmpresa<T>(long empresaId) =>
             ConsultarLista<T>(@"SELECT CAST(u.Id AS text) AS Value, p.PrimerNombre || ' ' || p.PrimerApellido AS Text
-                FROM Usuario u JOIN Persona p ON p.Id = u.PersonaId JOIN UnidadNegocio un ON un.Id = u.UnidadNegocioId
-                WHERE un.EmpresaId = @empresaId AND u.Estado ORDER BY 2", new { empresaId });
+                FROM Usuario u JOIN Persona p ON p.Id = u.PersonaId WHERE EXISTS (SELECT 1 FROM UsuarioUnidad uu JOIN UnidadNegocio un ON un.Id = uu.UnidadNegocioId
+                WHERE uu.UsuarioId = u.Id AND uu.Estado AND un.EmpresaId = @empresaId) AND u.Estado ORDER BY 2", new { empresaId });
     }
 }

@@ -37,7 +37,7 @@ namespace BL.Trafico
                     (SELECT a.Path FROM SolicitudAdministrativaArchivo a WHERE a.SolicitudAdministrativaId = s.Id ORDER BY a.Id LIMIT 1) AS Path,
                     (SELECT COUNT(*) FROM SolicitudAdministrativaContacto sc WHERE sc.SolicitudAdministrativaId = s.Id) AS TotalContactos" +
                 TraficoAdministrativoBl.Tablas + @" JOIN SolicitudMarca m ON m.Id = s.MarcaId
-                LEFT JOIN UnidadNegocio un ON un.Id = us.UnidadNegocioId LEFT JOIN Empresa em ON em.Id = un.EmpresaId
+                LEFT JOIN UsuarioUnidad uu ON uu.UsuarioId = us.Id AND uu.Defecto AND uu.Estado LEFT JOIN UnidadNegocio un ON un.Id = uu.UnidadNegocioId LEFT JOIN Empresa em ON em.Id = un.EmpresaId
                 WHERE s.DepartamentoTraficoId IN (SELECT DepartamentoTraficoId FROM UsuarioDepartamento WHERE UsuarioId = @usuarioId AND Estado)
                   AND (@estadoId = 0 OR s.EstadoId = @estadoId) AND (@marcaId = 0 OR s.MarcaId = @marcaId)", new { estadoId, marcaId, usuarioId });
 
