@@ -67,13 +67,16 @@ CREATE TABLE EmpresaBancoContacto (
     FechaNacimiento date
 );
 
--- Libro de las cuentas de ahorros de cada empresa en un banco (Gestion/EmpresaBancoLibro).
+-- Libro de cada empresa en un banco (Gestion/EmpresaBancoLibro): movimientos de cuenta de ahorros (a favor de, marca) o corriente (transferencia, motivo).
 CREATE TABLE EmpresaBancoLibro (
     Id bigserial PRIMARY KEY,
     EmpresaId bigint NOT NULL REFERENCES Empresa (Id),
     BancoId bigint NOT NULL REFERENCES Banco (Id),
     TipoId bigint NOT NULL REFERENCES TipoProductoBanco (Id),
-    AFavorDe varchar(100) NOT NULL,
+    AFavorDe varchar(100),
+    Marca bigint,
+    Transferencia varchar(100),
+    Motivo varchar(500),
     Valor numeric(18, 2) NOT NULL,
     RetiradoPor varchar(100),
     FechaRetiro date

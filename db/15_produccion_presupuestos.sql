@@ -18,13 +18,18 @@ CREATE TABLE TipoComision (
 );
 INSERT INTO TipoComision (Nombre) VALUES ('Comisión sobre el valor externo'), ('Fee mensual');
 
--- La comisión negociada con cada cliente de cada empresa.
+-- Lo negociado con cada cliente de cada empresa (Gestion/EmpresaClienteNegociacion): régimen, comisión, facturación, plazo e impuestos.
 CREATE TABLE EmpresaClienteNegociacion (
     Id bigserial PRIMARY KEY,
     EmpresaId bigint NOT NULL,
     ClienteId bigint NOT NULL,
+    TipoRegimenId bigint NOT NULL REFERENCES TipoRegimen (Id),
     TipoComisionId bigint NOT NULL REFERENCES TipoComision (Id),
     ValorComision real NOT NULL DEFAULT 0,
+    AutoRetenedor boolean NOT NULL DEFAULT false,
+    DiaCierreFacturacion int NOT NULL,
+    DiasPlazo int NOT NULL,
+    Impuestos bigint[] NOT NULL DEFAULT '{}',
     Estado boolean NOT NULL DEFAULT true
 );
 

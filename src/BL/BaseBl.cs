@@ -2,6 +2,7 @@ using Dapper;
 using Npgsql;
 using PPE.Utils;
 using System;
+using System.Collections.Generic;
 using System.Configuration;
 using System.Data;
 using System.Linq;
@@ -14,6 +15,20 @@ namespace BL
     public abstract class BaseBl
     {
         protected readonly SesionModel _sesion;
+
+        static BaseBl()
+        {
+            SqlMapper.AddTypeHandler(new Lista<long>());
+            SqlMapper.AddTypeHandler(new Lista<string>());
+        }
+
+        /// <summary>Lee y escribe las columnas de arreglo (bigint[] de impuestos, text[] de nombres) como List.</summary>
+        private class Lista<T> : SqlMapper.TypeHandler<List<T>>
+        {
+            public override List<T> Parse(object value) => ((T[])value).ToList();
+
+            public override void SetValue(IDbDataParameter parameter, List<T> value) => parameter.Value = value.ToArray();
+        }
 
         protected BaseBl(SesionModel sesion = null)
         {

@@ -40,6 +40,15 @@ namespace PPE.Utils
         public bool state { get; set; }
         public string message { get; set; }
         public dynamic data { get; set; }
+
+        /// <summary>La respuesta de un formulario: el mensaje de lo guardado, o el de un formulario mal diligenciado (sin guardar).</summary>
+        public static ResponseP Guardar(bool valido, System.Func<Transaction> guardar)
+        {
+            if (!valido)
+                return new ResponseP { message = "Debes diligenciar el formulario correctamente." };
+            var transaction = guardar();
+            return new ResponseP { state = transaction.State == TransactionState.Ok, message = transaction.Message };
+        }
     }
 
     /// <summary>

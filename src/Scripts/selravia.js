@@ -43,7 +43,7 @@
                     var ruta = /\{\w+\}/.test(a) ? a.replace(/\{(\w+)\}/g, function (m, k) { return encodeURIComponent(f[k]); }) : a + (a.indexOf('=') < 0 ? '/' : '') + f.Id;
                     return '<a class="abrir" href="' + tabla.dataset.base + ruta + '">' + a.split('?')[0].replace(/\/\{\w+\}/g, '') + '</a>';
                 }).join(' ') + '</td>';
-                var estado = tabla.dataset.estado ? '<td><button type="button" class="cambiar-estado" data-id="' + f.Id + '" data-estado="' + !(f.Estado === true || f.Estado === 'Activo') + '">Cambiar estado</button></td>' : '';
+                var estado = tabla.dataset.estado ? '<td><button type="button" class="cambiar-estado" data-id="' + f.Id + '" data-estado="' + !(f.Estado === true || f.Estado === 1 || f.Estado === 'Activo') + '">Cambiar estado</button></td>' : '';
                 var defecto = tabla.dataset.defecto ? '<td><button type="button" class="por-defecto" data-id="' + f.Id + '">Por defecto</button></td>' : '';
                 // data-ver: una o más direcciones (separadas por espacio) con sus textos en data-ver-texto (separados por |).
                 var ver = (tabla.dataset.ver || '').split(' ').filter(Boolean).map(function (u, i) {

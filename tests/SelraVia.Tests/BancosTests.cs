@@ -172,19 +172,28 @@ namespace SelraVia.Tests
         }
 
         [Fact]
-        public void LibroDeCuentasPorTipoDeProducto()
+        public void LibroDeCuentasCreaListaYEliminaMovimientos()
         {
             var (banco, empresa) = BancoConEmpresa();
             var ahorros = Insertar("INSERT INTO TipoProductoBanco (Nombre) VALUES ('" + Sitio.Unico("Ahorros") + "')");
             var corriente = Insertar("INSERT INTO TipoProductoBanco (Nombre) VALUES ('" + Sitio.Unico("Corriente") + "')");
-            Sitio.Sql("INSERT INTO EmpresaBancoLibro (EmpresaId, BancoId, TipoId, AFavorDe, Valor, RetiradoPor, FechaRetiro) VALUES (" + empresa + ", " + banco + ", " + ahorros +
-                ", 'Proveedor X', 1500.5, 'Ana', '2026-12-01'), (" + empresa + ", " + banco + ", " + corriente + ", 'Proveedor Y', 300, NULL, NULL)");
             Assert.Contains("value=\"" + ahorros + "\"", _sitio.Pagina("Gestion/EmpresaBancoLibro/ListarProducto/" + banco));
+            Assert.Contains("CrearCuentaAhorro/" + ahorros + "?bancoId=" + banco, _sitio.Pagina("Gestion/EmpresaBancoLibro/ListarCuentasAhorros/" + ahorros + "?BancoId=" + banco));
+            var libro = "Gestion/EmpresaBancoLibro/";
+            Exito(_sitio.Enviar(libro + "CrearCuentaAhorro/" + ahorros + "?bancoId=" + banco, Campos("EmpresaId", empresa, "BancoId", banco, "AFavorDe", "Proveedor X", "Marca", "7", "Valor", "1500.5")));
+            Exito(_sitio.Enviar(libro + "CrearCuentaCorriente/" + corriente + "?bancoId=" + banco, Campos("EmpresaId", empresa, "BancoId", banco, "Transferencia", "TR-1", "Motivo", "Pago", "Valor", "300")));
+            var otra = Insertar("INSERT INTO Empresa (NombreComercial, Nit) VALUES ('" + Sitio.Unico("Empresa") + "', '" + Nit() + "')");
+            Assert.Equal("La empresa no trabaja con el banco.", (string)_sitio.Enviar(libro + "CrearCuentaCorriente/" + corriente + "?bancoId=" + banco, Campos("EmpresaId", otra, "BancoId", banco, "Valor", "1"))["message"]);
+
             Assert.Contains("ListarCuentasAhorros?BancoId=" + banco, _sitio.Pagina("Gestion/BancoLibro/Listar/" + banco));
-            Assert.Equal(2, Filas("Gestion/EmpresaBancoLibro/ListarCuentasAhorros?BancoId=" + banco).Count);
-            var fila = _sitio.Listar("Gestion/EmpresaBancoLibro/ListarCuentasAhorros/" + ahorros + "?BancoId=" + banco, "").Single();
-            Assert.Equal(1500.5, (double)fila["Valor"]);
-            Assert.Equal("01/12/2026", (string)fila["FechaRetiro"]);
+            Assert.Equal(2, Filas(libro + "ListarCuentasAhorros?BancoId=" + banco).Count);
+            var fila = _sitio.Listar(libro + "ListarCuentasAhorros/" + ahorros + "?BancoId=" + banco, "").Single();
+            Assert.Equal("Proveedor X 1500.5", fila["AFavorDe"] + " " + (double)fila["Valor"]);
+            var token = Sitio.Token(_sitio.Pagina("Gestion/BancoLibro/Listar/" + banco));
+            Exito((JObject)_sitio.Json(_sitio.Post(libro + "EliminarCuentaAhorro/" + fila["Id"], token, Campos())));
+            var restante = (string)Filas(libro + "ListarCuentasAhorros?BancoId=" + banco).Single()["Id"];
+            Exito((JObject)_sitio.Json(_sitio.Post(libro + "EliminarCuentaCorriente/" + restante, token, Campos())));
+            Assert.Empty(Filas(libro + "ListarCuentasAhorros?BancoId=" + banco));
         }
     }
 }

@@ -118,6 +118,45 @@ namespace SelraVia.Tests
         }
 
         [Fact]
+        public void NegociacionConElClienteDaLaComisionDelPresupuesto()
+        {
+            var regimen = Sitio.Unico("Regimen");
+            ClientesTests.Exito(_sitio.Enviar("Parametrizacion/TipoRegimen/Crear", ClientesTests.Campos("Nombre", regimen)));
+            var ruta = "Gestion/EmpresaClienteNegociacion/";
+            Assert.Contains(ruta + "Listar/" + Datos().Empresa, _sitio.Pagina("Gestion/EmpresaCliente/Menu/" + Datos().Empresa));
+            var negociacion = ClientesTests.Campos("EmpresaId", Datos().Empresa, "ClienteId", Datos().Cliente, "TipoRegimenId", _sitio.Listar("Parametrizacion/TipoRegimen/Listar", regimen).Single()["Id"],
+                "TipoComisionId", 1, "ValorComision", 10, "AutoRetenedor", true, "DiaCierreFacturacion", 25, "DiasPlazo", 30, "Estado", true);
+            ClientesTests.Exito(_sitio.Enviar(ruta + "Crear/" + Datos().Empresa, negociacion));
+            negociacion["TipoComisionId"] = "2";
+            negociacion["ValorComision"] = "150";
+            Assert.Equal("Debes diligenciar el formulario correctamente.", (string)_sitio.Enviar(ruta + "Crear/" + Datos().Empresa, negociacion)["message"]);
+            negociacion["ValorComision"] = "5";
+            ClientesTests.Exito(_sitio.Enviar(ruta + "Crear/" + Datos().Empresa, negociacion));
+            var filas = _sitio.Listar(ruta + "Listar/" + Datos().Empresa, "");
+            Assert.Equal(new[] { "10", "5" }, filas.Select(f => (string)f["ValorComision"]));
+            var fee = (string)filas[1]["Id"];
+            negociacion["Id"] = fee;
+            negociacion["DiasPlazo"] = "60";
+            ClientesTests.Exito(_sitio.Enviar(ruta + "Editar/" + fee, negociacion));
+            ClientesTests.Exito((JObject)_sitio.Json(_sitio.Post(ruta + "CambiarEstado", Sitio.Token(_sitio.Pagina(ruta + "Listar/" + Datos().Empresa)), ClientesTests.Campos("Id", fee, "Estado", false))));
+            var fila = _sitio.Listar(ruta + "Listar/" + Datos().Empresa, "")[1];
+            Assert.Equal("60 0 " + regimen, fila["PlazoPago"] + " " + fila["Estado"] + " " + fila["TipoRegimen"]);
+
+            // El presupuesto ofrece la comisión negociada activa y suma su 10 % sobre lo comisionable.
+            var id = Crear(3, Sitio.Unico("Comision"));
+            var editar = _sitio.Pagina("Produccion/Presupuesto/Editar/" + id);
+            Assert.Contains("sobre el valor externo", editar);
+            Assert.DoesNotContain("Fee mensual", editar);
+            ClientesTests.Exito((JObject)_sitio.Json(_sitio.Post("Produccion/Presupuesto/Editar", Sitio.Token(editar), ClientesTests.Campos("Id", id, "EmpresaId", Datos().Empresa,
+                "TipoPresupuestoId", 3, "ClasificacionPresupuestoId", 1, "CentroCostoId", 1, "ClienteId", Datos().Cliente, "OrdenTrabajoId", Datos().Ot, "TipoComisionId", 1,
+                "Referencia", "Comisión", "VigenciaInicialEditar", "01/03/2026", "VigenciaFinalEditar", "31/03/2026", "LugarEjecucion", "Cali", "Observaciones", "Comisión"))));
+            Accion("Produccion/PresupuestoItem/Crear", ("presupuestoId", id));
+            Accion("Produccion/PresupuestoItem/EditarListaItems?id=" + id, ("listaItems[0].Id", (string)Items(id)[0]["Id"]), ("listaItems[0].Nombre", "Cámara"),
+                ("listaItems[0].Dias", 1), ("listaItems[0].Cantidad", 1), ("listaItems[0].ValorUnitarioExterno", 900));
+            Assert.Equal(90m, (decimal)Filas("Produccion/Presupuesto/ListarResumenActividad", ("presupuestoId", id)).Single()["TotalComisionPresupuesto"]);
+        }
+
+        [Fact]
         public void ItemsSeDuplicanInsertanYEliminanEnOrden()
         {
             var id = Crear(3, Sitio.Unico("Orden"));

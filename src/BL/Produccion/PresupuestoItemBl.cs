@@ -27,11 +27,6 @@ namespace BL.Produccion
                 (SELECT string_agg(Nombre, ', ') FROM Impuesto WHERE Id = ANY (i.ImpuestosInterno)) AS Iva,
                 i.ValorUnitarioInterno AS ValorUnitario, i.SubTotalInterno AS SubTotal, i.Volumen, i.CostoInterno AS Costo FROM PresupuestoItemValor i";
 
-        static PresupuestoItemBl()
-        {
-            SqlMapper.AddTypeHandler(new ListaIds());
-        }
-
         public PresupuestoItemBl(SesionModel sesion = null) : base(sesion) { }
 
         public Transaction Listar<T>(long presupuestoId, long presupuestoVersionId, RequestDT request) =>
@@ -207,13 +202,5 @@ namespace BL.Produccion
             });
 
         internal static long[] Ids(List<long> ids) => (ids ?? new List<long>()).ToArray();
-
-        /// <summary>Lee las columnas bigint[] (impuestos) como List&lt;long&gt;.</summary>
-        private class ListaIds : SqlMapper.TypeHandler<List<long>>
-        {
-            public override List<long> Parse(object value) => ((long[])value).ToList();
-
-            public override void SetValue(IDbDataParameter parameter, List<long> value) => parameter.Value = value.ToArray();
-        }
     }
 }

@@ -52,5 +52,36 @@ namespace SelraVia.Areas.Gestion.Controllers
             responseDT.data = transaction.Result;
             return Json(responseDT, JsonRequestBehavior.AllowGet);
         }
+
+        // Movimientos del libro: id es el tipo de producto del libro donde se crean.
+        [HasPermission("GES-EMPRESA_BANCO_LIBRO_CREAR")]
+        public ActionResult CrearCuentaAhorro(long id, long bancoId) => PartialView("CrearCuenta", new CrearCuentaAhorroEmpresaBancoLibroViewModel { BancoId = bancoId });
+
+        [HttpPost]
+        [ValidateAntiForgeryToken]
+        [HasPermission("GES-EMPRESA_BANCO_LIBRO_CREAR")]
+        public ActionResult CrearCuentaAhorro(long id, CrearCuentaAhorroEmpresaBancoLibroViewModel model) =>
+            Json(ResponseP.Guardar(ModelState.IsValid, () => _empresaBancoLiborBl.CrearCuentaAhorro(id, model)));
+
+        [HasPermission("GES-EMPRESA_BANCO_LIBRO_CREAR")]
+        public ActionResult CrearCuentaCorriente(long id, long bancoId) => PartialView("CrearCuenta", new CrearCuentaCorrienteEmpresaBancoLibroViewModel { BancoId = bancoId });
+
+        [HttpPost]
+        [ValidateAntiForgeryToken]
+        [HasPermission("GES-EMPRESA_BANCO_LIBRO_CREAR")]
+        public ActionResult CrearCuentaCorriente(long id, CrearCuentaCorrienteEmpresaBancoLibroViewModel model) =>
+            Json(ResponseP.Guardar(ModelState.IsValid, () => _empresaBancoLiborBl.CrearCuentaCorriente(id, model)));
+
+        [HttpPost]
+        [ValidateAntiForgeryToken]
+        [HasPermission("GES-EMPRESA_BANCO_LIBRO_ELIMINAR")]
+        public ActionResult EliminarCuentaAhorro(EliminarCuentaAhorroEmpresaBancoLibroViewModel model) =>
+            Json(ResponseP.Guardar(true, () => _empresaBancoLiborBl.Eliminar(model.Id)));
+
+        [HttpPost]
+        [ValidateAntiForgeryToken]
+        [HasPermission("GES-EMPRESA_BANCO_LIBRO_ELIMINAR")]
+        public ActionResult EliminarCuentaCorriente(EliminarCuentaCorrienteEmpresaBancoLibroViewModel model) =>
+            Json(ResponseP.Guardar(true, () => _empresaBancoLiborBl.Eliminar(model.Id)));
     }
 }
