@@ -64,6 +64,7 @@ namespace SelraVia.Tests
 
             var editar = _sitio.Pagina("HorasHombre/Actividad/Editar/" + id);
             Assert.Contains("selected=\"selected\" value=\"10:00 AM\"", editar);
+            Assert.Contains("<option value=\"12:30 PM\">12:30 MD</option>", editar);
             r = (JObject)_sitio.Json(_sitio.Post("HorasHombre/Actividad/Editar", Sitio.Token(editar), Campos(dia, "08:00 AM", "11:30 AM", "Id", id)));
             Assert.True((bool)r["state"], (string)r["message"]);
             Assert.Equal("11:30", Sitio.Sql("SELECT to_char(HoraFin, 'HH24:MI') FROM Actividad WHERE Id = " + id));
