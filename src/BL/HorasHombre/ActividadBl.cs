@@ -56,10 +56,11 @@ namespace BL.HorasHombre
         public Transaction ListaAnioOt<T>() =>
             ConsultarLista<T>(@"SELECT CAST(a AS text) AS Value, CAST(a AS text) AS Text FROM (SELECT DISTINCT CAST(EXTRACT(YEAR FROM FechaHoraCreacion) AS int) AS a FROM OrdenTrabajo) t ORDER BY a DESC");
 
-        /// <summary>Tipos de actividad que los departamentos de tráfico tienen para horas hombre.</summary>
+        /// <summary>Tipos de actividad que los departamentos de tráfico del usuario tienen para horas hombre (ningún dato los separa por tipo de registro).</summary>
         public Transaction ListarTiposActividades<T>(long tipoRegistro, long usuarioId) =>
             ConsultarLista<T>(@"SELECT DISTINCT CAST(ta.Id AS text) AS Value, ta.Nombre AS Text FROM TipoActividadHoraHombre th
-                JOIN TipoActividad ta ON ta.Id = th.TipoActividadId WHERE th.Estado AND ta.Estado ORDER BY 2");
+                JOIN TipoActividad ta ON ta.Id = th.TipoActividadId JOIN UsuarioDepartamento ud ON ud.DepartamentoTraficoId = th.DepartamentoTraficoId
+                WHERE ud.UsuarioId = @usuarioId AND ud.Estado AND th.Estado AND ta.Estado ORDER BY 2", new { usuarioId });
 
         public Transaction ListarClientesPorEmpresa<T>(ListarClientesPorEmpresas model) =>
             ConsultarLista<T>(@"SELECT c.Id, c.NombreComercial AS Label, c.NombreComercial AS Value FROM EmpresaCliente ec JOIN Cliente c ON c.Id = ec.ClienteId
