@@ -19,7 +19,7 @@ namespace BL.HorasHombre
         {
             if (!DateTime.TryParseExact(fecha, "dd/MM/yyyy", CultureInfo.InvariantCulture, DateTimeStyles.None, out var dia))
                 return new Transaction { Message = "La fecha no es válida." };
-            var usuarios = Paginar<T>(request, @"SELECT u.Id AS UsuarioId, 0 AS FotoId, p.PrimerNombre, NULL AS SegundoNombre, p.PrimerApellido, NULL AS SegundoApellido
+            var usuarios = Paginar<T>(request, @"SELECT u.Id AS UsuarioId, 0 AS FotoId, p.PrimerNombre, p.SegundoNombre, p.PrimerApellido, p.SegundoApellido
                 FROM Usuario u JOIN Persona p ON p.Id = u.PersonaId WHERE u.Estado");
             if (usuarios.State != TransactionState.Ok)
                 return usuarios;
