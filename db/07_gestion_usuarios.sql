@@ -36,6 +36,8 @@ ALTER TABLE Persona
     ADD COLUMN IF NOT EXISTS Foto text,
     ADD COLUMN IF NOT EXISTS Estado boolean NOT NULL DEFAULT true;
 CREATE UNIQUE INDEX Persona_Documento ON Persona (Documento);
+-- El administrador sembrado (01_seguridad.sql) recibe los correos de las aprobaciones (carpeta de recogida).
+UPDATE Persona SET Correo = 'admin@selravia.co' WHERE Id = 1;
 
 ALTER TABLE Usuario
     ADD COLUMN IF NOT EXISTS EsDirector boolean NOT NULL DEFAULT false,

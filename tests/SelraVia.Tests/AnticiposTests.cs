@@ -77,7 +77,6 @@ namespace SelraVia.Tests
         public void AnticipoAprobadoSeDesembolsaYSeDeshace()
         {
             Sitio.Sql("INSERT INTO TipoAnticipo (Nombre) VALUES ('Anticipo de compra') ON CONFLICT DO NOTHING; INSERT INTO TipoPago (Nombre) VALUES ('Transferencia') ON CONFLICT DO NOTHING");
-            Sitio.Sql("UPDATE Persona SET Correo = 'admin@selravia.local' WHERE Correo IS NULL AND Id = (SELECT PersonaId FROM Usuario WHERE Id = 1)");
             var d = Presupuesto();
             var id = (long)Pedir(d, "500")["data"];
             Sitio.Sql("UPDATE Anticipo SET EstadoAnticipoId = 3 WHERE Id = " + id); // la aprobación es de AprobacionAnticipo (issue 17)

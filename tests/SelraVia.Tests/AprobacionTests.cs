@@ -18,7 +18,6 @@ namespace SelraVia.Tests
         {
             _c = c;
             _aprobador = "aprob" + Guid.NewGuid().ToString("N").Substring(0, 8);
-            Sitio.Sql("UPDATE Persona SET Correo = 'admin@selravia.co' WHERE Id = 1 AND Correo IS NULL");
             Sitio.Sql("WITH p AS (INSERT INTO Persona (PrimerNombre, PrimerApellido, Correo) VALUES ('Aprobador', 'Dos', '" + _aprobador + "@selravia.co') RETURNING Id) " +
                 "INSERT INTO Usuario (UserName, PasswordHash, PersonaId, RolId) SELECT '" + _aprobador + "', crypt('Clave123*', gen_salt('bf')), Id, 1 FROM p");
         }

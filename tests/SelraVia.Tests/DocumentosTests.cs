@@ -35,7 +35,6 @@ namespace SelraVia.Tests
         [Fact]
         public void DocumentoSeEnviaARevisionConCorreoYSeAprueba()
         {
-            Sitio.Sql("UPDATE Persona SET Correo = 'admin@selravia.co' WHERE Id = (SELECT PersonaId FROM Usuario WHERE Id = 1) AND Correo IS NULL");
             Assert.Contains("Revisar documentos", _sitio.Pagina("Produccion/Menu"));
             var f = Factura();
             string oc = f[0], factura = f[1];
