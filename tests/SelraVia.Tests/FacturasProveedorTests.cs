@@ -74,11 +74,12 @@ namespace SelraVia.Tests
             var oc = OrdenCompra();
             var numero = System.DateTime.Now.Ticks % 1000000000;
             var factura = (string)Facturar(oc, _sitio.Pagina("Produccion/FacturaProveedor/Crear/" + oc), numero)["data"];
-            JObject Pagar(string fecha) => _sitio.Enviar("Produccion/FacturaPagoProveedor/Crear", new Dictionary<string, string>
+            JObject Pagar(string fecha, params KeyValuePair<string, string>[] mas) => _sitio.Enviar("Produccion/FacturaPagoProveedor/Crear", new Dictionary<string, string>
             {
                 ["NumeroOrdenCompra"] = oc, ["NumeroFacturaProveedorId"] = factura, ["Factura"] = numero.ToString(), ["FechaPago"] = fecha, ["ValorIvaFactura"] = "340"
-            });
-            var r = Pagar("10/03/2026");
+            }, mas);
+            var soporte = _sitio.Json(_sitio.PostArchivos("Produccion/FacturaProveedor/CrearUpload", null, new Dictionary<string, string>(), ("file", "soporte.pdf", "application/pdf", new byte[] { 37, 80, 68, 70 })))["data"];
+            var r = Pagar("10/03/2026", Campos.Par("Adjuntos[0].Name", soporte["Name"]), Campos.Par("Adjuntos[0].Path", soporte["Path"]), Campos.Par("Adjuntos[0].OriginalName", soporte["OriginalName"]));
             Assert.True((bool)r["state"], (string)r["message"]);
             var pago = (string)r["data"];
             Assert.Equal("5", EstadoOrden(oc));
@@ -90,7 +91,10 @@ namespace SelraVia.Tests
             var fila = Accion("Produccion/FacturaPagoProveedor/Listar", ("empresaId", _c.Empresa), ("length", 0))["data"].Single(f => (string)f["IdFactura"] == factura);
             Assert.Equal(pago, (string)fila["NumeroPago"]);
             Assert.Equal("Pagado", (string)fila["EstadoPago"]);
-            Assert.Contains("Pagado", _sitio.Pagina("Produccion/FacturaPagoProveedor/Consultar?idPagoProveedor=" + pago));
+            var consulta = _sitio.Pagina("Produccion/FacturaPagoProveedor/Consultar?idPagoProveedor=" + pago);
+            Assert.Contains("Pagado", consulta);
+            var enlace = System.Text.RegularExpressions.Regex.Match(consulta, "href=\"([^\"]+)\">Soporte del pago").Groups[1].Value;
+            Assert.Equal(new byte[] { 37, 80, 68, 70 }, _sitio.Get(enlace.TrimStart('/')).Content.ReadAsByteArrayAsync().Result);
 
             var cancelar = "Produccion/FacturaPagoProveedor/Cancelar?idPagoProveedor=" + pago + "&idFactura=" + numero + "&idOrdenCompra=" + oc;
             var campos = new Dictionary<string, string> { ["idPagoProveedor"] = pago, ["idFactura"] = numero.ToString(), ["idOrdenCompra"] = oc };
