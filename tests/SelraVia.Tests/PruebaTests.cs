@@ -31,9 +31,13 @@ namespace SelraVia.Tests
             var carpeta = "../../../../../src/App_Data/Mail";
             var antes = Directory.GetFiles(carpeta).Length;
             var asunto = Sitio.Unico("Prueba");
-            _sitio.Pagina("Prueba/SendMail");
-            Assert.Contains("mensaje-exito", _sitio.Post("Prueba/SendMail", null, new Dictionary<string, string> { ["To"] = "prueba@selravia.co", ["Subject"] = asunto }).Content.ReadAsStringAsync().Result);
-            Assert.Contains(Directory.GetFiles(carpeta), f => File.ReadAllText(f).Contains("prueba@selravia.co"));
+            var campos = new Dictionary<string, string> { ["To"] = "prueba@selravia.co", ["Subject"] = asunto, ["Message"] = "Texto de " + asunto };
+            var pagina = _sitio.Pagina("Prueba/SendMail");
+            Assert.All(campos.Keys, c => Assert.Contains("name=\"" + c + "\"", pagina));
+            var html = _sitio.Post("Prueba/SendMail", null, campos).Content.ReadAsStringAsync().Result;
+            Assert.Contains("mensaje-exito", html);
+            Assert.DoesNotContain("field is required", html);
+            Assert.Contains(Directory.GetFiles(carpeta), f => File.ReadAllText(f).Contains("Texto de " + asunto));
             Assert.True(Directory.GetFiles(carpeta).Length > antes);
         }
 
@@ -48,6 +52,18 @@ namespace SelraVia.Tests
             var copia = (JObject)_sitio.Json(_sitio.Post("Prueba/UploadFileAjax", token, new Dictionary<string, string>
                 { ["File.Name"] = (string)temporal["data"]["Name"], ["File.Path"] = (string)temporal["data"]["Path"] }));
             Assert.True((bool)copia["state"], (string)copia["message"]);
+        }
+
+        [Fact]
+        public void ImagenTemporalSeRecortaConLoQueDevolvioLaCarga()
+        {
+            var png = System.Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAIAAAACCAIAAAD91JpzAAAAEElEQVR42mM4wcUFRAwQCgAbFgNx0E3BywAAAABJRU5ErkJggg==");
+            var temporal = (JObject)_sitio.Json(_sitio.PostArchivos("Prueba/UploadImageTemp", null, new Dictionary<string, string>(), ("file", "foto.png", "image/png", png)));
+            var campos = ((JObject)temporal["data"]).Properties().ToDictionary(p => "Image." + p.Name, p => (string)p.Value);
+            foreach (var c in new[] { "x", "y", "width", "height" }) campos["DataCrop." + c] = c.Length == 1 ? "0" : "1";
+            var recorte = (JObject)_sitio.Json(_sitio.Post("Prueba/UploadImage", null, campos));
+            Assert.True((bool)recorte["state"], (string)recorte["message"]);
+            Assert.EndsWith((string)temporal["data"]["Name"], (string)recorte["data"]);
         }
     }
 }
