@@ -17,12 +17,20 @@ namespace SelraVia.Tests
         {
             foreach (var ruta in new[] { "Reportes/Menu", "Reportes/HorasHombre/Menu", "Reportes/HorasHombre/ConsolidadoMensual", "Reportes/HorasHombre/ReporteHorasCostosxCliente" })
                 _sitio.Pagina(ruta);
-            Sitio.Sql("WITH t AS (INSERT INTO TipoActividad (Nombre, CategoriaId) VALUES ('" + Sitio.Unico("Informe") + "', 1) RETURNING Id) " +
+            // El director, empleado (retirado) con costo mensual de 1200, registró 1,5 horas.
+            var u = Sitio.Unico("Horas");
+            Sitio.Sql("WITH t AS (INSERT INTO TipoActividad (Nombre, CategoriaId) VALUES ('" + Sitio.Unico("Informe") + "', 1) RETURNING Id), " +
+                "a AS (INSERT INTO Area (UnidadNegocioId, Nombre) VALUES (" + _c.Unidad + ", '" + u + "') RETURNING Id), ca AS (INSERT INTO Cargo (Nombre, Descripcion, RolId) VALUES ('" + u + "', 'd', 1) RETURNING Id), " +
+                "tc AS (INSERT INTO TipoContrato (Nombre, PaisId) SELECT '" + u + "', MIN(Id) FROM Pais RETURNING Id), " +
+                "em AS (INSERT INTO Empleado (EmpresaId, PersonaId, FechaIngreso, FechaRetiro, UnidadNegocioId, AreaId, CargoId, CorreoInstitucional, Extension, FechaPeriodoPrueba, TipoContratoId, ValorSalario, BonosAlimentacion) " +
+                "  SELECT " + _c.Empresa + ", u.PersonaId, '1999-01-01', '2000-01-01', " + _c.Unidad + ", a.Id, ca.Id, 'd@x.co', '1', '1999-03-01', tc.Id, 1000, 200 FROM Usuario u, a, ca, tc WHERE u.Id = " + _c.Director + " RETURNING Id) " +
                 "INSERT INTO Actividad (UsuarioId, EmpresaId, TipoRegistroId, TipoActividadId, Fecha, HoraInicio, HoraFin, ClienteId, OrdenTrabajoId) " +
-                "SELECT 1, " + _c.Empresa + ", 2, Id, '1999-03-15', '08:00', '09:30', " + _c.Cliente + ", " + _c.Ot + " FROM t");
+                "SELECT " + _c.Director + ", " + _c.Empresa + ", 2, t.Id, '1999-03-15', '08:00', '09:30', " + _c.Cliente + ", " + _c.Ot + " FROM t, em");
             var filas = (JArray)_sitio.Json(_sitio.Get("Reportes/HorasHombre/ReporteHorasHombreFinal?FechaInicio=1999-03-01&FechaFin=1999-03-31"));
             var fila = filas.Single(f => (string)f["Cliente"] == Sitio.Sql("SELECT NombreComercial FROM Cliente WHERE Id = " + _c.Cliente));
             Assert.Equal(1.5m, (decimal)fila["Horas"]);
+            var horasMes = (decimal)_sitio.Json(_sitio.Get("HorasHombre/IndicadorCorporativo/Horas_Usuario?empresaId=" + _c.Empresa + "&usuarioId=1&FechaInicio=1999-03-01&FechaFin=1999-03-31"))["data"]["HorasPresupuestadas"];
+            Assert.Equal(System.Math.Round(1.5m * 1200m / horasMes, 2), (decimal)fila["Costo"]);
             Assert.Equal("1999-03", (string)fila["Mes"]);
             Assert.Empty((JArray)_sitio.Json(_sitio.Get("Reportes/HorasHombre/ReporteHorasHombreFinal?FechaInicio=1999-04-01&FechaFin=1999-04-30")));
 

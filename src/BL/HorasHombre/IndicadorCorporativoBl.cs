@@ -10,11 +10,14 @@ namespace BL.HorasHombre
     /// </summary>
     public class IndicadorCorporativoBl : BaseBl
     {
-        /// <summary>Horas registradas y horas del horario laboral (días laborales del rango x horas diarias).</summary>
-        private const string Horas = @"SELECT COALESCE((SELECT SUM(EXTRACT(EPOCH FROM a.HoraFin - a.HoraInicio)) / 3600 FROM Actividad a
+        /// <summary>Horas del horario laboral h entre las fechas {0} y {1}: días del rango que son días laborales x horas diarias.</summary>
+        internal const string HorasHorario = @"(SELECT COUNT(*) FROM generate_series(CAST({0} AS date), CAST({1} AS date), interval '1 day') d
+                    WHERE CAST(EXTRACT(ISODOW FROM d) AS text) = ANY (string_to_array(trim(both '[]' from h.Dias), ','))) * h.TotalHoras";
+
+        /// <summary>Horas registradas y horas del horario laboral del rango.</summary>
+        private static readonly string Horas = @"SELECT COALESCE((SELECT SUM(EXTRACT(EPOCH FROM a.HoraFin - a.HoraInicio)) / 3600 FROM Actividad a
                     WHERE a.UsuarioId = @usuarioId AND a.EmpresaId = @empresaId AND a.Fecha BETWEEN @desde AND @hasta), 0) AS Registradas,
-                (SELECT COUNT(*) FROM generate_series(CAST(@desde AS date), CAST(@hasta AS date), interval '1 day') d
-                    WHERE CAST(EXTRACT(ISODOW FROM d) AS text) = ANY (string_to_array(trim(both '[]' from h.Dias), ','))) * h.TotalHoras AS Presupuestadas
+                " + string.Format(HorasHorario, "@desde", "@hasta") + @" AS Presupuestadas
             FROM HorarioLaboral h WHERE h.Id = 1";
 
         public IndicadorCorporativoBl(SesionModel sesion = null) : base(sesion) { }

@@ -229,14 +229,23 @@ namespace BL.Reportes
             return ConsultarLista<T>(consultas[id - 1] + " ORDER BY 1", Rango(fechaInicio, fechaFin));
         }
 
-        /// <summary>Cada actividad del rango con su persona, empresa, cliente, orden de trabajo, presupuesto, tipo y horas.</summary>
+        /// <summary>
+        /// Cada actividad del rango con su persona, empresa, cliente, orden de trabajo, presupuesto, tipo, horas y costo:
+        /// Costo = Horas x CostoHora, CostoHora = CostoMensual del empleado (el de ReporteDetalleEmpleadoFinal: salario + beneficio no prestacional
+        /// + bonos de alimentación + otros) / horas del horario laboral del mes de la actividad (IndicadorCorporativoBl.HorasHorario: días laborales
+        /// del mes x horas diarias). El empleado es el contrato de la persona en la empresa de la actividad, o si no tiene, su contrato más reciente.
+        /// </summary>
         public Transaction ReporteHorasHombreFinal<T>(string fechaInicio, string fechaFin) =>
             ConsultarLista<T>(@"SELECT to_char(a.Fecha, 'YYYY-MM-DD') AS ""Fecha"", to_char(a.Fecha, 'YYYY-MM') AS ""Mes"", p.PrimerNombre || ' ' || p.PrimerApellido AS ""Persona"",
                     e.NombreComercial AS ""Empresa"", COALESCE(c.NombreComercial, 'Agencia') AS ""Cliente"", ot.Codigo AS ""OrdenTrabajo"", CAST(a.PresupuestoId AS text) AS ""Presupuesto"",
-                    ca.Nombre AS ""Categoria"", ta.Nombre AS ""TipoActividad"", round(CAST(EXTRACT(EPOCH FROM a.HoraFin - a.HoraInicio) / 3600 AS numeric), 2) AS ""Horas""
+                    ca.Nombre AS ""Categoria"", ta.Nombre AS ""TipoActividad"", round(x.Horas, 2) AS ""Horas"", round(em.Costo / hl.Horas, 2) AS ""CostoHora"", round(x.Horas * em.Costo / hl.Horas, 2) AS ""Costo""
                 FROM Actividad a JOIN Usuario u ON u.Id = a.UsuarioId JOIN Persona p ON p.Id = u.PersonaId JOIN Empresa e ON e.Id = a.EmpresaId
                 JOIN TipoActividad ta ON ta.Id = a.TipoActividadId JOIN CategoriaActividad ca ON ca.Id = ta.CategoriaId
                 LEFT JOIN Cliente c ON c.Id = a.ClienteId LEFT JOIN OrdenTrabajo ot ON ot.Id = a.OrdenTrabajoId
+                CROSS JOIN LATERAL (SELECT CAST(EXTRACT(EPOCH FROM a.HoraFin - a.HoraInicio) / 3600 AS numeric) AS Horas) x
+                LEFT JOIN LATERAL (SELECT " + CostoMensual + @" AS Costo FROM Empleado em WHERE em.PersonaId = u.PersonaId ORDER BY em.EmpresaId = a.EmpresaId DESC, em.FechaIngreso DESC LIMIT 1) em ON true
+                LEFT JOIN LATERAL (SELECT CAST(NULLIF(" + string.Format(BL.HorasHombre.IndicadorCorporativoBl.HorasHorario, "date_trunc('month', a.Fecha)", "date_trunc('month', a.Fecha) + interval '1 month - 1 day'") + @", 0) AS numeric) AS Horas
+                    FROM HorarioLaboral h WHERE h.Id = 1) hl ON true
                 WHERE a.Fecha BETWEEN @desde AND @hasta ORDER BY a.Fecha, a.HoraInicio", Rango(fechaInicio, fechaFin));
 
         // Gestión: listas de filtros y reportes de empresas, clientes, proveedores, usuarios, empleados y presupuesto general.
@@ -261,11 +270,14 @@ namespace BL.Reportes
         /// <summary>Empleados retirados, con fecha y motivo.</summary>
         public Transaction ReportePersonalDown<T>() => ConsultarLista<T>(EmpleadosSql + " WHERE NOT em.Estado OR em.FechaRetiro IS NOT NULL ORDER BY 2, 3");
 
+        /// <summary>Costo mensual del empleado em: salario + beneficio no prestacional + bonos de alimentación + otros.</summary>
+        private const string CostoMensual = "em.ValorSalario + COALESCE(em.ValorBeneficioPrestacional, 0) + COALESCE(em.BonosAlimentacion, 0) + COALESCE(em.Otros, 0)";
+
         private const string EmpleadosSql = @"SELECT em.Id AS ""Id"", e.NombreComercial AS ""Empresa"", p.PrimerNombre || ' ' || p.PrimerApellido AS ""Empleado"", p.Documento AS ""Documento"",
                 un.Nombre AS ""UnidadNegocio"", a.Nombre AS ""Area"", c.Nombre AS ""Cargo"", tc.Nombre AS ""TipoContrato"", to_char(em.FechaIngreso, 'YYYY-MM-DD') AS ""FechaIngreso"",
                 to_char(em.FechaRetiro, 'YYYY-MM-DD') AS ""FechaRetiro"", em.MotivoRetiro AS ""MotivoRetiro"", eps.Nombre AS ""EPS"", arl.Nombre AS ""ARL"", cc.Nombre AS ""CajaDeCompensacion"",
                 ep.Nombre AS ""FondoDePension"", ec.Nombre AS ""Cesantias"", em.ValorSalario AS ""Salario"",
-                em.ValorSalario + COALESCE(em.ValorBeneficioPrestacional, 0) + COALESCE(em.BonosAlimentacion, 0) + COALESCE(em.Otros, 0) AS ""CostoMensual""
+                " + CostoMensual + @" AS ""CostoMensual""
             FROM Empleado em JOIN Empresa e ON e.Id = em.EmpresaId JOIN Persona p ON p.Id = em.PersonaId JOIN UnidadNegocio un ON un.Id = em.UnidadNegocioId
             JOIN Area a ON a.Id = em.AreaId JOIN Cargo c ON c.Id = em.CargoId JOIN TipoContrato tc ON tc.Id = em.TipoContratoId
             LEFT JOIN EntidadSalud eps ON eps.Id = em.EntidadSaludId LEFT JOIN ARL arl ON arl.Id = em.ARLId LEFT JOIN CajaCompensacion cc ON cc.Id = em.CajaCompensacionId
@@ -274,7 +286,7 @@ namespace BL.Reportes
         /// <summary>Costo mensual de los empleados activos por empresa (lo que el presupuesto general toma como nómina).</summary>
         public Transaction EmpleadosPreGen<T>() =>
             ConsultarLista<T>(@"SELECT e.Id AS ""EmpresaId"", e.NombreComercial AS ""Empresa"", COUNT(*) AS ""Empleados"",
-                    SUM(em.ValorSalario + COALESCE(em.ValorBeneficioPrestacional, 0) + COALESCE(em.BonosAlimentacion, 0) + COALESCE(em.Otros, 0)) AS ""CostoMensual""
+                    SUM(" + CostoMensual + @") AS ""CostoMensual""
                 FROM Empleado em JOIN Empresa e ON e.Id = em.EmpresaId WHERE em.Estado AND em.FechaRetiro IS NULL GROUP BY e.Id, e.NombreComercial ORDER BY 2");
 
         /// <summary>Cada empresa con cada cliente que atiende (EmpresaCliente).</summary>
