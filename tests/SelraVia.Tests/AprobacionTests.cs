@@ -110,6 +110,7 @@ namespace SelraVia.Tests
             Assert.True((bool)Responder(new Sitio(_aprobador, "Clave123*"), "AprobacionAnticipo", presupuesto, 2)["state"]);
             Assert.Equal("3", Sitio.Sql("SELECT EstadoAnticipoId FROM Anticipo WHERE Id = " + anticipo));
             Assert.Equal("1", Estado(presupuesto));
+            Assert.Equal("Compra", (string)_sitio.Listar("Produccion/AprobacionAnticipo/Listar", "").Single(f => (string)f["AnticipoId"] == anticipo)["RazonSolicitud"]);
 
             // Su legalización se aprueba igual; un rechazo la deja rechazada.
             Jerarquia(4);
@@ -119,6 +120,7 @@ namespace SelraVia.Tests
             Assert.Equal("2", Sitio.Sql("SELECT EstadoLegalizacionId FROM Legalizacion WHERE Id = " + legalizacion));
             Assert.True((bool)Responder(_sitio, "AprobacionLegalizacion", presupuesto, 3)["state"]);
             Assert.Equal("4", Sitio.Sql("SELECT EstadoLegalizacionId FROM Legalizacion WHERE Id = " + legalizacion));
+            Assert.Equal("Rechazada", (string)_sitio.Listar("Produccion/AprobacionLegalizacion/Listar", "").Single(f => (string)f["LegalizacionId"] == legalizacion)["EstadoLegalizacion"]);
         }
 
         [Fact]

@@ -14,7 +14,7 @@ namespace BL.Produccion
         /// <summary>Total activo (ítems vigentes) de una legalización @id.</summary>
         private const string TotalActivo = "(SELECT COALESCE(SUM(Total), 0) FROM LegalizacionItem WHERE LegalizacionId = l.Id AND Estado)";
 
-        private const string Legalizaciones = @"SELECT l.Id, l.Id AS LegalizacionId, l.Version, an.PresupuestoId, an.PresupuestoVersionId AS VersionPresupuesto, l.AnticipoId AS Anticipo,
+        internal const string Legalizaciones = @"SELECT l.Id, l.Id AS LegalizacionId, l.Version, an.PresupuestoId, an.PresupuestoVersionId AS VersionPresupuesto, l.AnticipoId AS Anticipo,
                 l.AnticipoId, " + TotalActivo + @" AS TotalLegalizado, an.TotalDesembolsado AS TotalAnticipo, e.Nombre AS Estado,
                 to_char(l.FechaHoraCreacion, 'DD/MM/YYYY HH24:MI') AS FechaRegistro, u.UserName AS UsuarioRegistro,
                 (SELECT COALESCE(SUM(ValorItem), 0) FROM LegalizacionItem WHERE LegalizacionId = l.Id AND Estado) AS Valor,
