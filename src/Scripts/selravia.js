@@ -202,8 +202,13 @@
         var form = e.target;
         if (!form.classList.contains('formulario')) return;
         e.preventDefault();
-        var mensaje = form.querySelector('.mensaje');
-        post(form.action, new FormData(form)).then(function (r) {
+        var mensaje = form.querySelector('.mensaje'), datos = new FormData(form);
+        // Las filas de una lista (.fila) que quedan vacías no se envían: la lista termina en su última fila llena.
+        form.querySelectorAll('.fila').forEach(function (f) {
+            var campos = Array.prototype.slice.call(f.querySelectorAll('input, select'));
+            if (campos.every(function (c) { return c.type === 'checkbox' ? !c.checked : !c.value; })) campos.forEach(function (c) { datos.delete(c.name); });
+        });
+        post(form.action, datos).then(function (r) {
             if (typeof r === 'string') {
                 var caja = form.parentNode;
                 caja.innerHTML = r;

@@ -66,6 +66,7 @@ namespace SelraVia.Tests
 
             var version = _sitio.Pagina(Ruta + "CrearVersion/" + ot + "?idInforme=" + informe);
             Assert.Contains("Oficina del cliente", version);
+            Assert.Contains("value=\"Enviar propuesta\"", version);
             var cambio = Campos("OtId", ot, "InformeId", informe, "TipoReunionId", "2", "TipoInformeId", "1", "Titulo", titulo + " v2", "FechaReunion", "15/12/2026",
                 "HoraInicio", "9:00 AM", "HoraFin", "11:00 AM", "DeptoId", ciudad[1], "CiudadId", ciudad[0], "LugarReunion", "Llamada", "InformacionGeneral", "Ajustes", "Motivo", "Cambió la hora");
             Assert.Equal("Debes diligenciar por lo menos un tema de la reunión", (string)_sitio.Json(_sitio.Post(Ruta + "CrearVersion", Sitio.Token(version), cambio))["message"]);
@@ -73,7 +74,7 @@ namespace SelraVia.Tests
             cambio["ListaAsistentesAgencia[0].id"] = _c.Director;
             cambio["ListaClientesVersion[0].nombre"] = "Pedro";
             cambio["ListaClientesVersion[0].email"] = "v2" + cliente;
-            Assert.Equal("Correo enviado correctamente.", (string)_sitio.Json(_sitio.Post(Ruta + "CrearVersion", Sitio.Token(version), cambio))["message"]);
+            Exito((JObject)_sitio.Json(_sitio.Post(Ruta + "CrearVersion", Sitio.Token(version), cambio)));
             fila = ((JArray)Post("Listar", "OtId", ot)["data"]).Single();
             Assert.Equal("Versión 2", (string)fila["Estado"]);
             Assert.Equal("Cambió la hora", (string)fila["Motivo"]);

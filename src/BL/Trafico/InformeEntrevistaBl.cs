@@ -49,7 +49,7 @@ namespace BL.Trafico
             var id = c.ExecuteScalar<long>(@"INSERT INTO InformeEntrevista (OrdenTrabajoId, InformeOrigenId, Version, TipoReunionId, TipoInformeId, Titulo, FechaReunion, HoraInicio, HoraFin,
                     DepartamentoId, CiudadId, Lugar, InformacionGeneral, Nota, Motivo, ArchivoPath, UsuarioId)
                 VALUES (@OtId, @Origen, @Version, @TipoReunionId, @TipoInformeId, @Titulo, to_date(@Fecha, 'DD/MM/YYYY'), @HoraInicio, @HoraFin,
-                    @DepartamentoId, @CiudadId, @Lugar, @InformacionGeneral, @Nota, @Motivo, @ArchivoPath, @UsuarioId) RETURNING Id", informe, t);
+                    @DepartamentoId, @CiudadId, @Lugar, @InformacionGeneral, @Nota, @Motivo, COALESCE(@ArchivoPath, (SELECT ArchivoPath FROM InformeEntrevista WHERE Id = @Origen)), @UsuarioId) RETURNING Id", informe, t);
             foreach (var tema in temas.Where(x => !string.IsNullOrWhiteSpace(x)))
                 c.Execute("INSERT INTO InformeEntrevistaTema (InformeEntrevistaId, Tema) VALUES (@id, @tema)", new { id, tema }, t);
             foreach (var a in asistentes.Where(x => x.Id != 0))
@@ -67,16 +67,22 @@ namespace BL.Trafico
 
         private static IEnumerable<T> Lista<T>(IEnumerable<T> lista) => lista ?? Enumerable.Empty<T>();
 
+        /// <summary>Copia el archivo subido (UploadFile, en la carpeta temporal) a la de los informes; Result es el archivo copiado (null sin archivo).</summary>
+        private static Transaction CopiarArchivo(SelraVia.Helpers.FileP archivo) => archivo?.Name == null ? new Transaction { State = TransactionState.Ok }
+            : SelraVia.Helpers.UploadP.CopyTemporaryFile(archivo.Name, archivo.Path, "Trafico/InformeEntrevista");
+
         public Transaction Crear(SelraVia.Areas.Trafico.Models.CrearInformeEntrevistaViewModel m)
         {
             var transaction = Ejecutar(c =>
             {
+                var archivo = CopiarArchivo(m.File);
+                if (archivo.State == TransactionState.Error) return archivo;
                 using (var t = c.BeginTransaction())
                 {
                     var id = Guardar(c, t, new
                     {
                         m.OtId, Origen = (long?)null, Version = 1, m.TipoReunionId, TipoInformeId = m.InformeId, m.Titulo, m.Fecha, m.HoraInicio, m.HoraFin,
-                        m.DepartamentoId, m.CiudadId, m.Lugar, InformacionGeneral = m.Descripcion, m.Nota, Motivo = (string)null, ArchivoPath = m.File?.Path, UsuarioId
+                        m.DepartamentoId, m.CiudadId, m.Lugar, InformacionGeneral = m.Descripcion, m.Nota, Motivo = (string)null, ArchivoPath = (string)archivo.Result?.Path, UsuarioId
                     }, Lista(m.ListaTemas),
                         Lista(m.ListaAsistentesAgencia).Select(a => (a.Id, false)).Concat(Lista(m.ListaAsistentesAgenciaCopia).Select(a => (a.Id, true))),
                         Lista(m.ListaClientes).Select(a => (a.Nombre, a.Email, a.Copia)),
@@ -95,6 +101,8 @@ namespace BL.Trafico
         {
             var transaction = Ejecutar(c =>
             {
+                var archivo = CopiarArchivo(m.File);
+                if (archivo.State == TransactionState.Error) return archivo;
                 using (var t = c.BeginTransaction())
                 {
                     var version = c.QueryFirstOrDefault<int?>("UPDATE InformeEntrevista SET Vigente = false WHERE Id = @InformeId AND Vigente RETURNING Version", m, t);
@@ -103,7 +111,7 @@ namespace BL.Trafico
                     var id = Guardar(c, t, new
                     {
                         m.OtId, Origen = m.InformeId, Version = version + 1, m.TipoReunionId, m.TipoInformeId, m.Titulo, Fecha = m.FechaReunion, m.HoraInicio, m.HoraFin,
-                        DepartamentoId = m.DeptoId, m.CiudadId, Lugar = m.LugarReunion, m.InformacionGeneral, m.Nota, m.Motivo, ArchivoPath = m.File?.Path, UsuarioId = m.UsuariosId ?? UsuarioId
+                        DepartamentoId = m.DeptoId, m.CiudadId, Lugar = m.LugarReunion, m.InformacionGeneral, m.Nota, m.Motivo, ArchivoPath = (string)archivo.Result?.Path, UsuarioId = m.UsuariosId ?? UsuarioId
                     }, Lista(m.ListaTemas),
                         Lista(m.ListaAsistentesAgencia).Select(a => (a.id, false)).Concat(Lista(m.ListaAsistentesAgenciaCopia).Select(a => (a.id, true))),
                         Lista(m.ListaClientesVersion).Select(a => (a.nombre, a.email, a.copia)),
@@ -150,16 +158,16 @@ namespace BL.Trafico
                 var informe = c.QueryFirstOrDefault<T>(@"SELECT i.Id AS InformeId, i.OrdenTrabajoId AS OtId, i.Titulo, i.TipoReunionId, tr.Nombre AS TipoReunionNombre,
                         i.TipoInformeId, ti.Nombre AS TipoInformeNombre, to_char(i.FechaReunion, 'DD/MM/YYYY') AS FechaReunion, i.HoraInicio, i.HoraFin,
                         i.DepartamentoId AS DeptoId, d.Nombre AS DeptoNombre, i.CiudadId, ci.Nombre AS CiudadNombre, i.Lugar AS LugarReunion, i.InformacionGeneral,
-                        to_char(i.FechaCreacion, 'DD/MM/YYYY HH24:MI') AS FechaHoraCreacion, i.Motivo, i.Nota
+                        to_char(i.FechaCreacion, 'DD/MM/YYYY HH24:MI') AS FechaHoraCreacion, i.Motivo, i.Nota, i.ArchivoPath
                     FROM InformeEntrevista i JOIN InformeTipoReunion tr ON tr.Id = i.TipoReunionId JOIN InformeTipo ti ON ti.Id = i.TipoInformeId
                     JOIN Departamento d ON d.Id = i.DepartamentoId JOIN Ciudad ci ON ci.Id = i.CiudadId WHERE i.Id = @idInforme", new { idInforme });
                 if (informe == null)
                     return new Transaction { Message = "El informe no existe." };
                 dynamic modelo = informe;
                 modelo.ListaTemas = c.Query<TT>("SELECT Tema FROM InformeEntrevistaTema WHERE InformeEntrevistaId = @idInforme ORDER BY Id", new { idInforme }).ToList();
-                modelo.ListaAsistentes = c.Query<TA>(@"SELECT u.Id, p.PrimerNombre || ' ' || p.PrimerApellido AS Nombre FROM InformeEntrevistaAsistente a
+                modelo.ListaAsistentes = c.Query<TA>(@"SELECT u.Id, p.PrimerNombre || ' ' || p.PrimerApellido AS Nombre, a.Copia FROM InformeEntrevistaAsistente a
                     JOIN Usuario u ON u.Id = a.UsuarioId JOIN Persona p ON p.Id = u.PersonaId WHERE a.InformeEntrevistaId = @idInforme ORDER BY a.Id", new { idInforme }).ToList();
-                modelo.ListaClientes = c.Query<TC>("SELECT Correo, Nombre FROM InformeEntrevistaCliente WHERE InformeEntrevistaId = @idInforme ORDER BY Id", new { idInforme }).ToList();
+                modelo.ListaClientes = c.Query<TC>("SELECT Correo, Nombre, Copia FROM InformeEntrevistaCliente WHERE InformeEntrevistaId = @idInforme ORDER BY Id", new { idInforme }).ToList();
                 modelo.ListaCompromisosAgencia = c.Query<TCA>(@"SELECT c.UsuarioId AS Id, p.PrimerNombre || ' ' || p.PrimerApellido AS Nombre, to_char(c.Fecha, 'DD/MM/YYYY') AS Fecha, c.Descripcion
                     FROM InformeEntrevistaCompromisoAgencia c JOIN Usuario u ON u.Id = c.UsuarioId JOIN Persona p ON p.Id = u.PersonaId
                     WHERE c.InformeEntrevistaId = @idInforme ORDER BY c.Id", new { idInforme }).ToList();

@@ -479,6 +479,7 @@ namespace SelraVia.Areas.Trafico.Controllers
                     string mensaje = Mail.RenderView("~/Areas/Trafico/Views/InformeEntrevista/TemplateEmail.cshtml", modelMail, "~/Views/Shared/_LayoutMail.cshtml");
                     transaction = Mail.EnviarConCopia(model.Titulo, mensaje, correosEnviar, correosCopia, null);
                 }
+                response.state = transaction.State == TransactionState.Ok;
                 response.message = transaction.Message;
             }
 

@@ -77,6 +77,7 @@ namespace SelraVia.Areas.Trafico.Models
 
         public List<CompromisosAgencias> ListaCompromisosAgencia { get; set; }
         public List<CompromisosAgencias> ListaCompromisosCliente { get; set; }
+        public string ArchivoPath { get; set; }
 
     }
 
@@ -90,11 +91,13 @@ namespace SelraVia.Areas.Trafico.Models
     {
         public long Id { get; set; }
         public string Nombre { get; set; }
+        public bool Copia { get; set; }
     }
 
     public class AsitentesClienteModel
     {
         public string Correo { get; set; }
         public string Nombre { get; set; }
+        public bool Copia { get; set; }
     }
 }
