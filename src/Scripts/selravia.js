@@ -38,8 +38,8 @@
                 if (tabla.dataset.clave) f.Id = f[tabla.dataset.clave]; // data-clave: la columna que hace de Id de la fila
                 var editar = tabla.dataset.editar ? '<td><a class="abrir" href="' + tabla.dataset.editar + '/' + f.Id + '">Editar</a>' : '<td>';
                 editar += (tabla.dataset.menu ? ' <a href="' + tabla.dataset.menu + '/' + f.Id + '">Menú</a>' : '') + '</td>';
-                // Otras acciones por fila (data-acciones: acciones de data-base, con el Id en la ruta o tras un 'param=', o con {Campo} de la fila).
-                if (tabla.dataset.acciones) editar += '<td>' + tabla.dataset.acciones.split(' ').map(function (a) {
+                // Otras acciones por fila (data-acciones: acciones de data-base, con el Id en la ruta o tras un 'param=', o con {Campo} de la fila); sin valor en data-clave (p. ej. una factura sin pago) la fila no tiene qué abrir.
+                if (tabla.dataset.acciones && (f.Id || !tabla.dataset.clave)) editar += '<td>' + tabla.dataset.acciones.split(' ').map(function (a) {
                     var ruta = /\{\w+\}/.test(a) ? a.replace(/\{(\w+)\}/g, function (m, k) { return encodeURIComponent(f[k]); }) : a + (a.indexOf('=') < 0 ? '/' : '') + f.Id;
                     return '<a class="abrir" href="' + tabla.dataset.base + ruta + '">' + a.split('?')[0].replace(/\/\{\w+\}/g, '') + '</a>';
                 }).join(' ') + '</td>';
@@ -203,10 +203,16 @@
         if (!form.classList.contains('formulario')) return;
         e.preventDefault();
         var mensaje = form.querySelector('.mensaje'), datos = new FormData(form);
-        // Las filas de una lista (.fila) que quedan vacías no se envían: la lista termina en su última fila llena.
+        // Las filas de una lista (.fila) que quedan vacías no se envían, y las llenas se numeran desde 0 (MVC deja de leer una lista en el primer índice que falta).
+        var indices = {};
         form.querySelectorAll('.fila').forEach(function (f) {
-            var campos = Array.prototype.slice.call(f.querySelectorAll('input, select'));
-            if (campos.every(function (c) { return c.type === 'checkbox' ? !c.checked : !c.value; })) campos.forEach(function (c) { datos.delete(c.name); });
+            var campos = Array.prototype.slice.call(f.querySelectorAll('input, select')), lista = campos[0].name.split('[')[0];
+            var vacia = campos.every(function (c) { return c.type === 'checkbox' ? !c.checked : !c.value; });
+            if (!vacia) indices[lista] = lista in indices ? indices[lista] + 1 : 0;
+            campos.forEach(function (c) {
+                datos.delete(c.name);
+                if (!vacia && (c.type !== 'checkbox' || c.checked)) datos.append(c.name.replace(/\[\d+\]/, '[' + indices[lista] + ']'), c.value);
+            });
         });
         post(form.action, datos).then(function (r) {
             if (typeof r === 'string') {
