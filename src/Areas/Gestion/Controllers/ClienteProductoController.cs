@@ -12,9 +12,6 @@ namespace SelraVia.Areas.Gestion.Controllers
     {
         private readonly ClienteProductoBl _clienteProductoBl = new ClienteProductoBl();
 
-        private static ActionResult Respuesta(Transaction transaction) =>
-            new JsonResult { Data = new ResponseP { state = transaction.State == TransactionState.Ok, message = transaction.Message }, JsonRequestBehavior = JsonRequestBehavior.AllowGet };
-
         [HasPermission("GES-CLIENTE_PRODUCTO_LISTAR")]
         public ActionResult Listar()
         {
@@ -53,7 +50,7 @@ namespace SelraVia.Areas.Gestion.Controllers
         [ValidateAntiForgeryToken]
         [HasPermission("GES-CLIENTE_PRODUCTO_CREAR")]
         public ActionResult Crear(CrearClienteProductoViewModel model) =>
-            ModelState.IsValid ? Respuesta(_clienteProductoBl.Crear(model)) : Respuesta(new Transaction { Message = "Debes diligenciar el formulario correctamente." });
+            Json(ResponseP.Guardar(ModelState.IsValid, () => _clienteProductoBl.Crear(model)));
 
         [HasPermission("GES-CLIENTE_PRODUCTO_EDITAR")]
         public ActionResult Editar(long id)
@@ -69,12 +66,12 @@ namespace SelraVia.Areas.Gestion.Controllers
         [ValidateAntiForgeryToken]
         [HasPermission("GES-CLIENTE_PRODUCTO_EDITAR")]
         public ActionResult Editar(EditarClienteProductoViewModel model) =>
-            Respuesta(_clienteProductoBl.Editar(model));
+            Json(ResponseP.Guardar(true, () => _clienteProductoBl.Editar(model)));
 
         [HttpPost]
         [ValidateAntiForgeryToken]
         [HasPermission("GES-CLIENTE_PRODUCTO_EDITAR")]
-        public ActionResult CambiarEstado(CambiarEstadoClienteProductoViewModel model) => Respuesta(_clienteProductoBl.CambiarEstado(model));
+        public ActionResult CambiarEstado(CambiarEstadoClienteProductoViewModel model) => Json(ResponseP.Guardar(true, () => _clienteProductoBl.CambiarEstado(model)));
 
         /// <summary>Productos activos del cliente: padres de un subproducto y filtro de la lista.</summary>
         [HttpPost]
