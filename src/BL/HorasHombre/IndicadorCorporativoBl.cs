@@ -27,7 +27,7 @@ namespace BL.HorasHombre
 
         /// <summary>Usuarios asignados a la empresa (0: todos).</summary>
         public Transaction Usuario<T>(long empresaId, RequestDT request) =>
-            Paginar<T>(request, @"SELECT DISTINCT u.Id AS UsuarioId, p.PrimerNombre, NULL AS SegundoNombre, p.PrimerApellido, NULL AS SegundoApellido
+            Paginar<T>(request, @"SELECT DISTINCT u.Id AS UsuarioId, p.PrimerNombre, p.SegundoNombre, p.PrimerApellido, p.SegundoApellido
                 FROM Usuario u JOIN Persona p ON p.Id = u.PersonaId LEFT JOIN UsuarioEmpresa ue ON ue.UsuarioId = u.Id AND ue.Estado
                 WHERE u.Estado AND (@empresaId = 0 OR ue.EmpresaId = @empresaId)", new { empresaId });
 

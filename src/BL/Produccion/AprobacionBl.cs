@@ -30,13 +30,13 @@ namespace BL.Produccion
         protected virtual string Solicitud => SolicitudPresupuesto;
 
         private const string SolicitudPresupuesto = @"SELECT a.Id, a.PresupuestoId, a.EntidadId, a.EntidadId AS AnticipoId, a.EntidadId AS LegalizacionId, v.VersionInterna, v.VersionExterna AS VersionPresupuesto, v.VersionExterna, tp.Nombre AS PresupuestoTipo, e.NombreComercial AS Empresa,
-                c.NombreComercial AS Cliente, ot.Referencia AS Producto, ot.Codigo AS OrdenTrabajo, ps.PrimerNombre || ' ' || ps.PrimerApellido AS EnviadoPor,
-                ps.Correo AS CorreoPersonal, NULL AS CorreoEmpresarial, to_char(a.FechaHora, 'DD/MM/YYYY HH24:MI') AS FechaHora,
+                c.NombreComercial AS Cliente, pr.Nombre AS Producto, ot.Codigo AS OrdenTrabajo, ps.PrimerNombre || ' ' || ps.PrimerApellido AS EnviadoPor,
+                ps.Correo AS CorreoPersonal, (SELECT em.CorreoInstitucional FROM Empleado em WHERE em.PersonaId = ps.Id ORDER BY em.Estado DESC, em.Id DESC LIMIT 1) AS CorreoEmpresarial, to_char(a.FechaHora, 'DD/MM/YYYY HH24:MI') AS FechaHora,
                 CASE a.EstadoId WHEN 1 THEN 'Pendiente' WHEN 2 THEN 'Aprobada' ELSE 'Rechazada' END AS Estado, a.EstadoId
             FROM Aprobacion a JOIN Presupuesto p ON p.Id = a.PresupuestoId
             JOIN (SELECT DISTINCT ON (PresupuestoId) * FROM PresupuestoVersion ORDER BY PresupuestoId, Id DESC) v ON v.PresupuestoId = p.Id
             LEFT JOIN TipoPresupuesto tp ON tp.Id = p.TipoPresupuestoId LEFT JOIN Empresa e ON e.Id = p.EmpresaId LEFT JOIN Cliente c ON c.Id = p.ClienteId
-            LEFT JOIN OrdenTrabajo ot ON ot.Id = p.OrdenTrabajoId JOIN Usuario us ON us.Id = a.UsuarioId JOIN Persona ps ON ps.Id = us.PersonaId";
+            LEFT JOIN OrdenTrabajo ot ON ot.Id = p.OrdenTrabajoId LEFT JOIN ClienteProducto pr ON pr.Id = ot.ProductoId JOIN Usuario us ON us.Id = a.UsuarioId JOIN Persona ps ON ps.Id = us.PersonaId";
 
         /// <summary>El orden del grupo que debe responder (el menor con respuestas pendientes).</summary>
         private const string Turno = "(SELECT MIN(Orden) FROM AprobacionGrupoUsuario WHERE AprobacionId = {0} AND EstadoId = 1)";
@@ -117,7 +117,7 @@ namespace BL.Produccion
 
         /// <summary>Usuarios del grupo al que le toca responder.</summary>
         public Transaction ListarUsuariosSiguientesPendientesPorAprobar<T>(long id) =>
-            ConsultarLista<T>(@"SELECT p.PrimerNombre || ' ' || p.PrimerApellido AS NombreCompleto, NULL AS CorreoEmpresarial, p.Correo AS CorreoPersonal
+            ConsultarLista<T>(@"SELECT p.PrimerNombre || ' ' || p.PrimerApellido AS NombreCompleto, (SELECT em.CorreoInstitucional FROM Empleado em WHERE em.PersonaId = p.Id ORDER BY em.Estado DESC, em.Id DESC LIMIT 1) AS CorreoEmpresarial, p.Correo AS CorreoPersonal
                 FROM AprobacionGrupoUsuario g JOIN Usuario u ON u.Id = g.UsuarioId JOIN Persona p ON p.Id = u.PersonaId
                 WHERE g.AprobacionId = @id AND g.EstadoId = 1 AND g.Orden = " + string.Format(Turno, "@id"), new { id });
 

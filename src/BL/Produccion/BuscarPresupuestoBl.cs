@@ -17,7 +17,7 @@ namespace BL.Produccion
             if (opcion < 1 || opcion > Filtros.Length)
                 return new Transaction { Message = "Filtro de búsqueda no válido." };
             return Paginar<T>(request, @"SELECT p.Id, p.Id || '-' || v.VersionInterna AS ConsecutivoInterno, p.Id || '-' || v.VersionExterna AS ConsecutivoExterno,
-                    tp.Nombre AS TipoPresupuesto, v.Referencia, e.NombreComercial AS Empresa, c.NombreComercial AS Cliente, ot.Referencia AS Producto,
+                    tp.Nombre AS TipoPresupuesto, v.Referencia, e.NombreComercial AS Empresa, c.NombreComercial AS Cliente, pr.Nombre AS Producto,
                     ot.Codigo AS OrdenTrabajo, ep.Nombre AS EstadoPresupuesto,
                     CAST(COALESCE((SELECT SUM(CostoExterno) FROM PresupuestoItemValor i WHERE i.PresupuestoVersionId = v.Id), 0) AS int) AS ValorPresupuesto,
                     to_char(p.FechaHoraCreacion, 'DD/MM/YYYY HH24:MI') AS FechaHoraCreacion
@@ -25,7 +25,7 @@ namespace BL.Produccion
                 JOIN EstadoPresupuesto ep ON ep.Id = p.EstadoPresupuestoId
                 LEFT JOIN TipoPresupuesto tp ON tp.Id = p.TipoPresupuestoId LEFT JOIN Empresa e ON e.Id = p.EmpresaId
                 LEFT JOIN Cliente c ON c.Id = p.ClienteId LEFT JOIN OrdenTrabajo ot ON ot.Id = p.OrdenTrabajoId
-                WHERE " + Filtros[opcion - 1] + " = @filtro", new { filtro });
+                LEFT JOIN ClienteProducto pr ON pr.Id = ot.ProductoId WHERE " + Filtros[opcion - 1] + " = @filtro", new { filtro });
         }
     }
 }

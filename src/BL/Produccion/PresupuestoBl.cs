@@ -17,7 +17,7 @@ namespace BL.Produccion
         private const string Encabezado = @"SELECT p.Id AS PresupuestoId, p.Id, v.Id AS PresupuestoVersionId, v.VersionInterna, v.VersionExterna,
                 e.NombreComercial AS Empresa, p.EmpresaId, tp.Nombre AS Tipo, p.TipoPresupuestoId, cp.Nombre AS Clasificacion, p.ClasificacionPresupuestoId,
                 cc.Nombre AS CentroCosto, p.CentroCostoId, c.NombreComercial AS Cliente, p.ClienteId, ot.Codigo AS OrdenTrabajo, p.OrdenTrabajoId,
-                tc.Nombre AS TipoComision, p.TipoComisionId, ot.Referencia AS Producto, v.Referencia,
+                tc.Nombre AS TipoComision, p.TipoComisionId, pr.Nombre AS Producto, v.Referencia,
                 to_char(v.VigenciaInicial, 'DD/MM/YYYY') AS VigenciaInicial, to_char(v.VigenciaFinal, 'DD/MM/YYYY') AS VigenciaFinal,
                 to_char(v.VigenciaInicial, 'DD/MM/YYYY') AS VigenciaInicialEditar, to_char(v.VigenciaFinal, 'DD/MM/YYYY') AS VigenciaFinalEditar,
                 v.NotaLegal, v.NotaAdicional, v.NumeroAprobacion, v.LugarEjecucion, v.DirigidoA, v.DirigidoA AS Dirigido,
@@ -32,7 +32,7 @@ namespace BL.Produccion
             LEFT JOIN ClasificacionPresupuesto cp ON cp.Id = p.ClasificacionPresupuestoId
             LEFT JOIN EmpresaCentroCosto cc ON cc.Id = p.CentroCostoId
             LEFT JOIN Cliente c ON c.Id = p.ClienteId
-            LEFT JOIN OrdenTrabajo ot ON ot.Id = p.OrdenTrabajoId";
+            LEFT JOIN OrdenTrabajo ot ON ot.Id = p.OrdenTrabajoId LEFT JOIN ClienteProducto pr ON pr.Id = ot.ProductoId";
 
         /// <summary>Copia el encabezado vigente y el estado al histórico.</summary>
         internal const string Historico = @"INSERT INTO PresupuestoHistorico (PresupuestoId, VersionInterna, VersionExterna, Referencia, VigenciaInicial, VigenciaFinal,
@@ -188,10 +188,10 @@ namespace BL.Produccion
 
         public Transaction ListarPorEmpresaClienteOrdenTrabajo<T>(long empresaId, long clienteId, long ordenTrabajoId, RequestDT request) =>
             Paginar<T>(request, @"SELECT p.Id, v.Id AS VersionId, p.Id || '-' || v.VersionInterna AS VersionInterna, p.Id || '-' || v.VersionExterna AS VersionExterna,
-                    v.Referencia, c.NombreComercial AS Cliente, ot.Referencia AS Producto, p.Bloqueo
+                    v.Referencia, c.NombreComercial AS Cliente, pr.Nombre AS Producto, p.Bloqueo
                 FROM Presupuesto p JOIN " + Vigente + @" v ON v.PresupuestoId = p.Id
                 LEFT JOIN Cliente c ON c.Id = p.ClienteId LEFT JOIN OrdenTrabajo ot ON ot.Id = p.OrdenTrabajoId
-                WHERE p.EmpresaId = @empresaId AND p.ClienteId = @clienteId AND p.OrdenTrabajoId = @ordenTrabajoId", new { empresaId, clienteId, ordenTrabajoId });
+                LEFT JOIN ClienteProducto pr ON pr.Id = ot.ProductoId WHERE p.EmpresaId = @empresaId AND p.ClienteId = @clienteId AND p.OrdenTrabajoId = @ordenTrabajoId", new { empresaId, clienteId, ordenTrabajoId });
 
         /// <summary>Bloquea (1) o desbloquea (0) el presupuesto; sin estado, cambia el que tiene.</summary>
         public Transaction Bloquear(long presupuestoId, long? estado) =>
@@ -224,10 +224,10 @@ namespace BL.Produccion
         /// <summary>Datos del correo de aprobación del cliente: el presupuesto y quien lo creó.</summary>
         public Transaction ConsultarDatosAprobacionCliente<T>(long id) =>
             ConsultarUno<T>(@"SELECT CAST(p.Id AS text) AS PresupuestoId, CAST(v.VersionInterna AS text) AS VersionInterna, CAST(v.VersionExterna AS text) AS VersionExterna,
-                tp.Nombre AS PresupuestoTipo, e.NombreComercial AS Empresa, c.NombreComercial AS Cliente, ot.Referencia AS Producto, ot.Codigo AS OrdenTrabajo,
+                tp.Nombre AS PresupuestoTipo, e.NombreComercial AS Empresa, c.NombreComercial AS Cliente, pr.Nombre AS Producto, ot.Codigo AS OrdenTrabajo,
                 concat_ws(' ', pe.PrimerNombre, pe.PrimerApellido) AS AprobadoPor, pe.Correo AS CorreoPersonal, to_char(now(), 'DD/MM/YYYY HH24:MI') AS FechaHora
                 FROM Presupuesto p JOIN " + Vigente + @" v ON v.PresupuestoId = p.Id LEFT JOIN TipoPresupuesto tp ON tp.Id = p.TipoPresupuestoId
                 LEFT JOIN Empresa e ON e.Id = p.EmpresaId LEFT JOIN Cliente c ON c.Id = p.ClienteId LEFT JOIN OrdenTrabajo ot ON ot.Id = p.OrdenTrabajoId
-                JOIN Usuario u ON u.Id = p.UsuarioId JOIN Persona pe ON pe.Id = u.PersonaId WHERE p.Id = @id", new { id });
+                LEFT JOIN ClienteProducto pr ON pr.Id = ot.ProductoId JOIN Usuario u ON u.Id = p.UsuarioId JOIN Persona pe ON pe.Id = u.PersonaId WHERE p.Id = @id", new { id });
     }
 }

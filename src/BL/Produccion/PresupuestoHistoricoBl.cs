@@ -23,7 +23,7 @@ namespace BL.Produccion
         public PresupuestoHistoricoBl(SesionModel sesion = null) : base(sesion) { }
 
         public Transaction Listar<T>(long presupuestoId, RequestDT request) =>
-            Paginar<T>(request, @"SELECT to_char(h.FechaHora, 'YYYY-MM-DD HH24:MI:SS') || '#' || h.Id AS Orden, h.VersionInterna, h.VersionExterna, h.Referencia,
+            Paginar<T>(request, @"SELECT ROW_NUMBER() OVER (ORDER BY h.FechaHora, h.Id) AS Orden, h.VersionInterna, h.VersionExterna, h.Referencia,
                     to_char(h.VigenciaInicial, 'DD/MM/YYYY') AS FechaVigenciaInicial, to_char(h.VigenciaFinal, 'DD/MM/YYYY') AS FechaVigenciaFinal,
                     h.NotaAdicional, h.NumeroAprobacion, h.LugarEjecucion, h.DirigidoA, h.Observaciones, e.Nombre AS EstadoPresupuesto,
                     pe.PrimerNombre || ' ' || pe.PrimerApellido AS PersonaModificacion, to_char(h.FechaHora, 'DD/MM/YYYY HH24:MI') AS FechaHoraModificacion

@@ -55,33 +55,71 @@ namespace SelraVia.Areas.Gestion.Controllers
 
         // Movimientos del libro: id es el tipo de producto del libro donde se crean.
         [HasPermission("GES-EMPRESA_BANCO_LIBRO_CREAR")]
-        public ActionResult CrearCuentaAhorro(long id, long bancoId) => PartialView("CrearCuenta", new CrearCuentaAhorroEmpresaBancoLibroViewModel { BancoId = bancoId });
+        public ActionResult CrearCuentaAhorro(long id, long bancoId)
+        {
+            var model = new CrearCuentaAhorroEmpresaBancoLibroViewModel();
+            model.BancoId = bancoId;
+            return PartialView("CrearCuenta", model);
+        }
 
         [HttpPost]
         [ValidateAntiForgeryToken]
         [HasPermission("GES-EMPRESA_BANCO_LIBRO_CREAR")]
-        public ActionResult CrearCuentaAhorro(long id, CrearCuentaAhorroEmpresaBancoLibroViewModel model) =>
-            Json(ResponseP.Guardar(ModelState.IsValid, () => _empresaBancoLiborBl.CrearCuentaAhorro(id, model)));
+        public ActionResult CrearCuentaAhorro(long id, CrearCuentaAhorroEmpresaBancoLibroViewModel model)
+        {
+            if (!ModelState.IsValid)
+                return Json(new ResponseP { message = "Debes diligenciar el formulario correctamente." }, JsonRequestBehavior.AllowGet);
+            var transaction = _empresaBancoLiborBl.CrearCuentaAhorro(id, model);
+            var response = new ResponseP { message = transaction.Message };
+            if (transaction.State == TransactionState.Error) return Json(response, JsonRequestBehavior.AllowGet);
+            response.state = true;
+            return Json(response, JsonRequestBehavior.AllowGet);
+        }
 
         [HasPermission("GES-EMPRESA_BANCO_LIBRO_CREAR")]
-        public ActionResult CrearCuentaCorriente(long id, long bancoId) => PartialView("CrearCuenta", new CrearCuentaCorrienteEmpresaBancoLibroViewModel { BancoId = bancoId });
+        public ActionResult CrearCuentaCorriente(long id, long bancoId)
+        {
+            var model = new CrearCuentaCorrienteEmpresaBancoLibroViewModel();
+            model.BancoId = bancoId;
+            return PartialView("CrearCuenta", model);
+        }
 
         [HttpPost]
         [ValidateAntiForgeryToken]
         [HasPermission("GES-EMPRESA_BANCO_LIBRO_CREAR")]
-        public ActionResult CrearCuentaCorriente(long id, CrearCuentaCorrienteEmpresaBancoLibroViewModel model) =>
-            Json(ResponseP.Guardar(ModelState.IsValid, () => _empresaBancoLiborBl.CrearCuentaCorriente(id, model)));
+        public ActionResult CrearCuentaCorriente(long id, CrearCuentaCorrienteEmpresaBancoLibroViewModel model)
+        {
+            if (!ModelState.IsValid)
+                return Json(new ResponseP { message = "Debes diligenciar el formulario correctamente." }, JsonRequestBehavior.AllowGet);
+            var transaction = _empresaBancoLiborBl.CrearCuentaCorriente(id, model);
+            var response = new ResponseP { message = transaction.Message };
+            if (transaction.State == TransactionState.Error) return Json(response, JsonRequestBehavior.AllowGet);
+            response.state = true;
+            return Json(response, JsonRequestBehavior.AllowGet);
+        }
 
         [HttpPost]
         [ValidateAntiForgeryToken]
         [HasPermission("GES-EMPRESA_BANCO_LIBRO_ELIMINAR")]
-        public ActionResult EliminarCuentaAhorro(EliminarCuentaAhorroEmpresaBancoLibroViewModel model) =>
-            Json(ResponseP.Guardar(true, () => _empresaBancoLiborBl.Eliminar(model.Id)));
+        public ActionResult EliminarCuentaAhorro(EliminarCuentaAhorroEmpresaBancoLibroViewModel model)
+        {
+            var transaction = _empresaBancoLiborBl.Eliminar(model.Id);
+            var response = new ResponseP { message = transaction.Message };
+            if (transaction.State == TransactionState.Error) return Json(response, JsonRequestBehavior.AllowGet);
+            response.state = true;
+            return Json(response, JsonRequestBehavior.AllowGet);
+        }
 
         [HttpPost]
         [ValidateAntiForgeryToken]
         [HasPermission("GES-EMPRESA_BANCO_LIBRO_ELIMINAR")]
-        public ActionResult EliminarCuentaCorriente(EliminarCuentaCorrienteEmpresaBancoLibroViewModel model) =>
-            Json(ResponseP.Guardar(true, () => _empresaBancoLiborBl.Eliminar(model.Id)));
+        public ActionResult EliminarCuentaCorriente(EliminarCuentaCorrienteEmpresaBancoLibroViewModel model)
+        {
+            var transaction = _empresaBancoLiborBl.Eliminar(model.Id);
+            var response = new ResponseP { message = transaction.Message };
+            if (transaction.State == TransactionState.Error) return Json(response, JsonRequestBehavior.AllowGet);
+            response.state = true;
+            return Json(response, JsonRequestBehavior.AllowGet);
+        }
     }
 }

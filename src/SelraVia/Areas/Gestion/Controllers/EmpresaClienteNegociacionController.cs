@@ -2,6 +2,8 @@ using BL.Gestion;
 using BL.Parametrizacion;
 using PPE.Utils;
 using SelraVia.Areas.Gestion.Models;
+using System.Collections.Generic;
+using System.Linq;
 using System.Web.Mvc;
 
 namespace SelraVia.Areas.Gestion.Controllers
@@ -40,6 +42,15 @@ namespace SelraVia.Areas.Gestion.Controllers
             model.ListaTipoComisiones = listas[2].Result;
             model.ListaImpuestos = listas[3].Result;
             return PartialView(model);
+        }
+
+        /// <summary>Opciones del tipo de comisión de un presupuesto: "Sin comisión" (0) y los tipos negociados con el cliente en la empresa.</summary>
+        [HttpPost]
+        public ActionResult ListarOpcionesTipoComisionPorClienteYEmpresa(long clienteId = 0, long empresaId = 0)
+        {
+            var transaction = _negociacionBl.ListarOpcionesTipoComisionPorClienteYEmpresa<SelectListItem>(clienteId, empresaId);
+            var opciones = new[] { new SelectListItem { Value = "0", Text = "Sin comisión" } }.Concat((IEnumerable<SelectListItem>)transaction.Result ?? new SelectListItem[0]);
+            return Json(new ResponseP { state = transaction.State == TransactionState.Ok, message = transaction.Message, data = opciones.ToList() });
         }
 
         [HasPermission("GES-EMPRESA_CLIENTE_NEGOCIACION_CREAR")]
