@@ -12,13 +12,13 @@ namespace SelraVia.Tests
     {
         private readonly Sitio _sitio = new Sitio();
         private readonly ContextoPresupuesto _c;
-        private readonly string _aprobador;
+        private readonly string _aprobador, _documento = (DateTime.Now.Ticks % 1000000000000).ToString();
 
         public AprobacionTests(ContextoPresupuesto c)
         {
             _c = c;
             _aprobador = "aprob" + Guid.NewGuid().ToString("N").Substring(0, 8);
-            Sitio.Sql("WITH p AS (INSERT INTO Persona (PrimerNombre, PrimerApellido, Correo) VALUES ('Aprobador', 'Dos', '" + _aprobador + "@selravia.co') RETURNING Id) " +
+            Sitio.Sql("WITH p AS (INSERT INTO Persona (PrimerNombre, PrimerApellido, Correo, Documento) VALUES ('Aprobador', 'Dos', '" + _aprobador + "@selravia.co', '" + _documento + "') RETURNING Id) " +
                 "INSERT INTO Usuario (UserName, PasswordHash, PersonaId, RolId) SELECT '" + _aprobador + "', crypt('Clave123*', gen_salt('bf')), Id, 1 FROM p");
         }
 
@@ -60,10 +60,20 @@ namespace SelraVia.Tests
             Assert.Equal("El presupuesto ya tiene una solicitud de aprobación pendiente.", (string)Solicitar("AprobacionPresupuesto", presupuesto)["message"]);
             Assert.True(Directory.GetFiles("../../../../../src/App_Data/Mail").Length > correos);
 
-            // El aprobador del grupo 2 aún no tiene turno.
+            Assert.Equal("Producto", (string)_sitio.Listar("Produccion/AprobacionPresupuesto/Listar", "").First(f => (string)f["PresupuestoId"] == presupuesto)["Producto"]);
+
+            // El aprobador del grupo 2 aún no tiene turno; su aviso va al correo de su registro de empleado.
+            var e = EmpleadosTests.Empresa();
+            var empleado = EmpleadosTests.Campos(e, _documento);
+            empleado["InformacionLaboral.CorreoInstitucional"] = _aprobador + "@empresa.co";
+            empleado["empresaId"] = e["Empresa"];
+            r = _sitio.Enviar("Gestion/Empleado/Crear/" + e["Empresa"], empleado);
+            Assert.True((bool)r["state"], (string)r["message"]);
             var aprobador = new Sitio(_aprobador, "Clave123*");
             Assert.Equal("No tiene una aprobación pendiente por responder en su turno.", (string)Responder(aprobador, "AprobacionPresupuesto", presupuesto, 2)["message"]);
+            var enviados = Directory.GetFiles("../../../../../src/App_Data/Mail");
             Assert.True((bool)Responder(_sitio, "AprobacionPresupuesto", presupuesto, 2)["state"]);
+            Assert.Contains(Directory.GetFiles("../../../../../src/App_Data/Mail").Except(enviados), f => File.ReadAllText(f).Contains("To: " + _aprobador + "@empresa.co"));
             Assert.Equal("2", Estado(presupuesto));
             Assert.True((bool)Responder(aprobador, "AprobacionPresupuesto", presupuesto, 2)["state"]);
             Assert.Equal("3", Estado(presupuesto));

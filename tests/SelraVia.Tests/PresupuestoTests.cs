@@ -13,7 +13,7 @@ namespace SelraVia.Tests
         public ContextoPresupuesto() =>
             Ot = Sitio.Sql("INSERT INTO OrdenTrabajo (Codigo, EmpresaId, UnidadNegocioId, ClienteId, ProductoId, DirectorId, EjecutivoId, Referencia, Descripcion, UsuarioCreacionId) " +
                 "VALUES ('PPTO-" + System.Guid.NewGuid().ToString("N").Substring(0, 10) + "', " + Empresa + ", " + Unidad + ", " + Cliente + ", " + Producto + ", " + Director + ", " +
-                Director + ", 'Producto', 'Campaña', 1) RETURNING Id").Split('\n')[0];
+                Director + ", 'Referencia OT', 'Campaña', 1) RETURNING Id").Split('\n')[0];
     }
 
     /// <summary>Producción: presupuestos, ítems, asociados, versiones, cotizaciones, histórico, rentabilidad y búsqueda.</summary>
@@ -72,6 +72,7 @@ namespace SelraVia.Tests
             Assert.Equal(referencia + " B", (string)datos["Referencia"]);
             Assert.Equal("01/03/2026", (string)datos["VigenciaInicial"]);
             Assert.Equal("Inicial sin aprobar", (string)datos["Estado"]);
+            Assert.Equal("Producto", (string)datos["Producto"]);
             var historico = Filas("Produccion/PresupuestoHistorico/Listar", ("presupuestoId", id));
             Assert.Equal(new[] { referencia, referencia + " B" }, historico.Select(h => (string)h["Referencia"]));
 
@@ -145,7 +146,10 @@ namespace SelraVia.Tests
             var fila = _sitio.Listar(ruta + "Listar/" + Datos().Empresa, "")[1];
             Assert.Equal("60 0 " + regimen, fila["PlazoPago"] + " " + fila["Estado"] + " " + fila["TipoRegimen"]);
 
-            // El presupuesto ofrece la comisión negociada activa y suma su 10 % sobre lo comisionable.
+            // El presupuesto ofrece la comisión negociada activa (al crearlo, por la empresa y el cliente elegidos) y suma su 10 % sobre lo comisionable.
+            var comisiones = _sitio.Json(_sitio.Post(System.Text.RegularExpressions.Regex.Match(_sitio.Pagina("Produccion/Presupuesto/Crear"),
+                "data-url=\"/([^\"]+)\" id=\"TipoComisionId\"").Groups[1].Value, null, ClientesTests.Campos("clienteId", Datos().Cliente, "empresaId", Datos().Empresa)))["data"];
+            Assert.Equal(new[] { "0", "1" }, comisiones.Select(c => (string)c["Value"]));
             var id = Crear(3, Sitio.Unico("Comision"));
             var editar = _sitio.Pagina("Produccion/Presupuesto/Editar/" + id);
             Assert.Contains("sobre el valor externo", editar);
