@@ -26,12 +26,15 @@ namespace BL.Produccion
         private readonly long _pendiente, _aprobado, _rechazado;
         private readonly string _entidad;
 
+        /// <summary>El correo institucional de la persona ps: el de su registro de empleado (el activo, el más reciente); sin registro, nulo.</summary>
+        private const string CorreoEmpresarial = "(SELECT em.CorreoInstitucional FROM Empleado em WHERE em.PersonaId = ps.Id ORDER BY em.Estado DESC, em.Id DESC LIMIT 1) AS CorreoEmpresarial";
+
         /// <summary>Datos de la solicitud y de su presupuesto para las listas y los correos.</summary>
         protected virtual string Solicitud => SolicitudPresupuesto;
 
         private const string SolicitudPresupuesto = @"SELECT a.Id, a.PresupuestoId, a.EntidadId, a.EntidadId AS AnticipoId, a.EntidadId AS LegalizacionId, v.VersionInterna, v.VersionExterna AS VersionPresupuesto, v.VersionExterna, tp.Nombre AS PresupuestoTipo, e.NombreComercial AS Empresa,
                 c.NombreComercial AS Cliente, pr.Nombre AS Producto, ot.Codigo AS OrdenTrabajo, ps.PrimerNombre || ' ' || ps.PrimerApellido AS EnviadoPor,
-                ps.Correo AS CorreoPersonal, (SELECT em.CorreoInstitucional FROM Empleado em WHERE em.PersonaId = ps.Id ORDER BY em.Estado DESC, em.Id DESC LIMIT 1) AS CorreoEmpresarial, to_char(a.FechaHora, 'DD/MM/YYYY HH24:MI') AS FechaHora,
+                ps.Correo AS CorreoPersonal, " + CorreoEmpresarial + @", to_char(a.FechaHora, 'DD/MM/YYYY HH24:MI') AS FechaHora,
                 CASE a.EstadoId WHEN 1 THEN 'Pendiente' WHEN 2 THEN 'Aprobada' ELSE 'Rechazada' END AS Estado, a.EstadoId
             FROM Aprobacion a JOIN Presupuesto p ON p.Id = a.PresupuestoId
             JOIN (SELECT DISTINCT ON (PresupuestoId) * FROM PresupuestoVersion ORDER BY PresupuestoId, Id DESC) v ON v.PresupuestoId = p.Id
@@ -117,8 +120,8 @@ namespace BL.Produccion
 
         /// <summary>Usuarios del grupo al que le toca responder.</summary>
         public Transaction ListarUsuariosSiguientesPendientesPorAprobar<T>(long id) =>
-            ConsultarLista<T>(@"SELECT p.PrimerNombre || ' ' || p.PrimerApellido AS NombreCompleto, (SELECT em.CorreoInstitucional FROM Empleado em WHERE em.PersonaId = p.Id ORDER BY em.Estado DESC, em.Id DESC LIMIT 1) AS CorreoEmpresarial, p.Correo AS CorreoPersonal
-                FROM AprobacionGrupoUsuario g JOIN Usuario u ON u.Id = g.UsuarioId JOIN Persona p ON p.Id = u.PersonaId
+            ConsultarLista<T>(@"SELECT ps.PrimerNombre || ' ' || ps.PrimerApellido AS NombreCompleto, " + CorreoEmpresarial + @", ps.Correo AS CorreoPersonal
+                FROM AprobacionGrupoUsuario g JOIN Usuario u ON u.Id = g.UsuarioId JOIN Persona ps ON ps.Id = u.PersonaId
                 WHERE g.AprobacionId = @id AND g.EstadoId = 1 AND g.Orden = " + string.Format(Turno, "@id"), new { id });
 
         public Transaction Consultar<T>(long id) => ConsultarUno<T>("SELECT * FROM (" + Solicitud + ") s WHERE s.Id = @id", new { id });
