@@ -35,6 +35,9 @@ namespace SelraVia.Tests
             "v AS (INSERT INTO PresupuestoVersion (PresupuestoId, VersionInterna, VersionExterna, Referencia, VigenciaInicial, VigenciaFinal, UsuarioId) " +
             "SELECT Id, 1, 1, 'Aprobar', current_date, current_date, 1 FROM p RETURNING PresupuestoId) SELECT PresupuestoId FROM v");
 
+        /// <summary>Los correos enviados (.eml de la carpeta de recogida).</summary>
+        private static string[] Correos() => Directory.GetFiles("../../../../../src/App_Data/Mail");
+
         private static string Estado(string presupuesto) => Sitio.Sql("SELECT EstadoPresupuestoId FROM Presupuesto WHERE Id = " + presupuesto);
 
         private static JObject Responder(Sitio sitio, string controlador, string presupuesto, int status)
@@ -53,12 +56,12 @@ namespace SelraVia.Tests
         {
             Jerarquia(2);
             var presupuesto = Presupuesto(3);
-            var correos = Directory.GetFiles("../../../../../src/App_Data/Mail").Length;
+            var correos = Correos().Length;
             var r = Solicitar("AprobacionPresupuesto", presupuesto);
             Assert.True((bool)r["state"], (string)r["message"]);
             Assert.Equal("2", Estado(presupuesto));
             Assert.Equal("El presupuesto ya tiene una solicitud de aprobación pendiente.", (string)Solicitar("AprobacionPresupuesto", presupuesto)["message"]);
-            Assert.True(Directory.GetFiles("../../../../../src/App_Data/Mail").Length > correos);
+            Assert.True(Correos().Length > correos);
 
             Assert.Equal("Producto", (string)_sitio.Listar("Produccion/AprobacionPresupuesto/Listar", "").First(f => (string)f["PresupuestoId"] == presupuesto)["Producto"]);
 
@@ -71,9 +74,9 @@ namespace SelraVia.Tests
             Assert.True((bool)r["state"], (string)r["message"]);
             var aprobador = new Sitio(_aprobador, "Clave123*");
             Assert.Equal("No tiene una aprobación pendiente por responder en su turno.", (string)Responder(aprobador, "AprobacionPresupuesto", presupuesto, 2)["message"]);
-            var enviados = Directory.GetFiles("../../../../../src/App_Data/Mail");
+            var enviados = Correos();
             Assert.True((bool)Responder(_sitio, "AprobacionPresupuesto", presupuesto, 2)["state"]);
-            Assert.Contains(Directory.GetFiles("../../../../../src/App_Data/Mail").Except(enviados), f => File.ReadAllText(f).Contains("To: " + _aprobador + "@empresa.co"));
+            Assert.Contains(Correos().Except(enviados), f => File.ReadAllText(f).Contains("To: " + _aprobador + "@empresa.co"));
             Assert.Equal("2", Estado(presupuesto));
             Assert.True((bool)Responder(aprobador, "AprobacionPresupuesto", presupuesto, 2)["state"]);
             Assert.Equal("3", Estado(presupuesto));
@@ -162,10 +165,10 @@ namespace SelraVia.Tests
             Assert.Equal("3", EstadoOrden());
             Assert.Equal(oc, (string)_sitio.Listar("Produccion/AprobacionFacturaProveedor/Listar", numero.ToString()).First()["OrdenCompra"]);
             Assert.True((bool)Responder(_sitio, numero, 2)["state"]);
-            var correos = Directory.GetFiles("../../../../../src/App_Data/Mail").Length;
+            var correos = Correos().Length;
             Assert.True((bool)Responder(new Sitio(_aprobador, "Clave123*"), numero, 2)["state"]);
             Assert.Equal("4", EstadoOrden());
-            Assert.True(Directory.GetFiles("../../../../../src/App_Data/Mail").Length > correos);
+            Assert.True(Correos().Length > correos);
             var jerarquia = (JArray)_sitio.Json(_sitio.Post("Produccion/AprobacionFacturaProveedor/ListarJerarquia", null,
                 new Dictionary<string, string> { ["facturaId"] = factura, ["length"] = "0" }))["data"];
             Assert.Equal(new[] { 2, 2 }, jerarquia.Select(g => (int)g["GrupoUsuarioStatusId"]));
