@@ -155,7 +155,7 @@ namespace SelraVia.Tests
             Assert.Equal("Alguno de los productos no es del cliente.", (string)_admin.Enviar(ruta + "Crear", Campos("UsuarioId", usuario, "ClienteId", new ContextoTrafico().Cliente, "Productos", t.Producto))["message"]);
             Assert.Contains("Debes diligenciar el formulario correctamente.", Sitio.Html(_admin.Post(ruta + "Crear", Sitio.Token(_admin.Pagina(ruta + "Crear")), Campos("UsuarioId", usuario, "ClienteId", t.Cliente))));
             var fila = _admin.Listar(ruta + "Listar", nombre).Single();
-            Exito((JObject)_admin.Json(_admin.Post(ruta + "Editar", null, Campos("Id", (string)fila["Id"], "Estado", "false"))));
+            Exito((JObject)_admin.Json(_admin.Post(ruta + "Editar", Sitio.Token(_admin.Pagina(ruta + "Listar")), Campos("Id", (string)fila["Id"], "Estado", "false"))));
             Assert.Equal("Inactivo", (string)_admin.Listar(ruta + "Listar", nombre).Single()["Estado"]);
 
             var opciones = (JObject)_admin.Json(_admin.Post(ruta + "ListarOpcionesProductoPorEmpresaYCliente", null, Campos("empresaId", t.Empresa, "clienteId", t.Cliente)));

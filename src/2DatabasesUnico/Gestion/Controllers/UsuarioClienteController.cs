@@ -58,7 +58,7 @@ namespace SelraVia.Areas.Gestion.Controllers
             return View(model);
         }
 
-        [HttpPost, HasPermission("GES-USUARIO_CLIENTE_EDITAR")]
+        [HttpPost, ValidateAntiForgeryToken, HasPermission("GES-USUARIO_CLIENTE_EDITAR")]
         public ActionResult Editar(EditarUsuarioClienteViewModel model)
         {
             var result = _usuarioClienteBl.Editar(model);
