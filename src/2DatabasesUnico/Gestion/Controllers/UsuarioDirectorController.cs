@@ -22,7 +22,7 @@ namespace SelraVia.Areas.Gestion.Controllers
             return View();
         }
 
-        [HttpPost]
+        [HttpPost, HasPermission("GES-USUARIO_DIRECTOR_LISTAR")]
         public ActionResult Listar(RequestDT request)
         {
             var result = _usuarioDirectorBl.Listar<UsuarioDirectorViewModel>(request);
