@@ -69,6 +69,7 @@ namespace SelraVia.Areas.Gestion.Controllers
 
 
         [HttpPost]
+        [ValidateAntiForgeryToken]
         [HasPermission("GES-TIPO_TAREA_TRAFICO_CREAR")]
         public ActionResult Crear(RegistroTipoTareaTraficoViewModel model)
         {
@@ -120,6 +121,7 @@ namespace SelraVia.Areas.Gestion.Controllers
 
 
         [HttpPost]
+        [ValidateAntiForgeryToken]
         [HasPermission("GES-TIPO_TAREA_TRAFICO_EDITAR")]
         public ActionResult Editar(RegistroTipoTareaTraficoViewModel model)
         {
