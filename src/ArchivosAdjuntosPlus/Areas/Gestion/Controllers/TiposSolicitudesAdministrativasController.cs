@@ -69,6 +69,7 @@ namespace SelraVia.Areas.Gestion.Controllers
 
 
         [HttpPost]
+        [ValidateAntiForgeryToken]
         [HasPermission("GES-TIPOS_SOLICITUDES_ADMINISTRATIVAS_CREAR")]
         public ActionResult Crear(RegistroTipoSolicitudAdmintrativaViewModel model)
         {
@@ -120,6 +121,7 @@ namespace SelraVia.Areas.Gestion.Controllers
 
 
         [HttpPost]
+        [ValidateAntiForgeryToken]
         [HasPermission("GES-TIPOS_SOLICITUDES_ADMINISTRATIVAS_EDITAR")]
         public ActionResult Editar(RegistroTipoSolicitudAdmintrativaViewModel model)
         {
