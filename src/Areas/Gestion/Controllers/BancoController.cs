@@ -292,9 +292,12 @@ namespace SelraVia.Areas.Gestion.Controllers
                     model.ImagenBienvenidaModel = trx.Result;
                 }
 
-                trx = _bancoBl.EditarBanco(model);
-                string state = trx.State == TransactionState.Error ? "Error" : "Success";
-                ModelState.AddModelError(state, trx.Message);
+                if (ModelState.IsValid)
+                {
+                    trx = _bancoBl.EditarBanco(model);
+                    string state = trx.State == TransactionState.Error ? "Error" : "Success";
+                    ModelState.AddModelError(state, trx.Message);
+                }
             }
 
             trx = _bancoBl.ConsultarLogoBanco<ArchivoModel>(model.Id);
