@@ -179,8 +179,13 @@ namespace SelraVia.Areas.Gestion.Controllers
 
             var transaction = new Transaction();
             if (!ModelState.IsValid)
+            {
+                ViewBag.EstadoProceso = (int)EstadoProceso.Advertencia;
+                ViewBag.MensajeProceso = "Debe diligenciar el formulario correctamente.";
                 response.message = "Debe diligenciar el formulario correctamente.";
-
+            }
+            else
+            {
             transaction = Archivo.CargarArchivo(model.Documento, new List<Archivo.TipoArchivoPermitido>{
                 Archivo.TipoArchivoPermitido.Pdf
             }, 1048576);
@@ -197,6 +202,7 @@ namespace SelraVia.Areas.Gestion.Controllers
                     ViewBag.EstadoProceso = (int)EstadoProceso.Advertencia;
                 ViewBag.MensajeProceso = transaction.Message;
                 response.state = transaction.State == TransactionState.Ok;     
+            }
             }
 
             var clienteBl = new BL.Gestion.ClienteBl();
