@@ -66,7 +66,7 @@ namespace SelraVia.Areas.Gestion.Controllers
         [ValidateAntiForgeryToken]
         [HasPermission("GES-CLIENTE_PRODUCTO_EDITAR")]
         public ActionResult Editar(EditarClienteProductoViewModel model) =>
-            Json(ResponseP.Guardar(true, () => _clienteProductoBl.Editar(model)));
+            Json(ResponseP.Guardar(ModelState.IsValid, () => _clienteProductoBl.Editar(model)));
 
         [HttpPost]
         [ValidateAntiForgeryToken]
