@@ -122,7 +122,7 @@ namespace SelraVia.Tests
             var itemId = (string)_sitio.Listar("Gestion/ProveedorItemTarifario/Listar/" + id, "").Single()["Id"];
             Exito(_sitio.Enviar("Gestion/ProveedorItemTarifario/Editar/" + itemId, Campos("Id", itemId, "ProveedorId", id, "Nombre", "Camión 5t",
                 "GrupoTarifarioId", grupoId, "ValorUnitario", "170000", "Estado", "true")));
-            Exito((JObject)_sitio.Json(_sitio.Post("Gestion/ProveedorItemTarifario/ModificarEstado", null, Campos("id", itemId, "estado", "false"))));
+            Exito((JObject)_sitio.Json(_sitio.Post("Gestion/ProveedorItemTarifario/ModificarEstado", Sitio.Token(_sitio.Pagina("Gestion/ProveedorItemTarifario/Listar/" + id)), Campos("id", itemId, "estado", "false"))));
             var fila = _sitio.Listar("Gestion/ProveedorItemTarifario/Listar/" + id, "").Single();
             Assert.Equal(("170000", grupo + " E", false), ((string)fila["ValorUnitario"], (string)fila["GrupoTarifario"], (bool)fila["Estado"]));
         }

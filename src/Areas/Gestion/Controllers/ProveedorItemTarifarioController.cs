@@ -67,6 +67,7 @@ namespace SelraVia.Areas.Gestion.Controllers
         }
 
         [HttpPost]
+        [ValidateAntiForgeryToken]
         public ActionResult Crear(RegistroProveedorItemTarifarioViewModel model)
         {
             var response = new ResponseP();
@@ -123,6 +124,7 @@ namespace SelraVia.Areas.Gestion.Controllers
         }
 
         [HttpPost]
+        [ValidateAntiForgeryToken]
         public ActionResult ModificarEstado(long id, bool estado)
         {
             var response = new ResponseP();
