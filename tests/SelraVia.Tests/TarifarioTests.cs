@@ -102,13 +102,14 @@ namespace SelraVia.Tests
             tarifa["cantidad"] = "5000";
             Assert.Equal("El proveedor no tiene tarifa para esa cantidad.", (string)PostJson(r + "CargarTarifa", tarifa)["message"]);
 
-            var rechazo = _sitio.Post(r + "EliminarGrupo/" + grupo, null, Campos());
+            var token = Sitio.Token(_sitio.Pagina(r + "ListarGrupo/" + empresa));
+            var rechazo = _sitio.Post(r + "EliminarGrupo/" + grupo, token, Campos());
             Assert.Equal(HttpStatusCode.InternalServerError, rechazo.StatusCode);
             Assert.Equal("No se puede eliminar el grupo porque tiene subgrupos.", rechazo.ReasonPhrase);
-            Assert.Equal(HttpStatusCode.InternalServerError, _sitio.Post(r + "EliminarItem/" + item, null, Campos()).StatusCode);
+            Assert.Equal(HttpStatusCode.InternalServerError, _sitio.Post(r + "EliminarItem/" + item, token, Campos()).StatusCode);
             Sitio.Sql("DELETE FROM TarifarioItemProveedor WHERE TarifarioItemId = " + item);
             foreach (var (accion, id) in new[] { ("EliminarItem/", item), ("EliminarSubGrupo/", subgrupo), ("EliminarGrupo/", grupo) })
-                Assert.Equal(id, (string)PostJson(r + accion + id)["Id"]);
+                Assert.Equal(id, (string)_sitio.Json(_sitio.Post(r + accion + id, token, Campos()))["Id"]);
             Assert.Empty(_sitio.Listar(r + "ListarGrupo/" + empresa, ""));
         }
 

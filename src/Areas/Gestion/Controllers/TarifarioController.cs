@@ -117,7 +117,7 @@ namespace SelraVia.Areas.Gestion.Controllers
             return PartialView(model);
         }
 
-        [HttpPost, HasPermission("GES-TARIFARIOGRUPO_ELIMINAR")]
+        [HttpPost, ValidateAntiForgeryToken, HasPermission("GES-TARIFARIOGRUPO_ELIMINAR")]
         public ActionResult EliminarGrupo(long? id)
         {
             if (!id.HasValue) return new HttpStatusCodeResult(404);
@@ -232,7 +232,7 @@ namespace SelraVia.Areas.Gestion.Controllers
             return PartialView(model);
         }
 
-        [HttpPost, HasPermission("GES-TARIFARIOSUBGRUPO_ELIMINAR")]
+        [HttpPost, ValidateAntiForgeryToken, HasPermission("GES-TARIFARIOSUBGRUPO_ELIMINAR")]
         public ActionResult EliminarSubGrupo(long? id)
         {
             if (!id.HasValue) return new HttpStatusCodeResult(404);
@@ -374,7 +374,7 @@ namespace SelraVia.Areas.Gestion.Controllers
             return PartialView(model);
         }
 
-        [HttpPost, HasPermission("GES-TARIFARIOITEM_ELIMINAR")]
+        [HttpPost, ValidateAntiForgeryToken, HasPermission("GES-TARIFARIOITEM_ELIMINAR")]
         public ActionResult EliminarItem(long? id)
         {
             if (!id.HasValue) return new HttpStatusCodeResult(404);
