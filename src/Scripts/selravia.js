@@ -120,6 +120,7 @@
             post(tabla.dataset.estado, datos).then(function (r) { alert(r.message); cargarTabla(tabla); });
         } else if (tabla && e.target.matches('.por-defecto')) {
             var defecto = new FormData();
+            defecto.append('__RequestVerificationToken', document.querySelector('[name=__RequestVerificationToken]').value);
             defecto.append('Id', e.target.dataset.id);
             defecto.append('Defecto', 'true');
             post(tabla.dataset.defecto, defecto).then(function (r) { alert(r.message); cargarTabla(tabla); });

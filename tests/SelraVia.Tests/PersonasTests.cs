@@ -123,8 +123,8 @@ namespace SelraVia.Tests
             Exito(_admin.Enviar(ruta + "Crear", Campos("UsuarioId", usuario, "EmpresaId", empresa, "Unidades", unidad)));
             Assert.Contains("Debes diligenciar el formulario correctamente.", Sitio.Html(_admin.Post(ruta + "Crear", Sitio.Token(_admin.Pagina(ruta + "Crear")), Campos("UsuarioId", usuario))));
             var fila = _admin.Listar(ruta + "Listar", nombre).Single();
-            Exito((JObject)_admin.Json(_admin.Post(ruta + "EditarPorDefecto", null, Campos("Id", (string)fila["Id"], "Defecto", "true"))));
-            Exito((JObject)_admin.Json(_admin.Post(ruta + "Editar", null, Campos("Id", (string)fila["Id"], "Estado", "false"))));
+            Exito((JObject)_admin.Json(_admin.Post(ruta + "EditarPorDefecto", Sitio.Token(_admin.Pagina(ruta + "Listar")), Campos("Id", (string)fila["Id"], "Defecto", "true"))));
+            Exito((JObject)_admin.Json(_admin.Post(ruta + "Editar", Sitio.Token(_admin.Pagina(ruta + "Listar")), Campos("Id", (string)fila["Id"], "Estado", "false"))));
             Assert.Equal(new[] { "Sí", "Inactivo" }, _admin.Listar(ruta + "Listar", nombre).Select(f => new[] { (string)f["Defecto"], (string)f["Estado"] }).Single());
         }
     }
