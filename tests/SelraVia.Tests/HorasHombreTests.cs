@@ -46,6 +46,10 @@ namespace SelraVia.Tests
         private JObject Post(string ruta, params (string, object)[] campos) =>
             (JObject)_sitio.Json(_sitio.Post(ruta, null, campos.ToDictionary(c => c.Item1, c => Convert.ToString(c.Item2))));
 
+        /// <summary>Elimina la actividad (POST con el token de la sesión, como el formulario de su consulta).</summary>
+        private JToken Eliminar(string id) =>
+            _sitio.Json(_sitio.Post("HorasHombre/Actividad/Eliminar/" + id, Sitio.Token(_sitio.Pagina("HorasHombre/Actividad/Listar")), new Dictionary<string, string>()));
+
         private string Id(string fecha) =>
             Sitio.Sql("SELECT MAX(Id) FROM Actividad WHERE UsuarioId = 1 AND Fecha = to_date('" + fecha + "', 'DD/MM/YYYY')");
 
@@ -68,7 +72,7 @@ namespace SelraVia.Tests
             r = (JObject)_sitio.Json(_sitio.Post("HorasHombre/Actividad/Editar", Sitio.Token(editar), Campos(dia, "08:00 AM", "11:30 AM", "Id", id)));
             Assert.True((bool)r["state"], (string)r["message"]);
             Assert.Equal("11:30", Sitio.Sql("SELECT to_char(HoraFin, 'HH24:MI') FROM Actividad WHERE Id = " + id));
-            Assert.True((bool)_sitio.Json(_sitio.Get("HorasHombre/Actividad/Eliminar/" + id))["state"]);
+            Assert.True((bool)Eliminar(id)["state"]);
             Assert.Equal("", Id(dia));
         }
 
@@ -87,7 +91,7 @@ namespace SelraVia.Tests
             Assert.True((bool)cierre["state"], (string)cierre["message"]);
             Assert.False((bool)Post("HorasHombre/Actividad/ValidarFecha", ("Fecha", dia))["data"]);
             Assert.Equal("La fecha no está habilitada para registrar actividades.", (string)Crear(Campos(dia, "6:00 PM", "7:00 PM"))["message"]);
-            Assert.Equal("La fecha no está habilitada para registrar actividades.", (string)_sitio.Json(_sitio.Get("HorasHombre/Actividad/Eliminar/" + Id(dia)))["message"]);
+            Assert.Equal("La fecha no está habilitada para registrar actividades.", (string)Eliminar(Id(dia))["message"]);
             Sitio.Sql("DELETE FROM ActividadCierre WHERE EmpresaId = " + _c.Empresa);
         }
 

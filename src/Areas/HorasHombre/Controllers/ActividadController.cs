@@ -305,6 +305,8 @@ namespace SelraVia.Areas.HorasHombre.Controllers
             return Json(responseP, JsonRequestBehavior.AllowGet);
         }
 
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         [HasPermission("HOH-ACTIVIDAD_ELIMINAR")]
         public ActionResult Eliminar(long id)
         {
