@@ -45,6 +45,7 @@ namespace SelraVia.Areas.Parametrizacion.Controllers
         }
 
         [HttpPost]
+        [ValidateAntiForgeryToken]
         public ActionResult Crear(RegistroTipoDocumentoFacturacionViewModel model)
         {
             ResponseP response = new ResponseP();
@@ -74,6 +75,7 @@ namespace SelraVia.Areas.Parametrizacion.Controllers
         }
 
         [HttpPost]
+        [ValidateAntiForgeryToken]
         public ActionResult Editar(RegistroTipoDocumentoFacturacionViewModel model)
         {
             ResponseP response = new ResponseP();
