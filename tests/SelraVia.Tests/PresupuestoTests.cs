@@ -42,8 +42,11 @@ namespace SelraVia.Tests
             return (long)r["data"]["Id"];
         }
 
+        private string _token;
+
+        /// <summary>POST de una acción de la página del presupuesto, con el token de la sesión que llevan sus formularios.</summary>
         private JObject Accion(string ruta, params (string, object)[] campos) =>
-            (JObject)_sitio.Json(_sitio.Post(ruta, null, campos.ToDictionary(c => c.Item1, c => System.Convert.ToString(c.Item2, System.Globalization.CultureInfo.InvariantCulture))));
+            (JObject)_sitio.Json(_sitio.Post(ruta, _token ?? (_token = Sitio.Token(_sitio.Pagina("Produccion/Presupuesto/Crear"))), campos.ToDictionary(c => c.Item1, c => System.Convert.ToString(c.Item2, System.Globalization.CultureInfo.InvariantCulture))));
 
         private JArray Filas(string ruta, params (string, object)[] campos) =>
             (JArray)Accion(ruta, campos.Concat(new[] { ("length", (object)0) }).ToArray())["data"];

@@ -268,7 +268,7 @@ namespace SelraVia.Areas.Produccion.Controllers
         }
 
         [System.Web.Mvc.HttpPost]
-        [HasPermission("PRO-PRESUPUESTO_CONSULTAR")]
+        [HasPermission("PRO-PRESUPUESTO_EDITAR")]
         public System.Web.Mvc.ActionResult EditarFactoring(long Id, decimal Valor)
         {
             var transac = _presupuestoBl.EditarFactoring(Id, Valor);
@@ -298,7 +298,8 @@ namespace SelraVia.Areas.Produccion.Controllers
         }
 
 
-        [System.Web.Mvc.HttpPost]
+        [System.Web.Mvc.HttpPost, System.Web.Mvc.ValidateAntiForgeryToken]
+        [HasPermission("PRO-PRESUPUESTO_EDITAR")]
         public System.Web.Mvc.ActionResult Bloqueo(long presupuestoId, long? estado)
         {
             var transac = _presupuestoBl.Bloquear(presupuestoId, estado);
@@ -324,7 +325,8 @@ namespace SelraVia.Areas.Produccion.Controllers
             return View(transac.Result);
         }
 
-        [System.Web.Mvc.HttpPost]
+        [System.Web.Mvc.HttpPost, System.Web.Mvc.ValidateAntiForgeryToken]
+        [HasPermission("PRO-PRESUPUESTO_EDITAR")]
         public System.Web.Mvc.ActionResult Cancelacion(long presupuestoId, long presupuestoVersionId, long? estado)
         {
             var transac = _presupuestoBl.cancelarPPTO(presupuestoId, presupuestoVersionId, estado);
