@@ -22,6 +22,7 @@ namespace SelraVia.Areas.Produccion.Controllers
         }
 
         [HttpPost]
+        [ValidateAntiForgeryToken]
         public ActionResult ConvertirEnPresupuesto(PresupuestoCotizacionConvertirEnPresupuestoViewModel model)
         {
             PPE.ResponseP response = new PPE.ResponseP();
