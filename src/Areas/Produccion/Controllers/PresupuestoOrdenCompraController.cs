@@ -159,7 +159,7 @@ namespace SelraVia.Areas.Produccion.Controllers
         }
         [HttpPost]
         [ValidateAntiForgeryToken]
-        [HasPermission("PRO-ORDEN_COMPRA_CANCELAR")]
+        [HasPermission("PRO-ORDEN_COMPRA_CREAR")]
         public ActionResult Editar(EditarPresupuestoOrdenCompraViewModel model)
         {
             var response = new ResponseP();
