@@ -20,6 +20,7 @@ namespace SelraVia.Areas.Produccion.Controllers
 
         [HttpPost]
         [HasPermission("PRO-PRESUPUESTO_VERSION_INTERNA_CREAR")]
+        [ValidateAntiForgeryToken]
         public ActionResult CrearInterna(long presupuestoId)
         {
             PPE.Transaction transaction = _presupuestoVersionBl.CrearInterna(presupuestoId);
@@ -35,6 +36,7 @@ namespace SelraVia.Areas.Produccion.Controllers
 
         [HttpPost]
         [HasPermission("PRO-PRESUPUESTO_VERSION_EXTERNA_CREAR")]
+        [ValidateAntiForgeryToken]
         public ActionResult CrearExterna(long presupuestoId)
         {
             PPE.Transaction transaction = _presupuestoVersionBl.CrearExterna(presupuestoId);
