@@ -312,6 +312,8 @@ namespace SelraVia.Areas.Trafico.Controllers
         public ActionResult Ver(long id, string codigoOt, long idInforme) //id:ordenTrabajoId
         {
             var transaction = _InformeEntrevista.Ver<VerInformeEntrevistaViewModel, string, AsitentesAgenciaModel, AsitentesClienteModel, CompromisosAgencias>(idInforme);
+            if (transaction.State == TransactionState.Error)
+                return new HttpStatusCodeResult(500, transaction.Message);
 
             transaction.Result.OtId = id;
             transaction.Result.CodigoOt = codigoOt;
@@ -445,6 +447,11 @@ namespace SelraVia.Areas.Trafico.Controllers
                     modelMail.Descripcion = model.InformacionGeneral;
 
                     transaction = _InformeEntrevista.ListaCorreos<CorreoInformeEntrevistaViewModel>(id);
+                    if (transaction.State == TransactionState.Error)
+                    {
+                        response.message = transaction.Message;
+                        return Json(response, JsonRequestBehavior.AllowGet);
+                    }
                     var correos = transaction.Result;
 
                     List<string> correosEnviar = new List<string>();
