@@ -7,8 +7,8 @@ namespace SelraVia.Areas.Trafico.Controllers
 {
     class JsonNetResult : JsonResult
     {
-        public string ContentType { get; set; }
-        public System.Text.Encoding ContentEncoding { get; set; }
-        public object Data { get; set; }
+        public new string ContentType { get { return base.ContentType; } set { base.ContentType = value; } }
+        public new System.Text.Encoding ContentEncoding { get { return base.ContentEncoding; } set { base.ContentEncoding = value; } }
+        public new object Data { get { return base.Data; } set { base.Data = value; } }
     }
 }
