@@ -334,6 +334,9 @@ namespace SelraVia.Areas.Trafico.Controllers
             {
                 using (ZipArchive o = new ZipArchive(zipFile, ZipArchiveMode.Update))
                 {
+                    ZipArchiveEntry existente = o.GetEntry("Readme.txt");
+                    if (existente != null)
+                        existente.Delete();
                     ZipArchiveEntry readmeEntry = o.CreateEntry("Readme.txt");
                     using (StreamWriter writer = new StreamWriter(readmeEntry.Open()))
                     {
