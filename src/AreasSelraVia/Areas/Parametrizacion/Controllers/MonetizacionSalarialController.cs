@@ -48,6 +48,7 @@ namespace SelraVia.Areas.Parametrizacion.Controllers
         }
 
         [HttpPost]
+        [ValidateAntiForgeryToken]
         public ActionResult Crear(RegistroMonetizacionSalarialViewModel model)
         {
             var response = new ResponseP();
@@ -76,6 +77,7 @@ namespace SelraVia.Areas.Parametrizacion.Controllers
         }
 
         [HttpPost]
+        [ValidateAntiForgeryToken]
         public ActionResult Editar(RegistroMonetizacionSalarialViewModel model)
         {
             var response = new ResponseP();
