@@ -90,7 +90,8 @@ namespace BL.HorasHombre
             Guardar(model.Fecha, model.HoraInicio, model.HoraFin, usuarioId, model.Id, (c, t, dia, inicio, fin) =>
                 c.Execute(@"UPDATE Actividad SET EmpresaId = @EmpresaId, TipoRegistroId = @TipoRegistroId, TipoActividadId = @TipoActividadId, Fecha = @dia, HoraInicio = @inicio,
                         HoraFin = @fin, Observaciones = @Observaciones, ClienteId = @ClienteId, OrdenTrabajoId = @OtId, PresupuestoId = @PresupuestoId
-                    WHERE Id = @Id AND UsuarioId = @usuarioId",
+                    WHERE Id = @Id AND UsuarioId = @usuarioId AND NOT EXISTS (SELECT 1 FROM ActividadCierre ac
+                        JOIN UsuarioEmpresa ue ON ue.EmpresaId = ac.EmpresaId AND ue.UsuarioId = @usuarioId WHERE ac.Fecha >= Actividad.Fecha)",
                     new { usuarioId, model.Id, model.EmpresaId, model.TipoRegistroId, model.TipoActividadId, dia, inicio, fin, model.Observaciones, model.ClienteId, model.OtId, model.PresupuestoId }, t),
                 "Actividad editada correctamente.");
 
