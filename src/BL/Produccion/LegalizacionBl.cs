@@ -24,7 +24,7 @@ namespace BL.Produccion
         private const string Items = @"SELECT li.Id, li.LegalizacionId, li.NumeroFactura, li.Concepto, li.ValorItem AS Valor, li.ValorItem, li.TotalImpuestos AS Impuestos, li.TotalImpuestos,
                 li.Retencion, li.Total, to_char(li.FechaFactura, 'DD/MM/YYYY') AS FechaFactura, li.Nit, li.Beneficiario, li.Direccion, li.Telefono, c.Nombre AS Ciudad, li.CiudadId,
                 c.DepartamentoId, d.PaisId, li.Adjunto, CAST(li.Estado AS int) AS Estado, li.ImpuestoId, li.Manual, l.AnticipoId
-            FROM LegalizacionItem li JOIN Legalizacion l ON l.Id = li.LegalizacionId JOIN Ciudad c ON c.Id = li.CiudadId JOIN Departamento d ON d.Id = c.DepartamentoId";
+            FROM LegalizacionItem li JOIN Legalizacion l ON l.Id = li.LegalizacionId LEFT JOIN Ciudad c ON c.Id = li.CiudadId LEFT JOIN Departamento d ON d.Id = c.DepartamentoId";
 
         public LegalizacionBl(SesionModel sesion = null) : base(sesion) { }
 
