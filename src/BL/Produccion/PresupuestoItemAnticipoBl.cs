@@ -121,9 +121,10 @@ namespace BL.Produccion
             {
                 var filas = estado
                     ? c.Execute("UPDATE Anticipo SET EstadoAnticipoId = 6 WHERE Id = @itemId AND PresupuestoId = @presupuestoId AND EstadoAnticipoId IN (1, 2, 3, 4)", new { itemId, presupuestoId })
-                    : c.Execute("UPDATE Anticipo SET EstadoAnticipoId = 1 WHERE Id = @itemId AND PresupuestoId = @presupuestoId AND EstadoAnticipoId = 6", new { itemId, presupuestoId });
+                    : c.Execute("UPDATE Anticipo SET EstadoAnticipoId = 1 WHERE Id = @itemId AND PresupuestoId = @presupuestoId AND EstadoAnticipoId = 6 AND NOT EXISTS (SELECT 1 FROM AnticipoDetalle d JOIN (" + Lineas + @") l
+                        ON l.Id = COALESCE(d.PresupuestoItemId, d.PresupuestoItemAsociadoId) AND l.EsAsociado = (d.PresupuestoItemId IS NULL) WHERE d.AnticipoId = @itemId AND d.ValorAnticipo > l.Disponible)", new { itemId, presupuestoId });
                 if (filas == 0)
-                    return new Transaction { Message = estado ? "Solo se puede cancelar un anticipo que no se ha desembolsado." : "El anticipo no está cancelado." };
+                    return new Transaction { Message = estado ? "Solo se puede cancelar un anticipo que no se ha desembolsado." : "El anticipo no está cancelado o sus valores superan el disponible de los ítems." };
                 var valores = c.Query<T>(@"SELECT l.Id AS PresupuestoItemId, l.Total AS TotalItem, d.ValorAnticipo AS ValorTotalBruto, d.ValorImpuestos, l.TotalSolicitado AS AcumuladoAnticipo,
                         d.ValorImpuestos AS TotalImpuestoAnticipo FROM AnticipoDetalle d
                     JOIN (" + Lineas + ") l ON l.Id = COALESCE(d.PresupuestoItemId, d.PresupuestoItemAsociadoId) AND l.EsAsociado = (d.PresupuestoItemId IS NULL) WHERE d.AnticipoId = @itemId",
