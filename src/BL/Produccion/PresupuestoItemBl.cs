@@ -53,7 +53,7 @@ namespace BL.Produccion
         public Transaction Eliminar(long id, long presupuestoId) =>
             EnVersion(presupuestoId, (c, t, versionId) =>
             {
-                var orden = c.ExecuteScalar<int?>("DELETE FROM PresupuestoItem WHERE Id = @id AND PresupuestoVersionId = @versionId RETURNING Orden", new { id, versionId }, t);
+                var orden = c.ExecuteScalar<int?>("DELETE FROM PresupuestoItem WHERE Id = @id AND PresupuestoVersionId = @versionId AND OrdenCompraId IS NULL AND OrdenProduccionId IS NULL RETURNING Orden", new { id, versionId }, t);
                 if (orden == null)
                     return new Transaction { Message = "El registro no existe." };
                 c.Execute("UPDATE PresupuestoItem SET Orden = Orden - 1 WHERE PresupuestoVersionId = @versionId AND Orden > @orden", new { versionId, orden }, t);
@@ -68,7 +68,7 @@ namespace BL.Produccion
                             Dias = COALESCE(@Dias, Dias), Cantidad = COALESCE(@Cantidad, Cantidad), ValorUnitarioInterno = @ValorUnitarioInterno,
                             ImpuestosInterno = @ImpuestosInterno, Volumen = @Volumen, DescripcionExterna = @DescripcionExterna,
                             ValorUnitarioExterno = @ValorUnitarioExterno, ImpuestosExterno = @ImpuestosExterno
-                        WHERE Id = @Id AND PresupuestoVersionId = @versionId",
+                        WHERE Id = @Id AND PresupuestoVersionId = @versionId AND OrdenCompraId IS NULL AND OrdenProduccionId IS NULL",
                         new { item.Id, item.Grupo, item.Nombre, item.DescripcionInterna, item.ProveedorId, item.Dias, item.Cantidad, item.ValorUnitarioInterno,
                             ImpuestosInterno = Ids(item.ImpuestosInterno), item.Volumen, item.DescripcionExterna, item.ValorUnitarioExterno,
                             ImpuestosExterno = Ids(item.ImpuestosExterno), versionId }, t);
