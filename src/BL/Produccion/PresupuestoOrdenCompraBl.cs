@@ -211,8 +211,8 @@ namespace BL.Produccion
                     if (c.Execute("UPDATE " + tabla + " SET " + Estado(tabla) + " = 2, ObservacionesCancelacion = @observaciones WHERE Id = @id AND " + Estado(tabla) + " = 1",
                             new { id, observaciones }, t) == 0)
                         return new Transaction { Message = "Solo se puede cancelar una orden registrada." };
-                    c.Execute("UPDATE PresupuestoItem SET " + tabla + "Id = NULL WHERE " + tabla + "Id = @id", new { id }, t);
-                    c.Execute("UPDATE PresupuestoItemAsociado SET " + tabla + "Id = NULL WHERE " + tabla + "Id = @id", new { id }, t);
+                    c.Execute("UPDATE PresupuestoItem SET OrdenCompraId = NULL, OrdenProduccionId = NULL WHERE " + tabla + "Id = @id", new { id }, t);
+                    c.Execute("UPDATE PresupuestoItemAsociado SET OrdenCompraId = NULL, OrdenProduccionId = NULL WHERE " + tabla + "Id = @id", new { id }, t);
                     t.Commit();
                     return new Transaction { State = TransactionState.Ok, Message = mensaje };
                 }
