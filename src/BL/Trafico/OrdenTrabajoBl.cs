@@ -60,19 +60,24 @@ namespace BL.Trafico
         public Transaction Crear(CrearOrdenTrabajoViewModel model) =>
             Ejecutar(c =>
             {
-                var orden = c.QuerySingle(@"INSERT INTO OrdenTrabajo (Codigo, EmpresaId, UnidadNegocioId, ClienteId, ProfesionalClienteId, ProductoId, SubProductoId,
-                        DirectorId, EjecutivoId, ProductorEjecutivoId, Referencia, Descripcion, UsuarioCreacionId)
-                    SELECT 'OT-' || @EmpresaId || '-' || EXTRACT(YEAR FROM now()) || '-' || lpad(CAST(COUNT(*) + 1 AS text), 4, '0'),
-                        @EmpresaId, @UnidadNegocioId, @ClienteId, @ProfesionalClienteId, @ProductoId, @SubProductoId,
-                        @DirectorId, @EjecutivoId, @ProductorEjecutivoId, @Referencia, @Descripcion, @Usuario
-                    FROM OrdenTrabajo WHERE EmpresaId = @EmpresaId AND EXTRACT(YEAR FROM FechaHoraCreacion) = EXTRACT(YEAR FROM now())
-                    RETURNING Id, Codigo",
-                    new
-                    {
-                        model.EmpresaId, model.UnidadNegocioId, model.ClienteId, model.ProfesionalClienteId, model.ProductoId, model.SubProductoId,
-                        model.DirectorId, model.EjecutivoId, model.ProductorEjecutivoId, model.Referencia, model.Descripcion, Usuario = UsuarioId
-                    });
-                return new Transaction { State = TransactionState.Ok, Message = "Orden de trabajo " + orden.codigo + " creada correctamente.", Result = new { Id = orden.id, Codigo = orden.codigo } };
+                using (var t = c.BeginTransaction())
+                {
+                    c.Execute("LOCK TABLE OrdenTrabajo IN SHARE ROW EXCLUSIVE MODE", null, t);
+                    var orden = c.QuerySingle(@"INSERT INTO OrdenTrabajo (Codigo, EmpresaId, UnidadNegocioId, ClienteId, ProfesionalClienteId, ProductoId, SubProductoId,
+                            DirectorId, EjecutivoId, ProductorEjecutivoId, Referencia, Descripcion, UsuarioCreacionId)
+                        SELECT 'OT-' || @EmpresaId || '-' || EXTRACT(YEAR FROM now()) || '-' || lpad(CAST(COUNT(*) + 1 AS text), 4, '0'),
+                            @EmpresaId, @UnidadNegocioId, @ClienteId, @ProfesionalClienteId, @ProductoId, @SubProductoId,
+                            @DirectorId, @EjecutivoId, @ProductorEjecutivoId, @Referencia, @Descripcion, @Usuario
+                        FROM OrdenTrabajo WHERE EmpresaId = @EmpresaId AND EXTRACT(YEAR FROM FechaHoraCreacion) = EXTRACT(YEAR FROM now())
+                        RETURNING Id, Codigo",
+                        new
+                        {
+                            model.EmpresaId, model.UnidadNegocioId, model.ClienteId, model.ProfesionalClienteId, model.ProductoId, model.SubProductoId,
+                            model.DirectorId, model.EjecutivoId, model.ProductorEjecutivoId, model.Referencia, model.Descripcion, Usuario = UsuarioId
+                        }, t);
+                    t.Commit();
+                    return new Transaction { State = TransactionState.Ok, Message = "Orden de trabajo " + orden.codigo + " creada correctamente.", Result = new { Id = orden.id, Codigo = orden.codigo } };
+                }
             });
 
         /// <summary>
@@ -166,6 +171,7 @@ namespace BL.Trafico
             {
                 using (var t = c.BeginTransaction())
                 {
+                    c.Execute("LOCK TABLE OrdenTrabajo IN SHARE ROW EXCLUSIVE MODE", null, t);
                     var codigo = c.QueryFirstOrDefault<string>(@"INSERT INTO OrdenTrabajo (Codigo, EmpresaId, UnidadNegocioId, ClienteId, ProfesionalClienteId, ProductoId,
                             DirectorId, EjecutivoId, ProductorEjecutivoId, Referencia, Descripcion, Observaciones, OrdenTrabajoOrigenId, UsuarioCreacionId)
                         SELECT 'OT-' || o.EmpresaId || '-' || EXTRACT(YEAR FROM now()) || '-' || lpad(CAST((SELECT COUNT(*) + 1 FROM OrdenTrabajo x
