@@ -18,7 +18,7 @@ namespace BL.Trafico
 
         /// <summary>Las órdenes creadas entre @FechaInicial y @FechaFinal (columna de fecha dada), filtradas por las listas que no son nulas.</summary>
         internal static string EnRango(string columna) =>
-            "(CAST(@FechaInicial AS text) IS NULL OR " + columna + " >= " + Fecha("FechaInicial") + ") AND (CAST(@FechaFinal AS text) IS NULL OR " + columna + " < " + Fecha("FechaFinal") + " + 1)";
+            "(NULLIF(CAST(@FechaInicial AS text), '') IS NULL OR " + columna + " >= " + Fecha("FechaInicial") + ") AND (NULLIF(CAST(@FechaFinal AS text), '') IS NULL OR " + columna + " < " + Fecha("FechaFinal") + " + 1)";
 
         private static readonly string Ordenes = @" FROM OrdenTrabajo ot JOIN Empresa e ON e.Id = ot.EmpresaId JOIN UnidadNegocio un ON un.Id = ot.UnidadNegocioId
                 JOIN Cliente c ON c.Id = ot.ClienteId JOIN ClienteProducto cp ON cp.Id = ot.ProductoId
