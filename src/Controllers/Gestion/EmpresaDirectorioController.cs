@@ -8,6 +8,7 @@ using System.Web.Mvc;
 
 namespace SelraVia.Areas.Gestion.Controllers
 {
+    [Authorize]
     public class EmpresaDirectorioController : Controller
     {
         private BL.Gestion.EmpresaDirectorioBl _directorio;
