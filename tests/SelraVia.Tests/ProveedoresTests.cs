@@ -204,7 +204,7 @@ namespace SelraVia.Tests
             var descarga = _sitio.Get("Gestion/ProveedorDocumentoLegal/DownloadFile/" + documento["Id"]);
             Assert.Equal(pdf, descarga.Content.ReadAsByteArrayAsync().Result);
             Assert.Equal("rut.pdf", descarga.Content.Headers.ContentDisposition.FileName.Trim('"'));
-            Exito((JObject)_sitio.Json(_sitio.Post("Gestion/ProveedorDocumentoLegal/EliminarDocumento/" + documento["Id"], null, Campos())));
+            Exito((JObject)_sitio.Json(_sitio.Post("Gestion/ProveedorDocumentoLegal/EliminarDocumento/" + documento["Id"], Sitio.Token(_sitio.Pagina("Gestion/ProveedorDocumentoLegal/Listar/" + proveedor)), Campos())));
             Assert.Empty(_sitio.Listar("Gestion/ProveedorDocumentoLegal/Listar/" + proveedor, ""));
 
             var png = new byte[] { 0x89, 0x50, 0x4E, 0x47, 1, 2, 3 };

@@ -134,7 +134,7 @@ namespace SelraVia.Areas.Gestion.Controllers
             return Json(responseDT, JsonRequestBehavior.AllowGet);
         }
 
-        [HttpPost]
+        [HttpPost, ValidateAntiForgeryToken, HasPermission("GES-PROVEEDOR_DOCUMENTO_LEGAL_CREAR")]
         public ActionResult EliminarDocumento(long id)
         {
             var respuesta = new ResponseP();
