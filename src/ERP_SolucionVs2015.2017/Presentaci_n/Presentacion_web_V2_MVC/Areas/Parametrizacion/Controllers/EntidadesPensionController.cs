@@ -90,7 +90,7 @@ namespace SelraVia.Areas.Parametrizacion.Controllers
         [HttpPost]
         [ValidateAntiForgeryToken]
         [HasPermission("PAR-ENTIDAD_PENSION_EDITAR")]
-        public ActionResult Editar(EditarEntidadSaludViewModel model)
+        public ActionResult Editar(EditarEntidadPensionViewModel model)
         {
             var response = new ResponseP();
 
