@@ -151,9 +151,9 @@ namespace SelraVia.Areas.Gestion.Controllers
 
                 if (result.State == TransactionState.Ok)
                 {
-                    variable = "Success";
                     model.DocumentoModel = (ArchivoModel) result.Result;
                     result = _empresaDocumentoLegalBl.CrearEmpresaDocumentoLegal(id, model);
+                    variable = result.State == TransactionState.Ok ? "Success" : "Error";
                 }
 
 
@@ -213,7 +213,7 @@ namespace SelraVia.Areas.Gestion.Controllers
 
             ViewBag.ListaTipoDocumentoLegal = result.Result;
 
-            model.EmpresaId = id;
+            model.Id = id;
 
             return View(model);
         }
@@ -242,6 +242,7 @@ namespace SelraVia.Areas.Gestion.Controllers
                 ModelState.AddModelError("Error", message);
             }
             else {
+                var cargaValida = true;
 
                 if(model.Documento!=null)
                 {
@@ -253,16 +254,22 @@ namespace SelraVia.Areas.Gestion.Controllers
                     result = Archivo.CargarArchivo(model.Documento, tipoPermitidos, 1048576);
 
                     if (result.State == TransactionState.Error)
+                    {
                         ModelState.AddModelError("Error", result.Message);
-
-                    model.DocumentoModel = (ArchivoModel)result.Result;
+                        cargaValida = false;
+                    }
+                    else
+                        model.DocumentoModel = (ArchivoModel)result.Result;
                 }
 
-                result = _empresaDocumentoLegalBl.EditarEmpresaDocumentoLegal(model.Id, model);
+                if (cargaValida)
+                {
+                    result = _empresaDocumentoLegalBl.EditarEmpresaDocumentoLegal(model.Id, model);
 
-                //mensaje de notificacion de error o exito sobre la operacion realizada
-                var variable = (result.State == TransactionState.Error) ? "Error" : "Success";
-                ModelState.AddModelError(variable, result.Message);
+                    //mensaje de notificacion de error o exito sobre la operacion realizada
+                    var variable = (result.State == TransactionState.Error) ? "Error" : "Success";
+                    ModelState.AddModelError(variable, result.Message);
+                }
             }
 
             //consultar empresa a la que se le esta agregando el tipoDocuemntoLegal
