@@ -199,6 +199,7 @@ namespace SelraVia.Areas.Gestion.Controllers
        
 
         // GET: Ver Prospecto
+        [HasPermission("GES-PROSPECTO_LISTAR")]
         public ActionResult Ver(long id)
         {
             var trans = _prospectoBl.Ver<VerProspectoViewModel>(id);
