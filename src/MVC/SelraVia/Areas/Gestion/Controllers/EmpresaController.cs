@@ -88,9 +88,12 @@ namespace SelraVia.Areas.Gestion.Controllers
                 {
                     foreach (var item in model.RedesSociales)
                     {
-                        t = UploadP.CopyTemporaryFile(item.LogoRedSocial.Name, item.LogoRedSocial.Path, "Gestion/Empresa/RedSocial");
-                        if (t.State == TransactionState.Error) return new HttpStatusCodeResult(500, t.Message);
-                        item.LogoRedSocialPath = t.Result.Path;
+                        if (item.LogoRedSocial != null)
+                        {
+                            t = UploadP.CopyTemporaryFile(item.LogoRedSocial.Name, item.LogoRedSocial.Path, "Gestion/Empresa/RedSocial");
+                            if (t.State == TransactionState.Error) return new HttpStatusCodeResult(500, t.Message);
+                            item.LogoRedSocialPath = t.Result.Path;
+                        }
                     }
                 }
                 
