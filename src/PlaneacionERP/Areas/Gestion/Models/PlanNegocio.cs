@@ -24,7 +24,6 @@ namespace SelraVia.Areas.Gestion.Models.PlanNegocio
         public String Anio { get; set; }
 
         [Required]
-        [StringLength(50, MinimumLength = 1)]
         [Display(Name = "Meta anual (*)")]
         public double MetaAnual { get; set; }
         
