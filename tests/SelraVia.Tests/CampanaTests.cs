@@ -15,7 +15,10 @@ namespace SelraVia.Tests
 
         public CampanaTests(ContextoTrafico c) => _c = c;
 
-        private JToken Post(string accion, params string[] pares) => _sitio.Json(_sitio.Post(Ruta + accion, null, Campos(pares)));
+        private string _token;
+
+        private JToken Post(string accion, params string[] pares) =>
+            _sitio.Json(_sitio.Post(Ruta + accion, _token ?? (_token = Sitio.Token(_sitio.Pagina(Ruta + "Listar"))), Campos(pares)));
 
         private JArray Filas(string accion, params string[] pares) => (JArray)Post(accion, new[] { "start", "0", "length", "100" }.Concat(pares).ToArray())["data"];
 

@@ -64,6 +64,7 @@ namespace SelraVia.Areas.Trafico.Controllers
         }
 
         [HttpPost]
+        [ValidateAntiForgeryToken]
         [HasPermission("TRA-CAMPANA_CREAR")]
         public ActionResult CrearCampana(CrearCamapanaViewModel model)
         {
@@ -102,6 +103,8 @@ namespace SelraVia.Areas.Trafico.Controllers
         }
 
         [HttpPost]
+        [ValidateAntiForgeryToken]
+        [HasPermission("TRA-CAMPANA_EDITAR")]
         public ActionResult CambiarEstado(long Id, bool Estado)
         {
             ResponseP response = new ResponseP();
@@ -124,6 +127,7 @@ namespace SelraVia.Areas.Trafico.Controllers
         }
 
         [HttpPost]
+        [ValidateAntiForgeryToken]
         [HasPermission("TRA-CAMPANA_EDITAR")]
         public ActionResult EditarCampana(EditarCampana model)
         {
@@ -200,6 +204,7 @@ namespace SelraVia.Areas.Trafico.Controllers
         }
 
         [HttpPost]
+        [ValidateAntiForgeryToken]
         [HasPermission("TRA-CAMPANA_ASOCIAR")]
         public ActionResult AsociarCampana(AsociarCampanaVierModel model)
         {
@@ -240,6 +245,8 @@ namespace SelraVia.Areas.Trafico.Controllers
         }
 
 
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         [HasPermission("TRA-ASOCIACION_ELIMINAR")]
         public ActionResult EliminarAsociacion(long id)
         {
