@@ -24,20 +24,20 @@ namespace SelraVia.Areas.Gestion.Models
         public List<SelectListItem> ListaTiposDocumento { get; set; }
 
         [Required]
-        [StringLength(100, MinimumLength = 5)]
+        [StringLength(100)]
         [Display(Name = "Primer Nombre (*)")]
         public string PrimerNombre { get; set; }
 
-        [StringLength(100, MinimumLength = 5)]
+        [StringLength(100)]
         [Display(Name = "Segundo Nombre")]
         public string SegundoNombre { get; set; }
 
         [Required]
-        [StringLength(100, MinimumLength = 5)]
+        [StringLength(100)]
         [Display(Name = "Primer apellido (*)")]
         public string PrimerApellido { get; set; }
 
-        [StringLength(100, MinimumLength = 5)]
+        [StringLength(100)]
         [Display(Name = "Segundo apellido")]
         public string SegundoApellido { get; set; }
 
@@ -163,19 +163,19 @@ namespace SelraVia.Areas.Gestion.Models
 
         [Required]
         [Display(Name = "Bonos de alimentación (*)")]
-        [StringLength(50, MinimumLength = 5)]
+        [StringLength(50)]
         [RegularExpression(@"^\d+$", ErrorMessage = "El campo documento debe ser númerico")]
         public string BonosAlimentacion { get; set; }
 
         [Required]
         [Display(Name = "Otros (*)")]
-        [StringLength(50, MinimumLength = 5)]
+        [StringLength(50)]
         [RegularExpression(@"^\d+$", ErrorMessage = "El campo documento debe ser númerico")]
         public string Otros { get; set; }
 
         [Required]
         [Display(Name = "Auxilio de transporte (*)")]
-        [StringLength(50, MinimumLength = 5)]
+        [StringLength(50)]
         [RegularExpression(@"^\d+$", ErrorMessage = "El campo documento debe ser númerico")]
         public string AuxilioTransporte { get; set; }
 
