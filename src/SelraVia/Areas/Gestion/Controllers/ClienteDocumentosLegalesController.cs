@@ -83,11 +83,14 @@ namespace SelraVia.Areas.Gestion.Controllers
             {
                 Transaction = Archivo.CargarArchivo(model.Documento, new List<Archivo.TipoArchivoPermitido>() { Archivo.TipoArchivoPermitido.Todos }, 1048576);
                 if (Transaction.State == TransactionState.Error)
-                    ModelState.AddModelError("Error", Transaction.Message);
-                model.DocumentoModel = (ArchivoModel)Transaction.Result;
-                Transaction = _documentosBl.Crear(model);
-                response.state = Transaction.State == TransactionState.Ok;
-                response.message = Transaction.Message;
+                    response.message = Transaction.Message;
+                else
+                {
+                    model.DocumentoModel = (ArchivoModel)Transaction.Result;
+                    Transaction = _documentosBl.Crear(model);
+                    response.state = Transaction.State == TransactionState.Ok;
+                    response.message = Transaction.Message;
+                }
             }
             ModelState.AddModelError(response.state ? "Success" : "Error", response.message);
 
