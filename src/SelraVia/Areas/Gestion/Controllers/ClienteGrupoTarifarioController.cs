@@ -44,6 +44,7 @@ namespace SelraVia.Areas.Gestion.Controllers
         }
 
         [HttpPost]
+        [ValidateAntiForgeryToken]
         public ActionResult Crear(RegistroClienteGrupoTarifarioViewModel model)
         {
             ResponseP response = new ResponseP();
@@ -69,6 +70,7 @@ namespace SelraVia.Areas.Gestion.Controllers
         }
 
         [HttpPost]
+        [ValidateAntiForgeryToken]
         public ActionResult Editar(RegistroClienteGrupoTarifarioViewModel model)
         {
             ResponseP response = new ResponseP();
