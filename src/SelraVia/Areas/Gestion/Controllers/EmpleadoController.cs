@@ -695,7 +695,7 @@ namespace SelraVia.Areas.Gestion.Controllers
             return View(model);
         }
 
-        [HttpPost]
+        [HttpPost, ValidateAntiForgeryToken]
         [HasPermission("GES-EMPLEADO_EDITAR")]
         public ActionResult Editar(
                                     long empleadoId,
