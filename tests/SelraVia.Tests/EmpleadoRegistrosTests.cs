@@ -68,7 +68,7 @@ namespace SelraVia.Tests
             campos["Estado"] = "true";
             Assert.True((bool)_sitio.Enviar(editar, campos)["state"]);
             Assert.Equal("10/03/2024", (string)_sitio.Listar("Gestion/EmpleadoNovedad/Listar/" + empleado, "médica").Single()["FechaFinal"]);
-            Assert.True((bool)_sitio.Json(_sitio.Post("Gestion/EmpleadoNovedad/Eliminar/" + fila["Id"], null, Ninguno))["state"]);
+            Assert.True((bool)_sitio.Json(_sitio.Post("Gestion/EmpleadoNovedad/Eliminar/" + fila["Id"], Sitio.Token(_sitio.Pagina("Gestion/EmpleadoNovedad/Listar/" + empleado)), Ninguno))["state"]);
             Assert.Empty(_sitio.Listar("Gestion/EmpleadoNovedad/Listar/" + empleado, ""));
         }
 

@@ -139,6 +139,7 @@ namespace SelraVia.Areas.Gestion.Controllers
 
 
         [HttpPost]
+        [ValidateAntiForgeryToken]
         [HasPermission("GES-EMPLEADO_NOVEDAD_ELIMINAR")]
         public ActionResult Eliminar(long id)
         {
