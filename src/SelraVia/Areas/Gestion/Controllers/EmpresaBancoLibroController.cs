@@ -42,7 +42,7 @@ namespace SelraVia.Areas.Gestion.Controllers
         }
 
         [HttpPost]
-        [HasPermission("PRO-LEGALIZACION_LISTAR")]
+        [HasPermission("GES-EMPRESA_BANCO_LIBRO_LISTAR")]
         public ActionResult ListarCuentasAhorros(long? Id, long BancoId, RequestDT request)
         {
             var transaction = _empresaBancoLiborBl.ListarCuentasAhorros<ListarCuentaAhorroEmpresaBancoLibroViewModel>(Id, BancoId, request);
