@@ -97,6 +97,9 @@ namespace SelraVia.Areas.Gestion.Controllers
             else
             {
                 ModelState.AddModelError("Error", result.Message);
+                model.ListaClientes = _empresaClientePlanNegocio.ConsultarClientePorEmpresa<SelectListItem>(model.EmpresaId).Result;
+                model.ListaCentroCosto = _empresaClientePlanNegocio.ConsultarCentroCostoPorEmpresa<SelectListItem>(model.EmpresaId).Result;
+                model.ListaAnios = ListaAnio;
                 return View(model);
             }
         }
@@ -112,6 +115,9 @@ namespace SelraVia.Areas.Gestion.Controllers
             else
             {
                 ModelState.AddModelError("Error", result.Message);
+                model.ListaClientes = _empresaClientePlanNegocio.ConsultarClientePorEmpresa<SelectListItem>(model.EmpresaId).Result;
+                model.ListaCentroCosto = _empresaClientePlanNegocio.ConsultarCentroCostoPorEmpresa<SelectListItem>(model.EmpresaId).Result;
+                model.ListaAnios = ListaAnio;
                 return View(model);
             }
 
