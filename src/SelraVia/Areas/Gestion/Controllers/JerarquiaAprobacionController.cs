@@ -125,7 +125,7 @@ namespace SelraVia.Areas.Gestion.Controllers
             return View(model);
         }
 
-        [HttpPost]
+        [HttpPost, HasPermission("GES-JERARQUIAS_EDITAR")]
         public ActionResult ListarGrupos(long jerarquiaAprobacionId)
         {
             var response = new ResponseP();
