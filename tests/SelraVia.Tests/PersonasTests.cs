@@ -51,7 +51,7 @@ namespace SelraVia.Tests
             Assert.Contains("src=\"data:image", detalle);
 
             Assert.Contains((JArray)_admin.Json(_admin.Post("Gestion/Persona/ListarNoUsuario", null, Campos("search.value", documento)))["data"], f => (string)f["Id"] == id);
-            Exito((JObject)_admin.Json(_admin.Post("Gestion/Persona/CambiarEstado", null, Campos("Id", id, "Estado", "false"))));
+            Exito((JObject)_admin.Json(_admin.Post("Gestion/Persona/CambiarEstado", Sitio.Token(_admin.Pagina("Gestion/Persona/Listar")), Campos("Id", id, "Estado", "false"))));
             Assert.False((bool)_admin.Listar("Gestion/Persona/Listar", documento).Single()["Estado"]);
             Assert.DoesNotContain(documento, _admin.Pagina("Gestion/Usuario/Crear"));
         }

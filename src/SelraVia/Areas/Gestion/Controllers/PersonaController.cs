@@ -225,6 +225,7 @@ namespace SelraVia.Areas.Gestion.Controllers
         }
 
         [HttpPost]
+        [ValidateAntiForgeryToken]
         [HasPermission("GES-PERSONA_EDITAR")]
         public ActionResult CambiarEstado(CambiarEstadoPersonaViewModel model)
         {
