@@ -115,6 +115,8 @@ namespace SelraVia.Areas.Gestion.Controllers
             return PartialView(model);
         }
 
+        [HttpPost]
+        [HasPermission("GES-PROVEEDOR_EDITAR")]
         public ActionResult CambiarEstado(long? id, bool estado)
         {
             if (!id.HasValue)
@@ -315,6 +317,8 @@ namespace SelraVia.Areas.Gestion.Controllers
             return Json(respuesta, JsonRequestBehavior.AllowGet);
         }
 
+        [HttpPost]
+        [HasPermission("GES-PROVEEDOR_EDITAR")]
         public ActionResult EliminarAsociacionServicio(long id)
         {
             Transaction transaccion = _proveedorBl.EliminarAsociacionServicio(id);
