@@ -74,6 +74,7 @@ namespace SelraVia.Areas.Gestion.Controllers
         }
 
         [HttpPost]
+        [ValidateAntiForgeryToken]
         [HasPermission("GES-TIPOS_ACTIVIDAD_HORAS_HOMBRE_CREAR")]
         public ActionResult Crear(RegistroTiposActividadHoraHombreViewModel model)
         {
@@ -126,6 +127,7 @@ namespace SelraVia.Areas.Gestion.Controllers
         }
 
         [HttpPost]
+        [ValidateAntiForgeryToken]
         [HasPermission("GES-TIPOS_ACTIVIDAD_HORAS_HOMBRE_EDITAR")]
         public ActionResult Editar(RegistroTiposActividadHoraHombreViewModel model)
         {
