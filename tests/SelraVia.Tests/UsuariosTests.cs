@@ -134,7 +134,7 @@ namespace SelraVia.Tests
             Assert.DoesNotContain(Filas("Gestion/Usuario/ListarNoAsignados", "id", departamento, "usuarioId", usuario, "length", "1000"), f => (string)f["Id"] == asignado);
             fila = _admin.Listar(ruta + "Listar", nombre + "a").Single();
             Assert.Equal(nombre + "a", (string)fila["UserNameAsignado"]);
-            Exito((JObject)_admin.Json(_admin.Post(ruta + "Editar", null, Campos("Id", (string)fila["Id"], "Estado", "false"))));
+            Exito((JObject)_admin.Json(_admin.Post(ruta + "Editar", Sitio.Token(_admin.Pagina(ruta + "Listar")), Campos("Id", (string)fila["Id"], "Estado", "false"))));
             Assert.Equal("Inactivo", (string)_admin.Listar(ruta + "Listar", nombre + "a").Single()["Estado"]);
         }
 

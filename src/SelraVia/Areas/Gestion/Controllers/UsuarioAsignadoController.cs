@@ -23,6 +23,7 @@ namespace SelraVia.Areas.Gestion.Controllers
         }
 
         [HttpPost]
+        [HasPermission("GES-USUARIO_ASIGNADO_LISTAR")]
         public ActionResult Listar(RequestDT request)
         {
             Transaction transaction = _usuarioAsignadoBl.Listar<UsuarioAsignadoViewModel>(request);
@@ -71,9 +72,14 @@ namespace SelraVia.Areas.Gestion.Controllers
         }
 
         [HttpPost]
+        [ValidateAntiForgeryToken]
         [HasPermission("GES-USUARIO_ASIGNADO_EDITAR")]
         public ActionResult Editar(EditarUsuarioAsignadoViewModel model)
         {
+            if (!ModelState.IsValid)
+            {
+                return Json(new ResponseP { message = "Debes diligenciar el formulario correctamente." }, JsonRequestBehavior.AllowGet);
+            }
             Transaction transaction = _usuarioAsignadoBl.Editar(model);
             var response = new ResponseP { message = transaction.Message, state = transaction.State == TransactionState.Good};
             return Json(response, JsonRequestBehavior.AllowGet);
