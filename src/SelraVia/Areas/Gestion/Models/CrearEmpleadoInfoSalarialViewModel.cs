@@ -117,7 +117,7 @@ namespace SelraVia.Areas.Gestion.Models
         public List<SelectListItem> UnidadesNegocioSalario { set; get; }
 
         [Display(Name = "Porcentaje del pago (*)")]
-        [StringLength(50,MinimumLength =5)]
+        [StringLength(50,MinimumLength =1)]
         [RegularExpression("^[0-9]+([.])?([0-9]+)?$", ErrorMessage = "El campo porcentaje debe ser númerico")]
         public string PorcentajeSalario { set; get; }
 
