@@ -43,6 +43,8 @@ namespace SelraVia.Areas.HorasHombre.Controllers
 
         public ActionResult CompletarUsuario(string filtro, long? empresaId)
         {
+            if (!empresaId.HasValue)
+                return new HttpStatusCodeResult(System.Net.HttpStatusCode.BadRequest);
             var data = _EmpleadoClienteBl.FiltrarUsuarios<AutoCompletarViewModel>(filtro, empresaId.Value);
 
             var response = new ResponseP
