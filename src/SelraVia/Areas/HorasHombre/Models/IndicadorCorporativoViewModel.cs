@@ -23,7 +23,7 @@ namespace SelraVia.Areas.HorasHombre.Models
 
         [Display(Name = "Fecha inicio")]
         [DataType(DataType.Date)]
-        [DisplayFormat(DataFormatString = "{dd/MM/yyyy}", ApplyFormatInEditMode = true)]
+        [DisplayFormat(DataFormatString = "{0:dd/MM/yyyy}", ApplyFormatInEditMode = true)]
         public DateTime? FechaInicio { get; set; }
 
         [Display(Name = "Fecha fin ")]
