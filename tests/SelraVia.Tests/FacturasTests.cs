@@ -25,8 +25,10 @@ namespace SelraVia.Tests
             return id;
         }
 
+        private string _token;
+
         private JToken Accion(string ruta, params (string, object)[] campos) =>
-            _sitio.Json(_sitio.Post(ruta, null, campos.ToDictionary(c => c.Item1, c => System.Convert.ToString(c.Item2, System.Globalization.CultureInfo.InvariantCulture))));
+            _sitio.Json(_sitio.Post(ruta, _token ?? (_token = Sitio.Token(_sitio.Pagina("Produccion/FacturaCliente/Crear"))), campos.ToDictionary(c => c.Item1, c => System.Convert.ToString(c.Item2, System.Globalization.CultureInfo.InvariantCulture))));
 
         private static string Estado(string presupuestoId) =>
             Sitio.Sql("SELECT e.Nombre FROM Presupuesto p JOIN EstadoPresupuesto e ON e.Id = p.EstadoPresupuestoId WHERE p.Id = " + presupuestoId);

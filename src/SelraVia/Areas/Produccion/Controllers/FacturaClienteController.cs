@@ -71,6 +71,7 @@ namespace SelraVia.Areas.Produccion.Controllers
         }
 
         [HttpPost]
+        [ValidateAntiForgeryToken]
         [HasPermission("PRO-FACTURA_CLIENTE_CREAR")]
         public ActionResult Crear(CrearFacturaClienteViewModel model)
         {
@@ -113,6 +114,7 @@ namespace SelraVia.Areas.Produccion.Controllers
         }
 
         [HttpPost]
+        [ValidateAntiForgeryToken]
         [HasPermission("PRO-FACTURA_CLIENTE_CANCELAR")]
         public ActionResult Cancelar(long facturaId, long presupuestoId)
         {
