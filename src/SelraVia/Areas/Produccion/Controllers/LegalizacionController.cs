@@ -261,6 +261,7 @@ namespace SelraVia.Areas.Produccion.Controllers
             return View();
         }
 
+        [HasPermission("PRO-LEGALIZACION_CANCELAR")]
         public ActionResult Editar(long id)
         {
             var Transaccion = _legalizacionBl.Consultar<EditarLegalizacionViewModel>(id);
