@@ -239,7 +239,7 @@ namespace SelraVia.Areas.Trafico.Controllers
             
             Transaction transaction = new Transaction();
             var usuarioId = Sesion.GetId();
-            transaction = _ReporteTraficoBl.ReporteClientesDataTable<TablaEmpresaViewModel>(fechaInicial, fechaFinal, empresaId, (long)unidadNegocioId, estado, listaClientes,usuarioId, request);
+            transaction = _ReporteTraficoBl.ReporteClientesDataTable<TablaEmpresaViewModel>(fechaInicial, fechaFinal, empresaId, unidadNegocioId.GetValueOrDefault(), estado, listaClientes,usuarioId, request);
 
             ResponseDT response = new ResponseDT
             {
@@ -273,7 +273,7 @@ namespace SelraVia.Areas.Trafico.Controllers
         {
             Transaction transaction = new Transaction();
             var usuarioId = Sesion.GetId();
-            transaction = _ReporteTraficoBl.ReporteEjecutivoFiltro<SelectListItem>(empresaId, unidadId, estado, fechaInicial, fechaFin,  request, usuarioId, (long)clienteId);
+            transaction = _ReporteTraficoBl.ReporteEjecutivoFiltro<SelectListItem>(empresaId, unidadId, estado, fechaInicial, fechaFin,  request, usuarioId, clienteId.GetValueOrDefault());
 
             ResponseDT response = new ResponseDT
             {
@@ -308,7 +308,7 @@ namespace SelraVia.Areas.Trafico.Controllers
             
             Transaction transaction = new Transaction();
             var userId = Sesion.GetId();
-            transaction = _ReporteTraficoBl.ReporteEjecutivosDataTable<TablaEmpresaViewModel>(fechaInicial, fechaFinal, empresaId, (long)unidadNegocioId, estado, (long)clienteId, listaEjecutivos,userId, request);
+            transaction = _ReporteTraficoBl.ReporteEjecutivosDataTable<TablaEmpresaViewModel>(fechaInicial, fechaFinal, empresaId, unidadNegocioId.GetValueOrDefault(), estado, (long)clienteId, listaEjecutivos,userId, request);
 
             ResponseDT response = new ResponseDT
             {
