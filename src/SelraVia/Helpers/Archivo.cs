@@ -31,6 +31,10 @@ namespace SelraVia.Helpers
                 pesoPermitido = pesoPermitido ?? _pesoMaximoPermitido;
                 tiposPermitidos = tiposPermitidos ?? new List<TipoArchivoPermitido> { TipoArchivoPermitido.Todos };
 
+                Transaction validacion = ValidateFile(archivo, tiposPermitidos, pesoPermitido);
+                if (validacion.State != TransactionState.SUCCESS)
+                    return validacion;
+
                 //--------------------------
                 //Creación del objeto Archivo
                 //--------------------------
@@ -190,6 +194,10 @@ namespace SelraVia.Helpers
 
             try
             {
+                Transaction validacion = ValidateFile(archivo, tiposPermitidos, pesoPermitido);
+                if (validacion.State != TransactionState.SUCCESS)
+                    return validacion;
+
                 t.Result = SaveFile(archivo, carpeta);
                 t.State = TransactionState.SUCCESS;
             }
@@ -228,6 +236,7 @@ namespace SelraVia.Helpers
         //Excel
         private static string[] _contentTypeExcel = new string[] {
 			"application/vnd.ms-excel", "application/vnd.ms-excel.sheet.macroenabled.12",
+			"application/vnd.openxmlformats-officedocument.spreadsheetml.sheet"
 		};
 
         //Txt
