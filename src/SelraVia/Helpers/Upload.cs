@@ -55,6 +55,16 @@ namespace SelraVia.Helpers
             var transaction = new Transaction();
             try
             {
+                if (ValidateFileType(file, allowedType) == false)
+                {
+                    transaction.Message = "Este tipo de archivo no esta permitido.";
+                    return transaction;
+                }
+                if (ValideFileContentLength(file) == false)
+                {
+                    transaction.Message = "El tamaño del archivo es superior al permitido.";
+                    return transaction;
+                }
                 transaction.Result = SaveTemporaryFile(file);
                 transaction.State = TransactionState.Ok;
             }
@@ -314,7 +324,7 @@ namespace SelraVia.Helpers
                     OriginalName = fileName,
                     Path = newFullPath,
                     Name = name,
-                    Url = UrlHelper.GenerateContentUrl(newFullPath, new HttpContextWrapper(HttpContext.Current))
+                    Url = UrlHelper.GenerateContentUrl(string.Format("{0}/{1}", newFolderUrlPath, name), new HttpContextWrapper(HttpContext.Current))
                 };
                 return data;
             }
@@ -379,7 +389,7 @@ namespace SelraVia.Helpers
                         g.SmoothingMode = SmoothingMode.HighQuality;
                         g.PixelOffsetMode = PixelOffsetMode.HighQuality;
                         g.CompositingQuality = CompositingQuality.HighQuality;
-                        g.DrawImage(bitmap, new Rectangle(0, 0, 150, 150), cropRectangle, GraphicsUnit.Pixel);
+                        g.DrawImage(bitmap, new Rectangle(0, 0, cropRectangle.Width, cropRectangle.Height), cropRectangle, GraphicsUnit.Pixel);
                         return GetBitmapBytes(croppedBitmap);
                     }
                 }

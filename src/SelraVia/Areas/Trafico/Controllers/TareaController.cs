@@ -722,7 +722,7 @@ namespace SelraVia.Areas.Trafico.Controllers
             if (transaction.State == TransactionState.Error)
                 return new HttpStatusCodeResult(500, transaction.Message);
             var file = transaction.Result as SelraVia.Helpers.FileP;
-            return File(file.Url, ".zip", file.Name);
+            return File(file.Path, ".zip", file.Name);
         }
 
         public ActionResult Ver(string url) {
