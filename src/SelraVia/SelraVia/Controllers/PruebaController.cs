@@ -82,6 +82,7 @@ namespace SelraVia.Controllers
             if (!ModelState.IsValid)
             {
                 ModelState.AddModelError("", "Ingrese los datos requeridos");
+                return View(model);
             }
 
             string template = Mail.RenderView(
