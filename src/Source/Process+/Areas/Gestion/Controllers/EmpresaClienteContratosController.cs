@@ -91,12 +91,21 @@ namespace SelraVia.Areas.Gestion.Controllers
                 
                 if (archivoTransaction.State == TransactionState.Failed)
                     ModelState.AddModelError("Error", archivoTransaction.Message);
-                model.DocumentoModel = archivoTransaction.Result;                
-                Transaction transaction = _empresaclienteContratosBl.Crear(model);                
-                if (transaction.State == TransactionState.Success)
-                    return RedirectToAction("Listar", "EmpresaClienteContratos", new { Area = "Gestion", id = model.EmpresaId });
-                ModelState.AddModelError("Error", transaction.Message);
+                else
+                {
+                    model.DocumentoModel = archivoTransaction.Result;                
+                    Transaction transaction = _empresaclienteContratosBl.Crear(model);                
+                    if (transaction.State == TransactionState.Success)
+                        return RedirectToAction("Listar", "EmpresaClienteContratos", new { Area = "Gestion", id = model.EmpresaId });
+                    ModelState.AddModelError("Error", transaction.Message);
+                }
             }            
+            var clientesTransaction = _empresaclienteContratosBl.ConsultarClientePorEmpresa<SelectListItem>(model.EmpresaId);
+            if (clientesTransaction.State == TransactionState.Failed)
+                return new HttpStatusCodeResult(500, clientesTransaction.Message);
+            model.ListaClientes = clientesTransaction.Result;
+            model.ListaTipoContrato = ListaTipoContrato;
+            ViewBag.Id = model.EmpresaId;
             return View(model);
         }
 
@@ -104,7 +113,11 @@ namespace SelraVia.Areas.Gestion.Controllers
         public ActionResult DownloadFile(long id)
         {
             var transaction = _empresaclienteContratosBl.ConsultarDocumento<ArchivoModel>(id);
+            if (transaction.State == TransactionState.Failed)
+                return new HttpStatusCodeResult(500, transaction.Message);
             var model = (transaction.Result as ArchivoModel);
+            if (model == null || model.FileContent == null)
+                return HttpNotFound();
             return File(model.FileContent, model.FileContentType, model.FileName);
         }
 
