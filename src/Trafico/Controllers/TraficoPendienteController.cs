@@ -169,6 +169,7 @@ namespace SelraVia.Areas.Trafico.Controllers
 
         [HttpPost]
         [ValidateAntiForgeryToken]
+        [HasPermission("TRA-TRAFICO_CLIENTE_EDITAR")]
         public ActionResult CrearContacto(TraficoClienteCrearContactoViewModel model)
         {
             var response = new ResponseP();
@@ -208,6 +209,7 @@ namespace SelraVia.Areas.Trafico.Controllers
         }
 
         [HttpPost]
+        [HasPermission("TRA-TRAFICO_CLIENTE_EDITAR")]
         public ActionResult CrearStatus(TraficoClienteCrearStatusViewModel model)
         {
             var response = new ResponseP();
@@ -239,6 +241,7 @@ namespace SelraVia.Areas.Trafico.Controllers
         }
 
         [HttpPost]
+        [HasPermission("TRA-TRAFICO_CLIENTE_EDITAR")]
         public ActionResult CrearResponsable(TraficoClienteCrearResponsableViewModel model)
         {
             var response = new ResponseP();
@@ -284,6 +287,7 @@ namespace SelraVia.Areas.Trafico.Controllers
         }
 
         [HttpPost]
+        [HasPermission("TRA-TRAFICO_CLIENTE_EDITAR")]
         public ActionResult CrearObservacion(TraficoClienteCrearObservacionViewModel model)
         {
             var response = new ResponseP();
@@ -323,6 +327,7 @@ namespace SelraVia.Areas.Trafico.Controllers
         }
 
         [HttpPost]
+        [HasPermission("TRA-TRAFICO_CLIENTE_EDITAR")]
         public ActionResult CambiarEstado(CambiarEstadoClienteViewModel model)
         {
             Transaction rta = _TraficoPendienteBl.CambiarEstado(model);
