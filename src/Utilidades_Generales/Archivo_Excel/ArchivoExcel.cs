@@ -61,6 +61,8 @@ namespace SelraVia.Helpers
                         {
                             var nroColumna = GetPositionColumn(prop.Name, columnsNames);
                             var tipo = Nullable.GetUnderlyingType(prop.PropertyType) ?? prop.PropertyType;
+                            if (items[nroColumna] is DBNull && tipo != typeof(string))
+                                continue;
                             prop.SetValue(t, Convert.ChangeType(items[nroColumna], tipo, null));
                         }
                         lista.Add(t);
