@@ -163,7 +163,7 @@ namespace SelraVia.Tests
                 var fila = _sitio.Listar(ruta + "Listar/" + empresa + "?empresaId=" + empresa, "").Single();
                 Assert.Equal(opcion, (string)fila[columna]);
                 Assert.Equal(valor, (string)Datos(ruta + "ListarOpcionesPorEmpresa/" + empresa).Single()["Value"]);
-                Exito((JObject)_sitio.Json(_sitio.Post(ruta + "Eliminar/" + fila["Id"], null, Campos())));
+                Exito((JObject)_sitio.Json(_sitio.Post(ruta + "Eliminar/" + fila["Id"], Sitio.Token(_sitio.Pagina(ruta + "Listar/" + empresa)), Campos())));
                 Assert.Empty(Datos(ruta + "ListarOpcionesPorEmpresa/" + empresa));
             }
         }

@@ -83,9 +83,12 @@ namespace SelraVia.Areas.Gestion.Controllers
         }
 
         [HttpPost]
+        [ValidateAntiForgeryToken]
         [HasPermission("GES-EMPRESA_PRESUPUESTO_CLASIFICACION_CREAR")]
         public ActionResult Crear(EmpresaPresupuestoClasificacionCrearViewModel model)
         {
+            if (!ModelState.IsValid)
+                return Json(new utils.ResponseP { message = "Debes diligenciar el formulario correctamente.", state = false });
             var transaction = _empresaPresupuestoClasificacionBl.Crear(model);
             var response = new utils.ResponseP
             {
@@ -102,6 +105,7 @@ namespace SelraVia.Areas.Gestion.Controllers
         /// <param name="id">Objeto a eliminar</param>
         /// <returns>Results</returns>
         [HttpPost]
+        [ValidateAntiForgeryToken]
         [HasPermission("GES-EMPRESA_PRESUPUESTO_CLASIFICACION_ELIMINAR")]
         public ActionResult Eliminar(long id)
         {
