@@ -72,6 +72,7 @@ namespace SelraVia.Areas.Produccion.Controllers
         }
 
         [HttpPost]
+        [HasPermission("PRO-PRESUPUESTO_ITEM_EDITAR")]
         public ActionResult EditarListaItems(long id, List<PresupuestoItemEditarViewModel> listaItems)
         {
             var transaction = _presupuestoItemBl.EditarListaItems(id, listaItems);
@@ -99,6 +100,7 @@ namespace SelraVia.Areas.Produccion.Controllers
         }
 
         [HttpPost]
+        [HasPermission("PRO-PRESUPUESTO_ITEM_CREAR")]
         public ActionResult Duplicar(long presupuestoId, long itemSeleccionadoId)
         {
             var transaction = _presupuestoItemBl.Duplicar(presupuestoId, itemSeleccionadoId);
@@ -107,6 +109,7 @@ namespace SelraVia.Areas.Produccion.Controllers
         }
 
         [HttpPost]
+        [HasPermission("PRO-PRESUPUESTO_ITEM_CREAR")]
         public ActionResult DuplicarPorGrupo(long presupuestoId, long itemSeleccionadoId)
         {
             var transaction = _presupuestoItemBl.DuplicarPorGrupo(presupuestoId, itemSeleccionadoId);
@@ -178,6 +181,7 @@ namespace SelraVia.Areas.Produccion.Controllers
         }
 
         [HttpPost]
+        [HasPermission("PRO-PRESUPUESTO_ITEM_CREAR")]
         public ActionResult DuplicarOtroPresupuesto(long presupuestoId, List<long> items)
         {
             long est = PresupuestoBl.ConsultarEstadoPresupuestoId(presupuestoId);
