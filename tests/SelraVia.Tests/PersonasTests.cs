@@ -111,10 +111,10 @@ namespace SelraVia.Tests
             Assert.Empty((JArray)_admin.Json(_admin.Post(ruta + "ListarEmpresasNoAsignadas/" + usuario, null, Campos("search.value", nombre)))["data"]);
             var filas = _admin.Listar(ruta + "Listar", nombre);
             var id = (string)filas.Single(f => (string)f["Empresa"] == nombre)["Id"];
-            Exito((JObject)_admin.Json(_admin.Post(ruta + "EditarPorDefecto", null, Campos("Id", id, "Defecto", "true"))));
-            Exito((JObject)_admin.Json(_admin.Post(ruta + "EditarPorDefecto", null, Campos("Id", (string)filas.Single(f => (string)f["Id"] != id)["Id"], "Defecto", "true"))));
+            Exito((JObject)_admin.Json(_admin.Post(ruta + "EditarPorDefecto", Sitio.Token(_admin.Pagina(ruta + "Listar")), Campos("Id", id, "Defecto", "true"))));
+            Exito((JObject)_admin.Json(_admin.Post(ruta + "EditarPorDefecto", Sitio.Token(_admin.Pagina(ruta + "Listar")), Campos("Id", (string)filas.Single(f => (string)f["Id"] != id)["Id"], "Defecto", "true"))));
             Assert.Equal(new[] { "No", "Sí" }, _admin.Listar(ruta + "Listar", nombre).OrderBy(f => (string)f["Id"] == id ? 0 : 1).Select(f => (string)f["Defecto"]));
-            Exito((JObject)_admin.Json(_admin.Post(ruta + "Editar", null, Campos("Id", id, "Estado", "false"))));
+            Exito((JObject)_admin.Json(_admin.Post(ruta + "Editar", Sitio.Token(_admin.Pagina(ruta + "Listar")), Campos("Id", id, "Estado", "false"))));
 
             ruta = "Gestion/UsuarioUnidad/";
             Assert.DoesNotContain((JArray)_admin.Json(_admin.Post(ruta + "ListarEmpresas/" + usuario, null, Campos()))["data"], f => (string)f["Id"] == empresa);

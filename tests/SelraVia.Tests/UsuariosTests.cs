@@ -72,7 +72,7 @@ namespace SelraVia.Tests
 
             var fila = _admin.Listar(ruta + "Listar/" + id, "").Single();
             Assert.Equal("PAR-PAIS_LISTAR", (string)fila["Nombre"]);
-            Exito((JObject)_admin.Json(_admin.Post(ruta + "Editar", null, Campos("Id", (string)fila["Id"], "Estado", "false"))));
+            Exito((JObject)_admin.Json(_admin.Post(ruta + "Editar", Sitio.Token(_admin.Pagina(ruta + "Listar/" + id)), Campos("Id", (string)fila["Id"], "Estado", "false"))));
             Assert.Equal("Inactivo", (string)_admin.Listar(ruta + "Listar/" + id, "").Single()["Estado"]);
             Assert.Equal(HttpStatusCode.Forbidden, new Sitio(nombre, "Clave1234*").Get("Parametrizacion/Pais/Listar").StatusCode);
         }
@@ -96,7 +96,7 @@ namespace SelraVia.Tests
             Assert.DoesNotContain((JArray)_admin.Json(_admin.Post("Gestion/Usuario/ListarNoAsignadosComoDirector/" + usuario, null, Campos("length", "1000")))["data"], f => (string)f["Id"] == director);
 
             var fila = _admin.Listar(ruta + "Listar", nombreDirector).Single();
-            Exito((JObject)_admin.Json(_admin.Post(ruta + "Editar", null, Campos("Id", (string)fila["Id"], "Estado", "false"))));
+            Exito((JObject)_admin.Json(_admin.Post(ruta + "Editar", Sitio.Token(_admin.Pagina(ruta + "Listar")), Campos("Id", (string)fila["Id"], "Estado", "false"))));
             Assert.Equal("Inactivo", (string)_admin.Listar(ruta + "Listar", nombreDirector).Single()["Estado"]);
         }
 
@@ -115,9 +115,9 @@ namespace SelraVia.Tests
             Assert.Equal("El usuario ya pertenece a alguno de los departamentos.", (string)_admin.Enviar(ruta + "Crear", Campos("UsuarioId", usuario, "DepartamentosTrafico", departamento))["message"]);
             Assert.Equal(departamento, (string)Filas("Gestion/DepartamentoTrafico/ListarActivosPorUsuarioId/" + usuario).Single()["Id"]);
             var fila = _admin.Listar(ruta + "Listar", nombre).Single(f => (string)f["UserName"] == nombre);
-            Exito((JObject)_admin.Json(_admin.Post(ruta + "Editar", null, Campos("Id", (string)fila["Id"], "Estado", "false"))));
+            Exito((JObject)_admin.Json(_admin.Post(ruta + "Editar", Sitio.Token(_admin.Pagina(ruta + "Listar")), Campos("Id", (string)fila["Id"], "Estado", "false"))));
             Assert.Empty(Filas("Gestion/DepartamentoTrafico/ListarActivosPorUsuarioId/" + usuario));
-            Exito((JObject)_admin.Json(_admin.Post(ruta + "Editar", null, Campos("Id", (string)fila["Id"], "Estado", "true"))));
+            Exito((JObject)_admin.Json(_admin.Post(ruta + "Editar", Sitio.Token(_admin.Pagina(ruta + "Listar")), Campos("Id", (string)fila["Id"], "Estado", "true"))));
 
             ruta = "Gestion/UsuarioResponsable/";
             Exito(_admin.Enviar(ruta + "Crear", Campos("UsuarioId", usuario, "DepartamentosTrafico", departamento)));

@@ -58,7 +58,7 @@ namespace SelraVia.Areas.Gestion.Controllers
             return View(model);
         }
 
-        [HttpPost, HasPermission("GES-USUARIO_DIRECTOR_EDITAR")]
+        [HttpPost, ValidateAntiForgeryToken, HasPermission("GES-USUARIO_DIRECTOR_EDITAR")]
         public ActionResult Editar(EditarUsuarioDirectorViewModel model)
         {
             var result = _usuarioDirectorBl.Editar(model);

@@ -71,6 +71,7 @@ namespace SelraVia.Areas.Gestion.Controllers
         }
 
         [HttpPost]
+        [ValidateAntiForgeryToken]
         [HasPermission("GES-USUARIO_DEPARTAMENTO_EDITAR")]
         public ActionResult Editar(EditarUsuarioDepartamentoViewModel model)
         {

@@ -70,6 +70,7 @@ namespace SelraVia.Areas.Gestion.Controllers
         }
         
         [HttpPost]
+        [ValidateAntiForgeryToken]
         [HasPermission("GES-USUARIO_EMPRESA_EDITAR")]
         public ActionResult Editar(EditarUsuarioEmpresaViewModel model)
         {
@@ -84,6 +85,7 @@ namespace SelraVia.Areas.Gestion.Controllers
         }
 
         [HttpPost]
+        [ValidateAntiForgeryToken]
         [HasPermission("GES-USUARIO_EMPRESA_EDITAR")]
         public ActionResult EditarPorDefecto(EditarUsuarioEmpresaDefectoViewModel model)
         {

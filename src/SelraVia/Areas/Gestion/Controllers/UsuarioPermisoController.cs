@@ -76,6 +76,7 @@ namespace SelraVia.Areas.Gestion.Controllers
         }
 
         [HttpPost]
+        [ValidateAntiForgeryToken]
         [HasPermission("GES-USUARIO_PERMISO_EDITAR")]
         public ActionResult Editar(EditarUsuarioPermisoViewModel model)
         {

@@ -63,6 +63,7 @@ namespace SelraVia.Areas.Gestion.Controllers
         }
 
         [HttpPost]
+        [ValidateAntiForgeryToken]
         [HasPermission("GES-USUARIO_RESPONSABLE_EDITAR")]
         public ActionResult Editar(EditarUsuarioResponsableViewModel model)
         {
