@@ -84,9 +84,12 @@ namespace SelraVia.Areas.Gestion.Controllers
         }
 
         [HttpPost]
+        [ValidateAntiForgeryToken]
         [HasPermission("GES-EMPRESA_PRESUPUESTO_TIPO_CREAR")]
         public ActionResult Crear(EmpresaPresupuestoTipoCrearViewModel model)
         {
+            if (!ModelState.IsValid)
+                return Json(new utils.ResponseP { message = "Debes diligenciar el formulario correctamente.", state = false });
             var transaction = _empresaPresupuestoTipoBl.Crear(model);
             var response = new utils.ResponseP
             {
@@ -103,6 +106,7 @@ namespace SelraVia.Areas.Gestion.Controllers
         /// <param name="id">Objeto a eliminar</param>
         /// <returns>Results</returns>
         [HttpPost]
+        [ValidateAntiForgeryToken]
         [HasPermission("GES-EMPRESA_PRESUPUESTO_TIPO_ELIMINAR")]
         public ActionResult Eliminar(long id)
         {
