@@ -31,6 +31,7 @@ namespace SelraVia.Tests
             var campos = new Dictionary<string, string> { ["EmpleadoId"] = empleado, ["Nombre"] = "Contrato laboral", ["TipoDocumentoLegalId"] = tipo };
             var token = Sitio.Token(_sitio.Pagina("Gestion/EmpleadoDocumento/Crear/" + empleado));
             Assert.Contains("Debes diligenciar el formulario correctamente.", Html(_sitio.PostArchivos("Gestion/EmpleadoDocumento/Crear", token, campos)));
+            Assert.Contains("El tipo de archivo no es permitido.", Html(_sitio.PostArchivos("Gestion/EmpleadoDocumento/Crear", token, campos, ("Documento", "contrato.png", "image/png", pdf))));
             Assert.Contains("Documento creado correctamente.", Html(_sitio.PostArchivos("Gestion/EmpleadoDocumento/Crear", token, campos, ("Documento", "contrato.pdf", "application/pdf", pdf))));
             var id = (string)_sitio.Listar("Gestion/EmpleadoDocumento/Listar/" + empleado, "Contrato laboral").Single()["Id"];
             Assert.Equal(pdf, _sitio.Get("Gestion/EmpleadoDocumento/DownloadFile/" + id).Content.ReadAsByteArrayAsync().Result);

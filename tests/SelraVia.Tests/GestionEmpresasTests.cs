@@ -87,7 +87,8 @@ namespace SelraVia.Tests
         public void EmpresaRechazaNitRepetidoYCamposVacios()
         {
             var nombre = Sitio.Unico("Agencia");
-            CrearEmpresa(_sitio, nombre);
+            // Una red social sin logo no impide crear la empresa.
+            CrearEmpresa(_sitio, nombre, Par("RedesSociales[0].NombreRedSocial", "Facebook"), Par("RedesSociales[0].UrlRedSocial", "https://facebook.com/agencia"));
             var campos = Ubicacion();
             foreach (var (k, v) in new[] { ("NombreComercial", "Otra"), ("RazonSocial", "Otra SAS"), ("Nit", nombre.ToUpper()), ("Direccion", "Calle 1"),
                 ("Telefono", "6041234"), ("Correo", "info@agencia.co"), ("FechaAniversario", "15/03/2010"), ("RepresentanteLegalId", "1"), ("SuplenteRepresentanteLegalId", "1") })

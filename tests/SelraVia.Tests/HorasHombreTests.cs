@@ -91,6 +91,8 @@ namespace SelraVia.Tests
             Assert.True((bool)cierre["state"], (string)cierre["message"]);
             Assert.False((bool)Post("HorasHombre/Actividad/ValidarFecha", ("Fecha", dia))["data"]);
             Assert.Equal("La fecha no está habilitada para registrar actividades.", (string)Crear(Campos(dia, "6:00 PM", "7:00 PM"))["message"]);
+            Assert.False((bool)_sitio.Json(_sitio.Post("HorasHombre/Actividad/Editar", Sitio.Token(_sitio.Pagina("HorasHombre/Actividad/Listar")),
+                Campos(Dia(45), "8:00 AM", "9:00 AM", "Id", Id(dia))))["state"]);
             Assert.Equal("La fecha no está habilitada para registrar actividades.", (string)Eliminar(Id(dia))["message"]);
             Sitio.Sql("DELETE FROM ActividadCierre WHERE EmpresaId = " + _c.Empresa);
         }

@@ -144,6 +144,11 @@ namespace SelraVia.Tests
             Assert.Contains("Trasladada", _sitio.Pagina("Produccion/PresupuestoOrdenProduccion/Consultar/" + op));
             Assert.Equal("Solo se puede trasladar una orden de producción registrada.",
                 (string)Post("Produccion/PresupuestoOrdenCompra/CrearApartirOrdenProduccion", ("OrdenProduccionId", otra))["message"]);
+
+            // Un ítem que está en una orden no se elimina; al cancelar la orden de compra que vino de la de producción, sus ítems quedan libres.
+            Assert.False((bool)Post("Produccion/PresupuestoItem/Eliminar", ("id", p[1]), ("presupuestoId", p[0]))["state"]);
+            Assert.True((bool)Cancelar("PresupuestoOrdenCompra", "OrdenCompraId", (long)r["data"], "Cambio de proveedor")["state"]);
+            Assert.Equal(2, Post("Produccion/PresupuestoItem/ListarItemsInternosPorProveedor", ("proveedorId", _c.ProveedorA), ("presupuestoId", p[0]))["data"].Count());
         }
     }
 }

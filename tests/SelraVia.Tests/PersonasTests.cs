@@ -67,6 +67,8 @@ namespace SelraVia.Tests
             var vacio = Persona(documento + "x", tipo, Foto("UploadFotoCrear"));
             vacio["PrimerNombre"] = "";
             Assert.Equal("Debes diligenciar el formulario correctamente.", (string)_admin.Enviar("Gestion/Persona/Crear", vacio)["message"]);
+            var pdf = _admin.Json(_admin.PostArchivos("Gestion/Persona/UploadFotoCrear", null, new Dictionary<string, string>(), ("file", "foto.pdf", "application/pdf", Gif)));
+            Assert.Equal("Este tipo de archivo no esta permitido.", (string)pdf["message"]);
         }
 
         [Fact]

@@ -64,6 +64,10 @@ namespace SelraVia.Tests
             var campos = Campos(e, "7007002");
             Assert.True((bool)_sitio.Enviar("Gestion/Prospecto/Crear/" + e["Empresa"], campos)["state"]);
             Assert.Equal("Ya existe un prospecto con ese documento en la empresa.", (string)_sitio.Enviar("Gestion/Prospecto/Crear/" + e["Empresa"], campos)["message"]);
+            // Nombres cortos y valores salariales en cero son válidos.
+            var corto = Campos(e, "7007004");
+            (corto["DatosBasicos.PrimerNombre"], corto["DatosBasicos.PrimerApellido"], corto["InformacionSalarial.Otros"]) = ("Ana", "Paz", "0");
+            Assert.True((bool)_sitio.Enviar("Gestion/Prospecto/Crear/" + e["Empresa"], corto)["state"]);
             campos["DatosBasicos.Documento"] = "7007003";
             campos["InformacionSalarial.ValorSalario"] = "";
             var r = _sitio.Enviar("Gestion/Prospecto/Crear/" + e["Empresa"], campos);

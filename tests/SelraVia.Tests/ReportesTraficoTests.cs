@@ -111,6 +111,9 @@ namespace SelraVia.Tests
                 var r = Post("Trafico/" + accion, filtro);
                 Assert.True(((JArray)(r["data"] ?? r["dataPoints"])).Count > 0, accion);
             }
+            // Sin unidad de negocio, las tablas de clientes y ejecutivos cuentan todas las unidades.
+            foreach (var accion in new[] { "DataTablaClientes", "TablaEjecutivosPorCliente" })
+                Assert.NotEmpty((JArray)Post("Trafico/ReporteTrafico/" + accion, "empresaId", _c.Empresa, "estado", "1", "clienteId", _c.Cliente)["data"]);
             foreach (var pagina in new[] { "Tarea/" + _c.Cliente, "DetalleTareas/" + _c.Cliente, "Presupuestos/" + _c.Cliente, "SumatoriaProductos", "SumatoriaTareas" })
                 _sitio.Pagina("Trafico/Consolidado/" + pagina);
         }
