@@ -132,14 +132,14 @@ namespace SelraVia.Areas.Gestion.Controllers
                 ModelState.AddModelError("Error", "Debes diligenciar el formulario correctamente.");
             else
             {
-                trx = Archivo.CargarArchivo(model.ImagenBienvenida, Archivo.TipoArchivoPermitido.Imagen, 1048576);
+                trx = Archivo.CargarArchivo(model.ImagenBienvenida, Archivo.TipoArchivoPermitido.Imagen, (int)Archivo.PesoPermitido.UnaMegaByte);
                 if(trx.State == TransactionState.Error)
                     ModelState.AddModelError("Error", trx.Message);
                 else
                 {
                     model.ImagenModel = trx.Result;
 
-                    trx = Archivo.CargarArchivo(model.Logo, Archivo.TipoArchivoPermitido.Imagen, 1048576);
+                    trx = Archivo.CargarArchivo(model.Logo, Archivo.TipoArchivoPermitido.Imagen, (int)Archivo.PesoPermitido.UnaMegaByte);
                     if(trx.State == TransactionState.Error)
                         ModelState.AddModelError("Error", trx.Message);
                     else
@@ -278,7 +278,7 @@ namespace SelraVia.Areas.Gestion.Controllers
             {
                 if (model.Logo != null)
                 {
-                    trx = Archivo.CargarArchivo(model.Logo, Archivo.TipoArchivoPermitido.Imagen, 1048576);
+                    trx = Archivo.CargarArchivo(model.Logo, Archivo.TipoArchivoPermitido.Imagen, (int)Archivo.PesoPermitido.UnaMegaByte);
                     if (trx.State == TransactionState.Error)
                         ModelState.AddModelError("Error", trx.Message);
                     model.LogoModel = trx.Result;
@@ -286,7 +286,7 @@ namespace SelraVia.Areas.Gestion.Controllers
 
                 if (model.ImagenBienvenida != null)
                 {
-                    trx = Archivo.CargarArchivo(model.ImagenBienvenida, Archivo.TipoArchivoPermitido.Imagen, 1048576);
+                    trx = Archivo.CargarArchivo(model.ImagenBienvenida, Archivo.TipoArchivoPermitido.Imagen, (int)Archivo.PesoPermitido.UnaMegaByte);
                     if (trx.State == TransactionState.Error)
                         ModelState.AddModelError("Error", trx.Message);
                     model.ImagenBienvenidaModel = trx.Result;

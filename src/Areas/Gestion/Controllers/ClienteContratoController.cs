@@ -84,7 +84,7 @@ namespace SelraVia.Areas.Gestion.Controllers
             {
                 transaction = Archivo.CargarArchivo(model.Documento, new List<Archivo.TipoArchivoPermitido>{
                     Archivo.TipoArchivoPermitido.Pdf
-                }, -1);
+                }, (int)Archivo.PesoPermitido.SinLimite);
                 if (transaction.State == TransactionState.Error)
                     ViewBag.MensajeProceso = transaction.Message;
                 else {
@@ -188,7 +188,7 @@ namespace SelraVia.Areas.Gestion.Controllers
             {
             transaction = Archivo.CargarArchivo(model.Documento, new List<Archivo.TipoArchivoPermitido>{
                 Archivo.TipoArchivoPermitido.Pdf
-            }, 1048576);
+            }, (int)Archivo.PesoPermitido.UnaMegaByte);
             if (transaction.State == TransactionState.Error)
             {
                 ViewBag.EstadoProceso = (int)EstadoProceso.Advertencia;

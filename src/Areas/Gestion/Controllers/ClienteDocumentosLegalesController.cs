@@ -81,7 +81,7 @@ namespace SelraVia.Areas.Gestion.Controllers
                 response.message = "Debe diligenciar el formulario correctamente.";
             else
             {
-                Transaction = Archivo.CargarArchivo(model.Documento, new List<Archivo.TipoArchivoPermitido>() { Archivo.TipoArchivoPermitido.Todos }, 1048576);
+                Transaction = Archivo.CargarArchivo(model.Documento, new List<Archivo.TipoArchivoPermitido>() { Archivo.TipoArchivoPermitido.Todos }, (int)Archivo.PesoPermitido.UnaMegaByte);
                 if (Transaction.State == TransactionState.Error)
                     response.message = Transaction.Message;
                 else

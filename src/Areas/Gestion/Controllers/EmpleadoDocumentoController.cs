@@ -74,7 +74,7 @@ namespace SelraVia.Areas.Gestion.Controllers
             }
             else
             {
-                var trFile = Archivo.CargarArchivo(model.Documento, Archivo.TipoArchivoPermitido.Pdf, 1048576);
+                var trFile = Archivo.CargarArchivo(model.Documento, Archivo.TipoArchivoPermitido.Pdf, (int)Archivo.PesoPermitido.UnaMegaByte);
                 if (trFile.State == TransactionState.Error)
                     ModelState.AddModelError("Error", trFile.Message);
                 else
@@ -131,7 +131,7 @@ namespace SelraVia.Areas.Gestion.Controllers
             {
                 if(model.Documento != null)
                 {
-                    tr = Archivo.CargarArchivo(model.Documento, Archivo.TipoArchivoPermitido.Pdf, 1048576);
+                    tr = Archivo.CargarArchivo(model.Documento, Archivo.TipoArchivoPermitido.Pdf, (int)Archivo.PesoPermitido.UnaMegaByte);
                     if (tr.State == TransactionState.Error){
                         success = false;
                         ModelState.AddModelError("Error", tr.Message);

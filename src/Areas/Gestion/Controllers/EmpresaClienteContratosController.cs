@@ -87,7 +87,7 @@ namespace SelraVia.Areas.Gestion.Controllers
             else
             {
                 var archivoTransaction = Archivo.CargarArchivo(model.Documento,
-                                           new List<Archivo.TipoArchivoPermitido>() { Archivo.TipoArchivoPermitido.Pdf }, 1024 * 1024);
+                                           new List<Archivo.TipoArchivoPermitido>() { Archivo.TipoArchivoPermitido.Pdf }, (int)Archivo.PesoPermitido.UnaMegaByte);
                 
                 if (archivoTransaction.State == TransactionState.Failed)
                     ModelState.AddModelError("Error", archivoTransaction.Message);

@@ -147,7 +147,7 @@ namespace SelraVia.Areas.Gestion.Controllers
                 {
                     Archivo.TipoArchivoPermitido.Pdf
                 };
-                result = Archivo.CargarArchivo(model.Documento, tipoPermitidos, 1048576);
+                result = Archivo.CargarArchivo(model.Documento, tipoPermitidos, (int)Archivo.PesoPermitido.UnaMegaByte);
 
                 if (result.State == TransactionState.Ok)
                 {
@@ -251,7 +251,7 @@ namespace SelraVia.Areas.Gestion.Controllers
                         Archivo.TipoArchivoPermitido.Pdf
                     };
 
-                    result = Archivo.CargarArchivo(model.Documento, tipoPermitidos, 1048576);
+                    result = Archivo.CargarArchivo(model.Documento, tipoPermitidos, (int)Archivo.PesoPermitido.UnaMegaByte);
 
                     if (result.State == TransactionState.Error)
                     {

@@ -77,7 +77,7 @@ namespace SelraVia.Areas.Gestion.Controllers
                 var transactionArchivo = Helpers.Archivo.CargarArchivo(model.Documento, new List<Helpers.Archivo.TipoArchivoPermitido>
                 {
                     Helpers.Archivo.TipoArchivoPermitido.Imagen
-                }, 1048576);
+                }, (int)Helpers.Archivo.PesoPermitido.UnaMegaByte);
 
                 if (transactionArchivo.State == TransactionState.Error)
                 {

@@ -67,7 +67,7 @@ namespace SelraVia.Areas.Gestion.Controllers
                     model.Nomina,
                     "Nomina",
                     Archivo.TipoArchivoPermitido.Excel,
-                    -1);
+                    (int)Archivo.PesoPermitido.SinLimite);
 
                 if (transaction.State == TransactionState.Unsatisfactory) // Falló guardar el archivo
                 {

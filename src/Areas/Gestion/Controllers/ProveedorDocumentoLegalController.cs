@@ -93,7 +93,7 @@ namespace SelraVia.Areas.Gestion.Controllers
             }
             else
             {
-                respuesta = Archivo.CargarArchivo(model.Documento, new List<Archivo.TipoArchivoPermitido>() { Archivo.TipoArchivoPermitido.Imagen, Archivo.TipoArchivoPermitido.Pdf }, 1048576);
+                respuesta = Archivo.CargarArchivo(model.Documento, new List<Archivo.TipoArchivoPermitido>() { Archivo.TipoArchivoPermitido.Imagen, Archivo.TipoArchivoPermitido.Pdf }, (int)Archivo.PesoPermitido.UnaMegaByte);
                 if (respuesta.State == TransactionState.Error)
                 {
                     ViewBag.EstadoProceso = (int)EstadoProceso.SinGuardar;
