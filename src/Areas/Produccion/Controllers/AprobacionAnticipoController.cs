@@ -46,7 +46,7 @@ namespace SelraVia.Areas.Produccion.Controllers
                 return Json(response, JsonRequestBehavior.AllowGet);
             var AprobacionAnticipoId = (long)transaction.Result;
 
-            transaction = _aprobacionAnticipoBl.ListarUsuariosSiguientesPendientesPorAprobar<AprobacionPresupuestoUsuarioAAprobar>((long)AprobacionAnticipoId);
+            transaction = _aprobacionAnticipoBl.ListarUsuariosSiguientesPendientesPorAprobar<AprobacionPresupuestoUsuarioAAprobar>(AprobacionAnticipoId);
             if (transaction.State == TransactionState.Error)
                 return Json(response, JsonRequestBehavior.AllowGet);
 
@@ -62,7 +62,7 @@ namespace SelraVia.Areas.Produccion.Controllers
                     correos.Add(itemApu.CorreoPersonal);
             }
 
-            transaction = _aprobacionAnticipoBl.Consultar<AprobacionAnticipoEmailViewModel>((long)AprobacionAnticipoId);
+            transaction = _aprobacionAnticipoBl.Consultar<AprobacionAnticipoEmailViewModel>(AprobacionAnticipoId);
             if (transaction.State == TransactionState.Error)
                 return Json(response, JsonRequestBehavior.AllowGet);
             AprobacionAnticipoEmailViewModel aets = transaction.Result as AprobacionAnticipoEmailViewModel;
@@ -191,7 +191,7 @@ namespace SelraVia.Areas.Produccion.Controllers
                                 correos.Add(itemApu.CorreoPersonal);
                         }
 
-                        transaction = _aprobacionAnticipoBl.Consultar<AprobacionAnticipoEmailViewModel>((long)AprobacionAnticipoId);
+                        transaction = _aprobacionAnticipoBl.Consultar<AprobacionAnticipoEmailViewModel>(AprobacionAnticipoId);
                         if (transaction.State == TransactionState.Error)
                             return Json(response, JsonRequestBehavior.AllowGet);
                         AprobacionAnticipoEmailViewModel aets = transaction.Result as AprobacionAnticipoEmailViewModel;

@@ -308,7 +308,7 @@ namespace SelraVia.Areas.Trafico.Controllers
             
             Transaction transaction = new Transaction();
             var userId = Sesion.GetId();
-            transaction = _ReporteTraficoBl.ReporteEjecutivosDataTable<TablaEmpresaViewModel>(fechaInicial, fechaFinal, empresaId, unidadNegocioId.GetValueOrDefault(), estado, (long)clienteId, listaEjecutivos,userId, request);
+            transaction = _ReporteTraficoBl.ReporteEjecutivosDataTable<TablaEmpresaViewModel>(fechaInicial, fechaFinal, empresaId, unidadNegocioId.GetValueOrDefault(), estado, clienteId, listaEjecutivos,userId, request);
 
             ResponseDT response = new ResponseDT
             {
