@@ -79,7 +79,7 @@ namespace SelraVia.Tests
             Sitio.Sql("INSERT INTO TipoAnticipo (Nombre) VALUES ('Anticipo de compra') ON CONFLICT DO NOTHING; INSERT INTO TipoPago (Nombre) VALUES ('Transferencia') ON CONFLICT DO NOTHING");
             var d = Presupuesto();
             var id = (long)Pedir(d, "500")["data"];
-            Sitio.Sql("UPDATE Anticipo SET EstadoAnticipoId = 3 WHERE Id = " + id); // la aprobación es de AprobacionAnticipo (issue 17)
+            Sitio.Sql("UPDATE Anticipo SET EstadoAnticipoId = 3 WHERE Id = " + id); // la aprobación es de AprobacionAnticipo
             Assert.Contains("Anticipos por estado", _sitio.Pagina("Produccion/Anticipo/Listar"));
             Assert.Contains(Post("Produccion/Anticipo/Listar", ("estadoAnticipoId", 3), ("length", 0))["data"], f => (long)f["Id"] == id);
 
