@@ -52,27 +52,7 @@ namespace SelraVia.Helpers
         /// <returns>Retorna una transacción con el archivo guardado</returns> 
         public static Transaction SaveTemporaryFile(HttpPostedFileBase file, FileTypes allowedType = FileTypes.All)
         {
-            var transaction = new Transaction();
-            try
-            {
-                if (ValidateFileType(file, allowedType) == false)
-                {
-                    transaction.Message = "Este tipo de archivo no esta permitido.";
-                    return transaction;
-                }
-                if (ValideFileContentLength(file) == false)
-                {
-                    transaction.Message = "El tamaño del archivo es superior al permitido.";
-                    return transaction;
-                }
-                transaction.Result = SaveTemporaryFile(file);
-                transaction.State = TransactionState.Ok;
-            }
-            catch (Exception ex)
-            {
-                transaction.Message = ex.Message;
-            }
-            return transaction;
+            return SaveTemporaryFile(file, new List<FileTypes> { allowedType });
         }
         /// <summary>
         /// Agrega un archivo dentro de la carpeta temporal.
