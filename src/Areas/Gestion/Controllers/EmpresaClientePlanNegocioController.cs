@@ -97,9 +97,7 @@ namespace SelraVia.Areas.Gestion.Controllers
             else
             {
                 ModelState.AddModelError("Error", result.Message);
-                model.ListaClientes = _empresaClientePlanNegocio.ConsultarClientePorEmpresa<SelectListItem>(model.EmpresaId).Result;
-                model.ListaCentroCosto = _empresaClientePlanNegocio.ConsultarCentroCostoPorEmpresa<SelectListItem>(model.EmpresaId).Result;
-                model.ListaAnios = ListaAnio;
+                CargarListas(model);
                 return View(model);
             }
         }
@@ -115,13 +113,19 @@ namespace SelraVia.Areas.Gestion.Controllers
             else
             {
                 ModelState.AddModelError("Error", result.Message);
-                model.ListaClientes = _empresaClientePlanNegocio.ConsultarClientePorEmpresa<SelectListItem>(model.EmpresaId).Result;
-                model.ListaCentroCosto = _empresaClientePlanNegocio.ConsultarCentroCostoPorEmpresa<SelectListItem>(model.EmpresaId).Result;
-                model.ListaAnios = ListaAnio;
+                CargarListas(model);
                 return View(model);
             }
 
             
         } 
+
+        /// <summary>Las listas del formulario, para volver a mostrarlo tras un error.</summary>
+        private void CargarListas(CrearEmpresaClientePlanNegocioViewModel model)
+        {
+            model.ListaClientes = _empresaClientePlanNegocio.ConsultarClientePorEmpresa<SelectListItem>(model.EmpresaId).Result;
+            model.ListaCentroCosto = _empresaClientePlanNegocio.ConsultarCentroCostoPorEmpresa<SelectListItem>(model.EmpresaId).Result;
+            model.ListaAnios = ListaAnio;
+        }
     }
 }
