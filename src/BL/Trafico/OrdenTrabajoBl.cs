@@ -20,6 +20,9 @@ namespace BL.Trafico
 
         private static string Nombre(string alias) => "NULLIF(concat_ws(' ', " + alias + ".PrimerNombre, " + alias + ".PrimerApellido), '')";
 
+        /// <summary>Dos órdenes nuevas de la misma empresa no cuentan a la vez las existentes (su código es el conteo + 1).</summary>
+        private const string BloquearConsecutivo = "LOCK TABLE OrdenTrabajo IN SHARE ROW EXCLUSIVE MODE";
+
         /// <summary>La orden con los nombres de lo que referencia; los alias son los de los modelos de la orden.</summary>
         private static readonly string Detalle = @"SELECT o.Id, o.Id AS OrdenTrabajoId, o.Codigo, o.EmpresaId, e.NombreComercial AS Empresa, o.UnidadNegocioId, un.Nombre AS UnidadNegocio,
                 o.ClienteId, c.NombreComercial AS Cliente, o.ProductoId, pr.Nombre AS Producto, o.SubProductoId, sp.Nombre AS SubProducto,
@@ -62,7 +65,7 @@ namespace BL.Trafico
             {
                 using (var t = c.BeginTransaction())
                 {
-                    c.Execute("LOCK TABLE OrdenTrabajo IN SHARE ROW EXCLUSIVE MODE", null, t);
+                    c.Execute(BloquearConsecutivo, null, t);
                     var orden = c.QuerySingle(@"INSERT INTO OrdenTrabajo (Codigo, EmpresaId, UnidadNegocioId, ClienteId, ProfesionalClienteId, ProductoId, SubProductoId,
                             DirectorId, EjecutivoId, ProductorEjecutivoId, Referencia, Descripcion, UsuarioCreacionId)
                         SELECT 'OT-' || @EmpresaId || '-' || EXTRACT(YEAR FROM now()) || '-' || lpad(CAST(COUNT(*) + 1 AS text), 4, '0'),
@@ -171,7 +174,7 @@ namespace BL.Trafico
             {
                 using (var t = c.BeginTransaction())
                 {
-                    c.Execute("LOCK TABLE OrdenTrabajo IN SHARE ROW EXCLUSIVE MODE", null, t);
+                    c.Execute(BloquearConsecutivo, null, t);
                     var codigo = c.QueryFirstOrDefault<string>(@"INSERT INTO OrdenTrabajo (Codigo, EmpresaId, UnidadNegocioId, ClienteId, ProfesionalClienteId, ProductoId,
                             DirectorId, EjecutivoId, ProductorEjecutivoId, Referencia, Descripcion, Observaciones, OrdenTrabajoOrigenId, UsuarioCreacionId)
                         SELECT 'OT-' || o.EmpresaId || '-' || EXTRACT(YEAR FROM now()) || '-' || lpad(CAST((SELECT COUNT(*) + 1 FROM OrdenTrabajo x
