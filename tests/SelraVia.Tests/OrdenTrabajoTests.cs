@@ -127,8 +127,14 @@ namespace SelraVia.Tests
         public void BloqueoAlternaYDescargaZip()
         {
             var (id, _) = Crear(Sitio.Unico("Ref"));
-            Assert.Equal(1, (int)_sitio.Json(_sitio.Get(Ruta + "Bloqueo?ordentrabajoId=" + id))["data"]);
-            Assert.Equal("Orden de trabajo desbloqueada.", (string)_sitio.Json(_sitio.Get(Ruta + "Bloqueo?ordentrabajoId=" + id))["message"]);
+            // El botón de la orden (Consultar) envía su formulario con el token.
+            System.Func<JObject> bloqueo = () =>
+            {
+                var html = _sitio.Pagina(Ruta + "Consultar/" + id);
+                return (JObject)_sitio.Json(_sitio.Post(System.Text.RegularExpressions.Regex.Match(html, "action=\"/([^\"]*Bloqueo[^\"]*)\"").Groups[1].Value.Replace("&amp;", "&"), Sitio.Token(html), Campos()));
+            };
+            Assert.Equal(1, (int)bloqueo()["data"]);
+            Assert.Equal("Orden de trabajo desbloqueada.", (string)bloqueo()["message"]);
             var zip = _sitio.Get(Ruta + "DescargarArchivos");
             Assert.Equal("application/zip", zip.Content.Headers.ContentType.MediaType);
             Assert.Equal((byte)'P', zip.Content.ReadAsByteArrayAsync().Result[0]);

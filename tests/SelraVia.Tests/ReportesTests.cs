@@ -111,9 +111,10 @@ namespace SelraVia.Tests
             Assert.Equal("Pendiente", (string)Datos("ReporteTraficoFinal").Single(f => (string)f["Titulo"] == "Solicitud " + u)["Estado"]);
 
             Assert.DoesNotContain(Datos("ReporteOtBloqueo"), f => (string)f["OrdenTrabajo"] == codigo);
-            _sitio.Get("Trafico/OrdenTrabajo/Bloqueo?ordentrabajoId=" + _c.Ot);
+            var token = Sitio.Token(_sitio.Pagina("Trafico/OrdenTrabajo/Consultar/" + _c.Ot));
+            _sitio.Post("Trafico/OrdenTrabajo/Bloqueo?ordentrabajoId=" + _c.Ot, token, new System.Collections.Generic.Dictionary<string, string>());
             Assert.Contains(Datos("ReporteOtBloqueo"), f => (string)f["OrdenTrabajo"] == codigo);
-            _sitio.Get("Trafico/OrdenTrabajo/Bloqueo?ordentrabajoId=" + _c.Ot);
+            _sitio.Post("Trafico/OrdenTrabajo/Bloqueo?ordentrabajoId=" + _c.Ot, token, new System.Collections.Generic.Dictionary<string, string>());
             var cerrar = Sitio.Sql("SELECT Id FROM OrdenTrabajoRazon WHERE Nombre = 'Trabajo terminado'");
             Assert.True((bool)_sitio.Json(_sitio.Post("Trafico/OrdenTrabajo/CambiarEstado", null, new System.Collections.Generic.Dictionary<string, string>
                 { ["OrdenTrabajoId"] = _c.Ot, ["RazonId"] = cerrar, ["Justificacion"] = "Entregado " + u }))["state"]);

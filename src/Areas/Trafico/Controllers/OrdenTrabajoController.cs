@@ -351,6 +351,8 @@ namespace SelraVia.Areas.Trafico.Controllers
             Response.TransmitFile(ruta);
     }
 
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         [HasPermission("TRA-ORDEN_TRABAJO_BLOQUEO")]
         public ActionResult Bloqueo(long ordentrabajoId, long? estado)
         {
