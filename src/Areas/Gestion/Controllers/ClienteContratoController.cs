@@ -71,6 +71,7 @@ namespace SelraVia.Areas.Gestion.Controllers
         /// <param name="model">Variable que contiene los datos del formulario</param>
         /// <returns>Vista</returns>
         [HttpPost]
+        [ValidateAntiForgeryToken]
         public ActionResult Crear(RegistroClienteContratoViewModel model)
         {
             ViewBag.EstadoProceso = (int)EstadoProceso.Advertencia;
@@ -171,6 +172,7 @@ namespace SelraVia.Areas.Gestion.Controllers
         /// Con los datos del contrato</param>
         /// <returns>Vista</returns>
         [HttpPost]
+        [ValidateAntiForgeryToken]
         public ActionResult Editar(EdicionClienteContratoViewModel model)
         {
             ViewBag.EstadoProceso = (int)EstadoProceso.Exitoso;

@@ -73,6 +73,7 @@ namespace SelraVia.Areas.Gestion.Controllers
         }
 
         [HttpPost]
+        [ValidateAntiForgeryToken]
         public ActionResult Crear(RegistroClienteDocumentoLegalViewModel model)
         {
             var response = new ResponseP();
@@ -113,6 +114,7 @@ namespace SelraVia.Areas.Gestion.Controllers
         }
 
         [HttpPost]
+        [ValidateAntiForgeryToken]
         public ActionResult EliminarDocumento(long id)
         {
             var response = new ResponseP();

@@ -79,6 +79,7 @@ namespace SelraVia.Areas.Gestion.Controllers
         }
 
         [HttpPost]
+        [ValidateAntiForgeryToken]
         [HasPermission("GES-EMPRESA_CLIENTE_CONTRATOS_CREAR")]
         public ActionResult Crear(CrearEmpresaClienteContratosViewModel model)
         {            
