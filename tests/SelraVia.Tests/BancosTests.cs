@@ -135,6 +135,7 @@ namespace SelraVia.Tests
             Assert.Contains("Debes diligenciar el formulario correctamente.", Sitio.Html(_sitio.Post("Gestion/EmpresaBancoProducto/Crear", token, producto)));
 
             var lista = "Gestion/EmpresaBancoProducto/Listar/" + empresa + "?bancoId=" + banco;
+            Assert.Contains("Listar/" + empresa + "?bancoId=" + banco, _sitio.Pagina("Gestion/EmpresaBancoProducto/Listar/" + empresa + "/" + banco));
             var id = (string)_sitio.Listar(lista, "").Single()["Id"];
             producto["Id"] = id;
             producto["NumeroCuenta"] = "123-46";

@@ -19,17 +19,20 @@ namespace SelraVia.Areas.Gestion
             context.MapRoute(
                "Gestion_con_nombre",
                "Gestion/{controller}/{action}/{id}/{nombre}",
-               new { controller = "Index", id = UrlParameter.Optional, nombre = "" }
+               new { controller = "Index", id = UrlParameter.Optional, nombre = "" },
+               new { controller = "(?!EmpresaBanco|EmpresaCliente).*" }
            );
             context.MapRoute(
                "Gestion_empresa_banco",
                "Gestion/{controller}/{action}/{id}/{bancoId}",
-               new { controller = "Index", id = UrlParameter.Optional, bancoId = 0 }
+               new { controller = "Index", id = UrlParameter.Optional, bancoId = 0 },
+               new { controller = "EmpresaBanco.*" }
            );
             context.MapRoute(
                "Gestion_empresa_cliente",
                "Gestion/{controller}/{action}/{id}/{clienteId}",
-               new { controller = "Index", id = UrlParameter.Optional, clienteId = 0 }
+               new { controller = "Index", id = UrlParameter.Optional, clienteId = 0 },
+               new { controller = "EmpresaCliente.*" }
            );
         }
     }
