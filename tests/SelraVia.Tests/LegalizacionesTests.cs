@@ -68,13 +68,13 @@ namespace SelraVia.Tests
             Assert.Equal(new[] { 115m, 55m }, items.Select(i => (decimal)i["Total"]));
             var item = (long)items[1]["Id"];
             Assert.Contains("Facturas de la legalizaci", _sitio.Pagina("Produccion/Legalizacion/ConsultarItemAEditar?idPresupuesto=" + p[0] + "&idLegalizacion=" + id + "&idAnticipo=" + anticipo));
-            var editar = Factura("Pintura blanca", "60");
+            var editar = Factura("Pintura blanca", "1234567.89");
             editar["Id"] = item.ToString();
             editar["Manual"] = "true";
             editar["TotalImpuestos"] = "5";
             Assert.True((bool)Enviar("Editar", "Produccion/Legalizacion/Editar/" + item, editar)["state"]);
             Assert.True((bool)Post("Produccion/Legalizacion/CancelarItem", ("legalizacionId", id), ("legaliacionItemId", (long)items[0]["Id"]))["state"]);
-            Assert.Equal(65m, (decimal)Post("Produccion/Legalizacion/Listar/" + p[0])["data"].Single()["TotalLegalizado"]);
+            Assert.Equal(1234572.89m, (decimal)Post("Produccion/Legalizacion/Listar/" + p[0])["data"].Single()["TotalLegalizado"]);
 
             // Nueva versión con las facturas vigentes; la anterior queda cancelada; cancelar la nueva.
             r = Post("Produccion/Legalizacion/CrearVersion", ("LegalizacionId", id));

@@ -206,7 +206,7 @@ namespace SelraVia.Tests
             Assert.Contains("value=\"" + empresa + "\"", _sitio.Pagina(r + "Crear"));
             var anio = Campos("anio", "2026", "EmpresaId", empresa);
             Assert.False((bool)PostJson(r + "ExistePresupuestoPorAnio", anio)["data"]);
-            Exito(_sitio.Enviar(r + "Crear", Campos("Anio", "2026", "EmpresaId", empresa, "Items[0].Id", items[1], "Items[0].ValorMes", "1000")));
+            Exito(_sitio.Enviar(r + "Crear", Campos("Anio", "2026", "EmpresaId", empresa, "Items[0].Id", items[1], "Items[0].ValorMes", "1234567.89")));
             Assert.True((bool)PostJson(r + "ExistePresupuestoPorAnio", anio)["data"]);
             Assert.Equal("Ya existe un presupuesto general de la empresa para ese año.", (string)_sitio.Enviar(r + "Crear", Campos("Anio", "2026", "EmpresaId", empresa))["message"]);
             Assert.Equal("Debes diligenciar el formulario correctamente.", (string)_sitio.Enviar(r + "Crear", Campos("Anio", "2026", "EmpresaId", ""))["message"]);
@@ -223,7 +223,7 @@ namespace SelraVia.Tests
             var ((e1, _), (e2, _)) = (EmpresaConImpuesto(), EmpresaConImpuesto());
             Assert.Contains(PostJson(r + "ListaEmpresas")["data"], e => (string)e["Id"] == e1);
             Assert.Contains("Adicionar", _sitio.Pagina(r + "Parametrizar/" + id));
-            Exito(_sitio.Enviar(r + "AdicionarItem?PresupuestoGeneralId=" + id, Campos("PresupuestoGeneralId", id, "ItemId", comisiones, "ValorMes", "250.5")));
+            Exito(_sitio.Enviar(r + "AdicionarItem?PresupuestoGeneralId=" + id, Campos("PresupuestoGeneralId", id, "ItemId", comisiones, "ValorMes", "1234567.89")));
             Assert.Equal("El ítem ya está en el presupuesto general.",
                 (string)_sitio.Enviar(r + "AdicionarItem?PresupuestoGeneralId=" + id, Campos("PresupuestoGeneralId", id, "ItemId", comisiones, "ValorMes", "1"))["message"]);
             Func<string, Dictionary<string, string>> porcentajes = segundo => Campos("PresupuestoGeneralId", id, "Empresas[0].Id", e1, "Empresas[0].ItemId", fee,
@@ -236,7 +236,7 @@ namespace SelraVia.Tests
             var itemFee = items.Single(i => (string)i["Id"] == fee);
             Assert.Equal((1200d, 100), ((double)itemFee["ValorMes"], (int)itemFee["PorcentajeAcumulado"]));
             Assert.Equal(new[] { 60d, 40d }, itemFee["Porcentajes"].Select(p => (double)p["Porcentaje"]).OrderByDescending(p => p));
-            Assert.Equal(250.5d, (double)items.Single(i => (string)i["Id"] == comisiones)["ValorMes"]);
+            Assert.Equal(1234567.89d, (double)items.Single(i => (string)i["Id"] == comisiones)["ValorMes"]);
 
             Exito((JObject)PostJson(r + "EliminarItem", Campos("id", id, "itemId", comisiones)));
             Assert.Single(PostJson(r + "ListarItems/" + id)["data"].Single()["Items"]);
@@ -252,11 +252,12 @@ namespace SelraVia.Tests
             Func<string, string, Dictionary<string, string>> mes = (m, valor) => Campos("PresupuestoGeneralId", id,
                 "ItemsAlimentacion[0].ItemId", fee, "ItemsAlimentacion[0].Mes", m, "ItemsAlimentacion[0].Valor", valor);
             Exito((JObject)PostJson(r + "Alimentar", mes("1", "1100")));
-            Exito((JObject)PostJson(r + "Alimentar", mes("1", "900")));
+            Exito((JObject)PostJson(r + "Alimentar", mes("1", "1234567.89")));
             Exito((JObject)PostJson(r + "AlimentarMetas", mes("1", "1500")));
             Assert.Equal("El mes debe estar entre 1 y 12.", (string)PostJson(r + "Alimentar", mes("13", "1"))["message"]);
             Func<string, double> enero = accion => (double)PostJson(r + accion + "/" + id)["data"].Single()["Items"].Single()["Meses"].Single()["Valor"];
-            Assert.Equal((900d, 1500d), (enero("ListarAlimentacionItems"), enero("ListarAlimentacionItemsMetas")));
+            Assert.Equal((1234567.89d, 1500d), (enero("ListarAlimentacionItems"), enero("ListarAlimentacionItemsMetas")));
+            Assert.Equal(1234567.89d, (double)PostJson(r + "ListarAlimentacionItems/" + id)["data"].Single()["Items"].Single()["ValorMes"]);
             Assert.Equal("No se puede eliminar el ítem porque está en un presupuesto general.",
                 (string)PostJson("Gestion/PresupuestoGeneralTarifario/EliminarItem/" + fee)["message"]);
         }

@@ -148,7 +148,7 @@ namespace BL.Gestion
         /// </summary>
         private static Transaction ListarAlimentacion<TGrupo, TItem, TMes>(long id, bool meta) =>
             Ejecutar(c => Agrupar<TGrupo, TItem>(c, id, item => item.Meses = c.Query<TMes>(
-                @"SELECT Mes, CAST(Valor AS real) AS Valor FROM PresupuestoGeneralAlimentacion
+                @"SELECT Mes, Valor FROM PresupuestoGeneralAlimentacion
                 WHERE PresupuestoGeneralId = @id AND ItemId = @itemId AND Meta = @meta ORDER BY Mes", new { id, itemId = (long)item.Id, meta }).ToList()));
 
         /// <summary>
@@ -182,7 +182,7 @@ namespace BL.Gestion
                 JOIN PresupuestoGeneralGrupo g ON g.Id = i.GrupoId WHERE d.PresupuestoGeneralId = @id ORDER BY g.Nombre", new { id }).ToList();
             foreach (dynamic grupo in grupos)
             {
-                var items = c.Query<TItem>(@"SELECT i.Id, i.Nombre, CAST(d.ValorMes AS real) AS ValorMes,
+                var items = c.Query<TItem>(@"SELECT i.Id, i.Nombre, d.ValorMes,
                     CAST(COALESCE((SELECT SUM(p.Porcentaje) FROM PresupuestoGeneralPorcentaje p WHERE p.PresupuestoGeneralId = d.PresupuestoGeneralId
                         AND p.ItemId = d.ItemId AND p.UnidadNegocioId IS NULL), 0) AS integer) AS PorcentajeAcumulado
                     FROM PresupuestoGeneralDetalle d JOIN PresupuestoGeneralItem i ON i.Id = d.ItemId

@@ -19,6 +19,6 @@ namespace SelraVia.Areas.Gestion.Models
         /// Valor mes.
         /// </summary>
         [Display(Name = "Valor Mes")]
-        public float ValorMes { get; set; }
+        public decimal ValorMes { get; set; }
     }
 }

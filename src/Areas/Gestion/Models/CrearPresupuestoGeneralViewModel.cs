@@ -70,7 +70,7 @@ namespace SelraVia.Areas.Gestion.Models
             /// <summary>
             /// Valor mes
             /// </summary>
-            public float ValorMes { get; set; }
+            public decimal ValorMes { get; set; }
         }
     }
 }

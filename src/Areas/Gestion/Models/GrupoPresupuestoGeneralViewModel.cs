@@ -42,7 +42,7 @@ namespace SelraVia.Areas.Gestion.Models
             /// <summary>
             /// Valor mes de cada item
             /// </summary>
-            public float ValorMes { get; set; }
+            public decimal ValorMes { get; set; }
 
             /// <summary>
             /// porcentaje acumulado del item

@@ -242,7 +242,7 @@ namespace SelraVia.Areas.Produccion.Models
         public string Concepto { get; set; }
 
         [Display(Name = "Valor ($)")]
-        public float ValorItem { get; set; }
+        public decimal ValorItem { get; set; }
 
         [Display(Name = "Ingresar Impuesto Manualmente")]
         public bool Manual { get; set; }
@@ -252,10 +252,10 @@ namespace SelraVia.Areas.Produccion.Models
         public List<SelectListItem> ListaImpuestos { get; set; }
 
         [Display(Name = "Total impuestos ($)")]
-        public float TotalImpuestos { get; set; }
+        public decimal TotalImpuestos { get; set; }
 
         [Display(Name = "Total ($)")]
-        public float Total { get; set; }
+        public decimal Total { get; set; }
 
         [Display(Name = "Fecha de la factura: (*)")]
         public string FechaFactura { get; set; }
@@ -301,7 +301,7 @@ namespace SelraVia.Areas.Produccion.Models
 
         public bool Estado { get; set; }
 
-        public float Retencion { get; set; }
+        public decimal Retencion { get; set; }
 
         //Esta propiectad que se usa pra almacenar la ruta donde se almacena el adjunto en el servidor
         public class Adjunto
